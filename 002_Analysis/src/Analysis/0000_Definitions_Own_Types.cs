@@ -1,0 +1,305 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using App.Strings;
+
+namespace Analysis
+{
+    public class ScanState
+    {
+        private List<Span2> _items;
+        private int _position;
+        private int _length;
+        private int _column;
+        private int _row;
+        private int _depth;
+        private int _level;
+        private int _index;
+        private int _step;
+        private int _phase;
+        private int _slot;
+        private int _rank;
+        private int _tier;
+        private bool _isActive;
+        private bool _isComplete;
+
+        public List<Span2> Items { get => _items; set => _items = value; }
+
+        public int Position { get => _position; set => _position = value; }
+
+        public int Length { get => _length; set => _length = value; }
+
+        public int Column { get => _column; set => _column = value; }
+
+        public int Row { get => _row; set => _row = value; }
+
+        public int Depth { get => _depth; set => _depth = value; }
+
+        public int Level { get => _level; set => _level = value; }
+
+        public int Index { get => _index; set => _index = value; }
+
+        public int Step { get => _step; set => _step = value; }
+
+        public int Phase { get => _phase; set => _phase = value; }
+
+        public int Slot { get => _slot; set => _slot = value; }
+
+        public int Rank { get => _rank; set => _rank = value; }
+
+        public int Tier { get => _tier; set => _tier = value; }
+
+        public bool IsActive { get => _isActive; set => _isActive = value; }
+
+        public bool IsComplete { get => _isComplete; set => _isComplete = value; }
+
+        public ScanState() => this.Items = new List<Span2>();
+    }
+
+    /// <summary>
+    /// Writes one record per line in the layout fixed at Open. Open must run before WriteEntry,
+    /// because the writer stays null until then.
+    /// </summary>
+    public class ReportWriter
+    {
+        public string Title;
+        private FileStream _fileStream;
+        private BufferedStream _bufferedStream;
+        private StreamWriter _writer;
+        private bool _isOpen;
+        private RawDataFormat _format;
+
+        /// <summary>
+        /// Strips any trailing run of the characters in Environment.NewLine, so the WriteLine after
+        /// it adds exactly one line break. On Windows, "abc\r\n\n" becomes "abc". Null or
+        /// whitespace-only input gives an empty string.
+        /// </summary>
+        private string TrimTrailingNewLines(string text)
+        {
+            if (string.IsNullOrWhiteSpace(text))
+            {
+                return string.Empty;
+            }
+            return text.TrimEnd(Environment.NewLine.ToCharArray());
+        }
+
+        public void Open(string path, RawDataFormat format, bool writeHeader, string preamble)
+        {
+            _fileStream = null;
+            _bufferedStream = null;
+            // The text is buffered in 65536-byte blocks. The null encoding is passed through
+            // unchanged to CompressionUtils.
+            _writer = CompressionUtils.CreateTextWriter(path, (Encoding)null, 65536);
+            _isOpen = true;
+            _format = format;
+            // The preamble is written before the header line, and only when it has visible text.
+            if (!string.IsNullOrWhiteSpace(preamble))
+            {
+                _writer.WriteLine(this.TrimTrailingNewLines(preamble));
+            }
+            if (writeHeader)
+            {
+                ReportWriter.WriteHeader(_writer, format);
+            }
+        }
+
+        /// <summary>
+        /// The writer is closed first so buffered text is flushed before the underlying streams
+        /// close. Each step checks for null, so calling this before Open does not throw.
+        /// </summary>
+        public void Close()
+        {
+            if (_writer != null)
+                _writer.Close();
+            if (_bufferedStream != null)
+                _bufferedStream.Close();
+            if (_fileStream == null)
+                return;
+            _fileStream.Close();
+        }
+
+        /// <summary>
+        /// This mutates the record passed in. Empty Text is replaced by the default, and Name may
+        /// be normalized or remapped, so callers see those changes. Formats in the final case group
+        /// write no line at all.
+        /// </summary>
+        public void WriteEntry(Record entry)
+        {
+            string s1 = string.Empty;
+            string s2 = string.Empty;
+            if (string.IsNullOrWhiteSpace(entry.Text))
+            {
+                entry.Text = NameRules.DefaultText;
+            }
+            switch (_format)
+            {
+                case RawDataFormat.Ftdna10:
+                case RawDataFormat.Ftdna30:
+                    // Records whose Name equals any of these five strings produce no line. Of the
+                    // remaining records, one name is renamed before writing.
+                    if (entry.Name != StringTable.GetString287() && entry.Name != StringTable.GetString283() && entry.Name != StringTable.GetString282() && entry.Name != StringTable.GetString288() && entry.Name != StringTable.GetString290())
+                    {
+                        if (entry.Name == StringTable.GetString286())
+                        {
+                            entry.Name = StringTable.GetString285();
+                        }
+                        else if (entry.Name == StringTable.GetString288())
+                        {
+                            entry.Name = StringTable.GetString287();
+                        }
+                        // Symbol, Name, Input and Text are written as fields joined by the quoted
+                        // separator and wrapped in the outer quote string.
+                        _writer.WriteLine(StringTable.GetString217() + entry.Symbol + StringTable.GetQuotedSeparator() + entry.Name + StringTable.GetQuotedSeparator() + entry.Input + StringTable.GetQuotedSeparator() + entry.Text.Replace(StringTable.GetString41(), StringTable.GetString96()) + StringTable.GetString217());
+                        break;
+                    }
+                    break;
+                case RawDataFormat.Ftdna20:
+                case RawDataFormat.MyHeritage20:
+                    // Normalization runs before output, and the normalized Name stays on the
+                    // record.
+                    entry.Name = NameRules.NormalizeName(entry.Name);
+                    _writer.WriteLine(entry.Symbol + StringTable.GetString49() + entry.Name + StringTable.GetString49() + entry.Input + StringTable.GetString49() + entry.Text.Replace(StringTable.GetString41(), StringTable.GetString96()));
+                    break;
+                case RawDataFormat.TwentyThreeAndMe:
+                case RawDataFormat.DiyDodecad:
+                    entry.Name = NameRules.NormalizeName(entry.Name);
+                    _writer.WriteLine(entry.Symbol + StringTable.GetString38() + entry.Name + StringTable.GetString38() + entry.Input + StringTable.GetString38() + entry.Text.Replace(StringTable.GetString41(), StringTable.GetString96()));
+                    break;
+                case RawDataFormat.Ancestry:
+                    entry.Name = NameRules.NormalizeName(entry.Name);
+                    // After normalization, Ancestry rows get a pairwise name remap, and the
+                    // genotype is split into two columns.
+                    if (entry.Name == StringTable.GetString285())
+                    {
+                        entry.Name = StringTable.GetString286();
+                    }
+                    else if (entry.Name == StringTable.GetString287())
+                    {
+                        entry.Name = StringTable.GetString288();
+                    }
+                    else if (entry.Name == StringTable.GetString289())
+                    {
+                        entry.Name = StringTable.GetString290();
+                    }
+                    else if (entry.Name == StringTable.GetString282() || entry.Name == StringTable.GetString283())
+                    {
+                        entry.Name = StringTable.GetString284();
+                    }
+                    // Splits Text into two allele columns, for example "AG" gives "A" and "G".
+                    // With single-character text, the second column is empty. The replacement here
+                    // runs in the opposite direction to the other layouts.
+                    s1 = entry.Text[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                    s2 = string.Empty;
+                    if (entry.Text.Length > 1)
+                    {
+                        s2 = entry.Text[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                    }
+                    _writer.WriteLine(entry.Symbol + StringTable.GetString38() + entry.Name + StringTable.GetString38() + entry.Input + StringTable.GetString38() + s1 + StringTable.GetString38() + s2);
+                    break;
+                // This layout has no Input column. It writes Symbol, Name and the two allele
+                // columns.
+                case RawDataFormat.Geno20:
+                    if (entry.Name == StringTable.GetString286())
+                    {
+                        entry.Name = StringTable.GetString285();
+                    }
+                    else if (entry.Name == StringTable.GetString288())
+                    {
+                        entry.Name = StringTable.GetString287();
+                    }
+                    else if (entry.Name == StringTable.GetString284() || entry.Name == StringTable.GetString283())
+                    {
+                        entry.Name = StringTable.GetGeno20AltName();
+                    }
+                    s1 = entry.Text[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                    s2 = string.Empty;
+                    if (entry.Text.Length > 1)
+                    {
+                        s2 = entry.Text[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                    }
+                    _writer.WriteLine(entry.Symbol + StringTable.GetString49() + entry.Name + StringTable.GetString49() + s1 + StringTable.GetString49() + s2);
+                    break;
+                case RawDataFormat.Ftdna11:
+                case RawDataFormat.DecodeMe:
+                case RawDataFormat.Autodetect:
+                case RawDataFormat.Unknown:
+                case RawDataFormat.SelfDecode:
+                case RawDataFormat.GenomeStudio:
+                case RawDataFormat.Vcf:
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Ftdna10, Ftdna20 and MyHeritage20 share one header. DiyDodecad gets no header even
+        /// though its rows use the same layout as TwentyThreeAndMe.
+        /// </summary>
+        private static void WriteHeader(StreamWriter writer, RawDataFormat format)
+        {
+            switch (format)
+            {
+                case RawDataFormat.Ftdna10:
+                case RawDataFormat.Ftdna20:
+                case RawDataFormat.MyHeritage20:
+                    writer.WriteLine(StringTable.GetFtdnaHeader());
+                    break;
+                case RawDataFormat.Ftdna30:
+                    writer.WriteLine(StringTable.GetFtdna30Header());
+                    break;
+                case RawDataFormat.TwentyThreeAndMe:
+                    writer.WriteLine(StringTable.GetTwentyThreeAndMeHeader());
+                    break;
+                case RawDataFormat.Ancestry:
+                    writer.WriteLine(StringTable.GetAncestryHeader());
+                    break;
+                case RawDataFormat.Geno20:
+                    writer.WriteLine(StringTable.GetGeno20Header());
+                    break;
+                case RawDataFormat.Ftdna11:
+                case RawDataFormat.DecodeMe:
+                case RawDataFormat.Autodetect:
+                case RawDataFormat.Unknown:
+                case RawDataFormat.DiyDodecad:
+                case RawDataFormat.SelfDecode:
+                case RawDataFormat.GenomeStudio:
+                case RawDataFormat.Vcf:
+                    break;
+            }
+        }
+    }
+
+    public class ResultRow
+    {
+        private Column _kind;
+        private int _count;
+        private double _ratio;
+        private string _label;
+        private string _note;
+        private double _weight;
+        private int _score;
+        private int _page;
+
+        public Column Kind { get => _kind; set => _kind = value; }
+
+        public int Count { get => _count; set => _count = value; }
+
+        public double Ratio { get => _ratio; set => _ratio = value; }
+
+        public string Label { get => _label; set => _label = value; }
+
+        public string Note { get => _note; set => _note = value; }
+
+        public double Weight { get => _weight; set => _weight = value; }
+
+        public int Score { get => _score; set => _score = value; }
+
+        public int Page { get => _page; set => _page = value; }
+
+        /// <summary>
+        /// The argument order must match the placeholders {0} to {6} in the format string. Kind is
+        /// cast so the enum is written as its number, and Label is not written.
+        /// </summary>
+        public override string ToString() => string.Format((IFormatProvider)global::App.Utilities.Culture.Culture2, StringTable.GetResultRowFormat(), (int)this.Kind, this.Count, this.Ratio, this.Note, this.Score, this.Page, this.Weight);
+    }
+}

@@ -1,0 +1,242 @@
+using System.Collections.Generic;
+
+namespace Analysis
+{
+    public class Span2
+    {
+        public Column Origin
+        {
+            get
+            {
+                return origin;
+            }
+            set
+            {
+                origin = value;
+            }
+        }
+
+        public string Label
+        {
+            get
+            {
+                return label;
+            }
+            set
+            {
+                label = value;
+            }
+        }
+
+        public int Start
+        {
+            get
+            {
+                return start;
+            }
+            set
+            {
+                start = value;
+            }
+        }
+
+        public int End
+        {
+            get
+            {
+                return end;
+            }
+            set
+            {
+                end = value;
+            }
+        }
+
+        public string Title
+        {
+            get
+            {
+                return title;
+            }
+            set
+            {
+                title = value;
+            }
+        }
+
+        public string Subtitle
+        {
+            get
+            {
+                return subtitle;
+            }
+            set
+            {
+                subtitle = value;
+            }
+        }
+
+        /// <summary>
+        /// Kept separately from Items.Count. This class does not keep the two in step.
+        /// </summary>
+        public int ItemCount
+        {
+            get
+            {
+                return itemCount;
+            }
+            set
+            {
+                itemCount = value;
+            }
+        }
+
+        public int SkippedCount
+        {
+            get
+            {
+                return skippedCount;
+            }
+            set
+            {
+                skippedCount = value;
+            }
+        }
+
+        public double AverageValue
+        {
+            get
+            {
+                return averageValue;
+            }
+            set
+            {
+                averageValue = value;
+            }
+        }
+
+        public List<Record> Items
+        {
+            get
+            {
+                return items;
+            }
+            set
+            {
+                items = value;
+            }
+        }
+
+        public double TotalValue
+        {
+            get
+            {
+                return totalValue;
+            }
+            set
+            {
+                totalValue = value;
+            }
+        }
+
+        public bool IsValid
+        {
+            get
+            {
+                return isValid;
+            }
+            set
+            {
+                isValid = value;
+            }
+        }
+
+        public string Owner
+        {
+            get
+            {
+                return owner;
+            }
+            set
+            {
+                owner = value;
+            }
+        }
+
+        public string Category
+        {
+            get
+            {
+                return category;
+            }
+            set
+            {
+                category = value;
+            }
+        }
+
+        public string Notes
+        {
+            get
+            {
+                return notes;
+            }
+            set
+            {
+                notes = value;
+            }
+        }
+
+        /// <summary>
+        /// End - Start is divided as an integer before widening to double, so the fraction is lost.
+        /// For example, a difference of 2,500,000 gives 2, not 2.5. The subtraction itself is done
+        /// in int.
+        /// </summary>
+        public double ElapsedMilliseconds
+        {
+            get
+            {
+                return (this.End - this.Start) / 1_000_000;
+            }
+        }
+
+        /// <summary>
+        /// Items starts as an empty list so callers can add to it directly. The setter still
+        /// accepts null.
+        /// </summary>
+        public Span2()
+        {
+            this.Items = new List<Record>();
+        }
+
+        private Column origin;
+
+        private string label;
+
+        private int start;
+
+        private int end;
+
+        private string title;
+
+        private string subtitle;
+
+        private int itemCount;
+
+        private int skippedCount;
+
+        private double averageValue;
+
+        private List<Record> items;
+
+        private double totalValue;
+
+        private bool isValid;
+
+        private string owner;
+
+        private string category;
+
+        private string notes;
+    }
+}

@@ -1,0 +1,324 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace App.Utilities
+{
+    public partial class ItemLedger
+    {
+        /// <summary>
+        /// The totals are running sums that the add methods keep in step with segments. Regroup and
+        /// the Select methods never change them. RecomputeTotals rebuilds the first two from
+        /// scratch.
+        /// </summary>
+        private readonly List<Tracker> segments = new List<Tracker>();
+        private double firstTotal = 0;
+        private double secondTotal = 0;
+        private double thirdTotal = 0;
+
+        /// <summary>
+        /// This returns the live list, so edits made through it bypass the totals.
+        /// </summary>
+        public List<Tracker> Segments() { return segments; }
+        public double FirstTotal() { return firstTotal; }
+        public double SecondTotal() { return secondTotal; }
+        public double ThirdTotal() { return thirdTotal; }
+        public int Count() { return segments.Count; }
+
+        public void AddAccumulated(Tracker package)
+        {
+            // Clone the package to avoid reference issues
+            var pkg = package.Clone(); 
+            segments.Add(pkg);
+            
+            
+            // Extra 1 feeds firstTotal and Extra 2 feeds secondTotal. Any other value is still
+            // stored but counted in neither.
+            double weight = GetWeight(pkg);
+            if (pkg.Extra == 1)
+                firstTotal += weight;
+            else if (pkg.Extra == 2)
+                secondTotal += weight;
+        }
+
+        public void AddUntyped(Tracker package)
+        {
+            var pkg = package.Clone(); // Clone
+            segments.Add(pkg);
+            thirdTotal += GetWeight(pkg);
+        }
+
+        public void InsertAccumulated(Tracker package)
+        {
+            var pkg = package.Clone(); // Clone
+            // Inserting at Count - 1 places the item just before the current last one, so that one
+            // stays last. An empty list takes it at index 0.
+            int insertPos = segments.Count > 0 ? segments.Count - 1 : 0;
+            segments.Insert(insertPos, pkg);
+            
+            double weight = GetWeight(pkg);
+            if (pkg.Extra == 1)
+                firstTotal += weight;
+            else if (pkg.Extra == 2)
+                secondTotal += weight;
+        }
+
+        public bool TryAddAccumulated(Tracker package, double maxweight, int add)
+        {
+            // Clear runs whether or not the package was stored, so the caller always gets back an
+            // emptied tracker.
+            bool converted = false;
+            if (package.IsMoveAbove(maxweight, add))
+            {
+                this.AddAccumulated(package);
+                converted = true;
+            }
+
+            package.Clear();
+            return converted;
+        }
+
+        public bool TryAddUntyped(Tracker package, double maxweight, int add)
+        {
+            bool converted = false;
+            if (package.IsMoveAbove(maxweight, add))
+            {
+                this.AddUntyped(package);
+                converted = true;
+            }
+
+            package.Clear();
+            return converted;
+        }
+
+        /// <summary>
+        /// When the last stored segment starts after package, package is split around it: the part
+        /// before it goes in ahead of it, and package resumes at its end. Otherwise package only
+        /// resumes at its end. An empty ledger returns false and leaves package untouched.
+        /// </summary>
+        public bool TryShiftAgainstLast(Tracker package, int maxweight)
+        {
+            if (segments.Count == 0)
+                return false;
+
+            
+            Tracker prev = segments[segments.Count - 1];
+            if ((prev.StartIndex > package.StartIndex) && (package.StartIndex >= 0))
+            {
+                package.ConfirmedCount = -1;
+                int tmp_add = package.DeferredCount;
+                // tmp_sez below reduces to prev.DeferredCount - package.DeferredCount - maxweight,
+                // e.g. 3 - 1 - 1 = 1.
+                int tmp_shaat_sez = package.SkippedCount + package.DeferredCount - (prev.SkippedCount + prev.DeferredCount - maxweight);
+                int tmp_sez = package.SkippedCount - tmp_shaat_sez - prev.SkippedCount;
+                package.Accumulate(prev.StartIndex, 0, 0, 0);
+                package.SkippedCount = tmp_shaat_sez;
+                // This is read after the first Accumulate call and reused to close the second
+                // piece.
+                int oldEnd = package.EndIndex;
+                // Everything that defines the first piece, including ConfirmedCount -1, must be
+                // set before this insert. The lines after it reshape package into the piece after
+                // prev.
+                this.InsertAccumulated(package); 
+                package.StartAt(prev.EndIndex);
+                package.Accumulate(oldEnd, 0, 0, 0);
+                package.DeferredCount = tmp_add;
+                package.ConfirmedCount = prev.PendingSum;
+                package.IsComplete = true;
+                package.SkippedCount = tmp_sez;
+                
+                return true;
+            }
+            package.StartAt(prev.EndIndex);
+            package.IsComplete = true;
+            
+            return false;
+        }
+
+        /// <summary>
+        /// Merges segments with the same Revision and Extra whose GetGap is at most sollimit. The
+        /// result is a new list, grouped in order of each group's first appearance and sorted by
+        /// AnchorIndex within a group. segments and the totals stay unchanged.
+        /// </summary>
+        public List<Tracker> Regroup(double sollimit)
+        {
+            
+            // With zero or one segment nothing is cloned; the copy holds the same objects.
+            if (segments.Count <= 1) return new List<Tracker>(segments);
+
+            
+            var kaytala = segments.GroupBy(b => new { b.Revision, b.Extra }).ToList();
+            var result = new List<Tracker>();
+
+            
+            foreach (var grup in kaytala)
+            {
+                var kidul = grup.OrderBy(b => b.AnchorIndex).ToList();
+
+                
+                Tracker buyrak = null;
+
+                foreach (var tazi in kidul)
+                {
+                    if (buyrak == null)
+                    {
+                        // Result entries built here are clones, so later edits to them leave
+                        // segments untouched.
+                        buyrak = tazi.Clone();  
+                    }
+                    else
+                    {
+                        
+                        int lastend = GetGap(buyrak, tazi);
+
+                        // A gap equal to sollimit still merges.
+                        if (lastend <= sollimit)  
+                        {
+                            
+                            buyrak = Merge(buyrak, tazi);
+                        }
+                        else  
+                        {
+                            
+                            result.Add(buyrak);
+                            buyrak = tazi.Clone();  
+                        }
+                    }
+                }
+
+                // Don't forget the last one
+                if (buyrak != null)
+                {
+                    result.Add(buyrak);
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Keeps package's start fields and takes every end field plus Label from tazim. It sums
+        /// ConfirmedCount and SkippedCount, then refreshes BaseValue from Change().
+        /// </summary>
+        private Tracker Merge(Tracker package, Tracker tazim)
+        {
+            Tracker pkg = package.Clone();
+            pkg.EndIndex = tazim.EndIndex;
+            pkg.ExitIndex = tazim.ExitIndex;
+            pkg.EndValue = tazim.EndValue;
+            pkg.Label = tazim.Label;
+            pkg.ConfirmedCount = pkg.ConfirmedCount + tazim.ConfirmedCount;
+            pkg.SkippedCount = pkg.SkippedCount + tazim.SkippedCount;
+            pkg.BaseValue = pkg.Change();
+            return pkg;
+        }
+
+        public static List<Tracker> RegroupSegments(List<Tracker> packages, double sollimit)
+        {
+            // A null input yields a new empty list. A one-element list comes back as the same
+            // instance.
+            if (packages == null || packages.Count <= 1)
+                return packages ?? new List<Tracker>();
+
+            var tampon = new ItemLedger();
+            // Entries are added directly, with no clone and no totals. Regroup never writes to
+            // them.
+            foreach (var pkg in packages)
+                tampon.segments.Add(pkg);
+            return tampon.Regroup(sollimit);
+        }
+
+        public void Reset()
+        {
+            segments.Clear();
+            firstTotal = 0;
+            secondTotal = 0;
+            thirdTotal = 0;
+        }
+
+        public List<Tracker> SelectByKind(int type)
+        {
+            // Returns a new list holding the same segment objects.
+            return segments.Where(m => m.Extra == type).ToList();
+        }
+
+        public List<Tracker> SelectByPosition(int info)
+        {
+            return segments.Where(m => m.Revision == info).ToList();
+        }
+
+        public List<Tracker> SelectKindOne()
+        {
+            return SelectByKind(1);
+        }
+
+        public List<Tracker> SelectKindTwo()
+        {
+            return SelectByKind(2);
+        }
+
+        public void SortSegments()
+        {
+            // List.Sort is unstable, so segments with equal Revision and AnchorIndex may swap
+            // places.
+            segments.Sort((a, b) =>
+            {
+                int byRevision = a.Revision.CompareTo(b.Revision);
+                if (byRevision != 0)
+                    return byRevision;
+                return a.AnchorIndex.CompareTo(b.AnchorIndex);
+            });
+        }
+
+        public void RecomputeTotals()
+        {
+            
+            firstTotal = 0;
+            secondTotal = 0;
+            thirdTotal = 0;
+
+            
+            foreach (var package in segments)
+            {
+                // Totals are rebuilt from Change() here, not from GetWeight.
+                double weight = package.Change();
+                if (package.Extra == 1)
+                    firstTotal += weight;
+                else if (package.Extra == 2)
+                    secondTotal += weight;
+            }
+        }
+
+        /// <summary>
+        /// After sorting by AnchorIndex within a Revision and Extra group, only neighbours are
+        /// compared. A segment covering several later ones is therefore paired only with the next.
+        /// Touching ends, where ExitIndex equals the next AnchorIndex, do not count.
+        /// </summary>
+        public List<(Tracker edge1, Tracker edge2)> FindOverlaps()
+        {
+            var overlaps = new List<(Tracker, Tracker)>();
+
+            
+            var kaytala = segments.GroupBy(b => new { b.Revision, b.Extra }).ToList();
+
+
+            foreach (var grup in kaytala)
+            {
+                
+                var kidul = grup.OrderBy(b => b.AnchorIndex).ToList();
+
+                
+                for (int i = 0; i < kidul.Count - 1; i++)
+                {
+                    
+                    if (kidul[i].ExitIndex > kidul[i + 1].AnchorIndex)
+                    {
+                        overlaps.Add((kidul[i], kidul[i + 1]));
+                    }
+                }
+            }
+
+            return overlaps;
+        }
+    }
+}

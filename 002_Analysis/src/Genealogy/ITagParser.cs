@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Genealogy
+{
+    internal interface ITagParser
+    {
+        /// <summary>
+        /// expectedTagOrder is params, so callers may pass none, several or an array.
+        /// </summary>
+        IDictionary<string, string> ParseTags(string p0, params string[] expectedTagOrder);
+    }
+}

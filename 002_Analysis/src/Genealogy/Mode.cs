@@ -1,0 +1,14 @@
+namespace Genealogy
+{
+    /// <summary>
+    /// Positional values 0 to 4; default(Mode) is Item0.
+    /// </summary>
+    public enum Mode
+    {
+        Item0,
+        Item1,
+        Item2,
+        Item3,
+        Item4
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Genealogy
+{
+    /// <summary>
+    /// Flags: Primary | Secondary gives 3; None is 0, so testing HasFlag(None) is always true.
+    /// </summary>
+    [Flags]
+    public enum Options
+    {
+        None = 0,
+        Primary = 1,
+        Secondary = 2
+    }
+}

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using App.Strings;
+
+namespace Genealogy {
+
+    /// <summary>
+    /// Provides access to access rates on different locus groups.
+    /// </summary>
+    class StrategyMap
+    {
+        /// <summary>
+        /// The keys are the same string table IDs as the page descriptors in CacheRegistry.
+        /// </summary>
+        private readonly Dictionary<string, IndexStrategy> strategies = new Dictionary<string, IndexStrategy>();
+
+        /// <summary>
+        /// Initializes a new instance of <see cref="StrategyMap"/> class.
+        /// </summary>
+        public StrategyMap()
+        {
+            strategies[StringTable.GetString76()] = new Core();
+            strategies[StringTable.GetString73()] = new ArrayIndexStrategy();
+            strategies[StringTable.GetString74()] = new ListIndexStrategy();
+            strategies[StringTable.GetString71()] = new CappedCountStrategy();
+        }
+
+        /// <summary>
+        /// Gets cache of hit counters for a specified locus group.
+        /// </summary>
+        /// <param name="group">The locus group.</param>
+        /// <returns>Hit counter cache.</returns>
+        public virtual IndexStrategy GetStrategy(string group)
+        {
+            // An unknown group throws KeyNotFoundException, and a null group throws
+            // ArgumentNullException.
+            return strategies[group];
+        }
+
+        #region NClasses
+
+        /// <summary>
+        /// A strategy turns a record into either a list of indices or null. CountItems treats null
+        /// as an empty list.
+        /// </summary>
+        public abstract class IndexStrategy {
+
+            #region Methods
+            /// <summary>
+            /// Gets the values found for the specified loci.
+            /// </summary>
+            /// <param name="loci">The loci to be looked for.</param>
+            /// <returns>The values, or null if there are none.</returns>
+            public abstract int[] GetIndices(G loci);
+
+            /// <summary>
+            /// Returns total number of personally hit counts.
+            /// </summary>
+            /// <param name="loci">The loci to be looked for.</param>
+            /// <returns>Total number of locus.</returns>
+            public int CountItems(G loci)
+            {
+                int[] indices = GetIndices(loci);
+                if (indices != null) {
+                    return indices.Length;
+                }
+                // A null result from GetIndices counts as zero items.
+                return 0;
+            }
+            #endregion
+        }
+
+        public abstract class SingleValueStrategy : IndexStrategy
+        {
+
+            #region Fields
+            /// <summary>
+            /// The same one-element array is returned on every call and is overwritten by the next
+            /// one, so callers must copy the value before calling again.
+            /// </summary>
+            private readonly int[] buffer = new int[1];
+            #endregion
+
+            #region Methods
+            public override int[] GetIndices(G loci)
+            {
+                buffer[0] = GetCount(loci);
+                // A count of -1 means there is no value. It is returned as null, so CountItems
+                // gives 0 rather than 1.
+                if (buffer[0] != -1) {
+                    return buffer;
+                }
+                return null;
+            }
+
+            public abstract int GetCount(G loci);
+            #endregion
+        }
+
+        public class CappedCountStrategy : SingleValueStrategy {
+
+            #region Methods
+            public override int GetCount(G loci)
+            {
+                // The count is capped at 99; for example, 120 becomes 99. A result of -1 still
+                // maps to null through GetIndices.
+                return Math.Min(loci.D(), 99);
+            }
+            #endregion
+        }
+
+        public class Core : SingleValueStrategy {
+
+            #region Methods
+            public override int GetCount(G loci)
+            {
+                return loci.a();
+            }
+            #endregion
+        }
+
+        public class ArrayIndexStrategy : IndexStrategy {
+
+            #region Methods
+            public override int[] GetIndices(G loci)
+            {
+                // The record's array is returned as is, so changes to it by the caller affect the
+                // record.
+                return loci.B();
+            }
+            #endregion
+        }
+
+        public class ListIndexStrategy : IndexStrategy {
+
+            #region Methods
+            public override int[] GetIndices(G loci)
+            {
+                return loci.b();
+            }
+            #endregion
+        }
+
+        #endregion
+    }
+}

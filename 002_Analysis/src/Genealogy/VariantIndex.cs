@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using Index;
+
+namespace Genealogy
+{
+	public class VariantIndex
+	{
+		private Dictionary<long, IndexRecord> recordsByKey;
+		private Dictionary<string, IndexRecord> recordsByName;
+
+		private static long CombineKey(int chromosome, int start)
+		{
+			return chromosome | start;
+		}
+
+		/// <summary>
+		/// Each path is a base path for a reader. The reader throws if any of its three files is
+		/// missing, and it loads the whole data file.
+		/// </summary>
+		public VariantIndex(IEnumerable<string> paths)
+		{
+			recordsByKey = new Dictionary<long, IndexRecord>();
+			recordsByName = new Dictionary<string, IndexRecord>();
+			foreach (string path in paths)
+			{
+				BinaryGenotypeReader reader = new BinaryGenotypeReader(path);
+				foreach (IndexRecord record in reader.Destination().Records)
+				{
+					CombineKey(record.Chromosome, record.Start);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace Genealogy
+{
+    /// <summary>
+    /// Byte-backed; Zero is declared last but equals 0, the default value.
+    /// </summary>
+    public enum Visibility : byte
+    {
+        First = 1,
+        Second = 2,
+        Zero = 0
+    }
+}

@@ -1,0 +1,215 @@
+using Analysis;
+using App.Strings;
+using Genealogy;
+
+namespace Index
+{
+    /// <summary>
+    /// Reads a packed genotype file in which each sample's calls take two bits per record, four to
+    /// a byte. It seeks to one sample at a time and caches the decoded arrays by key.
+    /// </summary>
+    public class PackedSequenceReader : IRecordInfo
+    {
+        private string dataPath;
+        private string indexPath;
+        private string namePath;
+
+        private RecordIndex recordIndex;
+        private NameIndex nameIndex;
+
+        private Status[][] byteToStatusLookup;
+        private int GenomeBytesPerSample;
+        private byte[] byteArray;
+        /// <summary>
+        /// The data file must open with these two bytes, followed by one format byte. That makes a
+        /// header of MagicByteLength bytes before the first sample.
+        /// </summary>
+        private const byte MagicByte1 = byte.MaxValue - byte.MaxValue + 108;
+        private const byte MagicByte2 = byte.MaxValue - byte.MaxValue + 27;
+        private const int MagicByteLength = byte.MaxValue - byte.MaxValue + 3;
+        public readonly bool UseSecondFormat = false;
+
+        private int leftoverSNPsInLastByte;
+
+        private FileStream fileStream;
+        private BufferedStream bufferedStream;
+
+        public string DataPath { get => dataPath; set => dataPath = value; }
+        public string IndexPath { get => indexPath; set => indexPath = value; }
+        public string NamePath { get => namePath; set => namePath = value; }
+        public int RecordCount { get => Source.Count; }
+
+        public RecordIndex Source { get => recordIndex; }
+        public RecordIndex RecordIndex { set => recordIndex = value; }
+        public NameIndex Destination { get => nameIndex; }
+        public NameIndex NameIndex { set => nameIndex = value; }
+
+        private SequenceCache database = new SequenceCache();
+
+        public PackedSequenceReader(string filePathArg)
+        {
+            // The three file paths are built by appending suffixes to the same base path, so all
+            // three files must share that base.
+            NamePath = filePathArg + StringTable.GetString297();
+            IndexPath = filePathArg + StringTable.GetString296();
+            DataPath = filePathArg + StringTable.GetString298();
+
+            var requiredFiles = new List<string>
+            {
+                NamePath,
+                IndexPath,
+                DataPath
+            };
+            foreach (var path in requiredFiles)
+            {
+                if (!File.Exists(path))
+                {
+                    throw new FileNotFoundException(path);
+                }
+            }
+
+            RecordIndex = new RecordIndex(NamePath);
+            NameIndex = new NameIndex(IndexPath);
+            // The lookup must exist before any Find call, because decoding indexes it by raw byte
+            // value.
+            BuildStatusLookup();
+
+            _ = Destination.Records.Count;
+
+            // Each sample is padded to whole bytes. For example, 10 records give 2 leftover calls
+            // and 10/4 + 1 = 3 bytes per sample.
+            leftoverSNPsInLastByte = RecordCount % (byte.MaxValue - byte.MaxValue + 4);
+            var extraByte = leftoverSNPsInLastByte > 0 ? byte.MaxValue - byte.MaxValue + 1 : byte.MaxValue - byte.MaxValue;
+
+            GenomeBytesPerSample = RecordCount / (byte.MaxValue - byte.MaxValue + 4) + extraByte;
+
+            using (var fs = new FileStream(DataPath, FileMode.Open, FileAccess.Read))
+            {
+                var headerVal = new byte[MagicByteLength];
+                // Only the first two bytes go into headerVal. The third byte is read separately as
+                // the format byte.
+                fs.Read(headerVal, byte.MaxValue - byte.MaxValue, byte.MaxValue - byte.MaxValue + 2);
+
+                var formatByte = (byte)fs.ReadByte();
+                if (headerVal[byte.MaxValue - byte.MaxValue] != MagicByte1 || headerVal[byte.MaxValue - byte.MaxValue + 1] != MagicByte2)
+                {
+                    throw new Exception(StringTable.GetString2114() + DataPath);
+                }
+
+                // Only format value 1 is accepted, so after this check UseSecondFormat is always
+                // true.
+                if (formatByte != byte.MaxValue - byte.MaxValue + 1)
+                {
+                    throw new NotImplementedException(StringTable.GetString2116());
+                }
+
+                UseSecondFormat = formatByte != byte.MaxValue - byte.MaxValue;
+            }
+            // This stream stays open for the reader's lifetime and is released only by Reset.
+            fileStream = new FileStream(DataPath, FileMode.Open, FileAccess.Read);
+            bufferedStream = new BufferedStream(fileStream);
+        }
+
+        /// <summary>
+        /// Returns null when the key is not in the index. Results are cached, so repeated lookups
+        /// return the same Sequence instance.
+        /// </summary>
+        public unsafe Sequence Find(string strArg)
+        {
+            Sequence ret;
+            if (database.TryRetrieve(strArg, out ret))
+            {
+                return ret;
+            }
+
+            var record = Destination.Find(strArg);
+
+
+            // Find on the index returns a default record with a null Key on a miss, which is what
+            // this test catches.
+            if (!string.IsNullOrWhiteSpace(record.Key))
+            {
+                // The cast to long keeps the offset from overflowing int when there are many
+                // samples or records.
+                var startLoc = MagicByteLength + GenomeBytesPerSample * (long)record.Offset;
+                var genotypeArray = new Status[RecordCount];
+                var arrayPos = 0;
+                bufferedStream.Seek(startLoc, SeekOrigin.Begin);
+                var byteRepresentationOfTheGenome = new byte[GenomeBytesPerSample];
+                bufferedStream.Read(byteRepresentationOfTheGenome, byte.MaxValue - byte.MaxValue, GenomeBytesPerSample);
+                fixed (byte* bPtr = byteRepresentationOfTheGenome)
+                {
+                    var currentBPtr = bPtr; // point to the beginning of the fixed array
+                    var fullBytes = GenomeBytesPerSample;
+                    // A partly filled last byte is decoded separately below, so only its used
+                    // calls are copied and genotypeArray is not overrun.
+                    if (leftoverSNPsInLastByte > byte.MaxValue - byte.MaxValue)
+                    {
+                        fullBytes--;
+                    }
+
+                    for (var i = byte.MaxValue - byte.MaxValue; i < fullBytes; i++)
+                    {
+                        var bval = *currentBPtr;
+                        Array.Copy(byteToStatusLookup[Convert.ToInt32(bval)], byte.MaxValue - byte.MaxValue, genotypeArray, arrayPos, byte.MaxValue - byte.MaxValue + 4);
+                        arrayPos += byte.MaxValue - byte.MaxValue + 4;
+                        ++currentBPtr;
+                    }
+
+                    if (leftoverSNPsInLastByte > byte.MaxValue - byte.MaxValue)
+                    {
+                        var bval = *currentBPtr;
+                        // Only the low-order two-bit pairs of the final byte hold calls. The
+                        // padding pairs above them are ignored.
+                        Array.Copy(byteToStatusLookup[Convert.ToInt32(bval)], 0, genotypeArray, arrayPos, leftoverSNPsInLastByte);
+                    }
+                }
+
+                ret = new Sequence(record, genotypeArray);
+                database.Store(strArg, ret);
+                return ret;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Failures while closing are swallowed, so Reset can be called more than once.
+        /// </summary>
+        public void Reset()
+        {
+            if (fileStream is not null)
+            {
+                try
+                {
+                    bufferedStream?.Dispose();
+                    fileStream.Close();
+                    fileStream.Dispose();
+                }
+                catch
+                {
+
+                }
+            }
+        }
+
+
+        private void BuildStatusLookup()
+        {
+            // There is one entry per possible byte value. Entry j holds the call in bits 2j to
+            // 2j+1, taking the low bits first. For example, 0b00000110 gives [2, 1, 0, 0].
+            byteToStatusLookup = new Status[byte.MaxValue - byte.MaxValue + 256][];
+            for (var i = byte.MaxValue - byte.MaxValue; i < byteToStatusLookup.Length; i++)
+            {
+                var j0 = i;
+                var lookup = new Status[byte.MaxValue - byte.MaxValue + 4];
+                for (var j = byte.MaxValue - byte.MaxValue; j < 4; j++)
+                {
+                    var masked = (byte)(j0 & byte.MaxValue - byte.MaxValue + 3);
+                    lookup[j] = (Status)masked;
+                    j0 >>= byte.MaxValue - byte.MaxValue + 2;
+                }
+                byteToStatusLookup[i] = lookup;
+            }
+        }
+    }
+}
