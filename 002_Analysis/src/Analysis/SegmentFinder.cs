@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using App.Utilities;
+using App.Strings;
 
 namespace Analysis
 {
@@ -34,7 +35,7 @@ namespace Analysis
           // segmenters skip.
           if (filter.Target.A() != Column.Slot26 && filter.Target.A() != Column.Slot23 && filter.Target.A() != Column.Slot24)
           {
-            stringBuilder.AppendLine(Support.Localization.QL() + ((int) filter.Target.A()).ToString());
+            stringBuilder.AppendLine(StringTable.QL() + ((int) filter.Target.A()).ToString());
             IEnumerable<KeyValuePair<string, Record>> remaining = (IEnumerable<KeyValuePair<string, Record>>) list.Where<KeyValuePair<string, Record>>(new Func<KeyValuePair<string, Record>, bool>(filter.Matches)).ToList<KeyValuePair<string, Record>>();
             IEnumerable<KeyValuePair<string, Record>> tail;
             do
@@ -44,7 +45,7 @@ namespace Analysis
                 chunkBuilder.Append(keyValuePair.Value.I());
               // string.GetHashCode is randomized per process in .NET 8, so these values differ
               // between runs and cannot be compared across sessions.
-              stringBuilder.AppendLine(chunkBuilder.ToString().GetHashCode().ToString(Support.Localization.Ql()));
+              stringBuilder.AppendLine(chunkBuilder.ToString().GetHashCode().ToString(StringTable.Ql()));
               // Advances past the chunk just hashed; the loop ends when the helper returns null or
               // nothing is left.
               tail = ListExtensions.A<KeyValuePair<string, Record>>(remaining, chunkSize);
@@ -167,7 +168,7 @@ namespace Analysis
       public double Score;
       public int Mismatches;
 
-      public override string ToString() => string.Format((IFormatProvider) Culture.Culture2, Support.Localization.UR(), (object) this.Left.C(), (object) this.Left.h(), (object) this.Right.h(), (object) ItemCount, (object) Score, (object) Mismatches);
+      public override string ToString() => string.Format((IFormatProvider) Culture.Culture2, StringTable.UR(), (object) this.Left.C(), (object) this.Left.h(), (object) this.Right.h(), (object) ItemCount, (object) Score, (object) Mismatches);
     }
 
     public delegate void MessageHandler(string message);

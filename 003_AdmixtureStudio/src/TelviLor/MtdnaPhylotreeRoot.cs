@@ -1,5 +1,4 @@
 using TelviLorGui;
-using OfflineFilebase;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
