@@ -9,7 +9,7 @@ namespace App.Strings
       static StringTable()
       {
          EncodedData = new byte[9990];
-         Cache = new string[548];
+         Cache = new string[700];
       }
 
       public static string BaseFileNotFound()
@@ -931,5 +931,16 @@ namespace App.Strings
       {
          return Cache[547] ?? Decode(547, 9990, 0);
       }
+      // issue 4: new blank accessors, slots 560 on
+
+      // issue 5: new blank accessors, slots 590 on
+
+      // issue 6: new blank accessors, slots 610 on
+
+      // issue 7: new blank accessors, slots 620 on
+
+      // issue 8: new blank accessors, slots 640 on
+
+      // issue 9: new blank accessors, slots 670 on
    }
 }
