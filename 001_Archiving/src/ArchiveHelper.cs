@@ -174,7 +174,7 @@ namespace Archiving
         {
             try
             {
-                ZipFile zipFile = new ZipFile(data);
+                ZipFile zipFile = new ZipFile(data, true);
                 var count = (long)zipFile.Count;
                 return true;
             }
@@ -232,6 +232,20 @@ namespace Archiving
 
             return tmpFile;
         }
+
+        public static void ExtractFirstZipEntryToFile(Stream stream, string path)
+        {
+            using var dataDecompre = ExtractFirstZipEntry(stream);
+            using var output = new FileStream(path, FileMode.Create);
+            dataDecompre.Position = 0;
+            dataDecompre.CopyTo(output);
+        }
+
+        public static void SaveStreamToFile(Stream stream, string path)
+        {
+            using var output = new FileStream(path, FileMode.Create);
+            stream.CopyTo(output);
+        }
         public static MemoryStream ExtractFirstZipEntry(Stream stream)
         {
             try
@@ -246,7 +260,7 @@ namespace Archiving
                             string fileName = theEntry.Name;
                             byte[] arrayData = new byte[4096];
                             string temporaryAddress = Path.GetFullPath(Path.GetTempPath());
-                            if (!temporaryAddress.EndsWith(Path.DirectorySeparatorChar))
+                            if (!temporaryAddress.EndsWith(Path.DirectorySeparatorChar.ToString()))
                                 temporaryAddress += Path.DirectorySeparatorChar;
                             string path = Path.GetFullPath(Path.Combine(temporaryAddress, fileName));
                             if (!path.StartsWith(temporaryAddress, StringComparison.Ordinal))

@@ -55,7 +55,7 @@ namespace Archiving
 				using var stream = DownloadMemory(url);
 				stream.Position = 0;
 
-				CompressionHelper.a(stream, path);
+				ArchiveHelper.SaveStreamToFile(stream, path);
 				return path;
 			}
 			catch (Exception)
@@ -91,7 +91,7 @@ namespace Archiving
 			using (var stream = DownloadMemoryWithHandler(url, Placeholder))
 			{
 				stream.Position = 0;
-				text = TextDecoder.a(stream);
+				text = TextDecoder.ConvertStreamToString(stream);
 			}
 
 			File.WriteAllText(path, text);
@@ -128,7 +128,7 @@ namespace Archiving
 					using (var stream = DownloadMemoryWithHandler(url, Placeholder))
 					{
 						stream.Position = 0;
-						text = TextDecoder.a(stream);
+						text = TextDecoder.ConvertStreamToString(stream);
 					}
 
 					return text;
@@ -160,7 +160,7 @@ namespace Archiving
 						return string.Empty;
 
 					s.Position = 0;
-					return TextDecoder.a(s);
+					return TextDecoder.ConvertStreamToString(s);
 				}
 				catch
 				{
@@ -181,7 +181,7 @@ namespace Archiving
 			using (var stream = DownloadMemoryWithHandler(url, Placeholder))
 			{
 				stream.Position = 0;
-				text = TextDecoder.a(stream);
+				text = TextDecoder.ConvertStreamToString(stream);
 			}
 			return text;
 		}
@@ -269,7 +269,7 @@ namespace Archiving
 			// Null is not checked here, so a failed download throws a NullReferenceException.
 			var stream = DownloadMemory(url); // blocking
 			stream.Position = 0;
-			return TextDecoder.a(CompressionHelper.b(stream)); // decompress + decode
+			return TextDecoder.ConvertStreamToString(ArchiveHelper.GunzipStream(stream)); // decompress + decode
 		}
 
 		public static async Task<string> DownloadGzipStringAsync(string url,
@@ -282,7 +282,7 @@ namespace Archiving
 				return string.Empty;
 
 			stream.Position = 0;
-			return TextDecoder.a(CompressionHelper.b(stream));
+			return TextDecoder.ConvertStreamToString(ArchiveHelper.GunzipStream(stream));
 		}
 
 		/// <summary>
@@ -308,10 +308,10 @@ namespace Archiving
 			stream.Position = 0;
 
 			// Decompress: try GZip, then the archive format, else copy the raw content
-			if (CompressionHelper.D(stream))
+			if (ArchiveHelper.IsGzipStream(stream))
 			{
 				stream.Position = 0;
-				using var n = CompressionHelper.b(stream);
+				using var n = ArchiveHelper.GunzipStream(stream);
 				using var o = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
 				n.Position = 0;
 				n.CopyTo(o);
@@ -320,10 +320,10 @@ namespace Archiving
 
 
 			stream.Position = 0;
-			if (CompressionHelper.c(stream))
+			if (ArchiveHelper.IsZipStream(stream))
 			{
 				stream.Position = 0;
-				using var o = CompressionHelper.C(stream);
+				using var o = ArchiveHelper.ExtractFirstZipEntry(stream);
 				using var p = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
 				o.Position = 0;
 				o.CopyTo(p);
@@ -364,7 +364,7 @@ namespace Archiving
 					FileShare.Read))
 				{
 					// GZip first
-					if (CompressionHelper.D(input))
+					if (ArchiveHelper.IsGzipStream(input))
 					{
 						input.Position = 0;
 						using var output = new FileStream(
@@ -384,11 +384,11 @@ namespace Archiving
 					input.Position = 0;
 
 					// Archive
-					if (CompressionHelper.c(input))
+					if (ArchiveHelper.IsZipStream(input))
 					{
 						input.Position = 0;
 
-						CompressionHelper.A(
+						ArchiveHelper.ExtractFirstZipEntryToFile(
 							input,
 							path);
 
@@ -476,7 +476,7 @@ namespace Archiving
 				using (var stream = FileCache.GetFileStream(url, AppConfig.M()))
 				{
 					stream.Position = 0;
-					CompressionHelper.a(stream, path);
+					ArchiveHelper.SaveStreamToFile(stream, path);
 				}
 
 				return path;
