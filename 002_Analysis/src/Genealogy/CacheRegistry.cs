@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using App.Strings;
+using Definitions;
 
 namespace Genealogy {
     /// <summary>
@@ -30,12 +31,12 @@ namespace Genealogy {
         /// </summary>
         /// <param name="set">The set to be optimized.</param>
         /// <returns>A optimized copy of the original object.</returns>
-        public static n Optimize(n set)
+        public static EnumMap Optimize(EnumMap set)
         {
             // Items that are neither a page nor a fragment descriptor are copied into the new set
             // unchanged.
             ISet<Library> items = new ItemSet<Library>(false);
-            foreach (Library item in set.D()) {
+            foreach (Library item in set.Values) {
                 Library unique = item;
                 // The cast goes through object so the type test compiles whatever Library's
                 // relation to the descriptor types is.
@@ -51,8 +52,8 @@ namespace Genealogy {
                 items.Add(unique);
             }
             // The second list is passed through from the source set. The explicit cast throws
-            // InvalidCastException if E() returns something that is not an IList<string>.
-            return new n(items, (IList<string>)set.E());
+            // InvalidCastException if SampleNames is something that is not an IList<string>.
+            return new EnumMap(items, (IList<string>)set.SampleNames);
         }
 
         /// <summary>
@@ -250,12 +251,12 @@ namespace Genealogy {
             public void AddEntry(T0 entry)
             {
                 // Check if the instance is already added, report an exception
-                if (entries.ContainsKey(((global::Index.CacheableBase)entry).a())) {
+                if (entries.ContainsKey(((global::Index.CacheableBase)entry).Id)) {
                     // The message is the table text followed by the duplicate ID.
-                    throw new S(StringTable.TQ() + ((global::Index.CacheableBase)entry).a(), null);
+                    throw new S(StringTable.TQ() + ((global::Index.CacheableBase)entry).Id, null);
                 }
                 // Add the instance
-                entries[((global::Index.CacheableBase)entry).a()] = entry;
+                entries[((global::Index.CacheableBase)entry).Id] = entry;
             }
 
             /// <summary>
@@ -287,19 +288,19 @@ namespace Genealogy {
             }
 
             /// <summary>
-            /// A cached entry with the same ID replaces the given one only when c() differs, when
-            /// C() differs, or when D() is true on the given entry and d() differs while c()
-            /// matches. If all compared values match, the given instance comes back unchanged.
+            /// A cached entry with the same ID replaces the given one only when Kind differs, when
+            /// Type differs, or when IsFixedCount is true on the given entry and Number differs while
+            /// Kind matches. If all compared values match, the given instance comes back unchanged.
             /// </summary>
             public T0 ReplaceIfChanged(T0 entry)
             {
-                T0 cached = FindEntry(((global::Index.CacheableBase)entry).a(), false);
+                T0 cached = FindEntry(((global::Index.CacheableBase)entry).Id, false);
                 if (cached != null) {
-                    bool ac = ((global::Index.CacheableBase)entry).c() != ((global::Index.CacheableBase)cached).c();
-                    // d() is compared only when c() already matches, and never when D() is false
-                    // on the given entry.
-                    bool ad = ((global::Index.CacheableBase)entry).D() && !ac && ((global::Index.CacheableBase)entry).d() != ((global::Index.CacheableBase)cached).d();
-                    bool ae = ((global::Index.CacheableBase)entry).C() != ((global::Index.CacheableBase)cached).C();
+                    bool ac = ((global::Index.CacheableBase)entry).Kind != ((global::Index.CacheableBase)cached).Kind;
+                    // Number is compared only when Kind already matches, and never when IsFixedCount
+                    // is false on the given entry.
+                    bool ad = ((global::Index.CacheableBase)entry).IsFixedCount && !ac && ((global::Index.CacheableBase)entry).Number != ((global::Index.CacheableBase)cached).Number;
+                    bool ae = ((global::Index.CacheableBase)entry).Type != ((global::Index.CacheableBase)cached).Type;
                     if (ac || ad || ae) {
                         return cached;
                     }

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Definitions;
 namespace Genealogy
 {
 	/// <summary>
@@ -27,7 +28,7 @@ namespace Genealogy
 			this.groups[App.Strings.StringTable.GetString41()] = (this.groups[App.Strings.StringTable.GetString122()] = new GroupRegistry.Group
 			{
 				Names = new System.Collections.ObjectModel.ReadOnlyCollection<string>(new System.Collections.Generic.List<string>()),
-				Members = new KeySet<string>()
+				Members = new ItemSet<string>(true)
 			});
 		}
 		private GroupRegistry.Group Create(string key)
@@ -49,7 +50,7 @@ namespace Genealogy
 			ReadOnlyCollection<string> readOnlyNames = names.AsReadOnly();
 			// Reuses the Members of any existing group whose set equals these names, so keys that
 			// differ only in order share one set.
-			ISet<string> members = this.groups.Values.Where(group => group.Members.SetEquals(readOnlyNames)).Select(group => group.Members).FirstOrDefault<ISet<string>>() ?? new KeySet<string>(readOnlyNames, false);
+			ISet<string> members = this.groups.Values.Where(group => group.Members.SetEquals(readOnlyNames)).Select(group => group.Members).FirstOrDefault<ISet<string>>() ?? new ItemSet<string>(readOnlyNames, false);
 			GroupRegistry.Group created;
 			return this.groups[key] = (created = new GroupRegistry.Group
 			{

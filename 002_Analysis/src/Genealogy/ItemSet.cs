@@ -16,7 +16,7 @@ namespace Genealogy
 		{
 			this.lookup = new System.Collections.Generic.HashSet<T>();
 			this.items = new System.Collections.Generic.List<T>();
-			this.IsReadOnly = this.IsReadOnly;
+			this.IsReadOnly = readOnly;
 		}
 		public ItemSet(System.Collections.Generic.IEnumerable<T> source, bool readOnly = false)
 		{

@@ -125,7 +125,7 @@ namespace Genealogy {
                 keys.Add(StringTable.GetString76());
             }
             if (hasGenotypeQuality) {
-                keys.Add(StringTable.GetString73());
+                keys.Add(StringTable.GetString71());
             }
             if (hasLikelihoods) {
                 keys.Add(StringTable.GetString74());
@@ -135,7 +135,7 @@ namespace Genealogy {
             }
             // Keys are sorted before the genotype key is put in front. This gives a fixed order
             // whatever order the samples list their fields in.
-            sorted = ListSorter.Sort<string>(new List<string>(keys));
+            sorted = CollectionHelper.Sorted<string>(new List<string>(keys));
             if (hasGenotype) {
                 IList<string> withGenotype = new List<string>(sorted.Count + 1);
                 withGenotype.Add(StringTable.GetString62());
@@ -178,7 +178,7 @@ namespace Genealogy {
         }
 
         private readonly string encodingName = StringTable.GetString262();
-        private SplitFieldTable splitFields = new SplitFieldTable();
+        private StrategyMap splitFields = new StrategyMap();
 
         /// <summary>
         /// Primary turns on compact output. Secondary makes a mismatch against the header pass
@@ -358,7 +358,7 @@ namespace Genealogy {
                         BadlyFormattedLocus(theRow, filter, StringTable.GetString210());
                     }
                 }
-                return string.Join(StringTable.GetString121(), ListSorter.Sort<string>(theRow.Filters.ToList()).ToArray());
+                return string.Join(StringTable.GetString121(), CollectionHelper.Sorted<string>(theRow.Filters.ToList()).ToArray());
             }
             if (theRow.IsPassed) {
                 return StringTable.GetString122();
@@ -398,8 +398,8 @@ namespace Genealogy {
                 string id = pair.Key;
                 annoTab += id;
                 if (!pair.Value.Equals(StringTable.GetString45())) {
-                    InfoDefinition definition = currentModel.Annotation(id);
-                    if (definition == null || definition.Type != InfoType.Flag || definition.Number != 0) {
+                    global::D.FragmentDescriptor definition = currentModel.Annotation(id);
+                    if (definition == null || definition.Type != Mode.Item4 || definition.Number != 0) {
                         annoTab += StringTable.GetString24();
                         annoTab += pair.Value;
                     }
@@ -438,9 +438,9 @@ namespace Genealogy {
                         if (key.Equals(StringTable.GetString70())) {
                             alleleString = sample.HasFilter ? sample.Filter : StringTable.GetString122();
                         } else {
-                            SplitFieldTable.Field splitField = splitFields.Find(key);
+                            StrategyMap.IndexStrategy splitField = splitFields.Find(key);
                             if (splitField != null) {
-                                int[] snpAlleles = splitField.Values(sample);
+                                int[] snpAlleles = splitField.GetIndices(sample);
                                 if (snpAlleles == null) {
                                     alleleString = StringTable.GetString34();
                                 } else if (snpAlleles.Length == 1) {
@@ -456,7 +456,7 @@ namespace Genealogy {
                                 }
                             } else {
                                 object alleleValue = sample.HasField(key) ? sample.Field(key) : StringTable.GetString34();
-                                FormatDefinition column = currentModel.VariableElement(key);
+                                global::D.PageDescriptor column = currentModel.VariableElement(key);
                                 if (column != null) {
                                     int count = column.Count(theRow);
                                     // A field declared with more than one value that is missing

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using App.Strings;
+using Definitions;
 
 namespace Genealogy {
 
@@ -37,6 +38,14 @@ namespace Genealogy {
             return strategies[group];
         }
 
+        /// <summary>
+        /// Like GetStrategy, but an unknown group gives null.
+        /// </summary>
+        public IndexStrategy Find(string group)
+        {
+            return strategies.GetValueOrNull(group);
+        }
+
         #region NClasses
 
         /// <summary>
@@ -51,14 +60,14 @@ namespace Genealogy {
             /// </summary>
             /// <param name="loci">The loci to be looked for.</param>
             /// <returns>The values, or null if there are none.</returns>
-            public abstract int[] GetIndices(G loci);
+            public abstract int[] GetIndices(SampleCall loci);
 
             /// <summary>
             /// Returns total number of personally hit counts.
             /// </summary>
             /// <param name="loci">The loci to be looked for.</param>
             /// <returns>Total number of locus.</returns>
-            public int CountItems(G loci)
+            public int CountItems(SampleCall loci)
             {
                 int[] indices = GetIndices(loci);
                 if (indices != null) {
@@ -82,7 +91,7 @@ namespace Genealogy {
             #endregion
 
             #region Methods
-            public override int[] GetIndices(G loci)
+            public override int[] GetIndices(SampleCall loci)
             {
                 buffer[0] = GetCount(loci);
                 // A count of -1 means there is no value. It is returned as null, so CountItems
@@ -93,18 +102,18 @@ namespace Genealogy {
                 return null;
             }
 
-            public abstract int GetCount(G loci);
+            public abstract int GetCount(SampleCall loci);
             #endregion
         }
 
         public class CappedCountStrategy : SingleValueStrategy {
 
             #region Methods
-            public override int GetCount(G loci)
+            public override int GetCount(SampleCall loci)
             {
                 // The count is capped at 99; for example, 120 becomes 99. A result of -1 still
                 // maps to null through GetIndices.
-                return Math.Min(loci.D(), 99);
+                return Math.Min(loci.GenotypeQuality, 99);
             }
             #endregion
         }
@@ -112,9 +121,9 @@ namespace Genealogy {
         public class Core : SingleValueStrategy {
 
             #region Methods
-            public override int GetCount(G loci)
+            public override int GetCount(SampleCall loci)
             {
-                return loci.a();
+                return loci.ReadDepth;
             }
             #endregion
         }
@@ -122,11 +131,11 @@ namespace Genealogy {
         public class ArrayIndexStrategy : IndexStrategy {
 
             #region Methods
-            public override int[] GetIndices(G loci)
+            public override int[] GetIndices(SampleCall loci)
             {
                 // The record's array is returned as is, so changes to it by the caller affect the
                 // record.
-                return loci.B();
+                return loci.AlleleDepths;
             }
             #endregion
         }
@@ -134,9 +143,9 @@ namespace Genealogy {
         public class ListIndexStrategy : IndexStrategy {
 
             #region Methods
-            public override int[] GetIndices(G loci)
+            public override int[] GetIndices(SampleCall loci)
             {
-                return loci.b();
+                return loci.Likelihoods;
             }
             #endregion
         }

@@ -57,7 +57,7 @@ namespace Index
 
 		public int RecordCount()
 		{
-			return Source().Count();
+			return Source().Count;
 		}
 
 		public RecordIndex Source()
@@ -80,7 +80,14 @@ namespace Index
 			nameIndex = value;
 		}
 
-		private SequenceCache cache = new SequenceCache();
+		string IRecordInfo.DataPath { get => DataPath(); set => DataPath(value); }
+		string IRecordInfo.IndexPath { get => IndexPath(); set => IndexPath(value); }
+		string IRecordInfo.NamePath { get => NamePath(); set => NamePath(value); }
+		int IRecordInfo.RecordCount => RecordCount();
+		RecordIndex IRecordInfo.Source { get => Source(); set => RecordIndex(value); }
+		NameIndex IRecordInfo.Destination { get => Destination(); set => NameIndex(value); }
+
+		private GenotypeCache cache = new GenotypeCache();
 
 		/// <summary>
 		/// The base path gets three suffixes, and all three files must exist. The header is 3
@@ -138,7 +145,7 @@ namespace Index
 		public unsafe Sequence Find(string name)
 		{
 			Sequence sequence;
-			if (cache.TryGet(name, out sequence))
+			if (cache.TryGetGenotype(name, out sequence))
 			{
 				return sequence;
 			}
@@ -182,7 +189,7 @@ namespace Index
 					}
 				}
 				sequence = new Sequence(record, calls);
-				cache.Add(name, sequence);
+				cache.SetGenotype(name, sequence);
 				return sequence;
 			}
 			return null;

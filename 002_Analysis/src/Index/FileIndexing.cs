@@ -28,7 +28,7 @@ namespace Index
             Records.TrimExcess();
 
             // Groups keep their first-appearance order. Each family is resolved independently.
-            Families = Records.GroupBy(record => record.FamilyId())
+            Families = Records.GroupBy(record => record.Name)
                            .Select(group => new FamilyGroup(group))
                            .ToList();
         }
@@ -57,8 +57,8 @@ namespace Genealogy
         {
             FamilyId = sampleGroup.Key;
             var members = sampleGroup.ToList();
-            var firstKeys = sampleGroup.Where(sample => sample.FirstParentId() != StringTable.GetString41()).Select(sample => sample.FirstParentId()).Distinct().ToList();
-            var secondKeys = sampleGroup.Where(sample => sample.SecondParentId() != StringTable.GetString41()).Select(sample => sample.SecondParentId()).Distinct().ToList();
+            var firstKeys = sampleGroup.Where(sample => sample.Reference != StringTable.GetString41()).Select(sample => sample.Reference).Distinct().ToList();
+            var secondKeys = sampleGroup.Where(sample => sample.Alternate != StringTable.GetString41()).Select(sample => sample.Alternate).Distinct().ToList();
 
             if (firstKeys.Count != byte.MaxValue - byte.MaxValue + 1 || secondKeys.Count != byte.MaxValue - byte.MaxValue + 1)
             {
@@ -69,8 +69,8 @@ namespace Genealogy
             var firstKey = firstKeys[byte.MaxValue - byte.MaxValue];
             var secondKey = secondKeys[byte.MaxValue - byte.MaxValue];
 
-            var firstMatches = sampleGroup.Where(sample => sample.IndividualId() == firstKey).ToList();
-            var secondMatches = sampleGroup.Where(sample => sample.IndividualId() == secondKey).ToList();
+            var firstMatches = sampleGroup.Where(sample => sample.Location == firstKey).ToList();
+            var secondMatches = sampleGroup.Where(sample => sample.Location == secondKey).ToList();
 
             if (secondMatches.Count != byte.MaxValue - byte.MaxValue + 1 || firstMatches.Count != byte.MaxValue - byte.MaxValue + 1)
             {
@@ -80,7 +80,7 @@ namespace Genealogy
             Secondary = secondMatches[byte.MaxValue - byte.MaxValue];
             Primary = firstMatches[byte.MaxValue - byte.MaxValue];
             // Others holds every member except the two parents, so it can be empty.
-            Others = sampleGroup.Where(sample => sample.IndividualId() != firstKey && sample.IndividualId() != secondKey).ToArray();
+            Others = sampleGroup.Where(sample => sample.Location != firstKey && sample.Location != secondKey).ToArray();
         }
     }
 }

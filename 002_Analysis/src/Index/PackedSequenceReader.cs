@@ -39,12 +39,12 @@ namespace Index
         public string NamePath { get => namePath; set => namePath = value; }
         public int RecordCount { get => Source.Count; }
 
-        public RecordIndex Source { get => recordIndex; }
+        public RecordIndex Source { get => recordIndex; set => recordIndex = value; }
         public RecordIndex RecordIndex { set => recordIndex = value; }
-        public NameIndex Destination { get => nameIndex; }
+        public NameIndex Destination { get => nameIndex; set => nameIndex = value; }
         public NameIndex NameIndex { set => nameIndex = value; }
 
-        private SequenceCache database = new SequenceCache();
+        private GenotypeCache database = new GenotypeCache();
 
         public PackedSequenceReader(string filePathArg)
         {
@@ -117,7 +117,7 @@ namespace Index
         public unsafe Sequence Find(string strArg)
         {
             Sequence ret;
-            if (database.TryRetrieve(strArg, out ret))
+            if (database.TryGetGenotype(strArg, out ret))
             {
                 return ret;
             }
@@ -166,7 +166,7 @@ namespace Index
                 }
 
                 ret = new Sequence(record, genotypeArray);
-                database.Store(strArg, ret);
+                database.SetGenotype(strArg, ret);
                 return ret;
             }
             return null;

@@ -941,6 +941,91 @@ namespace App.Strings
 
       // issue 8: new blank accessors, slots 640 on
 
+      public static string ChromosomeColumn()
+      {
+         return Cache[640] ?? Decode(640, 9990, 0);
+      }
+
+      public static string PositionColumn()
+      {
+         return Cache[641] ?? Decode(641, 9990, 0);
+      }
+
+      public static string IdColumn()
+      {
+         return Cache[642] ?? Decode(642, 9990, 0);
+      }
+
+      public static string ReferenceColumn()
+      {
+         return Cache[643] ?? Decode(643, 9990, 0);
+      }
+
+      public static string AlternateColumn()
+      {
+         return Cache[644] ?? Decode(644, 9990, 0);
+      }
+
+      public static string QualityColumn()
+      {
+         return Cache[645] ?? Decode(645, 9990, 0);
+      }
+
+      public static string FormatVersionKey()
+      {
+         return Cache[646] ?? Decode(646, 9990, 0);
+      }
+
+      public static string FormatVersionValue()
+      {
+         return Cache[647] ?? Decode(647, 9990, 0);
+      }
+
+      public static string HeaderLineFields()
+      {
+         return Cache[648] ?? Decode(648, 9990, 0);
+      }
+
+      public static string CountPerAlternate()
+      {
+         return Cache[649] ?? Decode(649, 9990, 0);
+      }
+
+      public static string CountPerAllele()
+      {
+         return Cache[650] ?? Decode(650, 9990, 0);
+      }
+
+      public static string CountPerGenotype()
+      {
+         return Cache[651] ?? Decode(651, 9990, 0);
+      }
+
+      public static string IntegerType()
+      {
+         return Cache[652] ?? Decode(652, 9990, 0);
+      }
+
+      public static string FloatType()
+      {
+         return Cache[653] ?? Decode(653, 9990, 0);
+      }
+
+      public static string StringType()
+      {
+         return Cache[654] ?? Decode(654, 9990, 0);
+      }
+
+      public static string CharacterType()
+      {
+         return Cache[655] ?? Decode(655, 9990, 0);
+      }
+
+      public static string FlagType()
+      {
+         return Cache[656] ?? Decode(656, 9990, 0);
+      }
+
       // issue 9: new blank accessors, slots 670 on
    }
 }
