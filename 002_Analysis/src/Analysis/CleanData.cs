@@ -22,7 +22,7 @@ public class LineReader : IDisposable
     private long position;
     private int progressStep;
     private int recordCount;
-    private EntryCache cache;
+    private RecordIndex cache;
     private string cachePath;
 
     public event Action<int, int, string> Progress;
@@ -38,7 +38,7 @@ public class LineReader : IDisposable
         this.format = format;
         this.enableProgress = enableProgress;
         progressStep = 5000;
-        cachePath = Path.Combine(DataFolder.GetPath(), StringTable.GetCacheFileName());
+        cachePath = Path.Combine(AppPaths.GetAppDirectory(), StringTable.GetCacheFileName());
         Open(fileName);
     }
 
@@ -238,9 +238,9 @@ public class LineReader : IDisposable
                         location = parts[2];
                         if (parts.Length > 3)
                         {
-                            // Five or more columns are assumed when there are more than three.
-                            // With exactly four, parts[4] throws and the catch drops the line.
-                            genotype = parts[3] + parts[4];
+                            // Five or more columns join the two allele columns; with exactly four,
+                            // the single genotype column is used as is.
+                            genotype = parts.Length > 4 ? parts[3] + parts[4] : parts[3];
                         }
                         break;
                     }
@@ -270,7 +270,7 @@ public class LineReader : IDisposable
                             return null;
                         }
                         parts = line.Split(separators);
-                        if (parts.Length < 2)
+                        if (parts.Length < 3)
                         {
                             return null;
                         }
@@ -288,12 +288,10 @@ public class LineReader : IDisposable
                         {
                             chromosome = StringTable.GetString282();
                         }
-                        // Only two columns are required above, so a two-column line throws here
-                        // and is dropped by the catch.
                         location = parts[2];
                         if (parts.Length > 3)
                         {
-                            genotype = parts[3] + parts[4];
+                            genotype = parts.Length > 4 ? parts[3] + parts[4] : parts[3];
                         }
                         break;
                     }
@@ -331,7 +329,7 @@ public class LineReader : IDisposable
                     if (parts.Length > 3)
                     {
                         location = parts[3];
-                        genotype = parts[5];
+                        genotype = parts.Length > 5 ? parts[5] : null;
                     }
                     break;
                 case RawDataFormat.SelfDecode:
@@ -343,7 +341,7 @@ public class LineReader : IDisposable
                         parts = line.Split(separators);
                         rsid = parts[0];
                         chromosome = parts[3];
-                        if (parts.Length > 3)
+                        if (parts.Length > 4)
                         {
                             location = parts[4];
                             genotype = parts[2].Replace(StringTable.GetString117(), string.Empty);
@@ -355,12 +353,12 @@ public class LineReader : IDisposable
             }
             // The chromosome is normalized before the checks below, so the comparison against the
             // table value sees the normalized form.
-            chromosome = Normalizer.NormalizeChromosome(chromosome);
+            chromosome = NameRules.NormalizeName(chromosome);
             Record created = new Record();
-            created.SetRsid(rsid);
-            created.SetChromosome(chromosome);
-            created.SetPosition(location);
-            created.SetGenotype(string.IsNullOrWhiteSpace(genotype) ? string.Empty : genotype.ToUpperInvariant().Replace(StringTable.GetString41(), StringTable.GetString96()));
+            created.Symbol = rsid;
+            created.Name = chromosome;
+            created.Input = location;
+            created.Text = string.IsNullOrWhiteSpace(genotype) ? string.Empty : genotype.ToUpperInvariant().Replace(StringTable.GetString41(), StringTable.GetString96());
             Record record = created;
             // Lookup runs when the chromosome or position matches a table placeholder or the rsid
             // contains a marker string. A null location throws here, and the catch drops the line.
@@ -391,40 +389,39 @@ public class LineReader : IDisposable
         {
             return;
         }
-        // The integer argument differs between lookups (2 here, 1 for the X and Y lookups). Its
-        // meaning lives in ReferenceLookup.
-        string value = ReferenceLookup.Lookup(StringTable.GetPositionLookupKey(), record.GetRsid(), 2, mayLog: true);
+        // The integer argument is the pattern's group to take: 2 here, 1 for the X and Y lookups.
+        string value = RegexHelper.MatchGroup(StringTable.GetPositionLookupKey(), record.Symbol, 2, true);
         if (!string.IsNullOrWhiteSpace(value))
         {
-            record.SetPosition(value.Trim());
+            record.Input = value.Trim();
             return;
         }
-        value = ReferenceLookup.Lookup(StringTable.GetYPositionLookupKey(), record.GetRsid(), 1, mayLog: true);
+        value = RegexHelper.MatchGroup(StringTable.GetYPositionLookupKey(), record.Symbol, 1, true);
         if (!string.IsNullOrWhiteSpace(value))
         {
-            record.SetChromosome(StringTable.GetString287());
-            record.SetPosition(value.Trim());
+            record.Name = StringTable.GetString287();
+            record.Input = value.Trim();
             return;
         }
-        value = ReferenceLookup.Lookup(StringTable.GetXPositionLookupKey(), record.GetRsid(), 1, mayLog: true);
+        value = RegexHelper.MatchGroup(StringTable.GetXPositionLookupKey(), record.Symbol, 1, true);
         if (!string.IsNullOrWhiteSpace(value))
         {
-            record.SetPosition(value.Trim());
-            record.SetChromosome(StringTable.GetString285());
+            record.Input = value.Trim();
+            record.Name = StringTable.GetString285();
             return;
         }
         // Entries with fewer than two items are ignored. Index 0 is taken as the chromosome and
         // index 1 as the position.
-        List<string> list = ReferenceLookup.Lookup(StringTable.GetChromosomeLookupKey(), record.GetRsid());
+        List<string> list = RegexHelper.CollectGroups(StringTable.GetChromosomeLookupKey(), record.Symbol);
         if (list != null && list.Count >= 2)
         {
-            record.SetPosition(list[1]);
-            record.SetChromosome(list[0]);
+            record.Input = list[1];
+            record.Name = list[0];
             return;
         }
         // The cache is consulted only if a placeholder value is still present after all the
         // reference lookups.
-        if (record.GetChromosome().Equals(StringTable.GetString289(), StringComparison.OrdinalIgnoreCase) || record.GetPosition().Equals(StringTable.GetString41(), StringComparison.OrdinalIgnoreCase))
+        if (record.Name.Equals(StringTable.GetString289(), StringComparison.OrdinalIgnoreCase) || record.Input.Equals(StringTable.GetString41(), StringComparison.OrdinalIgnoreCase))
         {
             ResolveFromCache(record);
         }
@@ -438,16 +435,16 @@ public class LineReader : IDisposable
     {
         if (cache == null)
         {
-            cache = new EntryCache(cachePath);
+            cache = new RecordIndex(cachePath);
         }
         if (cache != null)
         {
-            Record cached = cache.Find(record.GetRsid());
+            Record cached = cache.Find(record.Symbol);
             if (cached != null)
             {
-                record.SetChromosome(cached.GetChromosome());
-                record.SetRsid(cached.GetRsid());
-                record.SetPosition(cached.GetPosition());
+                record.Name = cached.Name;
+                record.Symbol = cached.Symbol;
+                record.Input = cached.Input;
             }
         }
     }
@@ -494,7 +491,7 @@ public class RecordWriter : IDisposable
 
     public RecordWriter(string fileName, ImportFormat format, bool includeHeader = true, bool oligoMode = true, bool includeUndefined = true)
     {
-        this.format = FormatMapper.ToRawFormat(format);
+        this.format = ColumnMap.ForFormat(format);
         this.includeHeader = includeHeader;
         this.oligoMode = oligoMode;
         this.includeUndefined = includeUndefined;
@@ -538,15 +535,15 @@ public class RecordWriter : IDisposable
         {
             return;
         }
-        if (string.IsNullOrWhiteSpace(record.GetGenotype()))
+        if (string.IsNullOrWhiteSpace(record.Text))
         {
-            record.SetGenotype(Normalizer.NoCall);
+            record.Text = NameRules.DefaultText;
         }
-        if (!includeUndefined && Normalizer.IsNoCall(record.GetGenotype()))
+        if (!includeUndefined && NameRules.IsNoCall(record.Text))
         {
             return;
         }
-        if (string.Equals(record.GetRsid(), StringTable.GetString351(), StringComparison.OrdinalIgnoreCase))
+        if (string.Equals(record.Symbol, StringTable.GetString351(), StringComparison.OrdinalIgnoreCase))
         {
             return;
         }
@@ -587,35 +584,35 @@ public class RecordWriter : IDisposable
     {
         // Records whose chromosome matches any of the five listed values are left out of this
         // format entirely. The remapping below then rewrites the record's own chromosome.
-        if (!(record.GetChromosome() == StringTable.GetString287()) && !(record.GetChromosome() == StringTable.GetString283()) && !(record.GetChromosome() == StringTable.GetString282()) && !(record.GetChromosome() == StringTable.GetString288()) && !(record.GetChromosome() == StringTable.GetString290()))
+        if (!(record.Name == StringTable.GetString287()) && !(record.Name == StringTable.GetString283()) && !(record.Name == StringTable.GetString282()) && !(record.Name == StringTable.GetString288()) && !(record.Name == StringTable.GetString290()))
         {
-            if (record.GetChromosome() == StringTable.GetString286())
+            if (record.Name == StringTable.GetString286())
             {
-                record.SetChromosome(StringTable.GetString285());
+                record.Name = StringTable.GetString285();
             }
-            else if (record.GetChromosome() == StringTable.GetString288())
+            else if (record.Name == StringTable.GetString288())
             {
-                record.SetChromosome(StringTable.GetString287());
+                record.Name = StringTable.GetString287();
             }
-            writer.WriteLine(StringTable.GetString217() + record.GetRsid() + StringTable.GetQuotedSeparator() + record.GetChromosome() + StringTable.GetQuotedSeparator() + record.GetPosition() + StringTable.GetQuotedSeparator() + record.GetGenotype().Replace(StringTable.GetString41(), StringTable.GetString96()) + StringTable.GetString217());
+            writer.WriteLine(StringTable.GetString217() + record.Symbol + StringTable.GetQuotedSeparator() + record.Name + StringTable.GetQuotedSeparator() + record.Input + StringTable.GetQuotedSeparator() + record.Text.Replace(StringTable.GetString41(), StringTable.GetString96()) + StringTable.GetString217());
         }
     }
 
     private void WriteCommaSeparated(Record record)
     {
-        string chromosome = Normalizer.NormalizeChromosome(record.GetChromosome());
-        string genotype = record.GetGenotype();
+        string chromosome = NameRules.NormalizeName(record.Name);
+        string genotype = record.Text;
         // A '0' allele is written as '-' in this layout.
         if (genotype.IndexOf('0') >= 0)
         {
             genotype = genotype.Replace('0', '-');
         }
         builder.Clear();
-        builder.Append(record.GetRsid());
+        builder.Append(record.Symbol);
         builder.Append(',');
         builder.Append(chromosome);
         builder.Append(',');
-        builder.Append(record.GetPosition());
+        builder.Append(record.Input);
         builder.Append(',');
         builder.Append(genotype);
         writer.WriteLine(builder.ToString());
@@ -623,8 +620,8 @@ public class RecordWriter : IDisposable
 
     private void WriteTabSeparated(Record record)
     {
-        string chromosome = Normalizer.NormalizeChromosome(record.GetChromosome());
-        string genotype = record.GetGenotype();
+        string chromosome = NameRules.NormalizeName(record.Name);
+        string genotype = record.Text;
         // In oligo mode, genotypes longer than two characters are replaced by a fixed table value
         // chosen by whether the length is even or odd.
         if (genotype.Length > 2 && oligoMode)
@@ -648,11 +645,11 @@ public class RecordWriter : IDisposable
             genotype = genotype.Replace('0', '-');
         }
         builder.Clear();
-        builder.Append(record.GetRsid());
+        builder.Append(record.Symbol);
         builder.Append('\t');
         builder.Append(chromosome);
         builder.Append('\t');
-        builder.Append(record.GetPosition());
+        builder.Append(record.Input);
         builder.Append('\t');
         builder.Append(genotype);
         writer.WriteLine(builder.ToString());
@@ -660,7 +657,7 @@ public class RecordWriter : IDisposable
 
     private void WriteAncestry(Record record)
     {
-        string chromosome = Normalizer.NormalizeChromosome(record.GetChromosome());
+        string chromosome = NameRules.NormalizeName(record.Name);
         if (chromosome == StringTable.GetString285())
         {
             chromosome = StringTable.GetString286();
@@ -679,8 +676,8 @@ public class RecordWriter : IDisposable
         }
         // An empty genotype throws here. Write only turns null or whitespace into the no-call
         // value, so it is assumed never to be empty at this point.
-        char allele1 = record.GetGenotype()[0];
-        char allele2 = ((record.GetGenotype().Length > 1) ? record.GetGenotype()[1] : '\0');
+        char allele1 = record.Text[0];
+        char allele2 = ((record.Text.Length > 1) ? record.Text[1] : '\0');
         if (allele1 == '-')
         {
             allele1 = '0';
@@ -690,11 +687,11 @@ public class RecordWriter : IDisposable
             allele2 = '0';
         }
         builder.Clear();
-        builder.Append(record.GetRsid());
+        builder.Append(record.Symbol);
         builder.Append('\t');
         builder.Append(chromosome);
         builder.Append('\t');
-        builder.Append(record.GetPosition());
+        builder.Append(record.Input);
         builder.Append('\t');
         builder.Append(allele1);
         builder.Append('\t');
@@ -708,27 +705,27 @@ public class RecordWriter : IDisposable
 
     private void WriteGeno(Record record)
     {
-        if (record.GetChromosome() == StringTable.GetString286())
+        if (record.Name == StringTable.GetString286())
         {
-            record.SetChromosome(StringTable.GetString285());
+            record.Name = StringTable.GetString285();
         }
-        else if (record.GetChromosome() == StringTable.GetString288())
+        else if (record.Name == StringTable.GetString288())
         {
-            record.SetChromosome(StringTable.GetString287());
+            record.Name = StringTable.GetString287();
         }
-        else if (record.GetChromosome() == StringTable.GetString284() || record.GetChromosome() == StringTable.GetString283())
+        else if (record.Name == StringTable.GetString284() || record.Name == StringTable.GetString283())
         {
-            record.SetChromosome(StringTable.GetMergedChromosomeName());
+            record.Name = StringTable.GetMergedChromosomeName();
         }
         // Only the first two genotype characters are written. Anything beyond the second allele is
         // dropped.
-        string first = record.GetGenotype()[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+        string first = record.Text[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
         string second = string.Empty;
-        if (record.GetGenotype().Length > 1)
+        if (record.Text.Length > 1)
         {
-            second = record.GetGenotype()[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+            second = record.Text[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
         }
-        writer.WriteLine(string.Concat(record.GetRsid(), StringTable.GetString49(), record.GetChromosome(), StringTable.GetString49(), first, StringTable.GetString49(), second));
+        writer.WriteLine(string.Concat(record.Symbol, StringTable.GetString49(), record.Name, StringTable.GetString49(), first, StringTable.GetString49(), second));
     }
 
     private static void WriteHeader(StreamWriter output, RawDataFormat outputFormat)

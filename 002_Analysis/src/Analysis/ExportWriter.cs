@@ -30,12 +30,12 @@ namespace Analysis
         {
             // Sorts by chromosome rank first, then by numeric position. Records whose chromosome
             // or position cannot be ranked get 0 and sort ahead of chromosome 1.
-            return records.a().OrderBy(entry => GetChromosomeRank(entry)).ThenBy(entry => GetPositionValue(entry));
+            return records.Entries.OrderBy(entry => GetChromosomeRank(entry)).ThenBy(entry => GetPositionValue(entry));
         }
 
         private static IOrderedEnumerable<KeyValuePair<string, Record>> SortByName(RecordSet records)
         {
-            return from entry in records.a() orderby entry.Value.b() select entry;
+            return from entry in records.Entries orderby entry.Value.Symbol select entry;
         }
 
         /// <summary>
@@ -45,27 +45,27 @@ namespace Analysis
         private static int GetChromosomeRank(KeyValuePair<string, Record> entry)
         {
             int rank = 0;
-            if (int.TryParse(entry.Value.C(), out rank))
+            if (int.TryParse(entry.Value.Name, out rank))
             {
                 return rank;
             }
 
-            if (entry.Value.C().Equals(StringTable.GetString285(), StringComparison.OrdinalIgnoreCase))
+            if (entry.Value.Name.Equals(StringTable.GetString285(), StringComparison.OrdinalIgnoreCase))
             {
                 return 23;
             }
 
-            if (entry.Value.C().Equals(StringTable.GetString287(), StringComparison.OrdinalIgnoreCase))
+            if (entry.Value.Name.Equals(StringTable.GetString287(), StringComparison.OrdinalIgnoreCase))
             {
                 return 24;
             }
 
-            if (entry.Value.C().Equals(StringTable.GetString289(), StringComparison.OrdinalIgnoreCase))
+            if (entry.Value.Name.Equals(StringTable.GetString289(), StringComparison.OrdinalIgnoreCase))
             {
                 return 25;
             }
 
-            if (entry.Value.C().Equals(StringTable.GetString282(), StringComparison.OrdinalIgnoreCase))
+            if (entry.Value.Name.Equals(StringTable.GetString282(), StringComparison.OrdinalIgnoreCase))
             {
                 return 26;
             }
@@ -77,12 +77,12 @@ namespace Analysis
         {
             // A missing or non-numeric position sorts as 0 instead of throwing in the conversion
             // below.
-            if (string.IsNullOrWhiteSpace(entry.Value.h()) || !StringExtensions.IsNumeric(entry.Value.h()))
+            if (string.IsNullOrWhiteSpace(entry.Value.Input) || !StringExtensions.IsNumeric(entry.Value.Input))
             {
                 return 0;
             }
 
-            return Convert.ToUInt64(entry.Value.h());
+            return Convert.ToUInt64(entry.Value.Input);
         }
 
         /// <summary>
@@ -94,22 +94,22 @@ namespace Analysis
         {
             using (StreamWriter writer = CompressionUtils.CreateTextWriter(path, null, 65536))
             {
-                if (!string.IsNullOrWhiteSpace(records.A()))
+                if (!string.IsNullOrWhiteSpace(records.Header))
                 {
                     // A preamble is written only when it has non-whitespace content, and its
                     // trailing newlines are trimmed so WriteLine adds exactly one.
-                    writer.WriteLine(TrimTrailingNewLines(records.A()));
+                    writer.WriteLine(TrimTrailingNewLines(records.Header));
                 }
 
                 if (writeHeader)
                 {
-                    WriteHeader(writer, records.B());
+                    WriteHeader(writer, records.Format);
                 }
 
                 IOrderedEnumerable<KeyValuePair<string, Record>> sorted = null;
                 // The DiyDodecad layout is ordered by record name; every other layout is ordered
                 // by chromosome and position.
-                if (records.B() != RawDataFormat.DiyDodecad)
+                if (records.Format != RawDataFormat.DiyDodecad)
                 {
                     sorted = SortByPosition(records);
                 }
@@ -124,20 +124,20 @@ namespace Analysis
                     string secondAllele = string.Empty;
                     // An empty genotype is replaced before the no-call filter runs, so the filter
                     // also catches it when includeNoCalls is false.
-                    if (string.IsNullOrWhiteSpace(entry.Value.I()))
+                    if (string.IsNullOrWhiteSpace(entry.Value.Text))
                     {
-                        entry.Value.c(NameRules.bzj);
+                        entry.Value.Text = NameRules.DefaultText;
                     }
 
-                    if (!includeNoCalls && NameRules.B(entry.Value.I()))
+                    if (!includeNoCalls && NameRules.IsNoCall(entry.Value.Text))
                     {
                         continue;
                     }
 
                     // Records whose name matches this one string are never written in any layout.
-                    if (!string.Equals(entry.Value.b(), StringTable.GetString351(), StringComparison.OrdinalIgnoreCase))
+                    if (!string.Equals(entry.Value.Symbol, StringTable.GetString351(), StringComparison.OrdinalIgnoreCase))
                     {
-                        switch (records.B())
+                        switch (records.Format)
                         {
                             case RawDataFormat.Ftdna10:
                             case RawDataFormat.Ftdna11:
@@ -146,21 +146,21 @@ namespace Analysis
                                     // Records on these chromosomes are skipped entirely for the
                                     // three Ftdna layouts. GetString288 appears here too, so the
                                     // else-if branch below that tests it is never reached.
-                                    if (entry.Value.C() == StringTable.GetString287() || entry.Value.C() == StringTable.GetString283() || entry.Value.C() == StringTable.GetString282() || entry.Value.C() == StringTable.GetString288() || entry.Value.C() == StringTable.GetString290())
+                                    if (entry.Value.Name == StringTable.GetString287() || entry.Value.Name == StringTable.GetString283() || entry.Value.Name == StringTable.GetString282() || entry.Value.Name == StringTable.GetString288() || entry.Value.Name == StringTable.GetString290())
                                     {
                                         continue;
                                     }
 
-                                    if (entry.Value.C() == StringTable.GetString286())
+                                    if (entry.Value.Name == StringTable.GetString286())
                                     {
-                                        entry.Value.b(StringTable.GetString285());
+                                        entry.Value.Name = StringTable.GetString285();
                                     }
-                                    else if (entry.Value.C() == StringTable.GetString288())
+                                    else if (entry.Value.Name == StringTable.GetString288())
                                     {
-                                        entry.Value.b(StringTable.GetString287());
+                                        entry.Value.Name = StringTable.GetString287();
                                     }
 
-                                    writer.WriteLine(StringTable.GetString217() + entry.Value.b() + StringTable.GetString1605() + entry.Value.C() + StringTable.GetString1605() + entry.Value.h() + StringTable.GetString1605() + entry.Value.I().Replace(StringTable.GetString41(), StringTable.GetString96()) + StringTable.GetString217());
+                                    writer.WriteLine(StringTable.GetString217() + entry.Value.Symbol + StringTable.GetString1605() + entry.Value.Name + StringTable.GetString1605() + entry.Value.Input + StringTable.GetString1605() + entry.Value.Text.Replace(StringTable.GetString41(), StringTable.GetString96()) + StringTable.GetString217());
                                     break;
                                 }
 
@@ -169,106 +169,106 @@ namespace Analysis
                                 {
                                     // The name is rebuilt from the chromosome before writing, so
                                     // any name read from input is replaced here.
-                                    entry.Value.b(NameRules.E(entry.Value.C()));
-                                    writer.WriteLine(StringTable.GetString1646(), entry.Value.b(), entry.Value.C(), entry.Value.h(), entry.Value.I().Replace(StringTable.GetString41(), StringTable.GetString96()));
+                                    entry.Value.Name = NameRules.NormalizeName(entry.Value.Name);
+                                    writer.WriteLine(StringTable.GetString1646(), entry.Value.Symbol, entry.Value.Name, entry.Value.Input, entry.Value.Text.Replace(StringTable.GetString41(), StringTable.GetString96()));
                                     break;
                                 }
 
                             case RawDataFormat.TwentyThreeAndMe:
                             case RawDataFormat.DiyDodecad:
                                 {
-                                    entry.Value.b(NameRules.E(entry.Value.C()));
+                                    entry.Value.Name = NameRules.NormalizeName(entry.Value.Name);
                                     // Uses a non-short-circuit &, so both sides are always
                                     // evaluated. A call longer than two characters becomes one of
                                     // two fixed strings, chosen by whether its length is even or
                                     // odd.
-                                    if (entry.Value.I().Length > 2 & collapseLongGenotypes)
+                                    if (entry.Value.Text.Length > 2 & collapseLongGenotypes)
                                     {
-                                        entry.Value.c(entry.Value.I().Length % 2 == 0 ? StringTable.GetString1567() : StringTable.GetString1568());
+                                        entry.Value.Text = entry.Value.Text.Length % 2 == 0 ? StringTable.GetString1567() : StringTable.GetString1568();
                                     }
 
-                                    if (entry.Value.I().Length >= 2)
+                                    if (entry.Value.Text.Length >= 2)
                                     {
                                         // For these three column slots, a call of two or more
                                         // characters is cut to its first character.
-                                        if (entry.Value.H() == Column.Slot24 || entry.Value.H() == Column.Slot26 || entry.Value.H() == Column.Slot25)
+                                        if (entry.Value.Key == Column.Slot24 || entry.Value.Key == Column.Slot26 || entry.Value.Key == Column.Slot25)
                                         {
-                                            entry.Value.c(entry.Value.I()[0] + string.Empty);
+                                            entry.Value.Text = entry.Value.Text[0] + string.Empty;
                                         }
                                     }
 
                                     // On other slots a single-character call is doubled, so "A"
                                     // becomes "AA".
-                                    if (entry.Value.I().Length == 1 && entry.Value.H() != Column.Slot24 && entry.Value.H() != Column.Slot26 && entry.Value.H() != Column.Slot25)
+                                    if (entry.Value.Text.Length == 1 && entry.Value.Key != Column.Slot24 && entry.Value.Key != Column.Slot26 && entry.Value.Key != Column.Slot25)
                                     {
-                                        entry.Value.c(entry.Value.I() + entry.Value.I());
+                                        entry.Value.Text = entry.Value.Text + entry.Value.Text;
                                     }
 
-                                    writer.WriteLine(entry.Value.b() + StringTable.GetString38() + entry.Value.C() + StringTable.GetString38() + entry.Value.h() + StringTable.GetString38() + entry.Value.I().Replace(StringTable.GetString41(), StringTable.GetString96()));
+                                    writer.WriteLine(entry.Value.Symbol + StringTable.GetString38() + entry.Value.Name + StringTable.GetString38() + entry.Value.Input + StringTable.GetString38() + entry.Value.Text.Replace(StringTable.GetString41(), StringTable.GetString96()));
                                     break;
                                 }
 
                             case RawDataFormat.Ancestry:
                                 {
 
-                                    entry.Value.b(NameRules.E(entry.Value.C()));
-                                    if (entry.Value.C() == StringTable.GetString285())
+                                    entry.Value.Name = NameRules.NormalizeName(entry.Value.Name);
+                                    if (entry.Value.Name == StringTable.GetString285())
                                     {
-                                        entry.Value.b(StringTable.GetString286());
+                                        entry.Value.Name = StringTable.GetString286();
                                     }
-                                    else if (entry.Value.C() == StringTable.GetString287())
+                                    else if (entry.Value.Name == StringTable.GetString287())
                                     {
-                                        entry.Value.b(StringTable.GetString288());
+                                        entry.Value.Name = StringTable.GetString288();
                                     }
-                                    else if (entry.Value.C() == StringTable.GetString289())
+                                    else if (entry.Value.Name == StringTable.GetString289())
                                     {
-                                        entry.Value.b(StringTable.GetString290());
+                                        entry.Value.Name = StringTable.GetString290();
                                     }
-                                    else if (entry.Value.C() == StringTable.GetString282() || entry.Value.C() == StringTable.GetString283())
+                                    else if (entry.Value.Name == StringTable.GetString282() || entry.Value.Name == StringTable.GetString283())
                                     {
-                                        entry.Value.b(StringTable.GetString284());
+                                        entry.Value.Name = StringTable.GetString284();
                                     }
 
                                     // Assumes the genotype has at least one character. The
                                     // empty-genotype fill above provides one only if that fill
                                     // value is non-empty.
-                                    firstAllele = entry.Value.I()[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                                    firstAllele = entry.Value.Text[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                                     secondAllele = string.Empty;
-                                    if (entry.Value.I().Length > 1)
+                                    if (entry.Value.Text.Length > 1)
                                     {
-                                        secondAllele = entry.Value.I()[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                                        secondAllele = entry.Value.Text[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                                     }
 
-                                    writer.WriteLine(entry.Value.b() + StringTable.GetString38() + entry.Value.C() + StringTable.GetString38() + entry.Value.h() + StringTable.GetString38() + firstAllele + StringTable.GetString38() + secondAllele);
+                                    writer.WriteLine(entry.Value.Symbol + StringTable.GetString38() + entry.Value.Name + StringTable.GetString38() + entry.Value.Input + StringTable.GetString38() + firstAllele + StringTable.GetString38() + secondAllele);
                                     break;
                                 }
 
                             case RawDataFormat.Geno20:
                                 {
-                                    if (entry.Value.C() == StringTable.GetString286())
+                                    if (entry.Value.Name == StringTable.GetString286())
                                     {
-                                        entry.Value.b(StringTable.GetString285());
+                                        entry.Value.Name = StringTable.GetString285();
                                     }
-                                    else if (entry.Value.C() == StringTable.GetString288())
+                                    else if (entry.Value.Name == StringTable.GetString288())
                                     {
-                                        entry.Value.b(StringTable.GetString287());
+                                        entry.Value.Name = StringTable.GetString287();
                                     }
-                                    else if (entry.Value.C() == StringTable.GetString284() || entry.Value.C() == StringTable.GetString283())
+                                    else if (entry.Value.Name == StringTable.GetString284() || entry.Value.Name == StringTable.GetString283())
                                     {
-                                        entry.Value.b(StringTable.GetString1606());
+                                        entry.Value.Name = StringTable.GetString1606();
                                     }
 
                                     // Same single-character split as the Ancestry layout, but
                                     // fields are joined with a different separator and no position
                                     // is written.
-                                    firstAllele = entry.Value.I()[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                                    firstAllele = entry.Value.Text[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                                     secondAllele = string.Empty;
-                                    if (entry.Value.I().Length > 1)
+                                    if (entry.Value.Text.Length > 1)
                                     {
-                                        secondAllele = entry.Value.I()[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                                        secondAllele = entry.Value.Text[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                                     }
 
-                                    writer.WriteLine(entry.Value.b() + StringTable.GetString49() + entry.Value.C() + StringTable.GetString49() + firstAllele + StringTable.GetString49() + secondAllele);
+                                    writer.WriteLine(entry.Value.Symbol + StringTable.GetString49() + entry.Value.Name + StringTable.GetString49() + firstAllele + StringTable.GetString49() + secondAllele);
                                     break;
                                 }
                         }
@@ -284,39 +284,39 @@ namespace Analysis
         public static void MergeAndWrite(RecordSet source, RecordSet target, string path, bool writeHeader, bool matchByName = true, bool collapseLongGenotypes = true)
         {
 
-            foreach (KeyValuePair<string, Record> entry in target.a())
+            foreach (KeyValuePair<string, Record> entry in target.Entries)
             {
                 string key = string.Empty;
                 if (matchByName)
                 {
                     // The name key is upper-cased with the current culture, while the set is
                     // re-keyed below with ToUpperInvariant. These can differ under some cultures.
-                    key = entry.Value.b().ToUpper();
+                    key = entry.Value.Symbol.ToUpper();
                 }
                 else
                 {
                     // Position-based key: chromosome, separator, then position. Only the position
                     // part is upper-cased.
-                    key = entry.Value.C() + StringTable.GetString352() + entry.Value.h().ToUpper();
+                    key = entry.Value.Name + StringTable.GetString352() + entry.Value.Input.ToUpper();
                 }
 
-                if (source.a().ContainsKey(key))
+                if (source.Entries.ContainsKey(key))
                 {
-                    Record match = source.a()[key];
-                    if (!string.IsNullOrWhiteSpace(match.I()))
+                    Record match = source.Entries[key];
+                    if (!string.IsNullOrWhiteSpace(match.Text))
                     {
-                        entry.Value.c(match.I());
+                        entry.Value.Text = match.Text;
                     }
                     else
                     {
-                        entry.Value.c(NameRules.bzj);
+                        entry.Value.Text = NameRules.DefaultText;
                     }
                 }
             }
 
             // Re-keys the target by invariant upper-case name. When names collide, only the first
             // record of each group is kept.
-            target.A(target.a().Select(pair => pair.Value).GroupBy(record => (record.b().ToUpperInvariant())).ToDictionary(group => group.Key, group => group.FirstOrDefault()));
+            target.Entries = target.Entries.Select(pair => pair.Value).GroupBy(record => (record.Symbol.ToUpperInvariant())).ToDictionary(group => group.Key, group => group.FirstOrDefault());
             WriteRecords(target, path, writeHeader, collapseLongGenotypes);
         }
 
@@ -326,18 +326,18 @@ namespace Analysis
         /// </summary>
         public static void MergeByName(RecordSet source, RecordSet target, string path, bool writeHeader, bool collapseLongGenotypes = true)
         {
-            foreach (KeyValuePair<string, Record> entry in target.a())
+            foreach (KeyValuePair<string, Record> entry in target.Entries)
             {
-                if (source.a().ContainsKey(entry.Value.b().ToUpper()))
+                if (source.Entries.ContainsKey(entry.Value.Symbol.ToUpper()))
                 {
-                    Record match = source.a()[entry.Value.b().ToUpper()];
-                    if (!string.IsNullOrWhiteSpace(match.I()))
+                    Record match = source.Entries[entry.Value.Symbol.ToUpper()];
+                    if (!string.IsNullOrWhiteSpace(match.Text))
                     {
-                        entry.Value.c(match.I());
+                        entry.Value.Text = match.Text;
                     }
                     else
                     {
-                        entry.Value.c(NameRules.bzj);
+                        entry.Value.Text = NameRules.DefaultText;
                     }
                 }
             }

@@ -32,7 +32,7 @@ namespace Analysis
 
                 ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1650(), Path.GetFileName(referencePath)));
                 ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1651(), Path.GetFileName(otherPath)));
-                ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1652(), NameRules.A(format)));
+                ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1652(), NameRules.ToText(format)));
                 CompareStreaming(referencePath, otherPath, outputPath, addMissing, format, matchByName);
             }
             else
@@ -65,7 +65,7 @@ namespace Analysis
             long recordCount = 0;
             using (LineReader reader = new LineReader(path, RawDataFormat.Autodetect, matchByName))
             {
-                reader.AddProgress((percent, count, inputLine) =>
+                reader.Progress += (percent, count, inputLine) =>
                 {
                     // Progress is reported on every tenth reader callback to limit UI traffic.
                     if (callCount++ % 10 == 0)
@@ -74,18 +74,18 @@ namespace Analysis
                         ReportProgress(progress, string.Format(Culture.Culture2, StringTable.GetString2110(), recordCount));
                         ReportStatus(string.Format(Culture.Culture2, StringTable.GetString2111(), percent, recordCount));
                     }
-                });
+                };
 
                 foreach (Record record in reader.ReadEntries())
                 {
                     string key;
                     if (matchByName)
                     {
-                        key = record.b().ToUpperInvariant();
+                        key = record.Symbol.ToUpperInvariant();
                     }
                     else
                     {
-                        key = record.C() + StringTable.GetString352() + record.h();
+                        key = record.Name + StringTable.GetString352() + record.Input;
                     }
 
                     // Later duplicates of a key overwrite earlier ones, so the last record read
@@ -111,7 +111,7 @@ namespace Analysis
             Dictionary<string, Record> additions = new Dictionary<string, Record>();
             using (LineReader reader = new LineReader(otherPath, RawDataFormat.Autodetect, matchByName))
             {
-                reader.AddProgress((percent, count, inputLine) =>
+                reader.Progress += (percent, count, inputLine) =>
                 {
                     if (callCount++ % 10 == 0)
                     {
@@ -119,18 +119,18 @@ namespace Analysis
                         ReportProgress(progress, string.Format(Culture.Culture2, StringTable.GetString2112(), readCount, newCount));
                         ReportStatus(string.Format(Culture.Culture2, StringTable.GetString2113(), percent, readCount, newCount, updatedCount));
                     }
-                });
+                };
 
                 foreach (Record record in reader.ReadEntries())
                 {
                     string refKey;
                     if (matchByName)
                     {
-                        refKey = record.b().ToUpperInvariant();
+                        refKey = record.Symbol.ToUpperInvariant();
                     }
                     else
                     {
-                        refKey = record.C() + StringTable.GetString352() + record.h();
+                        refKey = record.Name + StringTable.GetString352() + record.Input;
                     }
 
                     Record existing;
@@ -140,9 +140,9 @@ namespace Analysis
                     // updated nor counted as new.
                     if (reference.TryGetValue(refKey, out existing))
                     {
-                        if (existing != null && NameRules.B(existing.I()))
+                        if (existing != null && NameRules.IsNoCall(existing.Text))
                         {
-                            existing.c(record.I());
+                            existing.Text = record.Text;
                             updatedCount++;
                         }
                     }
@@ -183,11 +183,11 @@ namespace Analysis
             var sortData = new List<(Record item, int chromOrder, long posOrder)>(merged.Count);
             foreach (Record item in merged)
             {
-                int order = GetChromosomeOrder(item.C());
+                int order = GetChromosomeOrder(item.Name);
                 long posOrder = 0;
-                if (!string.IsNullOrEmpty(item.h()))
+                if (!string.IsNullOrEmpty(item.Input))
                 {
-                    long.TryParse(item.h(), out posOrder);
+                    long.TryParse(item.Input, out posOrder);
                 }
                 sortData.Add((item, order, posOrder));
             }
@@ -331,37 +331,37 @@ namespace Analysis
         public RecordSet CombineRecords(RecordSet reference, RecordSet other, bool addMissing)
         {
             RecordSet combined = new RecordSet();
-            combined.A(reference.A());
-            combined.A(new Dictionary<string, Record>());
+            combined.Header = reference.Header;
+            combined.Entries = new Dictionary<string, Record>();
             int addedCount = 0;
-            foreach (KeyValuePair<string, Record> entry in reference.a())
+            foreach (KeyValuePair<string, Record> entry in reference.Entries)
             {
                 // The same record objects are shared, so filling a call below also changes the
                 // reference set.
-                combined.a().Add(entry.Key, entry.Value);
+                combined.Entries.Add(entry.Key, entry.Value);
             }
 
-            foreach (KeyValuePair<string, Record> entry in other.a())
+            foreach (KeyValuePair<string, Record> entry in other.Entries)
             {
                 // The existence check uses the upper-cased key, but the lookup and assignment
                 // below use the key as stored. Keys must already be upper-case for the lookup not
                 // to throw.
-                if (!reference.a().ContainsKey(entry.Key.ToUpper()))
+                if (!reference.Entries.ContainsKey(entry.Key.ToUpper()))
                 {
                     if (addMissing)
                     {
                         addedCount++;
-                        combined.a().Add(entry.Key, entry.Value);
+                        combined.Entries.Add(entry.Key, entry.Value);
                     }
                 }
                 else
                 {
-                    Record existing = reference.a()[entry.Key];
+                    Record existing = reference.Entries[entry.Key];
                     if (existing is not null)
                     {
-                        if (string.IsNullOrWhiteSpace(existing.I()) || existing.I().Contains(StringTable.GetString303()) || existing.I().Contains(StringTable.GetString41()))
+                        if (string.IsNullOrWhiteSpace(existing.Text) || existing.Text.Contains(StringTable.GetString303()) || existing.Text.Contains(StringTable.GetString41()))
                         {
-                            combined.a()[entry.Key].c(entry.Value.I());
+                            combined.Entries[entry.Key].Text = entry.Value.Text;
                         }
                     }
                 }
@@ -410,20 +410,20 @@ namespace Analysis
         private void CompareInMemory(string referencePath, string otherPath, string outputPath, bool addMissing, ImportFormat format, bool matchByName)
         {
             Loader loader = new Loader();
-            RecordSet reference = loader.A(referencePath, RawDataFormat.Autodetect, matchByName, null, null, null);
-            RecordSet other = loader.A(otherPath, RawDataFormat.Autodetect, matchByName, null, null, null);
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1682(), NameRules.A(reference.B())));
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1683(), NameRules.A(other.B())));
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1660(), reference.a().Keys.Count));
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1664(), other.a().Keys.Count));
+            RecordSet reference = loader.Load(referencePath, RawDataFormat.Autodetect, matchByName, null);
+            RecordSet other = loader.Load(otherPath, RawDataFormat.Autodetect, matchByName, null);
+            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1682(), NameRules.ToText(reference.Format)));
+            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1683(), NameRules.ToText(other.Format)));
+            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1660(), reference.Entries.Keys.Count));
+            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1664(), other.Entries.Keys.Count));
             RecordSet combined = this.CombineRecords(reference, other, addMissing);
-            combined.A(Schema.A(format));
-            combined.A(ColumnMap.A(format));
+            combined.Header = Schema.A(format);
+            combined.Format = ColumnMap.ForFormat(format);
             ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1684(), outputPath));
             // Always writes a header and collapses long genotypes here, whatever the caller
             // passed.
             ExportWriter.WriteRecords(combined, outputPath, true, true);
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1685(), combined.a().Keys.Count));
+            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1685(), combined.Entries.Keys.Count));
         }
 
         public FileComparer.StatusCallback StatusReporter;

@@ -75,9 +75,9 @@ namespace Analysis
 					Notify(StringTable.GetColumnMessage() + NameRules.ToText((int)column));
 				}
 				Loader loader = new Loader();
-				RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, loadOption, keyFilter, null, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(records.GetFormat())));
-				Notify(string.Format(Culture.Culture2, StringTable.GetRecordCountLine(), records.GetEntries().Keys.Count));
+				RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, loadOption, keyFilter);
+				Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(records.Format)));
+				Notify(string.Format(Culture.Culture2, StringTable.GetRecordCountLine(), records.Entries.Keys.Count));
 				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				if (allColumns)
 				{
@@ -92,8 +92,8 @@ namespace Analysis
 							Dictionary<Column, int> dictionary = new Dictionary<Column, int>();
 							dictionary.Add((Column)columnNumber, 0);
 							RecordSet filtered = FilterByColumns(records, dictionary, keyFilter);
-							filtered.SetHeader(Schema.GetPrimaryLabel(format));
-							filtered.SetColumns(ColumnMap.ForFormat(format));
+							filtered.Header = Schema.GetPrimaryLabel(format);
+							filtered.Format = ColumnMap.ForFormat(format);
 							string text = StringTable.GetColumnFileSuffix() + NameRules.ToText(columnNumber) + Path.GetExtension(outputPath);
 							string columnPath = Path.Combine(Path.GetDirectoryName(outputPath), Path.GetFileNameWithoutExtension(outputPath) + text);
 							ExportWriter.WriteRecords(filtered, columnPath, true, true, true);
@@ -108,8 +108,8 @@ namespace Analysis
 						dictionary2.Add((Column)columnNumber, 0);
 					}
 					RecordSet allFiltered = FilterByColumns(records, dictionary2, keyFilter);
-					allFiltered.SetHeader(Schema.GetPrimaryLabel(format));
-					allFiltered.SetColumns(ColumnMap.ForFormat(format));
+					allFiltered.Header = Schema.GetPrimaryLabel(format);
+					allFiltered.Format = ColumnMap.ForFormat(format);
 					ExportWriter.WriteRecords(allFiltered, outputPath, true, true, true);
 				}
 				else
@@ -117,8 +117,8 @@ namespace Analysis
 					Dictionary<Column, int> dictionary3 = new Dictionary<Column, int>();
 					dictionary3.Add(column, 0);
 					RecordSet singleFiltered = FilterByColumns(records, dictionary3, keyFilter);
-					singleFiltered.SetHeader(Schema.GetPrimaryLabel(format));
-					singleFiltered.SetColumns(ColumnMap.ForFormat(format));
+					singleFiltered.Header = Schema.GetPrimaryLabel(format);
+					singleFiltered.Format = ColumnMap.ForFormat(format);
 					// A single column is written under the suffixed name, not under outputPath
 					// itself.
 					string text2 = StringTable.GetColumnFileSuffix() + NameRules.ToText((int)column) + Path.GetExtension(outputPath);
@@ -136,14 +136,14 @@ namespace Analysis
 		private RecordSet FilterByColumns(RecordSet source, Dictionary<Column, int> columns, Dictionary<string, string> keyFilter)
 		{
 			RecordSet result = new RecordSet();
-			result.SetHeader(source.GetHeader());
-			result.SetEntries(new Dictionary<string, Record>());
-			foreach (KeyValuePair<string, Record> item in source.GetEntries())
+			result.Header = source.Header;
+			result.Entries = new Dictionary<string, Record>();
+			foreach (KeyValuePair<string, Record> item in source.Entries)
 			{
-				if (columns.ContainsKey(NameRules.ToColumn(item.Value.Name()))
+				if (columns.ContainsKey(NameRules.ToKey(item.Value.Name))
 					&& ((keyFilter != null && keyFilter.Count > 0 && keyFilter.ContainsKey(item.Key)) || (keyFilter == null || keyFilter.Count == 0)))
 				{
-					result.GetEntries().Add(item.Key, item.Value);
+					result.Entries.Add(item.Key, item.Value);
 				}
 			}
 			return result;
@@ -156,24 +156,24 @@ namespace Analysis
 				Notify(string.Empty);
 				Notify(StringTable.GetComparingMessage());
 				Loader loader = new Loader();
-				RecordSet first = loader.Load(firstPath, RawDataFormat.Autodetect, true, null, null, null);
-				RecordSet second = loader.Load(secondPath, RawDataFormat.Autodetect, true, null, null, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(first.GetFormat())));
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), first.GetEntries().Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileFormatLine(), NameRules.ToText(second.GetFormat())));
-				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileCountLine(), second.GetEntries().Keys.Count));
+				RecordSet first = loader.Load(firstPath, RawDataFormat.Autodetect, true, null);
+				RecordSet second = loader.Load(secondPath, RawDataFormat.Autodetect, true, null);
+				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(first.Format)));
+				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), first.Entries.Keys.Count));
+				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileFormatLine(), NameRules.ToText(second.Format)));
+				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileCountLine(), second.Entries.Keys.Count));
 				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				// The header set here replaces the one copied from the first file. The file names
 				// and the compare text are then appended in this order.
 				RecordSet result = CompareRecords(first, second, matching, skipMarked, true);
-				result.SetHeader(Schema.GetPrimaryLabel(format));
-				result.SetColumns(ColumnMap.ForFormat(format));
-				result.SetHeader(result.GetHeader() + StringTable.GetFirstFileHeader() + Path.GetFileName(firstPath));
-				result.SetHeader(result.GetHeader() + StringTable.GetSecondFileHeader() + Path.GetFileName(secondPath));
-				result.SetHeader(result.GetHeader() + StringTable.GetCompareHeader());
+				result.Header = Schema.GetPrimaryLabel(format);
+				result.Format = ColumnMap.ForFormat(format);
+				result.Header = result.Header + StringTable.GetFirstFileHeader() + Path.GetFileName(firstPath);
+				result.Header = result.Header + StringTable.GetSecondFileHeader() + Path.GetFileName(secondPath);
+				result.Header = result.Header + StringTable.GetCompareHeader();
 				if (!matching)
 				{
-					result.SetHeader(result.GetHeader() + StringTable.GetDifferenceHeader());
+					result.Header = result.Header + StringTable.GetDifferenceHeader();
 				}
 				ExportWriter.WriteRecords(result, outputPath, matching, false, true);
 			}
@@ -187,46 +187,46 @@ namespace Analysis
 		private RecordSet CompareRecords(RecordSet first, RecordSet second, bool matching, bool skipMarked, bool appendOther = true)
 		{
 			RecordSet result = new RecordSet();
-			result.SetHeader(first.GetHeader());
-			result.SetEntries(new Dictionary<string, Record>());
+			result.Header = first.Header;
+			result.Entries = new Dictionary<string, Record>();
 			int count = 0;
-			foreach (KeyValuePair<string, Record> item in first.GetEntries())
+			foreach (KeyValuePair<string, Record> item in first.Entries)
 			{
-				if (!second.GetEntries().ContainsKey(item.Key))
+				if (!second.Entries.ContainsKey(item.Key))
 				{
 					continue;
 				}
-				Record other = second.GetEntries()[item.Key];
+				Record other = second.Entries[item.Key];
 				// With skipMarked, a pair where either side is marked bypasses the matching test.
 				// It is kept only when the first side is unmarked, and it is never counted.
-				if (skipMarked && (NameRules.IsMarked(item.Value.Text()) || NameRules.IsMarked(other.Text())))
+				if (skipMarked && (NameRules.IsNoCall(item.Value.Text) || NameRules.IsNoCall(other.Text)))
 				{
-					if (!NameRules.IsMarked(item.Value.Text()))
+					if (!NameRules.IsNoCall(item.Value.Text))
 					{
 						if (appendOther)
 						{
-							item.Value.Text(item.Value.Text() + StringTable.GetString38() + other.Text());
+							item.Value.Text = item.Value.Text + StringTable.GetString38() + other.Text;
 						}
-						result.GetEntries().Add(item.Key, item.Value);
+						result.Entries.Add(item.Key, item.Value);
 					}
 				}
-				else if (matching && NameRules.IsSame(item.Value.Text(), other.Text()))
+				else if (matching && NameRules.IsSame(item.Value.Text, other.Text))
 				{
 					count++;
 					if (appendOther)
 					{
-						item.Value.Text(item.Value.Text() + StringTable.GetString38() + other.Text());
+						item.Value.Text = item.Value.Text + StringTable.GetString38() + other.Text;
 					}
-					result.GetEntries().Add(item.Key, item.Value);
+					result.Entries.Add(item.Key, item.Value);
 				}
-				else if (!matching && !NameRules.IsSame(item.Value.Text(), other.Text()))
+				else if (!matching && !NameRules.IsSame(item.Value.Text, other.Text))
 				{
 					count++;
 					if (appendOther)
 					{
-						item.Value.Text(item.Value.Text() + StringTable.GetString38() + other.Text());
+						item.Value.Text = item.Value.Text + StringTable.GetString38() + other.Text;
 					}
-					result.GetEntries().Add(item.Key, item.Value);
+					result.Entries.Add(item.Key, item.Value);
 				}
 			}
 			// The count covers only the pairs that passed the match or difference test, not the
@@ -241,12 +241,12 @@ namespace Analysis
 			{
 				Notify(string.Empty);
 				Loader loader = new Loader();
-				RecordSet first = loader.Load(firstPath, RawDataFormat.Autodetect, true, null, null, null);
-				RecordSet second = loader.Load(secondPath, RawDataFormat.Autodetect, true, null, null, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(first.GetFormat())));
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), first.GetEntries().Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileFormatLine(), NameRules.ToText(second.GetFormat())));
-				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileCountLine(), second.GetEntries().Keys.Count));
+				RecordSet first = loader.Load(firstPath, RawDataFormat.Autodetect, true, null);
+				RecordSet second = loader.Load(secondPath, RawDataFormat.Autodetect, true, null);
+				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(first.Format)));
+				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), first.Entries.Keys.Count));
+				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileFormatLine(), NameRules.ToText(second.Format)));
+				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileCountLine(), second.Entries.Keys.Count));
 				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				RecordSet result = null;
 				// With shared, the result holds keys present in both files. Without it, the result
@@ -258,10 +258,10 @@ namespace Analysis
 					// The two one-sided sets cannot share a key: one holds keys missing from
 					// first, the other keys missing from second. So ToDictionary cannot meet a
 					// duplicate. Second-only records come first.
-					result.SetEntries(Enumerable.ToDictionary(Enumerable.Concat(reverse.GetEntries(), result.GetEntries()), (KeyValuePair<string, Record> pair) => pair.Key, (KeyValuePair<string, Record> pair) => pair.Value));
+					result.Entries = Enumerable.ToDictionary(Enumerable.Concat(reverse.Entries, result.Entries), (KeyValuePair<string, Record> pair) => pair.Key, (KeyValuePair<string, Record> pair) => pair.Value);
 				}
-				result.SetHeader(Schema.GetPrimaryLabel(format));
-				result.SetColumns(ColumnMap.ForFormat(format));
+				result.Header = Schema.GetPrimaryLabel(format);
+				result.Format = ColumnMap.ForFormat(format);
 				ExportWriter.WriteRecords(result, outputPath, true, true, true);
 			}
 		}
@@ -273,25 +273,25 @@ namespace Analysis
 		private RecordSet SelectByPresence(RecordSet first, RecordSet second, bool shared, bool skipMarked)
 		{
 			RecordSet result = new RecordSet();
-			result.SetHeader(first.GetHeader());
-			result.SetEntries(new Dictionary<string, Record>());
-			foreach (KeyValuePair<string, Record> item in first.GetEntries())
+			result.Header = first.Header;
+			result.Entries = new Dictionary<string, Record>();
+			foreach (KeyValuePair<string, Record> item in first.Entries)
 			{
-				if (second.GetEntries().ContainsKey(item.Key))
+				if (second.Entries.ContainsKey(item.Key))
 				{
-					Record other = second.GetEntries()[item.Key];
-					if (skipMarked && (NameRules.IsMarked(item.Value.Text()) || NameRules.IsMarked(other.Text())))
+					Record other = second.Entries[item.Key];
+					if (skipMarked && (NameRules.IsNoCall(item.Value.Text) || NameRules.IsNoCall(other.Text)))
 					{
 						continue;
 					}
 					if (shared)
 					{
-						result.GetEntries().Add(item.Key, item.Value);
+						result.Entries.Add(item.Key, item.Value);
 					}
 				}
 				else if (!shared)
 				{
-					result.GetEntries().Add(item.Key, item.Value);
+					result.Entries.Add(item.Key, item.Value);
 				}
 			}
 			return result;
@@ -303,16 +303,16 @@ namespace Analysis
 			{
 				Notify(string.Empty);
 				Loader loader = new Loader();
-				RecordSet first = loader.Load(firstPath, RawDataFormat.Autodetect, true, null, null, null);
-				RecordSet second = loader.Load(secondPath, RawDataFormat.Autodetect, true, null, null, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(first.GetFormat())));
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), first.GetEntries().Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileFormatLine(), NameRules.ToText(second.GetFormat())));
-				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileCountLine(), second.GetEntries().Keys.Count));
+				RecordSet first = loader.Load(firstPath, RawDataFormat.Autodetect, true, null);
+				RecordSet second = loader.Load(secondPath, RawDataFormat.Autodetect, true, null);
+				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(first.Format)));
+				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), first.Entries.Keys.Count));
+				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileFormatLine(), NameRules.ToText(second.Format)));
+				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileCountLine(), second.Entries.Keys.Count));
 				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				RecordSet result = MarkDifferences(first, second, keepMarked);
-				result.SetHeader(Schema.GetPrimaryLabel(format));
-				result.SetColumns(ColumnMap.ForFormat(format));
+				result.Header = Schema.GetPrimaryLabel(format);
+				result.Format = ColumnMap.ForFormat(format);
 				ExportWriter.WriteRecords(result, outputPath, true, true, true);
 			}
 		}
@@ -325,30 +325,30 @@ namespace Analysis
 		private RecordSet MarkDifferences(RecordSet first, RecordSet second, bool keepMarked)
 		{
 			RecordSet result = new RecordSet();
-			result.SetHeader(first.GetHeader());
-			result.SetEntries(new Dictionary<string, Record>());
-			foreach (KeyValuePair<string, Record> item in first.GetEntries())
+			result.Header = first.Header;
+			result.Entries = new Dictionary<string, Record>();
+			foreach (KeyValuePair<string, Record> item in first.Entries)
 			{
-				if (second.GetEntries().ContainsKey(item.Key))
+				if (second.Entries.ContainsKey(item.Key))
 				{
-					Record other = second.GetEntries()[item.Key];
-					if (keepMarked && (NameRules.IsMarked(item.Value.Text()) || NameRules.IsMarked(other.Text())))
+					Record other = second.Entries[item.Key];
+					if (keepMarked && (NameRules.IsNoCall(item.Value.Text) || NameRules.IsNoCall(other.Text)))
 					{
-						result.GetEntries().Add(item.Key, item.Value);
+						result.Entries.Add(item.Key, item.Value);
 					}
-					else if (NameRules.IsSame(item.Value.Text(), other.Text()))
+					else if (NameRules.IsSame(item.Value.Text, other.Text))
 					{
-						result.GetEntries().Add(item.Key, item.Value);
+						result.Entries.Add(item.Key, item.Value);
 					}
-					else if (!NameRules.IsSame(item.Value.Text(), other.Text()))
+					else if (!NameRules.IsSame(item.Value.Text, other.Text))
 					{
-						item.Value.Text(NameRules.MismatchMarker);
-						result.GetEntries().Add(item.Key, item.Value);
+						item.Value.Text = NameRules.MismatchMarker;
+						result.Entries.Add(item.Key, item.Value);
 					}
 				}
 				else
 				{
-					result.GetEntries().Add(item.Key, item.Value);
+					result.Entries.Add(item.Key, item.Value);
 				}
 			}
 			return result;
@@ -360,23 +360,23 @@ namespace Analysis
 			{
 				Notify(string.Empty);
 				Loader loader = new Loader();
-				RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, true, null, null, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(records.GetFormat())));
-				Notify(string.Format(Culture.Culture2, StringTable.GetRecordCountLine(), records.GetEntries().Keys.Count));
+				RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, true, null);
+				Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(records.Format)));
+				Notify(string.Format(Culture.Culture2, StringTable.GetRecordCountLine(), records.Entries.Keys.Count));
 				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				RecordSet result = new RecordSet();
-				result.SetEntries(new Dictionary<string, Record>());
-				foreach (KeyValuePair<string, Record> item in records.GetEntries())
+				result.Entries = new Dictionary<string, Record>();
+				foreach (KeyValuePair<string, Record> item in records.Entries)
 				{
-					// Only records whose text passes IsMarked are exported; all others are
+					// Only records whose text passes IsNoCall are exported; all others are
 					// dropped.
-					if (NameRules.IsMarked(item.Value.Text()))
+					if (NameRules.IsNoCall(item.Value.Text))
 					{
-						result.GetEntries().Add(item.Key, item.Value);
+						result.Entries.Add(item.Key, item.Value);
 					}
 				}
-				result.SetHeader(Schema.GetPrimaryLabel(format));
-				result.SetColumns(ColumnMap.ForFormat(format));
+				result.Header = Schema.GetPrimaryLabel(format);
+				result.Format = ColumnMap.ForFormat(format);
 				ExportWriter.WriteRecords(result, outputPath, true, true, true);
 			}
 		}
@@ -387,24 +387,24 @@ namespace Analysis
 			{
 				Notify(string.Empty);
 				Loader loader = new Loader();
-				RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, true, null, null, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(records.GetFormat())));
-				Notify(string.Format(Culture.Culture2, StringTable.GetRecordCountLine(), records.GetEntries().Keys.Count));
+				RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, true, null);
+				Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(records.Format)));
+				Notify(string.Format(Culture.Culture2, StringTable.GetRecordCountLine(), records.Entries.Keys.Count));
 				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				RecordSet result = new RecordSet();
-				result.SetEntries(new Dictionary<string, Record>());
-				foreach (KeyValuePair<string, Record> item in records.GetEntries())
+				result.Entries = new Dictionary<string, Record>();
+				foreach (KeyValuePair<string, Record> item in records.Entries)
 				{
-					bool flag = NameRules.IsPositive(item.Value.Text());
+					bool flag = NameRules.IsPositive(item.Value.Text);
 					// Each record goes to exactly one of the two modes, so the positive and
 					// non-positive exports together cover the whole file.
 					if ((positive && flag) || (!positive && !flag))
 					{
-						result.GetEntries().Add(item.Key, item.Value);
+						result.Entries.Add(item.Key, item.Value);
 					}
 				}
-				result.SetHeader(Schema.GetPrimaryLabel(format));
-				result.SetColumns(ColumnMap.ForFormat(format));
+				result.Header = Schema.GetPrimaryLabel(format);
+				result.Format = ColumnMap.ForFormat(format);
 				ExportWriter.WriteRecords(result, outputPath, true, true, true);
 			}
 		}
@@ -415,13 +415,13 @@ namespace Analysis
 		public RecordSet FilterByKeys(RecordSet source, bool option, Dictionary<string, int> keys)
 		{
 			RecordSet result = new RecordSet();
-			result.SetHeader(source.GetHeader());
-			result.SetEntries(new Dictionary<string, Record>());
-			foreach (KeyValuePair<string, Record> item in source.GetEntries())
+			result.Header = source.Header;
+			result.Entries = new Dictionary<string, Record>();
+			foreach (KeyValuePair<string, Record> item in source.Entries)
 			{
 				if (keys.ContainsKey(item.Key))
 				{
-					result.GetEntries().Add(item.Key, item.Value);
+					result.Entries.Add(item.Key, item.Value);
 				}
 			}
 			return result;
@@ -435,17 +435,17 @@ namespace Analysis
 		public RecordSet FilterByRules(RecordSet source, bool option, List<Span2> spans)
 		{
 			RecordSet result = new RecordSet();
-			result.SetHeader(source.GetHeader());
-			result.SetEntries(new Dictionary<string, Record>());
+			result.Header = source.Header;
+			result.Entries = new Dictionary<string, Record>();
 			foreach (Reading reading in ReadingStore.entries)
 			{
-				foreach (Span2 span in Enumerable.Where(spans, (Span2 candidate) => candidate.Origin() == reading.GetKind()))
+				foreach (Span2 span in Enumerable.Where(spans, (Span2 candidate) => candidate.Origin == reading.GetKind()))
 				{
-					foreach (KeyValuePair<string, Record> entry in Enumerable.Where(source.GetEntries(), delegate (KeyValuePair<string, Record> pair)
+					foreach (KeyValuePair<string, Record> entry in Enumerable.Where(source.Entries, delegate (KeyValuePair<string, Record> pair)
 					{
-						if (span.Origin() == pair.Value.Key() && span.Start() <= pair.Value.Ordinal())
+						if (span.Origin == pair.Value.Key && span.Start <= pair.Value.Ordinal)
 						{
-							return pair.Value.Ordinal() <= span.End();
+							return pair.Value.Ordinal <= span.End;
 						}
 						return false;
 					}))
@@ -453,9 +453,9 @@ namespace Analysis
 						// Overlapping spans, or several readings of the same kind, can yield the
 						// same record more than once. Without this check, Add would throw on the
 						// duplicate key.
-						if (!result.GetEntries().ContainsKey(entry.Key))
+						if (!result.Entries.ContainsKey(entry.Key))
 						{
-							result.GetEntries().Add(entry.Key, entry.Value);
+							result.Entries.Add(entry.Key, entry.Value);
 						}
 					}
 				}
@@ -471,16 +471,16 @@ namespace Analysis
 			}
 			Notify(string.Empty);
 			Loader loader = new Loader();
-			RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, true, null, null, null);
-			Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(records.GetFormat())));
-			Notify(string.Format(Culture.Culture2, StringTable.GetRecordCountLine(), records.GetEntries().Keys.Count));
+			RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, true, null);
+			Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(records.Format)));
+			Notify(string.Format(Culture.Culture2, StringTable.GetRecordCountLine(), records.Entries.Keys.Count));
 			Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 			// The whole output is built in memory and written once. File.WriteAllText replaces any
 			// existing file.
 			StringBuilder stringBuilder = new StringBuilder();
-			foreach (KeyValuePair<string, Record> item in records.GetEntries())
+			foreach (KeyValuePair<string, Record> item in records.Entries)
 			{
-				stringBuilder.AppendFormat(StringTable.GetTextLineFormat(), item.Value.Name(), item.Value.Input(), item.Value.Symbol());
+				stringBuilder.AppendFormat(StringTable.GetTextLineFormat(), item.Value.Name, item.Value.Input, item.Value.Symbol);
 				stringBuilder.AppendLine();
 			}
 			File.WriteAllText(outputPath, stringBuilder.ToString());
@@ -502,7 +502,7 @@ namespace Analysis
 			{
 				using (StreamWriter streamWriter = CompressionUtils.CreateTextWriter(outputPath, null, 65536))
 				{
-					Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(reader.Format())));
+					Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(reader.Format)));
 					foreach (Record record in reader.ReadEntries())
 					{
 						bool isCombined;
@@ -543,13 +543,13 @@ namespace Analysis
 			{
 				return string.Empty;
 			}
-			string text = ((record.Symbol() == null) ? string.Empty : record.Symbol().Trim());
+			string text = ((record.Symbol == null) ? string.Empty : record.Symbol.Trim());
 			if (!string.IsNullOrWhiteSpace(text))
 			{
 				return text;
 			}
-			string text2 = ((record.Name() == null) ? string.Empty : record.Name().Trim());
-			string text3 = ((record.Input() == null) ? string.Empty : record.Input().Trim());
+			string text2 = ((record.Name == null) ? string.Empty : record.Name.Trim());
+			string text3 = ((record.Input == null) ? string.Empty : record.Input.Trim());
 			if (string.IsNullOrWhiteSpace(text2) || string.IsNullOrWhiteSpace(text3))
 			{
 				return string.Empty;
@@ -565,17 +565,17 @@ namespace Analysis
 				Notify(string.Empty);
 				Notify(StringTable.GetComparingMessage());
 				Loader loader = new Loader();
-				RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, true, null, null, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(records.GetFormat())));
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), records.GetEntries().Keys.Count));
+				RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, true, null);
+				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(records.Format)));
+				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), records.Entries.Keys.Count));
 				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				(RecordSet, RecordSet) valueTuple = SplitRecords(records);
 				RecordSet item = valueTuple.Item1;
 				RecordSet item2 = valueTuple.Item2;
-				item.SetHeader(Schema.GetPrimaryLabel(format));
-				item.SetColumns(ColumnMap.ForFormat(format));
-				item2.SetHeader(Schema.GetPrimaryLabel(format));
-				item2.SetColumns(ColumnMap.ForFormat(format));
+				item.Header = Schema.GetPrimaryLabel(format);
+				item.Format = ColumnMap.ForFormat(format);
+				item2.Header = Schema.GetPrimaryLabel(format);
+				item2.Format = ColumnMap.ForFormat(format);
 				ExportWriter.WriteRecords(item, firstOutputPath, false, false, true);
 				ExportWriter.WriteRecords(item2, secondOutputPath, false, false, true);
 			}
@@ -591,23 +591,23 @@ namespace Analysis
 		{
 			RecordSet firstSet = new RecordSet();
 			RecordSet secondSet = new RecordSet();
-			foreach (KeyValuePair<string, Record> item in source.GetEntries())
+			foreach (KeyValuePair<string, Record> item in source.Entries)
 			{
 				Record record = item.Value;
 				Record firstRecord = new Record();
-				firstRecord.Text(record.FirstChar());
-				firstRecord.Text(firstRecord.Text() + firstRecord.Text());
-				firstRecord.Symbol(record.Symbol());
-				firstRecord.Input(record.Input());
-				firstRecord.Name(record.Name());
+				firstRecord.Text = record.FirstChar;
+				firstRecord.Text = firstRecord.Text + firstRecord.Text;
+				firstRecord.Symbol = record.Symbol;
+				firstRecord.Input = record.Input;
+				firstRecord.Name = record.Name;
 				Record secondRecord = new Record();
-				secondRecord.Text(record.SecondChar());
-				secondRecord.Text(secondRecord.Text() + secondRecord.Text());
-				secondRecord.Symbol(record.Symbol());
-				secondRecord.Input(record.Input());
-				secondRecord.Name(record.Name());
-				firstSet.GetEntries().Add(item.Key, firstRecord);
-				secondSet.GetEntries().Add(item.Key, secondRecord);
+				secondRecord.Text = record.SecondChar;
+				secondRecord.Text = secondRecord.Text + secondRecord.Text;
+				secondRecord.Symbol = record.Symbol;
+				secondRecord.Input = record.Input;
+				secondRecord.Name = record.Name;
+				firstSet.Entries.Add(item.Key, firstRecord);
+				secondSet.Entries.Add(item.Key, secondRecord);
 			}
 			return new ValueTuple<RecordSet, RecordSet>(firstSet, secondSet);
 		}

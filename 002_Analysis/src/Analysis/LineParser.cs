@@ -7,6 +7,11 @@ namespace Analysis
     public class LineParser
     {
         /// <summary>
+        /// The set that ParseRecords fills as it runs: header lines, detected format and male flag.
+        /// </summary>
+        public RecordSet Records;
+
+        /// <summary>
         /// Returns only the leading header block of the file. Header lines are collected until the
         /// first line that is not a header, and the method returns at that line.
         /// </summary>
@@ -32,7 +37,7 @@ namespace Analysis
             {
                 if (LineFilter.A(mode))
                 {
-                    if (LineFilter.A(line, mode))
+                    if (LineFilter.IsHeaderLine(line, mode))
                     {
                         result = result + line + Environment.NewLine;
                         continue;
@@ -101,14 +106,14 @@ namespace Analysis
             RecordSet recordSet = null;
             IEnumerable<string> lines = null;
 
-            recordSet = new RecordSet();
-            recordSet.A(false);
-            recordSet.A(new Dictionary<string, Record>());
+            recordSet = Records = new RecordSet();
+            recordSet.IsMale = false;
+            recordSet.Entries = new Dictionary<string, Record>();
             lines = CompressionUtils.ReadLinesFromFile(input);
             if (mode == RawDataFormat.Autodetect)
             {
                 mode = DetectMode(lines);
-                recordSet.A(mode);
+                recordSet.Format = mode;
             }
 
             // Because this is an iterator, nothing runs until the caller enumerates. An unknown
@@ -128,13 +133,13 @@ namespace Analysis
 
                 if (LineFilter.A(mode))
                 {
-                    if (LineFilter.A(line, mode))
+                    if (LineFilter.IsHeaderLine(line, mode))
                     {
-                        recordSet.A(recordSet.A() + line + Environment.NewLine);
+                        recordSet.Header = recordSet.Header + line + Environment.NewLine;
                         continue;
                     }
 
-                    if (LineFilter.A(line, out symbol, out name, out position, out genotype) == false)
+                    if (LineFilter.TryParseFields(line, out symbol, out name, out position, out genotype) == false)
                     {
                         continue;
                     }
@@ -143,7 +148,7 @@ namespace Analysis
                 {
                     if (string.IsNullOrWhiteSpace(line.Trim()) || line.StartsWith(StringTable.GetString7()))
                     {
-                        recordSet.A(recordSet.A() + line + Environment.NewLine);
+                        recordSet.Header = recordSet.Header + line + Environment.NewLine;
                         continue;
                     }
 
@@ -174,7 +179,7 @@ namespace Analysis
                 {
                     if (line.StartsWith(StringTable.GetString7()) || line.Trim() == StringTable.GetString45())
                     {
-                        recordSet.A(recordSet.A() + line + Environment.NewLine);
+                        recordSet.Header = recordSet.Header + line + Environment.NewLine;
                         continue;
                     }
 
@@ -196,7 +201,7 @@ namespace Analysis
                 {
                     if (line.StartsWith(StringTable.GetString7()) || line.StartsWith(StringTable.PV()) || line.Trim() == StringTable.GetString45())
                     {
-                        recordSet.A(recordSet.A() + line + Environment.NewLine);
+                        recordSet.Header = recordSet.Header + line + Environment.NewLine;
                         continue;
                     }
 
@@ -287,13 +292,13 @@ namespace Analysis
 
                 // Normalised before the flag test below, so the comparison sees the normalised
                 // name.
-                name = Normalizer.E(name);
+                name = NameRules.NormalizeName(name);
                 // Sets the flag once, on the first record with this name whose raw genotype is
                 // non-blank and contains neither marker. The test uses the genotype before the
                 // replacement on the next line.
-                if (name == StringTable.GetString287() && recordSet.b() == false && string.IsNullOrWhiteSpace(genotype) == false && genotype.Contains(StringTable.GetString96()) == false && genotype.Contains(StringTable.GetString41()) == false)
+                if (name == StringTable.GetString287() && recordSet.IsMale == false && string.IsNullOrWhiteSpace(genotype) == false && genotype.Contains(StringTable.GetString96()) == false && genotype.Contains(StringTable.GetString41()) == false)
                 {
-                    recordSet.A(true);
+                    recordSet.IsMale = true;
                 }
 
                 Record record = new Record();
@@ -308,7 +313,7 @@ namespace Analysis
                     // && binds tighter than ||. A record is skipped when its key is already
                     // present, when its symbol is blank, or when its symbol contains the marker
                     // and the mode is not one that LineFilter.a accepts.
-                    if (recordSet.a().ContainsKey(record.Symbol.ToUpper()) || string.IsNullOrWhiteSpace(record.Symbol) || record.Symbol.Contains(StringTable.GetString78()) && (LineFilter.a(mode)) == false)
+                    if (recordSet.Entries.ContainsKey(record.Symbol.ToUpper()) || string.IsNullOrWhiteSpace(record.Symbol) || record.Symbol.Contains(StringTable.GetString78()) && (LineFilter.a(mode)) == false)
                     {
                         continue;
                     }
@@ -318,7 +323,7 @@ namespace Analysis
                 else
                 {
                     string key = string.Format(StringTable.pj(), record.Name, record.Input);
-                    if (recordSet.a().ContainsKey(key) || string.IsNullOrWhiteSpace(record.Symbol) || record.Symbol.Contains(StringTable.GetString78()) && (LineFilter.a(mode)) == false)
+                    if (recordSet.Entries.ContainsKey(key) || string.IsNullOrWhiteSpace(record.Symbol) || record.Symbol.Contains(StringTable.GetString78()) && (LineFilter.a(mode)) == false)
                     {
                         continue;
                     }
@@ -330,14 +335,14 @@ namespace Analysis
 
         /// <summary>
         /// Derives position and name from the symbol. Patterns are tried in a fixed order and the
-        /// first non-blank match wins. Records that LineFilter.A accepts, and null records, are
-        /// left untouched.
+        /// first non-blank match wins. Records that LineFilter.IsComplete accepts, and null records,
+        /// are left untouched.
         /// </summary>
         private void NormalizeRecord(Record record)
         {
             if (record != null)
             {
-                if (LineFilter.A(record))
+                if (LineFilter.IsComplete(record))
                 {
                     return;
                 }
@@ -393,12 +398,12 @@ namespace Analysis
         }
 
         /// <summary>
-        /// Detection is delegated entirely to LineFilter.A. Callers treat Unknown as an unreadable
-        /// format.
+        /// Detection is delegated entirely to FormatDetector.Detect. Callers treat Unknown as an
+        /// unreadable format.
         /// </summary>
         public static RawDataFormat DetectMode(IEnumerable<string> lines)
         {
-            return LineFilter.A(lines);
+            return FormatDetector.Detect(lines);
         }
     }
 }

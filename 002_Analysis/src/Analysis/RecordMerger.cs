@@ -207,9 +207,9 @@ namespace Analysis
             matchedKeys = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
 
             Loader loader = new Loader();
-            var data = loader.Load(原始表路径, RawDataFormat.Autodetect, 按符号匹配, null, null, null);
+            var data = loader.Load(原始表路径, RawDataFormat.Autodetect, 按符号匹配, null);
 
-            foreach (KeyValuePair<string, Record> kvp in data.Entries())
+            foreach (KeyValuePair<string, Record> kvp in data.Entries)
             {
                 string key = kvp.Key;
                 Record record = kvp.Value;
@@ -230,13 +230,13 @@ namespace Analysis
                 Record target = genDict[key];
                 // A blank incoming value replaces the base text with the placeholder instead of
                 // keeping the old text.
-                if (!string.IsNullOrWhiteSpace(row.Text()))
+                if (!string.IsNullOrWhiteSpace(row.Text))
                 {
-                    target.Text(row.Text());
+                    target.Text = row.Text;
                 }
                 else
                 {
-                    target.Text(NameRules.Placeholder);
+                    target.Text = NameRules.DefaultText;
                 }
                 matchedKeys![key] = true;
                 return true;
@@ -253,9 +253,9 @@ namespace Analysis
                 string key = BuildKey(record, matchBySymbol);
                 if (!matchedKeys!.ContainsKey(key) || !matchedKeys[key])
                 {
-                    if (string.IsNullOrWhiteSpace(record.Text()))
+                    if (string.IsNullOrWhiteSpace(record.Text))
                     {
-                        record.Text(NameRules.Placeholder);
+                        record.Text = NameRules.DefaultText;
                     }
                 }
                 // Every base record is written in base order, matched or not. Rows of the new file
@@ -372,13 +372,13 @@ namespace Analysis
         {
             if (按符号匹配)
             {
-                return row.Symbol().ToUpper();
+                return row.Symbol.ToUpper();
             }
             else
             {
                 // The key joins name and input with a separator and is uppercased using the
                 // current culture.
-                return (row.Name() + StringTable.GetString352() + row.Input()).ToUpper();
+                return (row.Name + StringTable.GetString352() + row.Input).ToUpper();
             }
         }
 

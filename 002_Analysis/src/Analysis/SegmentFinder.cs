@@ -23,9 +23,9 @@ namespace Analysis
     {
       Dictionary<int, List<int>> dictionary = new Dictionary<int, List<int>>();
       int chunkSize = 300;
-      List<KeyValuePair<string, Record>> list = records.a().ToList<KeyValuePair<string, Record>>();
+      List<KeyValuePair<string, Record>> list = records.Entries.ToList<KeyValuePair<string, Record>>();
       StringBuilder stringBuilder = new StringBuilder();
-      using (List<Reading>.Enumerator enumerator = ReadingStore.aph.GetEnumerator())
+      using (List<Reading>.Enumerator enumerator = ReadingStore.entries.GetEnumerator())
       {
         while (enumerator.MoveNext())
         {
@@ -33,16 +33,16 @@ namespace Analysis
           filter.Target = enumerator.Current;
           // Readings of kinds Slot26, Slot23 and Slot24 are skipped here, the same three the
           // segmenters skip.
-          if (filter.Target.A() != Column.Slot26 && filter.Target.A() != Column.Slot23 && filter.Target.A() != Column.Slot24)
+          if (filter.Target.GetKind() != Column.Slot26 && filter.Target.GetKind() != Column.Slot23 && filter.Target.GetKind() != Column.Slot24)
           {
-            stringBuilder.AppendLine(StringTable.QL() + ((int) filter.Target.A()).ToString());
+            stringBuilder.AppendLine(StringTable.QL() + ((int) filter.Target.GetKind()).ToString());
             IEnumerable<KeyValuePair<string, Record>> remaining = (IEnumerable<KeyValuePair<string, Record>>) list.Where<KeyValuePair<string, Record>>(new Func<KeyValuePair<string, Record>, bool>(filter.Matches)).ToList<KeyValuePair<string, Record>>();
             IEnumerable<KeyValuePair<string, Record>> tail;
             do
             {
               StringBuilder chunkBuilder = new StringBuilder();
               foreach (KeyValuePair<string, Record> keyValuePair in remaining.Take<KeyValuePair<string, Record>>(chunkSize))
-                chunkBuilder.Append(keyValuePair.Value.I());
+                chunkBuilder.Append(keyValuePair.Value.Text);
               // string.GetHashCode is randomized per process in .NET 8, so these values differ
               // between runs and cannot be compared across sessions.
               stringBuilder.AppendLine(chunkBuilder.ToString().GetHashCode().ToString(StringTable.Ql()));
@@ -93,9 +93,9 @@ namespace Analysis
           Record mine = keyValuePair.Value;
           Record other = ov[keyValuePair.Key];
           ++numOfAlleleCompare;
-          // Other-side records for which E() holds are counted as compared but are neither matches
-          // nor mismatches.
-          if (!other.E())
+          // Other-side records for which IsSimple holds are counted as compared but are neither
+          // matches nor mismatches.
+          if (!other.IsSimple)
           {
             if (!this.SameAllele(mine, other))
             {
@@ -126,29 +126,29 @@ namespace Analysis
     }
 
     /// <summary>
-    /// Returns true when the two genotype strings share a value. When exactly one side satisfies F,
-    /// the NameRules tests decide; otherwise both must be two characters long and share at least
-    /// one character, for example "AG" and "GT" share G.
+    /// Returns true when the two genotype strings share a value. When exactly one side satisfies
+    /// IsShiftedText, the NameRules tests decide; otherwise both must be two characters long and
+    /// share at least one character, for example "AG" and "GT" share G.
     /// </summary>
     private bool AllelesOverlap(string alleleSeq1, string alleleSeq2)
     {
-      if (NameRules.F(alleleSeq1) && !NameRules.F(alleleSeq2))
+      if (NameRules.IsShiftedText(alleleSeq1) && !NameRules.IsShiftedText(alleleSeq2))
       {
         string upper1 = alleleSeq1.ToUpper();
         string upper2 = alleleSeq2.ToUpper();
-        if (NameRules.f(upper1) && !NameRules.B(alleleSeq2) || NameRules.G(upper1) && NameRules.b(upper2))
+        if (NameRules.f(upper1) && !NameRules.IsNoCall(alleleSeq2) || NameRules.IsControlText(upper1) && NameRules.IsPositive(upper2))
           return true;
-        if (NameRules.g(upper1) && NameRules.B(alleleSeq2) || NameRules.bzl(upper1) && NameRules.b(upper2))
+        if (NameRules.IsAltControlText(upper1) && NameRules.IsNoCall(alleleSeq2) || NameRules.bzl(upper1) && NameRules.IsPositive(upper2))
           return true;
         return false;
       }
-      if (!NameRules.F(alleleSeq1) && NameRules.F(alleleSeq2))
+      if (!NameRules.IsShiftedText(alleleSeq1) && NameRules.IsShiftedText(alleleSeq2))
       {
         string upper1 = alleleSeq1.ToUpper();
         string upper2 = alleleSeq2.ToUpper();
-        if (NameRules.f(upper2) && !NameRules.B(alleleSeq2) || NameRules.G(upper2) && NameRules.b(upper1))
+        if (NameRules.f(upper2) && !NameRules.IsNoCall(alleleSeq2) || NameRules.IsControlText(upper2) && NameRules.IsPositive(upper1))
           return true;
-        if (NameRules.g(upper2) && NameRules.B(alleleSeq2) || NameRules.bzl(upper2) && NameRules.b(upper1))
+        if (NameRules.IsAltControlText(upper2) && NameRules.IsNoCall(alleleSeq2) || NameRules.bzl(upper2) && NameRules.IsPositive(upper1))
           return true;
         return false;
       }
@@ -156,9 +156,9 @@ namespace Analysis
     }
 
     /// <summary>
-    /// Two records count as the same allele when their c() values are equal.
+    /// Two records count as the same allele when their Code values are equal.
     /// </summary>
-    private bool SameAllele(Record allele1, Record allele2) => allele1.c() == allele2.c();
+    private bool SameAllele(Record allele1, Record allele2) => allele1.Code == allele2.Code;
 
     private struct SegmentCandidate
     {
@@ -168,7 +168,7 @@ namespace Analysis
       public double Score;
       public int Mismatches;
 
-      public override string ToString() => string.Format((IFormatProvider) Culture.Culture2, StringTable.UR(), (object) this.Left.C(), (object) this.Left.h(), (object) this.Right.h(), (object) ItemCount, (object) Score, (object) Mismatches);
+      public override string ToString() => string.Format((IFormatProvider) Culture.Culture2, StringTable.UR(), (object) this.Left.Name, (object) this.Left.Input, (object) this.Right.Input, (object) ItemCount, (object) Score, (object) Mismatches);
     }
 
     public delegate void MessageHandler(string message);
@@ -177,7 +177,7 @@ namespace Analysis
     {
       public Reading Target;
 
-      internal bool Matches(KeyValuePair<string, Record> entry) => NameRules.D(entry.Value.C()) == this.Target.A() && !entry.Value.D() && entry.Value.d() && !entry.Value.F();
+      internal bool Matches(KeyValuePair<string, Record> entry) => NameRules.ToKey(entry.Value.Name) == this.Target.GetKind() && !entry.Value.IsSpecial && entry.Value.IsCombined && !entry.Value.IsShifted;
     }
 
     private sealed class SequenceSegmenter
@@ -190,10 +190,10 @@ namespace Analysis
       public ConcurrentBag<Span2> Spans;
       public Func<KeyValuePair<string, Record>, bool> Filter;
 
-      internal bool HasRecord(KeyValuePair<string, Record> entry) => this.Records.a().ContainsKey(entry.Key);
+      internal bool HasRecord(KeyValuePair<string, Record> entry) => this.Records.Entries.ContainsKey(entry.Key);
 
       /// <summary>
-      /// Splits one reading's entries, ordered by i(), into runs broken at each non-overlapping
+      /// Splits one reading's entries, ordered by Ordinal, into runs broken at each non-overlapping
       /// marker, merges neighbouring runs within the mismatch limit, and keeps merged spans scoring
       /// at least 6.0.
       /// </summary>
@@ -201,9 +201,9 @@ namespace Analysis
       {
         SegmentFinder.KindPredicate predicate = new SegmentFinder.KindPredicate();
         predicate.Target = reading;
-        if (predicate.Target.A() == Column.Slot26 || predicate.Target.A() == Column.Slot24 || predicate.Target.A() == Column.Slot23)
+        if (predicate.Target.GetKind() == Column.Slot26 || predicate.Target.GetKind() == Column.Slot24 || predicate.Target.GetKind() == Column.Slot23)
           return;
-        List<KeyValuePair<string, Record>> entries = this.Entries.Where<KeyValuePair<string, Record>>(new Func<KeyValuePair<string, Record>, bool>(predicate.IsSameKind)).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.i()).Where<KeyValuePair<string, Record>>(this.Filter ?? (this.Filter = new Func<KeyValuePair<string, Record>, bool>(this.HasOpenRecord))).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.i()).ToList<KeyValuePair<string, Record>>();
+        List<KeyValuePair<string, Record>> entries = this.Entries.Where<KeyValuePair<string, Record>>(new Func<KeyValuePair<string, Record>, bool>(predicate.IsSameKind)).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.Ordinal).Where<KeyValuePair<string, Record>>(this.Filter ?? (this.Filter = new Func<KeyValuePair<string, Record>, bool>(this.HasOpenRecord))).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.Ordinal).ToList<KeyValuePair<string, Record>>();
         List<SegmentCandidate> candidates = new List<SegmentCandidate>();
         int count = 0;
         // entries[0] throws when no entry matches this reading, so each handled kind needs at
@@ -215,8 +215,8 @@ namespace Analysis
         foreach (KeyValuePair<string, Record> keyValuePair in entries)
         {
           ++seen;
-          Record other = this.Records.a()[keyValuePair.Key];
-          bool overlaps = this.Finder.AllelesOverlap(keyValuePair.Value.I(), other.I());
+          Record other = this.Records.Entries[keyValuePair.Key];
+          bool overlaps = this.Finder.AllelesOverlap(keyValuePair.Value.Text, other.Text);
           if (start == (Record) null & overlaps)
             start = keyValuePair.Value;
           else if (!overlaps)
@@ -226,7 +226,7 @@ namespace Analysis
           // entry so the final run is recorded.
           if (start != (Record) null && !overlaps || seen == entries.Count)
           {
-            double score = this.Finder.A((int) predicate.Target.A(), start.i(), other.i(), this.Baseline.b(), this.Records.b(), false);
+            double score = this.Finder.A((int) predicate.Target.GetKind(), start.Ordinal, other.Ordinal, this.Baseline.IsMale, this.Records.IsMale, false);
             SegmentCandidate candidate = default(SegmentCandidate);
             candidate.Left = start;
             candidate.Right = other;
@@ -271,7 +271,7 @@ namespace Analysis
             int total = pending.Sum<SegmentCandidate>(candidate => candidate.ItemCount);
             // The merged span is rescored over its whole position range, and its mismatch count is
             // reset to 0.
-            double score = this.Finder.A((int) predicate.Target.A(), left.i(), right.i(), this.Baseline.b(), this.Records.b(), false);
+            double score = this.Finder.A((int) predicate.Target.GetKind(), left.Ordinal, right.Ordinal, this.Baseline.IsMale, this.Records.IsMale, false);
             SegmentCandidate combined = default(SegmentCandidate);
             combined.Left = left;
             combined.Right = right;
@@ -289,24 +289,24 @@ namespace Analysis
           if (candidate.Score >= 6.0)
           {
             Span2 span = new Span2();
-            span.A(candidate.Left.H());
-            span.A(candidate.Left.i());
-            span.a(candidate.Right.i());
-            span.a(candidate.Score);
-            span.B(candidate.ItemCount);
+            span.Origin = candidate.Left.Key;
+            span.Start = candidate.Left.Ordinal;
+            span.End = candidate.Right.Ordinal;
+            span.TotalValue = candidate.Score;
+            span.ItemCount = candidate.ItemCount;
             this.Spans.Add(span);
           }
         }
       }
 
-      internal bool HasOpenRecord(KeyValuePair<string, Record> entry) => this.Records.a().ContainsKey(entry.Key) && !this.Records.a()[entry.Key].D();
+      internal bool HasOpenRecord(KeyValuePair<string, Record> entry) => this.Records.Entries.ContainsKey(entry.Key) && !this.Records.Entries[entry.Key].IsSpecial;
     }
 
     private sealed class KindPredicate
     {
       public Reading Target;
 
-      internal bool IsSameKind(KeyValuePair<string, Record> entry) => NameRules.D(entry.Value.C()) == this.Target.A() && !entry.Value.D() && entry.Value.d() && !entry.Value.F();
+      internal bool IsSameKind(KeyValuePair<string, Record> entry) => NameRules.ToKey(entry.Value.Name) == this.Target.GetKind() && !entry.Value.IsSpecial && entry.Value.IsCombined && !entry.Value.IsShifted;
     }
 
     private sealed class ChunkSegmenter
@@ -323,7 +323,7 @@ namespace Analysis
       public ConcurrentBag<Span2> Spans;
       public Func<KeyValuePair<string, Record>, bool> Filter;
 
-      internal bool HasRecord(KeyValuePair<string, Record> entry) => this.Records.a().ContainsKey(entry.Key);
+      internal bool HasRecord(KeyValuePair<string, Record> entry) => this.Records.Entries.ContainsKey(entry.Key);
 
       /// <summary>
       /// Walks one reading's entries in chunks. Consecutive chunks that pass TryExtend grow one
@@ -334,9 +334,9 @@ namespace Analysis
       {
         SegmentFinder.KindScope scope = new SegmentFinder.KindScope();
         scope.Target = reading;
-        if (scope.Target.A() == Column.Slot26 || scope.Target.A() == Column.Slot24 || scope.Target.A() == Column.Slot23)
+        if (scope.Target.GetKind() == Column.Slot26 || scope.Target.GetKind() == Column.Slot24 || scope.Target.GetKind() == Column.Slot23)
           return;
-        List<KeyValuePair<string, Record>> remaining = this.Entries.Where<KeyValuePair<string, Record>>(new Func<KeyValuePair<string, Record>, bool>(scope.MatchesKind)).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.i()).Where<KeyValuePair<string, Record>>(this.Filter ?? (this.Filter = new Func<KeyValuePair<string, Record>, bool>(this.HasOpenRecord))).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.i()).ToList<KeyValuePair<string, Record>>();
+        List<KeyValuePair<string, Record>> remaining = this.Entries.Where<KeyValuePair<string, Record>>(new Func<KeyValuePair<string, Record>, bool>(scope.MatchesKind)).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.Ordinal).Where<KeyValuePair<string, Record>>(this.Filter ?? (this.Filter = new Func<KeyValuePair<string, Record>, bool>(this.HasOpenRecord))).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.Ordinal).ToList<KeyValuePair<string, Record>>();
         int endIndex = 1;
         Record myAllele = (Record) null;
         Record corrAllele = (Record) null;
@@ -351,30 +351,30 @@ namespace Analysis
           this.Finder.comparedCount += list.Count;
           int errAlleleCount = 0;
           int numOfAlleleCompare = 0;
-          if (this.Finder.TryExtend((IEnumerable<KeyValuePair<string, Record>>) list, this.Records.a(), out endIndex, out myAllele, out corrAllele, out errAlleleCount, out numOfAlleleCompare, this.MismatchAllowance))
+          if (this.Finder.TryExtend((IEnumerable<KeyValuePair<string, Record>>) list, this.Records.Entries, out endIndex, out myAllele, out corrAllele, out errAlleleCount, out numOfAlleleCompare, this.MismatchAllowance))
           {
             if (span == null)
             {
               span = new Span2();
-              span.A(myAllele.i());
-              span.a(myAllele.b());
-              span.A(scope.Target.A());
+              span.Start = myAllele.Ordinal;
+              span.Title = myAllele.Symbol;
+              span.Origin = scope.Target.GetKind();
             }
             else
             {
-              span.a(corrAllele.i());
-              span.B(corrAllele.b());
-              span.a(this.Finder.A((int) scope.Target.A(), span.B(), span.b(), this.Baseline.b(), this.Records.b(), false));
+              span.End = corrAllele.Ordinal;
+              span.Subtitle = corrAllele.Symbol;
+              span.TotalValue = this.Finder.A((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false);
             }
             // Adds only the agreeing markers of this chunk: compared minus mismatched.
-            span.B(span.D() + (numOfAlleleCompare - errAlleleCount));
+            span.ItemCount = span.ItemCount + (numOfAlleleCompare - errAlleleCount);
             this.Finder.matchedCount += numOfAlleleCompare - errAlleleCount;
           }
           else
           {
-            double score = span != null ? this.Finder.A((int) scope.Target.A(), span.B(), span.b(), this.Baseline.b(), this.Records.b(), false) : 0.0;
+            double score = span != null ? this.Finder.A((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false) : 0.0;
             // Both MinScore and MinFinalScore must be met, so the larger of the two decides.
-            if (span != null && span.D() >= this.MinLength && score >= this.MinScore && score >= this.MinFinalScore)
+            if (span != null && span.ItemCount >= this.MinLength && score >= this.MinScore && score >= this.MinFinalScore)
               this.Spans.Add(span);
             span = (Span2) null;
             myAllele = (Record) null;
@@ -386,23 +386,23 @@ namespace Analysis
         while (tail != null && remaining.Any<KeyValuePair<string, Record>>());
         // The span still open when the entries run out is checked against the same limits as spans
         // closed mid-walk.
-        double finalScore = span != null ? this.Finder.A((int) scope.Target.A(), span.B(), span.b(), this.Baseline.b(), this.Records.b(), false) : 0.0;
-        if (span != null && span.D() >= this.MinLength && finalScore >= this.MinScore && finalScore >= this.MinFinalScore)
+        double finalScore = span != null ? this.Finder.A((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false) : 0.0;
+        if (span != null && span.ItemCount >= this.MinLength && finalScore >= this.MinScore && finalScore >= this.MinFinalScore)
           this.Spans.Add(span);
       }
 
       /// <summary>
-      /// Unlike the SequenceSegmenter version, this one does not reject records for which D()
+      /// Unlike the SequenceSegmenter version, this one does not reject records for which IsSpecial
       /// holds; it only requires the key to exist.
       /// </summary>
-      internal bool HasOpenRecord(KeyValuePair<string, Record> entry) => this.Records.a().ContainsKey(entry.Key);
+      internal bool HasOpenRecord(KeyValuePair<string, Record> entry) => this.Records.Entries.ContainsKey(entry.Key);
     }
 
     private sealed class KindScope
     {
       public Reading Target;
 
-      internal bool MatchesKind(KeyValuePair<string, Record> entry) => NameRules.D(entry.Value.C()) == this.Target.A() && !entry.Value.D() && entry.Value.d() && !entry.Value.F();
+      internal bool MatchesKind(KeyValuePair<string, Record> entry) => NameRules.ToKey(entry.Value.Name) == this.Target.GetKind() && !entry.Value.IsSpecial && entry.Value.IsCombined && !entry.Value.IsShifted;
     }
   }
 }

@@ -123,10 +123,10 @@ namespace Analysis
                             if (TryGetAllele(line, formatValueStart, formatValueLength, refChar, altChar, out var genotype) && genotype != StringTable.GetString303())
                             {
                                 var snpDataValue = new Record();
-                                snpDataValue.SetId(idStr);
-                                snpDataValue.SetChromosome(chr);
-                                snpDataValue.SetPosition(pos);
-                                snpDataValue.SetGenotype(genotype);
+                                snpDataValue.Symbol = idStr;
+                                snpDataValue.Name = chr;
+                                snpDataValue.Input = pos;
+                                snpDataValue.Text = genotype;
                                 var targetSampleName = samples[0];
                                 if (!samplesSnpDict[targetSampleName].ContainsKey(rsid))
                                 {
@@ -151,10 +151,10 @@ namespace Analysis
                                 && genotype != StringTable.GetString303())
                             {
                                 var snpDataValue = new Record();
-                                snpDataValue.SetId(idStr);
-                                snpDataValue.SetChromosome(chr);
-                                snpDataValue.SetPosition(pos);
-                                snpDataValue.SetGenotype(genotype);
+                                snpDataValue.Symbol = idStr;
+                                snpDataValue.Name = chr;
+                                snpDataValue.Input = pos;
+                                snpDataValue.Text = genotype;
                                 var targetSampleName = samples[oldIndex];
                                 if (!samplesSnpDict[targetSampleName].ContainsKey(rsid))
                                 {
@@ -172,10 +172,10 @@ namespace Analysis
                     foreach (var sample in samples)
                     {
                         var variantSet = new RecordSet();
-                        variantSet.Assign(samplesSnpDict[sample]);
-                        variantSet.Assign(RawDataFormat.Vcf);
-                        variantSet.SetName(sample);
-                        variantSet.Assign(StringTable.GetString304() + sample);
+                        variantSet.Entries = samplesSnpDict[sample];
+                        variantSet.Format = RawDataFormat.Vcf;
+                        variantSet.Name = sample;
+                        variantSet.Header = StringTable.GetString304() + sample;
                         result.Add(variantSet);
                     }
                 }
@@ -319,10 +319,10 @@ namespace Analysis
                                 && genotype != StringTable.GetString303())
                             {
                                 var snpDataValue = new Record();
-                                snpDataValue.SetId(idStr);
-                                snpDataValue.SetChromosome(NormalizeChrom(line.Substring(positionScratch[0], endScratch[0] - positionScratch[0])));
-                                snpDataValue.SetPosition(line.Substring(positionScratch[1], endScratch[1] - positionScratch[1]));
-                                snpDataValue.SetGenotype(genotype);
+                                snpDataValue.Symbol = idStr;
+                                snpDataValue.Name = NormalizeChrom(line.Substring(positionScratch[0], endScratch[0] - positionScratch[0]));
+                                snpDataValue.Input = line.Substring(positionScratch[1], endScratch[1] - positionScratch[1]);
+                                snpDataValue.Text = genotype;
                                 var targetSampleName = samples[currentSampleIdx];
                                 if (!result[targetSampleName].ContainsKey(rsid))
                                 {

@@ -932,6 +932,20 @@ namespace App.Strings
          return Cache[547] ?? Decode(547, 9990, 0);
       }
       // issue 4: new blank accessors, slots 560 on
+      public static string GetMismatchMarker()
+      {
+         return Cache[560] ?? Decode(560, 9990, 0);
+      }
+
+      public static string GetInsertionMark()
+      {
+         return Cache[561] ?? Decode(561, 9990, 0);
+      }
+
+      public static string GetDeletionMark()
+      {
+         return Cache[562] ?? Decode(562, 9990, 0);
+      }
 
       // issue 5: new blank accessors, slots 590 on
 
