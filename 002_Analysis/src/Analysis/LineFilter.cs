@@ -24,7 +24,7 @@ namespace Analysis
         public static bool IsHeaderLine(string line, RawDataFormat mode)
         {
             string header = mode == RawDataFormat.Ftdna30 ? StringTable.GetFtdna30Header() : StringTable.GetFtdnaHeader();
-            return string.IsNullOrWhiteSpace(line) || line.StartsWith(StringTable.GetString7()) || line.Trim() == header;
+            return string.IsNullOrWhiteSpace(line) || line.StartsWith(StringTable.GetString7(), StringComparison.Ordinal) || line.Trim() == header;
         }
 
         /// <summary>

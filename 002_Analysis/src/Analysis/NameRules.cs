@@ -128,7 +128,7 @@ namespace Analysis
             switch (format)
             {
                 case ImportFormat.Ftdna:
-                    return RawDataFormat.Ftdna10;
+                    return RawDataFormat.Ftdna20;
                 case ImportFormat.Ftdna11:
                     return RawDataFormat.Ftdna11;
                 case ImportFormat.TwentyThreeAndMe:
