@@ -51,15 +51,15 @@ namespace Analysis
             // Added and Removed hold the accepted row counts of the first and second file.
             // Duplicate keys are counted each time, so these can exceed the number of distinct
             // keys.
-            tally.Added = firstIndex.EntryCount;
-            tally.Removed = secondIndex.EntryCount;
-            tally.Modified = matchedCount;
+            tally.Added(firstIndex.EntryCount);
+            tally.Removed(secondIndex.EntryCount);
+            tally.Modified(matchedCount);
             // Distinct keys in the first file that were not written. For example, 10 distinct keys
             // with 7 written rows gives 3.
-            tally.Unchanged = firstIndex.OrderedKeys.Count - matchedCount;
+            tally.Unchanged(firstIndex.OrderedKeys.Count - matchedCount);
             ComparisonTally result = tally;
-            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.qC(), result.Modified));
-            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.qc(), result.Unchanged));
+            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.qC(), result.Modified()));
+            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.qc(), result.Unchanged()));
             ReportStatus(StringTable.qD());
             ReportProgress(100, StringTable.qd());
             return result;

@@ -221,7 +221,7 @@ namespace Analysis
             // The header is written before any record, then every record in sorted order.
             using (RecordWriter writer = new RecordWriter(outputPath, format, true, true, true))
             {
-                writer.WriteRaw(Schema.A(format));
+                writer.WriteRaw(Schema.GetPrimaryLabel(format));
                 writer.WriteFooter();
                 foreach (Record record in merged)
                 {
@@ -417,7 +417,7 @@ namespace Analysis
             ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1660(), reference.Entries.Keys.Count));
             ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1664(), other.Entries.Keys.Count));
             RecordSet combined = this.CombineRecords(reference, other, addMissing);
-            combined.Header = Schema.A(format);
+            combined.Header = Schema.GetPrimaryLabel(format);
             combined.Format = ColumnMap.ForFormat(format);
             ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1684(), outputPath));
             // Always writes a header and collapses long genotypes here, whatever the caller

@@ -622,9 +622,9 @@ namespace Analysis
             switch (format)
             {
                 case ImportFormat.TwentyThreeAndMe:
-                    return TwentyThreeAndMeLabels.Primary;
+                    return StringTable.GetTwentyThreeAndMePrimaryLabel();
                 case ImportFormat.Ancestry:
-                    return AncestryLabels.Primary;
+                    return StringTable.GetAncestryPrimaryLabel();
                 default:
                     return string.Empty;
             }
@@ -635,9 +635,9 @@ namespace Analysis
             switch (format)
             {
                 case ImportFormat.TwentyThreeAndMe:
-                    return TwentyThreeAndMeLabels.Secondary;
+                    return StringTable.GetTwentyThreeAndMeSecondaryLabel();
                 case ImportFormat.Ancestry:
-                    return AncestryLabels.Secondary;
+                    return StringTable.GetAncestrySecondaryLabel();
                 default:
                     return string.Empty;
             }

@@ -364,7 +364,7 @@ namespace Analysis
                 }
                 if (line.StartsWith(StringTable.GetString301()))
                 {
-                    var cols = line.Split('\t', StringSplitOptions.None);
+                    var cols = line.Split('\t');
                     if (cols.Length <= 9)
                     {
                         break;

@@ -948,6 +948,25 @@ namespace App.Strings
       }
 
       // issue 5: new blank accessors, slots 590 on
+      public static string GetTwentyThreeAndMePrimaryLabel()
+      {
+         return Cache[590] ?? Decode(590, 9990, 0);
+      }
+
+      public static string GetAncestryPrimaryLabel()
+      {
+         return Cache[591] ?? Decode(591, 9990, 0);
+      }
+
+      public static string GetTwentyThreeAndMeSecondaryLabel()
+      {
+         return Cache[592] ?? Decode(592, 9990, 0);
+      }
+
+      public static string GetAncestrySecondaryLabel()
+      {
+         return Cache[593] ?? Decode(593, 9990, 0);
+      }
 
       // issue 6: new blank accessors, slots 610 on
 
