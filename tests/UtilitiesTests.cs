@@ -73,7 +73,7 @@ public class UtilitiesTests
         Assert.Equal("23andme", ImportFormat.TwentyThreeAndMe.GetDescription());
         Assert.Null(((ImportFormat)99).GetDescription());
         Assert.Null(FileAccess.Read.GetDescription());
-        Assert.True(File.Exists(Path.Combine(AppPaths.GetAppDirectory(), "Analysis.dll")));
+        Assert.True(File.Exists(Path.Combine(AppPaths.GetAppDirectory(), "Analysis.exe")));
         Assert.Equal(StringTable.GetCultureName(), Culture.Culture2.Name);
     }
 }
