@@ -48,7 +48,7 @@ namespace Analysis
               stringBuilder.AppendLine(chunkBuilder.ToString().GetHashCode().ToString(StringTable.Ql()));
               // Advances past the chunk just hashed; the loop ends when the helper returns null or
               // nothing is left.
-              tail = ListExtensions.A<KeyValuePair<string, Record>>(remaining, chunkSize);
+              tail = ListExtensions.GetTailFrom<KeyValuePair<string, Record>>(remaining.ToList<KeyValuePair<string, Record>>(), chunkSize);
               remaining = tail;
             }
             while (tail != null && remaining.Any<KeyValuePair<string, Record>>());
@@ -222,9 +222,9 @@ namespace Analysis
           else if (!overlaps)
             ++mismatches;
           ++count;
-          // A run closes at the first non-overlapping marker after a start, and always at the last
-          // entry so the final run is recorded.
-          if (start != (Record) null && !overlaps || seen == entries.Count)
+          // A run closes at the first non-overlapping marker after a start, and at the last entry
+          // while one is open, so the final run is recorded.
+          if (start != (Record) null && (!overlaps || seen == entries.Count))
           {
             double score = this.Finder.A((int) predicate.Target.GetKind(), start.Ordinal, other.Ordinal, this.Baseline.IsMale, this.Records.IsMale, false);
             SegmentCandidate candidate = default(SegmentCandidate);

@@ -22,27 +22,27 @@ namespace App.Utilities
         /// <summary>
         /// Extra 1 adds Change() to halfTotal and Extra 2 adds it to fullTotal.
         /// </summary>
-        private void AddPackage(RunTracker package, List<RunTracker> segments, ref double halfTotal, ref double fullTotal)
+        private void AddPackage(Tracker package, List<Tracker> segments, ref double halfTotal, ref double fullTotal)
         {
-            segments.Add(package);
+            segments.Add(package.Clone());
             halfTotal += package.Change() * (package.Extra == 1 ? 1 : 0);
             fullTotal += package.Change() * (package.Extra == 2 ? 1 : 0);
         }
-        private void AddUntyped(RunTracker package, List<RunTracker> segments, ref double total)
-        { segments.Add(package); total += package.Change(); }
-        private void InsertPackage(RunTracker package, List<RunTracker> segments, ref double halfTotal, ref double fullTotal)
+        private void AddUntyped(Tracker package, List<Tracker> segments, ref double total)
+        { segments.Add(package.Clone()); total += package.Change(); }
+        private void InsertPackage(Tracker package, List<Tracker> segments, ref double halfTotal, ref double fullTotal)
         {
             // Placed ahead of the last entry so that entry stays last. This is reached only after
             // TryAddPackage has just stored a segment, so the list is not empty.
             int insertPos = segments.Count - 1;
-            segments.Insert(insertPos, package);
+            segments.Insert(insertPos, package.Clone());
             halfTotal += package.Change() * (package.Extra == 1 ? 1 : 0);
             fullTotal += package.Change() * (package.Extra == 2 ? 1 : 0);
         }
 
-        private bool TryAddPackage(RunTracker package, float minLength, 
+        private bool TryAddPackage(Tracker package, float minLength, 
             int minSites, 
-            List<RunTracker> segments, ref double halfTotal, ref double fullTotal)
+            List<Tracker> segments, ref double halfTotal, ref double fullTotal)
         {
             bool converted = false;
             if (package.IsMoveAbove(minLength, minSites)) { this.AddPackage(package, segments, ref halfTotal, ref fullTotal); converted = true; }
@@ -50,7 +50,7 @@ namespace App.Utilities
             return converted;
         }
 
-        private bool TryAddUntyped(RunTracker package, float minLength, int minSites, List<RunTracker> segments, ref double total)
+        private bool TryAddUntyped(Tracker package, float minLength, int minSites, List<Tracker> segments, ref double total)
         {
             bool converted = false;
             if (package.IsMoveAbove(minLength, minSites)) { this.AddUntyped(package, segments, ref total); converted = true; }
@@ -58,12 +58,12 @@ namespace App.Utilities
             return converted;
         }
 
-        private bool TryShiftAgainstLast(RunTracker package, List<RunTracker> segments, ref double halfTotal, ref double fullTotal, 
+        private bool TryShiftAgainstLast(Tracker package, List<Tracker> segments, ref double halfTotal, ref double fullTotal, 
             int position)
         {
             // There is no empty check because the only callers run this right after TryAddPackage
             // succeeds, making the stored segment prev.
-            RunTracker prev = segments[segments.Count - 1];
+            Tracker prev = segments[segments.Count - 1];
             if ((prev.StartIndex) > package.StartIndex && package.StartIndex >= 0)
             {
                 package.ConfirmedCount = -1;
@@ -160,8 +160,8 @@ namespace App.Utilities
             ulong[] offsets = new ulong[ChromosomeTable.Count()];
             ranges = new ulong[ChromosomeTable.Count(), 2];
             
-            // This replaces the static list shared by every RunTracker.
-            RunTracker.Values = new List<float>();
+            // This replaces the static list shared by every Tracker.
+            Tracker.Prices = new List<float>();
            
             // With no chromosomes this index throws.
             offsets[0] = 0;
@@ -185,7 +185,7 @@ namespace App.Utilities
         /// once. The pair walk covers only chromosomes 1 to 22. segments serves as scratch and is
         /// emptied after each pair.
         /// </summary>
-        public void ScanTwoSites(int kitIndex, List<RunTracker> segments, BitAccumulator[] accumulators, int kitCount, int blockSize,
+        public void ScanTwoSites(int kitIndex, List<Tracker> segments, BitAccumulator[] accumulators, int kitCount, int blockSize,
         List<int> startPositions, List<int> positions, ulong[,] ranges, int minSitesHalf,
             float minLengthHalf, int minSitesFull, float minLengthFull, int minSitesSingle, float minLengthSingle, float gapHalf,
             float gapFull, float gapSingle, bool trackFull, bool scanSingle, bool classify, float threshold,
@@ -196,7 +196,7 @@ namespace App.Utilities
             for (int other = kitIndex + 1; other < kitCount; other++)
             {
                 double halfTotal = 0,fullTotal = 0;
-                RunTracker half = new RunTracker(), full = new RunTracker();
+                Tracker half = new Tracker(), full = new Tracker();
                 half.Extra = 1;
                 full.Extra = 2;
                 // Each kit owns blockSize consecutive accumulators starting at kit * blockSize.
@@ -312,7 +312,7 @@ namespace App.Utilities
                             if (degree == 8) degree = -1;
 
                         }
-                        foreach (RunTracker segment in segments) count++;
+                        foreach (Tracker segment in segments) count++;
                     }
                 }
                 // The totals and trackers are fresh for each pair, and clearing here keeps
@@ -328,7 +328,7 @@ namespace App.Utilities
 
             double singleTotal = 0;
 
-                RunTracker run = new RunTracker();
+                Tracker run = new Tracker();
             for (int chromosome = 0; chromosome < ChromosomeTable.Count(); chromosome++)
                 {
                     run.Revision = chromosome;
@@ -368,7 +368,7 @@ namespace App.Utilities
                         double ratio = singleTotal / totalLength;
                     }
                 }
-                foreach (RunTracker segment in segments)
+                foreach (Tracker segment in segments)
                 {
                 }
                 segments.Clear();

@@ -1,0 +1,145 @@
+using Analysis;
+using App.Utilities;
+using Xunit;
+using Record = Analysis.Record;
+
+// Run apart from the other classes: 004's LoadReference fills its static maps unguarded, and
+// GenomeCommonTests loads them too. Tracker.Prices is static: every test here that reads it sets it first.
+[CollectionDefinition(nameof(SegmentSearchTests), DisableParallelization = true)]
+public class SegmentSearchCollection { }
+
+[Collection(nameof(SegmentSearchTests))]
+public class SegmentSearchTests
+{
+    static BitAccumulator Word(ulong a, ulong b) { var word = new BitAccumulator(); word.Accumulate(a, b, 0); return word; }
+
+    static List<float> Prices(int count, float step) => Enumerable.Range(0, count).Select(i => i * step).ToList();
+
+    // Two kits of 20 words (64 markers each) on chromosome 1: both homozygous for 10 words, then
+    // the second is heterozygous. The full segment is stored first and the half one resumes after it.
+    [Theory]
+    [InlineData(true, 2)]
+    [InlineData(false, 1)]
+    public void PairScanStoresFullThenHalfSegments(bool trackFull, int expected)
+    {
+        var bits = new BitAccumulator[40];
+        for (int s = 0; s < 20; s++) { bits[s] = Word(ulong.MaxValue, 0); bits[20 + s] = s < 10 ? Word(ulong.MaxValue, 0) : Word(0, 0); }
+        var ranges = new ulong[27, 2];
+        for (int c = 0; c < 27; c++) { ranges[c, 0] = c == 1 ? 0UL : 1; ranges[c, 1] = c == 1 ? 19UL : 0; }
+        ChromosomeTable.Sites = Enumerable.Range(0, 1280).Select(i => new Record { Name = "1" }).ToList();
+        var runner = new SearchRunner();
+        runner.Initialize();
+        Tracker.Prices = Prices(1280, 0.1f);
+        int count = 0;
+        // 700 sites for a half segment, 600 for a full one: the half part after the full one is short
+        // but complete.
+        runner.ScanTwoSites(0, new List<Tracker>(), bits, 2, 20, Enumerable.Range(0, 20).Select(s => s * 64).ToList(), Enumerable.Range(0, 20).Select(s => s * 64 + 63).ToList(),
+            ranges, 700, 1, 600, 1, 700, 1, 0.1f, 0.1f, 0.1f, trackFull, true, true, 0, 0, false, false, new object(), null, null, null, null, 128, 0, ref count);
+        Assert.Equal(expected, count);
+    }
+
+    static Tracker Seg(int extra, int start, int end) { var t = new Tracker { Extra = extra, Revision = 1 }; t.StartAt(start); t.Accumulate(end, 0, 0, 0); return t; }
+
+    [Fact]
+    public void LedgerCollectsAndSplitsTheHalfSegmentAroundTheFullOne()
+    {
+        Tracker.Prices = Prices(200, 0.5f);
+        var ledger = new ItemLedger();
+        var full = Seg(2, 50, 80);
+        Assert.True(ledger.TryAddAccumulated(full, 10, 5));
+        Assert.False(full.IsActive());
+        Assert.False(ledger.TryAddAccumulated(Seg(1, 0, 4), 1, 5));
+        Assert.False(ledger.TryAddAccumulated(Seg(1, 0, 20), 10, 5));
+        var half = Seg(1, 20, 100);
+        Assert.True(ledger.TryShiftAgainstLast(half, 0));
+        // The piece after the full segment starts at its end; the caller extends it, as a scan does.
+        half.Accumulate(100, 0, 0, 0);
+        Assert.True(ledger.TryAddAccumulated(half, 10, 5));
+        Assert.Equal(new[] { "20-50", "50-80", "80-100" }, ledger.Segments().Select(t => t.StartIndex + "-" + t.EndIndex));
+        Assert.Equal((25.0, 15.0), (ledger.FirstTotal(), ledger.SecondTotal()));
+        Assert.Equal((2, 1, 3), (ledger.SelectKindOne().Count, ledger.SelectKindTwo().Count, ledger.SelectByPosition(1).Count));
+        // A package starting after the last segment only resumes at its end.
+        half = Seg(1, 90, 120);
+        Assert.False(ledger.TryShiftAgainstLast(half, 0));
+        Assert.Equal((100, true), (half.StartIndex, half.IsComplete));
+    }
+
+    [Fact]
+    public void WeightedLedgerSendsBackwardsSegmentsToTheThirdTotal()
+    {
+        Tracker.Prices = Prices(200, 0.5f);
+        var ledger = new WeightedItemLedger();
+        Assert.True(ledger.TryAddWeighted(Seg(2, 50, 80), 10, 5));
+        var half = Seg(1, 20, 100);
+        Assert.True(ledger.TryShiftWeightedAgainstLast(half, 0));
+        half.Accumulate(100, 0, 0, 0);
+        Assert.True(ledger.TryAddWeighted(half, 10, 5, true));
+        Assert.Equal((15.0, 15.0, 10.0), (ledger.FirstTotal(), ledger.SecondTotal(), ledger.ThirdTotal()));
+    }
+
+    static Tracker Span(int extra, int anchor, int exit) { var t = new Tracker { Extra = extra }; t.Begin(anchor, anchor, anchor); t.Record(exit, exit, exit, 0, 0, 0); return t; }
+
+    [Theory]
+    [InlineData(15, "1:0-90 2:35-50")]
+    [InlineData(14, "1:0-45 1:60-90 2:35-50")]
+    public void RegroupMergesSegmentsOfOneKindWithinTheGap(double gap, string expected)
+    {
+        var ledger = new ItemLedger();
+        foreach (var t in new[] { Span(1, 25, 45), Span(2, 35, 50), Span(1, 60, 90), Span(1, 0, 30) }) ledger.AddAccumulated(t);
+        Assert.Equal(expected, string.Join(" ", ledger.Regroup(gap).Select(t => t.Extra + ":" + t.AnchorIndex + "-" + t.ExitIndex)));
+        var overlap = Assert.Single(ledger.FindOverlaps());
+        Assert.Equal((0, 25), (overlap.edge1.AnchorIndex, overlap.edge2.AnchorIndex));
+        Assert.Empty(ItemLedger.RegroupSegments(null, gap));
+    }
+
+    [Theory]
+    [InlineData(0.5, 0, 2)]
+    [InlineData(0.1, 2, 1)]
+    [InlineData(0.002762136, -1, 1)]
+    [InlineData(0.995, 0, -1)]
+    public void DegreeFromSharedAndOverlap(double value, int decay, int level)
+    {
+        Assert.Equal((decay, level), (Metrics.FindDecayIndex(value), Metrics.FindLevelIndex(value)));
+    }
+
+    static Record Rec(string chromosome, int position, double cM) => new Record { Name = chromosome, Input = position.ToString(), Delay = cM };
+
+    [Fact]
+    public void ScoresGenomeLengthAndChunkBounds()
+    {
+        Assert.Equal(0.035, Metrics.BlendedScore(100, 20, 1000, 0), 9);
+        Assert.Equal(0.7, Metrics.ResidualFraction(300, 1000, 0), 9);
+        // Chromosome 1 rises 24 cM in position order; 2 has one marker, 3 falls, 23 is not counted.
+        Assert.Equal(24, Metrics.SumGroupedRise(new List<Record> { Rec("1", 900, 25), Rec("1", 50, 1), Rec("1", 100, 5), Rec("2", 5, 9), Rec("3", 1, 8), Rec("3", 2, 4), Rec("23", 1, 0), Rec("23", 9, 50) }));
+        Assert.Equal(3568, Metrics.SumGroupedRise(new List<Record> { Rec("3", 1, 8), Rec("3", 2, 4) }));
+        var bounds = Metrics.BuildChunkBounds(Enumerable.Range(0, 130).Select(i => Rec("1", i, 0)).ToList());
+        Assert.Equal(new[] { 0, 64, 128 }, bounds.StartIndexes);
+        Assert.Equal(new[] { 63, 127, 129 }, bounds.EndIndexes);
+    }
+
+    // Homozygous kits, markers 1 to 20 Mb on chromosomes 1 to 22 (1 cM per Mb): the second has the
+    // opposite homozygote at 8 and 14 Mb on chromosome 2, and at 19 and 20 Mb on chromosome 3.
+    static RecordSet Kit(bool second)
+    {
+        var kit = new RecordSet();
+        for (int c = 1; c <= 22; c++)
+            for (int i = 1; i <= 20; i++)
+                kit.Entries.Add("rs" + c + "_" + i, new Record { Symbol = "rs" + c + "_" + i, Name = c.ToString(), Input = (i * 1000000).ToString(), Text = second && (c == 2 && (i == 8 || i == 14) || c == 3 && i >= 19) ? "GG" : "AA" });
+        return kit;
+    }
+
+    static string[] Spans(List<Span2> spans) => spans.OrderBy(s => s.Origin).ThenBy(s => s.Start).Select(s => (int)s.Origin + ":" + s.Start / 1000000 + "-" + s.End / 1000000 + ":" + s.TotalValue + ":" + s.ItemCount).ToArray();
+
+    [Fact]
+    public void SharedSegmentsOfTwoKitsThroughBothSegmenters()
+    {
+        var runs = Spans(new SegmentFinder().FindRuns(Kit(false), Kit(true), 1));
+        Assert.Equal(23, runs.Length);
+        Assert.Equal(new[] { "1:1-20:19:20", "2:1-8:7:8", "2:9-20:11:12", "3:1-19:18:19", "4:1-20:19:20" }, runs.Take(5));
+        // Chunks of 5 with no mismatch allowed: a span needs two passing chunks and 6 cM, so
+        // chromosome 2 keeps none and chromosome 3 stops before its last chunk.
+        var chunks = Spans(new SegmentFinder().FindChunks(Kit(false), Kit(true), 5, 0, 5, 6, 6));
+        Assert.Equal(21, chunks.Length);
+        Assert.Equal(new[] { "1:1-20:19:20", "3:1-15:14:15", "4:1-20:19:20" }, chunks.Take(3));
+    }
+}
