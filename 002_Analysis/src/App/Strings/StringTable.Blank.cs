@@ -9,7 +9,7 @@ namespace App.Strings
       static StringTable()
       {
          EncodedData = new byte[9990];
-         Cache = new string[700];
+         Cache = new string[572];
       }
 
       public static string BaseFileNotFound()
@@ -931,134 +931,128 @@ namespace App.Strings
       {
          return Cache[547] ?? Decode(547, 9990, 0);
       }
-      // issue 4: new blank accessors, slots 560 on
+
       public static string GetMismatchMarker()
       {
-         return Cache[560] ?? Decode(560, 9990, 0);
+         return Cache[548] ?? Decode(548, 9990, 0);
       }
 
       public static string GetInsertionMark()
       {
-         return Cache[561] ?? Decode(561, 9990, 0);
+         return Cache[549] ?? Decode(549, 9990, 0);
       }
 
       public static string GetDeletionMark()
       {
-         return Cache[562] ?? Decode(562, 9990, 0);
+         return Cache[550] ?? Decode(550, 9990, 0);
       }
 
-      // issue 5: new blank accessors, slots 590 on
       public static string GetTwentyThreeAndMePrimaryLabel()
       {
-         return Cache[590] ?? Decode(590, 9990, 0);
+         return Cache[551] ?? Decode(551, 9990, 0);
       }
 
       public static string GetAncestryPrimaryLabel()
       {
-         return Cache[591] ?? Decode(591, 9990, 0);
+         return Cache[552] ?? Decode(552, 9990, 0);
       }
 
       public static string GetTwentyThreeAndMeSecondaryLabel()
       {
-         return Cache[592] ?? Decode(592, 9990, 0);
+         return Cache[553] ?? Decode(553, 9990, 0);
       }
 
       public static string GetAncestrySecondaryLabel()
       {
-         return Cache[593] ?? Decode(593, 9990, 0);
+         return Cache[554] ?? Decode(554, 9990, 0);
       }
 
-      // issue 6: new blank accessors, slots 610 on
 
-      // issue 7: new blank accessors, slots 620 on
 
-      // issue 8: new blank accessors, slots 640 on
 
       public static string ChromosomeColumn()
       {
-         return Cache[640] ?? Decode(640, 9990, 0);
+         return Cache[555] ?? Decode(555, 9990, 0);
       }
 
       public static string PositionColumn()
       {
-         return Cache[641] ?? Decode(641, 9990, 0);
+         return Cache[556] ?? Decode(556, 9990, 0);
       }
 
       public static string IdColumn()
       {
-         return Cache[642] ?? Decode(642, 9990, 0);
+         return Cache[557] ?? Decode(557, 9990, 0);
       }
 
       public static string ReferenceColumn()
       {
-         return Cache[643] ?? Decode(643, 9990, 0);
+         return Cache[558] ?? Decode(558, 9990, 0);
       }
 
       public static string AlternateColumn()
       {
-         return Cache[644] ?? Decode(644, 9990, 0);
+         return Cache[559] ?? Decode(559, 9990, 0);
       }
 
       public static string QualityColumn()
       {
-         return Cache[645] ?? Decode(645, 9990, 0);
+         return Cache[560] ?? Decode(560, 9990, 0);
       }
 
       public static string FormatVersionKey()
       {
-         return Cache[646] ?? Decode(646, 9990, 0);
+         return Cache[561] ?? Decode(561, 9990, 0);
       }
 
       public static string FormatVersionValue()
       {
-         return Cache[647] ?? Decode(647, 9990, 0);
+         return Cache[562] ?? Decode(562, 9990, 0);
       }
 
       public static string HeaderLineFields()
       {
-         return Cache[648] ?? Decode(648, 9990, 0);
+         return Cache[563] ?? Decode(563, 9990, 0);
       }
 
       public static string CountPerAlternate()
       {
-         return Cache[649] ?? Decode(649, 9990, 0);
+         return Cache[564] ?? Decode(564, 9990, 0);
       }
 
       public static string CountPerAllele()
       {
-         return Cache[650] ?? Decode(650, 9990, 0);
+         return Cache[565] ?? Decode(565, 9990, 0);
       }
 
       public static string CountPerGenotype()
       {
-         return Cache[651] ?? Decode(651, 9990, 0);
+         return Cache[566] ?? Decode(566, 9990, 0);
       }
 
       public static string IntegerType()
       {
-         return Cache[652] ?? Decode(652, 9990, 0);
+         return Cache[567] ?? Decode(567, 9990, 0);
       }
 
       public static string FloatType()
       {
-         return Cache[653] ?? Decode(653, 9990, 0);
+         return Cache[568] ?? Decode(568, 9990, 0);
       }
 
       public static string StringType()
       {
-         return Cache[654] ?? Decode(654, 9990, 0);
+         return Cache[569] ?? Decode(569, 9990, 0);
       }
 
       public static string CharacterType()
       {
-         return Cache[655] ?? Decode(655, 9990, 0);
+         return Cache[570] ?? Decode(570, 9990, 0);
       }
 
       public static string FlagType()
       {
-         return Cache[656] ?? Decode(656, 9990, 0);
+         return Cache[571] ?? Decode(571, 9990, 0);
       }
-
-      // issue 9: new blank accessors, slots 670 on
    }
 }
