@@ -124,9 +124,11 @@ public class SegmentSearchTests
         var kit = new RecordSet();
         for (int c = 1; c <= 22; c++)
             for (int i = 1; i <= 20; i++)
-                kit.Entries.Add("rs" + c + "_" + i, new Record { Symbol = "rs" + c + "_" + i, Name = c.ToString(), Input = (i * 1000000).ToString(), Text = second && (c == 2 && (i == 8 || i == 14) || c == 3 && i >= 19) ? "GG" : "AA" });
+                kit.Entries.Add("rs" + c + "_" + i, Marker(c, i, second && (c == 2 && (i == 8 || i == 14) || c == 3 && i >= 19) ? "GG" : "AA"));
         return kit;
     }
+
+    static Record Marker(int c, int i, string text) => new Record { Symbol = "rs" + c + "_" + i, Name = c.ToString(), Input = (i * 1000000).ToString(), Text = text };
 
     static string[] Spans(List<Span2> spans) => spans.OrderBy(s => s.Origin).ThenBy(s => s.Start).Select(s => (int)s.Origin + ":" + s.Start / 1000000 + "-" + s.End / 1000000 + ":" + s.TotalValue + ":" + s.ItemCount).ToArray();
 
@@ -136,10 +138,27 @@ public class SegmentSearchTests
         var runs = Spans(new SegmentFinder().FindRuns(Kit(false), Kit(true), 1));
         Assert.Equal(23, runs.Length);
         Assert.Equal(new[] { "1:1-20:19:20", "2:1-8:7:8", "2:9-20:11:12", "3:1-19:18:19", "4:1-20:19:20" }, runs.Take(5));
+        // Chromosome 1 of 200 markers, shared only over 51-100 Mb: the run past the limit is carried
+        // alone and, being the last, is merged after the loop; it ends at its closing marker.
+        var (a, b) = (Kit(false), Kit(false));
+        for (int i = 1; i <= 200; i++) { a.Entries["rs1_" + i] = Marker(1, i, "AA"); b.Entries["rs1_" + i] = Marker(1, i, i > 50 && i <= 100 ? "AA" : "GG"); }
+        Assert.Equal("1:51-101:50:100", Spans(new SegmentFinder().FindRuns(a, b, 1)).First());
         // Chunks of 5 with no mismatch allowed: a span needs two passing chunks and 6 cM, so
         // chromosome 2 keeps none and chromosome 3 stops before its last chunk.
         var chunks = Spans(new SegmentFinder().FindChunks(Kit(false), Kit(true), 5, 0, 5, 6, 6));
         Assert.Equal(21, chunks.Length);
         Assert.Equal(new[] { "1:1-20:19:20", "3:1-15:14:15", "4:1-20:19:20" }, chunks.Take(3));
+    }
+
+    [Fact]
+    public void HashRecordsListsEachReadingsChunks()
+    {
+        var kit = Kit(false);
+        for (int i = 21; i <= 700; i++) kit.Entries.Add("rs1_" + i, Marker(1, i, "AA"));
+        var hashes = new SegmentFinder().HashRecords(kit);
+        // Slot23 and Slot24 are skipped; chromosome 1's 700 markers make chunks of 300, 300 and 100.
+        Assert.Equal(Enumerable.Range(1, 22), hashes.Keys);
+        Assert.Equal((3, 1), (hashes[1].Count, hashes[2].Count));
+        Assert.Equal(hashes[2][0], hashes[22][0]);
     }
 }

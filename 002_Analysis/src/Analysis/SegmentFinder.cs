@@ -16,8 +16,8 @@ namespace Analysis
     public SegmentFinder.MessageHandler Logger;
 
     /// <summary>
-    /// Builds a text listing per reading of hash codes over chunks of 300 matching records, but
-    /// returns only the dictionary, which nothing here fills, so callers always get an empty one.
+    /// Hashes each reading's matching records in chunks of 300 and returns the chunks' hash codes
+    /// in order, keyed by the reading's number; a text listing of the same is built alongside.
     /// </summary>
     public Dictionary<int, List<int>> HashRecords(RecordSet records)
     {
@@ -36,6 +36,7 @@ namespace Analysis
           if (filter.Target.GetKind() != Column.Slot26 && filter.Target.GetKind() != Column.Slot23 && filter.Target.GetKind() != Column.Slot24)
           {
             stringBuilder.AppendLine(StringTable.QL() + ((int) filter.Target.GetKind()).ToString());
+            List<int> hashes = dictionary[(int) filter.Target.GetKind()] = new List<int>();
             IEnumerable<KeyValuePair<string, Record>> remaining = (IEnumerable<KeyValuePair<string, Record>>) list.Where<KeyValuePair<string, Record>>(new Func<KeyValuePair<string, Record>, bool>(filter.Matches)).ToList<KeyValuePair<string, Record>>();
             IEnumerable<KeyValuePair<string, Record>> tail;
             do
@@ -45,7 +46,8 @@ namespace Analysis
                 chunkBuilder.Append(keyValuePair.Value.Text);
               // string.GetHashCode is randomized per process in .NET 8, so these values differ
               // between runs and cannot be compared across sessions.
-              stringBuilder.AppendLine(chunkBuilder.ToString().GetHashCode().ToString(StringTable.Ql()));
+              hashes.Add(chunkBuilder.ToString().GetHashCode());
+              stringBuilder.AppendLine(hashes.Last().ToString(StringTable.Ql()));
               // Advances past the chunk just hashed; the loop ends when the helper returns null or
               // nothing is left.
               tail = ListExtensions.GetTailFrom<KeyValuePair<string, Record>>(remaining.ToList<KeyValuePair<string, Record>>(), chunkSize);
@@ -265,24 +267,32 @@ namespace Analysis
           if (index == candidates.Count - 1)
             flush = true;
           if (pending.Any<SegmentCandidate>() & flush)
-          {
-            Record left = pending.FirstOrDefault<SegmentCandidate>().Left;
-            Record right = pending.LastOrDefault<SegmentCandidate>().Right;
-            int total = pending.Sum<SegmentCandidate>(candidate => candidate.ItemCount);
-            // The merged span is rescored over its whole position range, and its mismatch count is
-            // reset to 0.
-            double score = this.Finder.A((int) predicate.Target.GetKind(), left.Ordinal, right.Ordinal, this.Baseline.IsMale, this.Records.IsMale, false);
-            SegmentCandidate combined = default(SegmentCandidate);
-            combined.Left = left;
-            combined.Right = right;
-            combined.ItemCount = total;
-            combined.Score = score;
-            combined.Mismatches = 0;
-            merged.Add(combined);
-            pending = new List<SegmentCandidate>();
-            if (carry)
-              pending.Add(current);
-          }
+            MergePending();
+          // A run past the limit starts the next group, whether or not one was pending.
+          if (carry)
+            pending.Add(current);
+        }
+        // The group still pending at the end, such as a run carried at the last candidate, is
+        // merged like the others.
+        if (pending.Any<SegmentCandidate>())
+          MergePending();
+
+        void MergePending()
+        {
+          Record left = pending.FirstOrDefault<SegmentCandidate>().Left;
+          Record right = pending.LastOrDefault<SegmentCandidate>().Right;
+          int total = pending.Sum<SegmentCandidate>(candidate => candidate.ItemCount);
+          // The merged span is rescored over its whole position range, and its mismatch count is
+          // reset to 0.
+          double score = this.Finder.A((int) predicate.Target.GetKind(), left.Ordinal, right.Ordinal, this.Baseline.IsMale, this.Records.IsMale, false);
+          SegmentCandidate combined = default(SegmentCandidate);
+          combined.Left = left;
+          combined.Right = right;
+          combined.ItemCount = total;
+          combined.Score = score;
+          combined.Mismatches = 0;
+          merged.Add(combined);
+          pending = new List<SegmentCandidate>();
         }
         foreach (SegmentCandidate candidate in merged)
         {
