@@ -174,6 +174,7 @@ public class RawDataTests
         Assert.Equal(combined, record.IsCombined);
         Assert.Equal(simple, record.IsSimple);
         Assert.False(record.IsSpecial);
+        Assert.True(record.IsPrintable);
         Assert.Equal(0, record.Ordinal);
         Assert.Equal(Column.Slot07, record.Key);
         Assert.Equal(text.Substring(0, 1), record.FirstChar);
@@ -188,10 +189,10 @@ public class RawDataTests
         Assert.False(record.IsCombined);
         record.Text = "";
         Assert.Equal(int.MinValue, record.Code);
-        Assert.True(record.IsPrintable);
+        Assert.False(record.IsPrintable);
         // IsPrintable is computed once and kept.
         record.Text = "AG";
-        Assert.True(record.IsPrintable);
+        Assert.False(record.IsPrintable);
         Assert.Equal(42, record.Ordinal);
         Assert.Equal((Column)0, record.Key);
         Assert.Equal("G", record.SecondChar);

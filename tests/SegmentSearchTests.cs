@@ -143,6 +143,11 @@ public class SegmentSearchTests
         var (a, b) = (Kit(false), Kit(false));
         for (int i = 1; i <= 200; i++) { a.Entries["rs1_" + i] = Marker(1, i, "AA"); b.Entries["rs1_" + i] = Marker(1, i, i > 50 && i <= 100 ? "AA" : "GG"); }
         Assert.Equal("1:51-101:50:100", Spans(new SegmentFinder().FindRuns(a, b, 1)).First());
+        // Kits with chromosome 1 alone: the other readings have no markers and give no run.
+        var one = new RecordSet();
+        foreach (var entry in Kit(false).Entries.Where(e => e.Value.Name == "1")) one.Entries.Add(entry.Key, entry.Value);
+        Assert.Equal(new[] { "1:1-20:19:20" }, Spans(new SegmentFinder().FindRuns(one, one, 1)));
+        Assert.Equal(2.5, new Span2 { Start = 1000000, End = 3500000 }.ElapsedMilliseconds);
         // Chunks of 5 with no mismatch allowed: a span needs two passing chunks and 6 cM, so
         // chromosome 2 keeps none and chromosome 3 stops before its last chunk.
         var chunks = Spans(new SegmentFinder().FindChunks(Kit(false), Kit(true), 5, 0, 5, 6, 6));

@@ -135,6 +135,11 @@ public class VcfToolsTests : IDisposable
         Assert.True(File.Exists(path));
         Assert.Equal(-1, CompressionUtils.GetGzipSize(path));
         Assert.Throws<FileNotFoundException>(() => CompressionUtils.OpenTextReader(Path.Combine(dir, "none")));
+        // A stream that cannot seek (here a gzip being inflated) is read from its first byte.
+        var gzipped = new MemoryStream();
+        using (var gzip = new GZipOutputStream(gzipped))
+            gzip.Write(Encoding.UTF8.GetBytes("rs1\nrs2"), 0, 7);
+        Assert.Equal(new[] { "rs1", "rs2" }, CompressionUtils.ReadLinesFromStream(new GZipInputStream(new MemoryStream(gzipped.ToArray()))));
     }
 
     [Theory]

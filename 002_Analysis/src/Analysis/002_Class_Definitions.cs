@@ -46,7 +46,7 @@ namespace Analysis
       get
       {
         if (!this._isPrintable.HasValue)
-          this._isPrintable = new bool?(NameRules.IsSpecialText(this.Text));
+          this._isPrintable = new bool?(!NameRules.IsSpecialText(this.Text));
         return this._isPrintable.Value;
       }
     }

@@ -85,11 +85,13 @@ public class ScreenGrabber
 
     public void SaveWindow(nint handle, string path, ImageFormat format)
     {
-        this.CaptureWindow(handle).Save(path, format);
+        using (Image image = this.CaptureWindow(handle))
+            image.Save(path, format);
     }
 
     public void SaveDesktop(string path, ImageFormat format)
     {
-        this.CaptureDesktop().Save(path, format);
+        using (Image image = this.CaptureDesktop())
+            image.Save(path, format);
     }
 }

@@ -148,9 +148,9 @@ namespace Analysis
       {
         string upper1 = alleleSeq1.ToUpper();
         string upper2 = alleleSeq2.ToUpper();
-        if (NameRules.f(upper2) && !NameRules.IsNoCall(alleleSeq2) || NameRules.IsControlText(upper2) && NameRules.IsPositive(upper1))
+        if (NameRules.f(upper2) && !NameRules.IsNoCall(alleleSeq1) || NameRules.IsControlText(upper2) && NameRules.IsPositive(upper1))
           return true;
-        if (NameRules.IsAltControlText(upper2) && NameRules.IsNoCall(alleleSeq2) || NameRules.bzl(upper2) && NameRules.IsPositive(upper1))
+        if (NameRules.IsAltControlText(upper2) && NameRules.IsNoCall(alleleSeq1) || NameRules.bzl(upper2) && NameRules.IsPositive(upper1))
           return true;
         return false;
       }
@@ -208,9 +208,8 @@ namespace Analysis
         List<KeyValuePair<string, Record>> entries = this.Entries.Where<KeyValuePair<string, Record>>(new Func<KeyValuePair<string, Record>, bool>(predicate.IsSameKind)).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.Ordinal).Where<KeyValuePair<string, Record>>(this.Filter ?? (this.Filter = new Func<KeyValuePair<string, Record>, bool>(this.HasOpenRecord))).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.Ordinal).ToList<KeyValuePair<string, Record>>();
         List<SegmentCandidate> candidates = new List<SegmentCandidate>();
         int count = 0;
-        // entries[0] throws when no entry matches this reading, so each handled kind needs at
-        // least one entry.
-        KeyValuePair<string, Record> first = entries[0];
+        // A reading with no entries starts with no record and gives no run.
+        KeyValuePair<string, Record> first = entries.FirstOrDefault<KeyValuePair<string, Record>>();
         Record start = first.Value;
         int seen = 0;
         int mismatches = 0;

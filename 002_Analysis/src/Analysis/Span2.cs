@@ -188,15 +188,14 @@ namespace Analysis
         }
 
         /// <summary>
-        /// End - Start is divided as an integer before widening to double, so the fraction is lost.
-        /// For example, a difference of 2,500,000 gives 2, not 2.5. The subtraction itself is done
-        /// in int.
+        /// End - Start in millions, with its fraction: a difference of 2,500,000 gives 2.5. The
+        /// subtraction itself is done in int.
         /// </summary>
         public double ElapsedMilliseconds
         {
             get
             {
-                return (this.End - this.Start) / 1_000_000;
+                return (this.End - this.Start) / 1_000_000.0;
             }
         }
 

@@ -347,7 +347,8 @@ namespace Analysis
             }
 
             Rewind(input);
-            if (HasZipHeader(input))
+            // A stream that cannot seek is not probed, since the probed bytes could not be given back.
+            if (input.CanSeek && HasZipHeader(input))
             {
                 Rewind(input);
                 ZipInputStream zipStream = new ZipInputStream(input);
