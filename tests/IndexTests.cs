@@ -1,3 +1,4 @@
+using System.Reflection;
 using App.Strings;
 using Genealogy;
 using Xunit;
@@ -60,6 +61,17 @@ public class IndexTests
     public void BadBimLinesThrow(string line, Type error)
     {
         Assert.IsType(error, Xunit.Record.Exception(() => new IndexRecord(line, 0)));
+    }
+
+    // VariantIndex gets its records through the reader, which finds no files here; its key is
+    // driven directly.
+    [Fact]
+    public void VariantIndexKeysTellPositionsApart()
+    {
+        var key = typeof(VariantIndex).GetMethod("CombineKey", BindingFlags.NonPublic | BindingFlags.Static);
+        object Key(int chromosome, int start) => key.Invoke(null, new object[] { chromosome, start });
+        Assert.NotEqual(Key(1, 1000), Key(1, 1001));
+        Assert.NotEqual(Key(1, 2), Key(2, 1));
     }
 
     [Fact]

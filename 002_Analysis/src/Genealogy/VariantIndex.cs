@@ -10,7 +10,7 @@ namespace Genealogy
 
 		private static long CombineKey(int chromosome, int start)
 		{
-			return chromosome | start;
+			return (long)chromosome << 32 | (uint)start;
 		}
 
 		/// <summary>
@@ -26,7 +26,8 @@ namespace Genealogy
 				BinaryGenotypeReader reader = new BinaryGenotypeReader(path);
 				foreach (IndexRecord record in reader.Destination().Records)
 				{
-					CombineKey(record.Chromosome, record.Start);
+					recordsByKey[CombineKey(record.Chromosome, record.Start)] = record;
+					recordsByName[record.Key] = record;
 				}
 			}
 		}
