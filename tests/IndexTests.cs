@@ -22,8 +22,9 @@ public class IndexTests
         string none = StringTable.GetString41();
         var index = new global::Index.RecordIndex(Write(
             Fam("F1", "kid1", "dad", "mom"), Fam("F1", "dad", none, none), Fam("F2", "x", "p", "q"), Fam("F1", "mom", none, none),
-            Fam("F1", "kid2", "dad", "mom"), Fam("F3", "a", "b", none), Fam("F3", "b", none, none), Fam("F3", "c", "d", none)));
+            "F1  kid2\t\tdad mom 1 -9", Fam("F3", "a", "b", none), Fam("F3", "b", none, none), Fam("F3", "c", "d", none)));
         Assert.Equal(8, index.Count);
+        // Runs of blanks separate fields as one blank does.
         Assert.Equal("kid2", index.Records[4].Location);
         Assert.Equal(new[] { "F1", "F2", "F3" }, index.Families.Select(family => family.FamilyId));
         var f1 = index.Families[0];

@@ -21,12 +21,12 @@ namespace Genealogy
         public int Index { get; private set; }
 
         /// <summary>
-        /// The line must split into at least six parts; the count of 6 keeps any later separators
-        /// inside Notes.
+        /// The line must split into at least six parts; runs of separators count as one, and the
+        /// count of 6 keeps any later separators inside Notes.
         /// </summary>
         public Record(string line, int index)
         {
-            var parts = line.Split(RecordFormat.Separators, 6);
+            var parts = line.Split(RecordFormat.Separators, 6, StringSplitOptions.RemoveEmptyEntries);
             Name = parts[0];
             Location = parts[1];
             Reference = parts[2];
