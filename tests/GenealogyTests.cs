@@ -177,10 +177,13 @@ public class GenealogyTests
         Assert.Equal(new[] { 3 }, set);
         Assert.Throws<NotSupportedException>(() => set.UnionWith(new[] { 4 }));
         Assert.Throws<Exception>(() => new ItemSet<int>(true).Add(1));
-        var copy = new ItemSet<int>(new[] { 5, 4 }, false);
-        Assert.Throws<Exception>(() => copy.Add(1));
-        copy.Clear();
-        Assert.Equal(new[] { 5, 4 }, copy);
+        var copy = new ItemSet<int>(new[] { 5, 4 });
+        Assert.True(copy.Add(1));
+        Assert.Equal(new[] { 5, 4, 1 }, copy);
+        var readOnly = new ItemSet<int>(new[] { 5, 4 }, true);
+        Assert.Throws<Exception>(() => readOnly.Add(1));
+        readOnly.Clear();
+        Assert.Equal(new[] { 5, 4 }, readOnly);
     }
 
     [Fact]

@@ -50,7 +50,7 @@ namespace Genealogy
 			ReadOnlyCollection<string> readOnlyNames = names.AsReadOnly();
 			// Reuses the Members of any existing group whose set equals these names, so keys that
 			// differ only in order share one set.
-			ISet<string> members = this.groups.Values.Where(group => group.Members.SetEquals(readOnlyNames)).Select(group => group.Members).FirstOrDefault<ISet<string>>() ?? new ItemSet<string>(readOnlyNames, false);
+			ISet<string> members = this.groups.Values.Where(group => group.Members.SetEquals(readOnlyNames)).Select(group => group.Members).FirstOrDefault<ISet<string>>() ?? new ItemSet<string>(readOnlyNames, true);
 			GroupRegistry.Group created;
 			return this.groups[key] = (created = new GroupRegistry.Group
 			{

@@ -38,9 +38,8 @@ namespace Genealogy
 					enumerator.Dispose();
 				}
 			}
-			// Set only after the copy loop because Add throws once the set is read-only. A set
-			// built from a sequence always ends up read-only.
-			this.IsReadOnly = true;
+			// Set only after the copy loop because Add throws once the set is read-only.
+			this.IsReadOnly = readOnly;
 		}
 		/// <summary>
 		/// Returns false for an item already present and leaves it at its first position. Throws
