@@ -34,6 +34,9 @@ public class GenealogyTests
         string expected = string.Join(T, "1", "100", "rs1", "A", "G" + StringTable.GetString49() + "T", Dot, Dot, Dot,
             StringTable.GetString62(), Dot + StringTable.GetString117() + Dot, "1" + StringTable.GetString118() + "2") + StringTable.GetString263();
         Assert.Equal(expected, new Writer(Map(Gt)).Format(row));
+        // Under a header without samples the row ends at its INFO column.
+        Assert.Equal(string.Join(T, "1", "100", "rs1", "A", "G" + StringTable.GetString49() + "T", Dot, Dot, Dot) + StringTable.GetString263(),
+            new Writer(new EnumMap(new[] { Gt })).Format(Row()));
     }
 
     [Fact]

@@ -270,7 +270,8 @@ namespace Genealogy {
                     theCSVString.Append(((SampleText)(object)samples).Unparsed.ToString());
                 } else {
                     IList<string> indices = Indices(theRow);
-                    if (indices.Count > 0) {
+                    // Under a header without samples the row ends at its annotation column.
+                    if (currentModel.HasSamples && indices.Count > 0) {
                         string Str;
                         foreach (string varLabel in indices) {
                             // Every field key must be declared in the header unless mismatches are
