@@ -167,14 +167,17 @@ namespace Genealogy {
         public void Save(string theOutFile, IEnumerable<EnumRow> theRows, EnumMap theMap) {
             Encoding encoding = Encoding.GetEncoding(encodingName);
             output = new StreamWriter(theOutFile, false, encoding);
-            // Header
-            this.WriteHeader(theMap);
-            // Each row
-            foreach (EnumRow row in theRows) {
-                output.Write(this.FormatRecord(row));
+            try {
+                // Header
+                this.WriteHeader(theMap);
+                // Each row
+                foreach (EnumRow row in theRows) {
+                    output.Write(this.FormatRecord(row));
+                }
+            } finally {
+                // Close, also when a row throws
+                output.Close();
             }
-            // Close
-            output.Close();
         }
 
         private readonly string encodingName = StringTable.GetString262();
