@@ -88,18 +88,27 @@ namespace Genealogy
 		/// <summary>
 		/// The list is rebuilt by filtering, so the items that remain keep their order. other is
 		/// enumerated once for every item, so pass a collection that can be read more than once.
+		/// Throws when the set is read-only.
 		/// </summary>
 		public void ExceptWith(System.Collections.Generic.IEnumerable<T> other)
 		{
+			if (this.IsReadOnly)
+			{
+				throw new System.Exception(App.Strings.StringTable.GetString133());
+			}
 			this.lookup.ExceptWith(other);
 			this.items = System.Linq.Enumerable.ToList<T>(System.Linq.Enumerable.Where<T>(this.items, item => !System.Linq.Enumerable.Contains<T>(other, item)));
 		}
 		/// <summary>
-		/// Same filtering as ExceptWith. Surviving items keep their original order, not the order
-		/// of other.
+		/// Same filtering and read-only rule as ExceptWith. Surviving items keep their original
+		/// order, not the order of other.
 		/// </summary>
 		public void IntersectWith(System.Collections.Generic.IEnumerable<T> other)
 		{
+			if (this.IsReadOnly)
+			{
+				throw new System.Exception(App.Strings.StringTable.GetString133());
+			}
 			this.lookup.IntersectWith(other);
 			this.items = System.Linq.Enumerable.ToList<T>(System.Linq.Enumerable.Where<T>(this.items, item => System.Linq.Enumerable.Contains<T>(other, item)));
 		}
