@@ -134,7 +134,7 @@ namespace Genealogy
 		public bool Remove(System.Collections.Generic.KeyValuePair<TKey, TValue> item)
 		{
 			TValue value;
-			if (this.dictionary.TryGetValue(item.Key, out value) && value.Equals(item.Value))
+			if (this.dictionary.TryGetValue(item.Key, out value) && System.Collections.Generic.EqualityComparer<TValue>.Default.Equals(value, item.Value))
 			{
 				this.order.Remove(item.Key);
 				this.dictionary.Remove(item.Key);
