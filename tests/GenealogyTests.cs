@@ -110,12 +110,14 @@ public class GenealogyTests
         Assert.Null(Call("FindEntry", "XX", false));
         Assert.Throws<S>(() => Call("FindEntry", "XX", true));
 
-        // A line that matches the stored one in kind, fixed count and type gives way to it; one
-        // that differs keeps its own values.
-        Assert.Same(dp, Call("ReplaceIfSame", new D.PageDescriptor("DP", 1, Mode.Item0, "other")));
-        Assert.Same(ad, Call("ReplaceIfSame", new D.PageDescriptor("AD", FormatDetector.b, Mode.Item0, "")));
-        foreach (var differs in new[] { new D.PageDescriptor("DP", 2, Mode.Item0, ""), new D.PageDescriptor("DP", 1, Mode.Item1, ""), new D.PageDescriptor("AD", 3, Mode.Item0, ""), new D.PageDescriptor("ZZ", 1, Mode.Item0, "") })
-            Assert.Same(differs, Call("ReplaceIfSame", differs));
+        // A line that differs from the stored one in kind, type or fixed count is replaced by it.
+        var same = new D.PageDescriptor("DP", 1, Mode.Item0, "other");
+        Assert.Same(same, Call("ReplaceIfChanged", same));
+        Assert.Same(dp, Call("ReplaceIfChanged", new D.PageDescriptor("DP", 2, Mode.Item0, "")));
+        Assert.Same(dp, Call("ReplaceIfChanged", new D.PageDescriptor("DP", 1, Mode.Item1, "")));
+        Assert.Same(ad, Call("ReplaceIfChanged", new D.PageDescriptor("AD", 3, Mode.Item0, "")));
+        var unknown = new D.PageDescriptor("ZZ", 1, Mode.Item0, "");
+        Assert.Same(unknown, Call("ReplaceIfChanged", unknown));
 
         ISet<Library> set = new ItemSet<Library>(false);
         Assert.Equal(new[] { "XX" }, (ISet<string>)Call("LoadEntries", set, new[] { "DP", "XX", "DP" }, false));

@@ -42,12 +42,12 @@ namespace Genealogy {
                 // relation to the descriptor types is.
                 if (((object)item) is global::D.PageDescriptor) {
                     // This returns the shared copy only when the cached entry with the same ID
-                    // matches the item in all the compared values. Otherwise it returns the item
-                    // itself, and an ID not in the store also keeps the item.
-                    unique = pages.ReplaceIfSame((global::D.PageDescriptor)((object)item));
+                    // differs from the item in one of the compared values. Otherwise it returns
+                    // the item itself, and an ID not in the store also keeps the item.
+                    unique = pages.ReplaceIfChanged((global::D.PageDescriptor)((object)item));
                 }
                 else if (((object)item) is global::D.FragmentDescriptor) {
-                    unique = fragments.ReplaceIfSame((global::D.FragmentDescriptor)((object)item));
+                    unique = fragments.ReplaceIfChanged((global::D.FragmentDescriptor)((object)item));
                 }
                 items.Add(unique);
             }
@@ -288,11 +288,11 @@ namespace Genealogy {
             }
 
             /// <summary>
-            /// A cached entry with the same ID replaces the given one only when Kind and Type match
-            /// and, when IsFixedCount is true on the given entry, Number matches too. If any compared
-            /// value differs, the given instance comes back unchanged.
+            /// A cached entry with the same ID replaces the given one only when Kind differs, when
+            /// Type differs, or when IsFixedCount is true on the given entry and Number differs while
+            /// Kind matches. If all compared values match, the given instance comes back unchanged.
             /// </summary>
-            public T0 ReplaceIfSame(T0 entry)
+            public T0 ReplaceIfChanged(T0 entry)
             {
                 T0 cached = FindEntry(((global::Index.CacheableBase)entry).Id, false);
                 if (cached != null) {
@@ -301,7 +301,7 @@ namespace Genealogy {
                     // is false on the given entry.
                     bool ad = ((global::Index.CacheableBase)entry).IsFixedCount && !ac && ((global::Index.CacheableBase)entry).Number != ((global::Index.CacheableBase)cached).Number;
                     bool ae = ((global::Index.CacheableBase)entry).Type != ((global::Index.CacheableBase)cached).Type;
-                    if (!(ac || ad || ae)) {
+                    if (ac || ad || ae) {
                         return cached;
                     }
                 }
