@@ -34,6 +34,9 @@ public class GenealogyTests
         string expected = string.Join(T, "1", "100", "rs1", "A", "G" + StringTable.GetString49() + "T", Dot, Dot, Dot,
             StringTable.GetString62(), Dot + StringTable.GetString117() + Dot, "1" + StringTable.GetString118() + "2") + StringTable.GetString263();
         Assert.Equal(expected, new Writer(Map(Gt)).Format(row));
+        // Under a header without samples the row ends at its INFO column.
+        Assert.Equal(string.Join(T, "1", "100", "rs1", "A", "G" + StringTable.GetString49() + "T", Dot, Dot, Dot) + StringTable.GetString263(),
+            new Writer(new EnumMap(new[] { Gt })).Format(Row()));
     }
 
     [Fact]
@@ -179,10 +182,13 @@ public class GenealogyTests
         Assert.Equal(new[] { 3 }, set);
         Assert.Throws<NotSupportedException>(() => set.UnionWith(new[] { 4 }));
         Assert.Throws<Exception>(() => new ItemSet<int>(true).Add(1));
-        var copy = new ItemSet<int>(new[] { 5, 4 }, false);
-        Assert.Throws<Exception>(() => copy.Add(1));
-        copy.Clear();
-        Assert.Equal(new[] { 5, 4 }, copy);
+        var copy = new ItemSet<int>(new[] { 5, 4 });
+        Assert.True(copy.Add(1));
+        Assert.Equal(new[] { 5, 4, 1 }, copy);
+        var readOnly = new ItemSet<int>(new[] { 5, 4 }, true);
+        Assert.Throws<Exception>(() => readOnly.Add(1));
+        readOnly.Clear();
+        Assert.Equal(new[] { 5, 4 }, readOnly);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Reflection;
 using App.Strings;
 using Genealogy;
 using Xunit;
@@ -21,8 +22,9 @@ public class IndexTests
         string none = StringTable.GetString41();
         var index = new global::Index.RecordIndex(Write(
             Fam("F1", "kid1", "dad", "mom"), Fam("F1", "dad", none, none), Fam("F2", "x", "p", "q"), Fam("F1", "mom", none, none),
-            Fam("F1", "kid2", "dad", "mom"), Fam("F3", "a", "b", none), Fam("F3", "b", none, none), Fam("F3", "c", "d", none)));
+            "F1  kid2\t\tdad mom 1 -9", Fam("F3", "a", "b", none), Fam("F3", "b", none, none), Fam("F3", "c", "d", none)));
         Assert.Equal(8, index.Count);
+        // Runs of blanks separate fields as one blank does.
         Assert.Equal("kid2", index.Records[4].Location);
         Assert.Equal(new[] { "F1", "F2", "F3" }, index.Families.Select(family => family.FamilyId));
         var f1 = index.Families[0];
@@ -60,6 +62,17 @@ public class IndexTests
     public void BadBimLinesThrow(string line, Type error)
     {
         Assert.IsType(error, Xunit.Record.Exception(() => new IndexRecord(line, 0)));
+    }
+
+    // VariantIndex gets its records through the reader, which finds no files here; its key is
+    // driven directly.
+    [Fact]
+    public void VariantIndexKeysTellPositionsApart()
+    {
+        var key = typeof(VariantIndex).GetMethod("CombineKey", BindingFlags.NonPublic | BindingFlags.Static);
+        object Key(int chromosome, int start) => key.Invoke(null, new object[] { chromosome, start });
+        Assert.NotEqual(Key(1, 1000), Key(1, 1001));
+        Assert.NotEqual(Key(1, 2), Key(2, 1));
     }
 
     [Fact]

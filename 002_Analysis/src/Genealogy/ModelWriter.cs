@@ -167,14 +167,17 @@ namespace Genealogy {
         public void Save(string theOutFile, IEnumerable<EnumRow> theRows, EnumMap theMap) {
             Encoding encoding = Encoding.GetEncoding(encodingName);
             output = new StreamWriter(theOutFile, false, encoding);
-            // Header
-            this.WriteHeader(theMap);
-            // Each row
-            foreach (EnumRow row in theRows) {
-                output.Write(this.FormatRecord(row));
+            try {
+                // Header
+                this.WriteHeader(theMap);
+                // Each row
+                foreach (EnumRow row in theRows) {
+                    output.Write(this.FormatRecord(row));
+                }
+            } finally {
+                // Close, also when a row throws
+                output.Close();
             }
-            // Close
-            output.Close();
         }
 
         private readonly string encodingName = StringTable.GetString262();
@@ -270,7 +273,8 @@ namespace Genealogy {
                     theCSVString.Append(((SampleText)(object)samples).Unparsed.ToString());
                 } else {
                     IList<string> indices = Indices(theRow);
-                    if (indices.Count > 0) {
+                    // Under a header without samples the row ends at its annotation column.
+                    if (currentModel.HasSamples && indices.Count > 0) {
                         string Str;
                         foreach (string varLabel in indices) {
                             // Every field key must be declared in the header unless mismatches are
