@@ -15,25 +15,31 @@ public class SegmentSearchTests
 
     static List<float> Prices(int count, float step) => Enumerable.Range(0, count).Select(i => i * step).ToList();
 
-    // Two kits of 20 words (64 markers each) on chromosome 1: both homozygous for 10 words, then
-    // the second is heterozygous. The full segment is stored first and the half one resumes after it.
+    // Two kits, 64 markers a word, the first homozygous throughout. The second's words, chromosome
+    // 0 before the bar and 1 after it: F the same homozygote, H heterozygous, O the opposite
+    // homozygote, N one marker off. The pair walk passes over chromosome 0. A full segment is stored
+    // first and the half one resumes after it; a half one begun before it is split around it.
     [Theory]
-    [InlineData(true, 2)]
-    [InlineData(false, 1)]
-    public void PairScanStoresFullThenHalfSegments(bool trackFull, int expected)
+    [InlineData(true, "|FFFFFFFFFFHHHHHHHHHH", 2)]
+    [InlineData(false, "|FFFFFFFFFFHHHHHHHHHH", 1)]
+    [InlineData(true, "|HHHHHFFFFFFFFFFNOOOO", 3)]
+    public void PairScanStoresFullThenHalfSegments(bool trackFull, string second, int expected)
     {
-        var bits = new BitAccumulator[40];
-        for (int s = 0; s < 20; s++) { bits[s] = Word(ulong.MaxValue, 0); bits[20 + s] = s < 10 ? Word(ulong.MaxValue, 0) : Word(0, 0); }
+        int zero = second.IndexOf('|'), n = second.Length - 1;
+        var words = second.Replace("|", "").Select(w => w == 'F' ? Word(ulong.MaxValue, 0) : w == 'N' ? Word(ulong.MaxValue - 1, 0) : w == 'O' ? Word(0, ulong.MaxValue) : Word(0, 0));
+        var bits = Enumerable.Repeat(0, n).Select(_ => Word(ulong.MaxValue, 0)).Concat(words).ToArray();
         var ranges = new ulong[27, 2];
-        for (int c = 0; c < 27; c++) { ranges[c, 0] = c == 1 ? 0UL : 1; ranges[c, 1] = c == 1 ? 19UL : 0; }
+        for (int c = 0; c < 27; c++) { ranges[c, 0] = 1; ranges[c, 1] = 0; }
+        if (zero > 0) (ranges[0, 0], ranges[0, 1]) = (0, (ulong)zero - 1);
+        (ranges[1, 0], ranges[1, 1]) = ((ulong)zero, (ulong)n - 1);
         ChromosomeTable.Sites = Enumerable.Range(0, 1280).Select(i => new Record { Name = "1" }).ToList();
         var runner = new SearchRunner();
         runner.Initialize();
-        Tracker.Prices = Prices(1280, 0.1f);
+        Tracker.Prices = Prices(64 * n, 0.1f);
         int count = 0;
         // 700 sites for a half segment, 600 for a full one: the half part after the full one is short
         // but complete.
-        runner.ScanTwoSites(0, new List<Tracker>(), bits, 2, 20, Enumerable.Range(0, 20).Select(s => s * 64).ToList(), Enumerable.Range(0, 20).Select(s => s * 64 + 63).ToList(),
+        runner.ScanTwoSites(0, new List<Tracker>(), bits, 2, n, Enumerable.Range(0, n).Select(s => s * 64).ToList(), Enumerable.Range(0, n).Select(s => s * 64 + 63).ToList(),
             ranges, 700, 1, 600, 1, 700, 1, 0.1f, 0.1f, 0.1f, trackFull, true, true, 0, 0, false, false, new object(), null, null, null, null, 128, 0, ref count);
         Assert.Equal(expected, count);
     }
@@ -52,8 +58,8 @@ public class SegmentSearchTests
         Assert.False(ledger.TryAddAccumulated(Seg(1, 0, 20), 10, 5));
         var half = Seg(1, 20, 100);
         Assert.True(ledger.TryShiftAgainstLast(half, 0));
-        // The piece after the full segment starts at its end; the caller extends it, as a scan does.
-        half.Accumulate(100, 0, 0, 0);
+        // The piece after the full segment runs from its end to the package's own end.
+        Assert.Equal((80, 100), (half.StartIndex, half.EndIndex));
         Assert.True(ledger.TryAddAccumulated(half, 10, 5));
         Assert.Equal(new[] { "20-50", "50-80", "80-100" }, ledger.Segments().Select(t => t.StartIndex + "-" + t.EndIndex));
         Assert.Equal((25.0, 15.0), (ledger.FirstTotal(), ledger.SecondTotal()));
@@ -72,7 +78,7 @@ public class SegmentSearchTests
         Assert.True(ledger.TryAddWeighted(Seg(2, 50, 80), 10, 5));
         var half = Seg(1, 20, 100);
         Assert.True(ledger.TryShiftWeightedAgainstLast(half, 0));
-        half.Accumulate(100, 0, 0, 0);
+        Assert.Equal((80, 100), (half.StartIndex, half.EndIndex));
         Assert.True(ledger.TryAddWeighted(half, 10, 5, true));
         Assert.Equal((15.0, 15.0, 10.0), (ledger.FirstTotal(), ledger.SecondTotal(), ledger.ThirdTotal()));
     }

@@ -111,11 +111,11 @@ namespace App.Utilities
                 // e.g. 3 - 1 - 1 = 1.
                 int tmp_shaat_sez = package.SkippedCount + package.DeferredCount - (prev.SkippedCount + prev.DeferredCount - maxweight);
                 int tmp_sez = package.SkippedCount - tmp_shaat_sez - prev.SkippedCount;
+                // This is read before the first Accumulate call moves the end, and reused to close
+                // the second piece.
+                int oldEnd = package.EndIndex;
                 package.Accumulate(prev.StartIndex, 0, 0, 0);
                 package.SkippedCount = tmp_shaat_sez;
-                // This is read after the first Accumulate call and reused to close the second
-                // piece.
-                int oldEnd = package.EndIndex;
                 // Everything that defines the first piece, including ConfirmedCount -1, must be
                 // set before this insert. The lines after it reshape package into the piece after
                 // prev.

@@ -70,9 +70,9 @@ namespace App.Utilities
                 int tmp_add = package.DeferredCount;
                 int shiftedSkipped = package.SkippedCount + package.DeferredCount - (prev.SkippedCount + prev.DeferredCount - position);
                 int remainingSkipped = package.SkippedCount - shiftedSkipped - prev.SkippedCount;
+                int oldEnd = package.EndIndex;
                 package.Accumulate(prev.StartIndex, 0, 0, 0);
                 package.SkippedCount = shiftedSkipped;
-                int oldEnd = package.EndIndex;
                 this.InsertPackage(package, segments, ref halfTotal, ref fullTotal);
                 package.StartAt(prev.EndIndex);
                 package.Accumulate(oldEnd, 0, 0, 0);

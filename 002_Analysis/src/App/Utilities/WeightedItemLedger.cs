@@ -79,9 +79,9 @@ namespace App.Utilities
                 int tmp_add = package.DeferredCount;
                 int actualSez = package.SkippedCount + package.DeferredCount - (prev.SkippedCount + prev.DeferredCount - out_position);
                 int tmp_sez = package.SkippedCount - actualSez - prev.SkippedCount;
+                int prev_end = package.EndIndex;
                 package.Accumulate(prev.StartIndex, 0, 0, 0);
                 package.SkippedCount = actualSez;
-                int prev_end = package.EndIndex;
                 this.InsertWeighted(package);
                 package.StartAt(prev.EndIndex);
                 package.Accumulate(prev_end, 0, 0, 0);
