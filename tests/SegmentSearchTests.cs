@@ -22,6 +22,7 @@ public class SegmentSearchTests
     [Theory]
     [InlineData(true, "|FFFFFFFFFFHHHHHHHHHH", 2)]
     [InlineData(false, "|FFFFFFFFFFHHHHHHHHHH", 1)]
+    [InlineData(true, "OOOOOOOOOO|FFFFFFFFFFHHHHHHHHHH", 2)]
     [InlineData(true, "|HHHHHFFFFFFFFFFNOOOO", 3)]
     public void PairScanStoresFullThenHalfSegments(bool trackFull, string second, int expected)
     {

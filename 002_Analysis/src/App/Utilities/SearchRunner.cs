@@ -201,6 +201,10 @@ namespace App.Utilities
                 full.Extra = 2;
                 // Each kit owns blockSize consecutive accumulators starting at kit * blockSize.
                 BitAccumulator[] first = Slice(accumulators, kitIndex, blockSize), second = Slice(accumulators, other, blockSize);
+                // The slices start with chromosome 0, which the pair walk leaves out, so its sites
+                // are passed over.
+                int skipped = (int)(ranges[0, 1] + 1 - ranges[0, 0]);
+                first = first.Skip(skipped).ToArray(); second = second.Skip(skipped).ToArray();
                 BitAccumulator firstBits = first.FirstOrDefault(), secondBits = second.FirstOrDefault();
                 double shared, overlap;
                 for (int chromosome = 1; chromosome < 23; chromosome++)
