@@ -132,6 +132,9 @@ namespace App.Utilities
                 // 清理临时文件
                 if (needsCleanup && File.Exists(inputPath))
                 {
+                    // The reader still holds the temp file open; it is closed first so the file
+                    // can be deleted where open files are locked.
+                    reader?.Dispose();
                     try
                     {
                         File.Delete(inputPath);
