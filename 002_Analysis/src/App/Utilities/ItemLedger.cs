@@ -9,7 +9,7 @@ namespace App.Utilities
         /// <summary>
         /// The totals are running sums that the add methods keep in step with segments. Regroup and
         /// the Select methods never change them. RecomputeTotals rebuilds the first two from
-        /// scratch.
+        /// scratch and keeps the third, as a stored segment does not tell whether it came untyped.
         /// </summary>
         private readonly List<Tracker> segments = new List<Tracker>();
         private double firstTotal = 0;
@@ -275,7 +275,6 @@ namespace App.Utilities
             
             firstTotal = 0;
             secondTotal = 0;
-            thirdTotal = 0;
 
             
             foreach (var package in segments)
