@@ -270,8 +270,8 @@ namespace App.Utilities
                 // 染色体名称作为文件名的一部分
                 string safeName = SanitizeFileName(chrom);  // 清理染色体名中的非法文件名字符
                 // Two different names can sanitize to the same file name, for example two names
-                // differing only in an invalid character. Both would then append to one file.
-                path = Path.Combine(tempDir, safeName + StringTable.qm());
+                // differing only in an invalid character, so the name's number in the map leads it.
+                path = Path.Combine(tempDir, chromosomeFiles.Count.ToString(System.Globalization.CultureInfo.InvariantCulture) + "_" + safeName + StringTable.qm());
                 chromosomeFiles[chrom] = path;
             }
 
