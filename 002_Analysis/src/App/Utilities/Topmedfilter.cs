@@ -649,13 +649,11 @@ namespace App.Utilities
                 if (_recentWriters.TryGetValue(chrom, out StreamWriter writer))
                 {
                     // 关闭流（这会 flush 缓冲的数据）
-                    try
-                    {
-                        // Flushing before Dispose pushes buffered lines to disk, because the file
-                        // is later reopened in append mode or read back for sorting.
-                        writer.Flush();
-                    }
-                    catch { /* 忽略 flush 错误 */ }
+                    // Flushing before Dispose pushes buffered lines to disk, because the file is
+                    // later reopened in append mode or read back for sorting. A failed flush would
+                    // lose lines, so it reaches the caller; the cache's Dispose still closes this
+                    // writer.
+                    writer.Flush();
 
                     try
                     {
