@@ -672,13 +672,15 @@ namespace App.Utilities
             public void Dispose()
             {
                 // 关闭所有剩余的流
+                // Every writer is closed; the first failed flush is thrown after, as lines are lost.
+                Exception failure = null;
                 foreach (var kvp in _recentWriters)
                 {
                     try
                     {
                         kvp.Value.Flush();
                     }
-                    catch { /* 忽略错误 */ }
+                    catch (Exception ex) { failure = failure ?? ex; }
 
                     try
                     {
@@ -689,6 +691,8 @@ namespace App.Utilities
 
                 _recentWriters.Clear();
                 _lruList.Clear();
+                if (failure != null)
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
             }
         }
 
