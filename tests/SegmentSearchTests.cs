@@ -39,9 +39,9 @@ public class SegmentSearchTests
         Tracker.Prices = Prices(64 * n, 0.1f);
         int count = 0;
         // 700 sites for a half segment, 600 for a full one: the half part after the full one is short
-        // but complete.
+        // but complete. The segments count when the pair shares at least 0.1 of its 128 cM.
         runner.ScanTwoSites(0, new List<Tracker>(), bits, 2, n, Enumerable.Range(0, n).Select(s => s * 64).ToList(), Enumerable.Range(0, n).Select(s => s * 64 + 63).ToList(),
-            ranges, 700, 1, 600, 1, 700, 1, 0.1f, 0.1f, 0.1f, trackFull, true, true, 0, 0, false, false, new object(), null, null, null, null, 128, 0, ref count);
+            ranges, 700, 1, 600, 1, 700, 1, 0.1f, 0.1f, 0.1f, trackFull, true, true, 0.1f, 0, false, false, new object(), null, null, null, null, 128, 0, ref count);
         Assert.Equal(expected, count);
     }
 

@@ -20,24 +20,25 @@ namespace App.Utilities
         private double[] overlapThresholds = { 0, 0.365, 0.6464466, 0.8232233, 0.9116117, 0.9558058, 0.9779029, 0.9889515, 0.9944757 };
 
         /// <summary>
-        /// Extra 1 adds Change() to halfTotal and Extra 2 adds it to fullTotal.
+        /// Extra 1 adds the segment's length in cM (GetWeight) to halfTotal and Extra 2 adds it to
+        /// fullTotal.
         /// </summary>
         private void AddPackage(Tracker package, List<Tracker> segments, ref double halfTotal, ref double fullTotal)
         {
             segments.Add(package.Clone());
-            halfTotal += package.Change() * (package.Extra == 1 ? 1 : 0);
-            fullTotal += package.Change() * (package.Extra == 2 ? 1 : 0);
+            halfTotal += ItemLedger.GetWeight(package) * (package.Extra == 1 ? 1 : 0);
+            fullTotal += ItemLedger.GetWeight(package) * (package.Extra == 2 ? 1 : 0);
         }
         private void AddUntyped(Tracker package, List<Tracker> segments, ref double total)
-        { segments.Add(package.Clone()); total += package.Change(); }
+        { segments.Add(package.Clone()); total += ItemLedger.GetWeight(package); }
         private void InsertPackage(Tracker package, List<Tracker> segments, ref double halfTotal, ref double fullTotal)
         {
             // Placed ahead of the last entry so that entry stays last. This is reached only after
             // TryAddPackage has just stored a segment, so the list is not empty.
             int insertPos = segments.Count - 1;
             segments.Insert(insertPos, package.Clone());
-            halfTotal += package.Change() * (package.Extra == 1 ? 1 : 0);
-            fullTotal += package.Change() * (package.Extra == 2 ? 1 : 0);
+            halfTotal += ItemLedger.GetWeight(package) * (package.Extra == 1 ? 1 : 0);
+            fullTotal += ItemLedger.GetWeight(package) * (package.Extra == 2 ? 1 : 0);
         }
 
         private bool TryAddPackage(Tracker package, float minLength, 
