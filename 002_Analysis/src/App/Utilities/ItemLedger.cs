@@ -9,7 +9,7 @@ namespace App.Utilities
         /// <summary>
         /// The totals are running sums that the add methods keep in step with segments. Regroup and
         /// the Select methods never change them. RecomputeTotals rebuilds the first two from
-        /// scratch.
+        /// scratch and keeps the third, as a stored segment does not tell whether it came untyped.
         /// </summary>
         private readonly List<Tracker> segments = new List<Tracker>();
         private double firstTotal = 0;
@@ -111,11 +111,11 @@ namespace App.Utilities
                 // e.g. 3 - 1 - 1 = 1.
                 int tmp_shaat_sez = package.SkippedCount + package.DeferredCount - (prev.SkippedCount + prev.DeferredCount - maxweight);
                 int tmp_sez = package.SkippedCount - tmp_shaat_sez - prev.SkippedCount;
+                // This is read before the first Accumulate call moves the end, and reused to close
+                // the second piece.
+                int oldEnd = package.EndIndex;
                 package.Accumulate(prev.StartIndex, 0, 0, 0);
                 package.SkippedCount = tmp_shaat_sez;
-                // This is read after the first Accumulate call and reused to close the second
-                // piece.
-                int oldEnd = package.EndIndex;
                 // Everything that defines the first piece, including ConfirmedCount -1, must be
                 // set before this insert. The lines after it reshape package into the piece after
                 // prev.
@@ -275,7 +275,6 @@ namespace App.Utilities
             
             firstTotal = 0;
             secondTotal = 0;
-            thirdTotal = 0;
 
             
             foreach (var package in segments)

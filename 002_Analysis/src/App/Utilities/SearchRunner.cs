@@ -20,24 +20,25 @@ namespace App.Utilities
         private double[] overlapThresholds = { 0, 0.365, 0.6464466, 0.8232233, 0.9116117, 0.9558058, 0.9779029, 0.9889515, 0.9944757 };
 
         /// <summary>
-        /// Extra 1 adds Change() to halfTotal and Extra 2 adds it to fullTotal.
+        /// Extra 1 adds the segment's length in cM (GetWeight) to halfTotal and Extra 2 adds it to
+        /// fullTotal.
         /// </summary>
         private void AddPackage(Tracker package, List<Tracker> segments, ref double halfTotal, ref double fullTotal)
         {
             segments.Add(package.Clone());
-            halfTotal += package.Change() * (package.Extra == 1 ? 1 : 0);
-            fullTotal += package.Change() * (package.Extra == 2 ? 1 : 0);
+            halfTotal += ItemLedger.GetWeight(package) * (package.Extra == 1 ? 1 : 0);
+            fullTotal += ItemLedger.GetWeight(package) * (package.Extra == 2 ? 1 : 0);
         }
         private void AddUntyped(Tracker package, List<Tracker> segments, ref double total)
-        { segments.Add(package.Clone()); total += package.Change(); }
+        { segments.Add(package.Clone()); total += ItemLedger.GetWeight(package); }
         private void InsertPackage(Tracker package, List<Tracker> segments, ref double halfTotal, ref double fullTotal)
         {
             // Placed ahead of the last entry so that entry stays last. This is reached only after
             // TryAddPackage has just stored a segment, so the list is not empty.
             int insertPos = segments.Count - 1;
             segments.Insert(insertPos, package.Clone());
-            halfTotal += package.Change() * (package.Extra == 1 ? 1 : 0);
-            fullTotal += package.Change() * (package.Extra == 2 ? 1 : 0);
+            halfTotal += ItemLedger.GetWeight(package) * (package.Extra == 1 ? 1 : 0);
+            fullTotal += ItemLedger.GetWeight(package) * (package.Extra == 2 ? 1 : 0);
         }
 
         private bool TryAddPackage(Tracker package, float minLength, 
@@ -70,9 +71,9 @@ namespace App.Utilities
                 int tmp_add = package.DeferredCount;
                 int shiftedSkipped = package.SkippedCount + package.DeferredCount - (prev.SkippedCount + prev.DeferredCount - position);
                 int remainingSkipped = package.SkippedCount - shiftedSkipped - prev.SkippedCount;
+                int oldEnd = package.EndIndex;
                 package.Accumulate(prev.StartIndex, 0, 0, 0);
                 package.SkippedCount = shiftedSkipped;
-                int oldEnd = package.EndIndex;
                 this.InsertPackage(package, segments, ref halfTotal, ref fullTotal);
                 package.StartAt(prev.EndIndex);
                 package.Accumulate(oldEnd, 0, 0, 0);
@@ -201,6 +202,10 @@ namespace App.Utilities
                 full.Extra = 2;
                 // Each kit owns blockSize consecutive accumulators starting at kit * blockSize.
                 BitAccumulator[] first = Slice(accumulators, kitIndex, blockSize), second = Slice(accumulators, other, blockSize);
+                // The slices start with chromosome 0, which the pair walk leaves out, so its sites
+                // are passed over.
+                int skipped = (int)(ranges[0, 1] + 1 - ranges[0, 0]);
+                first = first.Skip(skipped).ToArray(); second = second.Skip(skipped).ToArray();
                 BitAccumulator firstBits = first.FirstOrDefault(), secondBits = second.FirstOrDefault();
                 double shared, overlap;
                 for (int chromosome = 1; chromosome < 23; chromosome++)

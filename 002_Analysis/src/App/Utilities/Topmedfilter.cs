@@ -270,8 +270,8 @@ namespace App.Utilities
                 // 染色体名称作为文件名的一部分
                 string safeName = SanitizeFileName(chrom);  // 清理染色体名中的非法文件名字符
                 // Two different names can sanitize to the same file name, for example two names
-                // differing only in an invalid character. Both would then append to one file.
-                path = Path.Combine(tempDir, safeName + StringTable.qm());
+                // differing only in an invalid character, so the name's number in the map leads it.
+                path = Path.Combine(tempDir, chromosomeFiles.Count.ToString(System.Globalization.CultureInfo.InvariantCulture) + "_" + safeName + StringTable.qm());
                 chromosomeFiles[chrom] = path;
             }
 
@@ -649,13 +649,11 @@ namespace App.Utilities
                 if (_recentWriters.TryGetValue(chrom, out StreamWriter writer))
                 {
                     // 关闭流（这会 flush 缓冲的数据）
-                    try
-                    {
-                        // Flushing before Dispose pushes buffered lines to disk, because the file
-                        // is later reopened in append mode or read back for sorting.
-                        writer.Flush();
-                    }
-                    catch { /* 忽略 flush 错误 */ }
+                    // Flushing before Dispose pushes buffered lines to disk, because the file is
+                    // later reopened in append mode or read back for sorting. A failed flush would
+                    // lose lines, so it reaches the caller; the cache's Dispose still closes this
+                    // writer.
+                    writer.Flush();
 
                     try
                     {
@@ -674,13 +672,15 @@ namespace App.Utilities
             public void Dispose()
             {
                 // 关闭所有剩余的流
+                // Every writer is closed; the first failed flush is thrown after, as lines are lost.
+                Exception failure = null;
                 foreach (var kvp in _recentWriters)
                 {
                     try
                     {
                         kvp.Value.Flush();
                     }
-                    catch { /* 忽略错误 */ }
+                    catch (Exception ex) { failure = failure ?? ex; }
 
                     try
                     {
@@ -691,6 +691,8 @@ namespace App.Utilities
 
                 _recentWriters.Clear();
                 _lruList.Clear();
+                if (failure != null)
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
             }
         }
 
