@@ -153,8 +153,8 @@ public class ArchivingTests : IDisposable
     {
         var sorted = new List<double> { 40, 10, 30, 20 };
         Assert.Equal(75, Statistics.PercentileRank(30, sorted));
-        Assert.Equal(60, Statistics.PercentileRank(25, sorted)); // a missing value is added first
-        Assert.Equal(5, sorted.Count);
+        Assert.Equal(60, Statistics.PercentileRank(25, sorted)); // ranked as if added to the list
+        Assert.Equal(new List<double> { 40, 10, 30, 20 }, sorted); // the caller's list is left as it was
         Assert.Equal(2, new double[] { 2, 4, 4, 4, 5, 5, 7, 9 }.StandardDeviation(), 12);
         Assert.Equal(0, new double[] { 3 }.StandardDeviation());
         Assert.Equal(0.5, Statistics.NormalCdf(0), 7);

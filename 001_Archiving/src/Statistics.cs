@@ -63,7 +63,7 @@ namespace Archiving
         /// </summary>
         public static double PercentileRank(double data, List<double> sort)
         {
-            sort.Sort();
+            sort = sort.OrderBy(d => d).ToList();
             if (sort.IndexOf(data) == -1)
             {
                 sort.Add(data);
