@@ -81,6 +81,11 @@ public class ArchivingTests : IDisposable
         var first = ArchiveHelper.DecompressToTempFile(At("kit.zip"));
         Assert.Equal(Kit, File.ReadAllText(first));
         File.Delete(first);
+        File.WriteAllBytes(At("empty.zip"), Zip()); // no entry to extract
+        Assert.Throws<InvalidDataException>(() => ArchiveHelper.DecompressToTempFile(At("empty.zip")));
+        using (var empty = File.OpenRead(At("empty.zip")))
+            Assert.Throws<InvalidDataException>(() => ArchiveHelper.ExtractFirstZipEntryToFile(empty, At("none.txt")));
+        Assert.False(File.Exists(At("none.txt")));
         using (var zip = File.OpenRead(At("kit.zip")))
             ArchiveHelper.ExtractFirstZipEntryToFile(zip, At("first.txt"));
         Assert.Equal(Kit, File.ReadAllText(At("first.txt")));

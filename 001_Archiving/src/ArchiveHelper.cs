@@ -222,7 +222,7 @@ namespace Archiving
             string tmpFile = Path.GetTempFileName();
             using (var fileStream = new FileStream(FilePath, FileMode.OpenOrCreate))
             {
-                using (var dataDecompre = ExtractFirstZipEntry(fileStream))
+                using (var dataDecompre = ExtractFirstZipEntry(fileStream) ?? throw new InvalidDataException())
                 {
                     using var copyTotmpFile = new FileStream(tmpFile, FileMode.Create);
                     dataDecompre.Position = 0;
@@ -235,7 +235,7 @@ namespace Archiving
 
         public static void ExtractFirstZipEntryToFile(Stream stream, string path)
         {
-            using var dataDecompre = ExtractFirstZipEntry(stream);
+            using var dataDecompre = ExtractFirstZipEntry(stream) ?? throw new InvalidDataException();
             using var output = new FileStream(path, FileMode.Create);
             dataDecompre.Position = 0;
             dataDecompre.CopyTo(output);
