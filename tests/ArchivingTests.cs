@@ -100,7 +100,6 @@ public class ArchivingTests : IDisposable
     {
         var packed = TextCompressor.CompressToBase64(Kit);
         Assert.Equal(Kit, TextCompressor.DecompressFromBase64(packed));
-        Assert.Equal(Kit, TextCompressor.InflateFromBase64(packed));
         Assert.Equal(Kit, TextCompressor.DecompressStreamToText(TextCompressor.CompressToStream(Kit)));
         Assert.Equal(Kit, TextCompressor.GunzipFromBase64(Convert.ToBase64String(Gzip(Kit))));
         File.WriteAllBytes(At("kit.gz"), Gzip(Kit));
@@ -111,6 +110,7 @@ public class ArchivingTests : IDisposable
             deflater.Write(Encoding.UTF8.GetBytes(Kit), 0, Kit.Length);
         Assert.Equal(Kit, TextCompressor.InflateToText(zlib.ToArray()));
         Assert.Equal(Kit, new StreamReader(TextCompressor.InflateToStream(zlib.ToArray())).ReadToEnd());
+        Assert.Equal(Kit, TextCompressor.InflateFromBase64(Convert.ToBase64String(zlib.ToArray())));
     }
 
     [Theory]

@@ -113,8 +113,7 @@ namespace Archiving
         public static string InflateFromBase64(string tmp_data)
         {
             byte[] inputBytes = Convert.FromBase64String(tmp_data);
-            var productResult = DecompressBytes(inputBytes);
-            string text = System.Text.Encoding.UTF8.GetString(productResult);
+            string text = InflateToText(inputBytes);
             return text;
         }
 
