@@ -111,12 +111,12 @@ namespace Archiving
 
 
 
-        public static int GetUncompressedSize(string filename)
+        public static long GetUncompressedSize(string filename)
         {
             return GetUncompressedSize(new FileInfo(filename));
         }
 
-        public static int GetUncompressedSize(FileInfo fileInfo)
+        public static long GetUncompressedSize(FileInfo fileInfo)
         {
             // The layout of a gzip file can be found here: http://www.gzip.org/zlib/rfc-gzip.html#file-format
 
@@ -139,7 +139,7 @@ namespace Archiving
                         byte[] buffer = new byte[4];
                         stream.Seek(-4, SeekOrigin.End);
                         stream.Read(buffer, 0, 4);
-                        int uncompressedSize = BitConverter.ToInt32(buffer, 0);
+                        long uncompressedSize = BitConverter.ToUInt32(buffer, 0);
 
                         return uncompressedSize;
                     }
