@@ -220,14 +220,22 @@ namespace Archiving
         public static string DecompressToTempFile(string FilePath)
         {
             string tmpFile = Path.GetTempFileName();
-            using (var fileStream = new FileStream(FilePath, FileMode.OpenOrCreate))
+            try
             {
-                using (var dataDecompre = ExtractFirstZipEntry(fileStream) ?? throw new InvalidDataException())
+                using (var fileStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read))
                 {
-                    using var copyTotmpFile = new FileStream(tmpFile, FileMode.Create);
-                    dataDecompre.Position = 0;
-                    dataDecompre.CopyTo(copyTotmpFile);
+                    using (var dataDecompre = ExtractFirstZipEntry(fileStream) ?? throw new InvalidDataException())
+                    {
+                        using var copyTotmpFile = new FileStream(tmpFile, FileMode.Create);
+                        dataDecompre.Position = 0;
+                        dataDecompre.CopyTo(copyTotmpFile);
+                    }
                 }
+            }
+            catch
+            {
+                File.Delete(tmpFile);
+                throw;
             }
 
             return tmpFile;
