@@ -256,9 +256,17 @@ namespace Archiving
             if (contentLength.HasValue && contentLength.Value > streamThreshold)
             {
                   string tempPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-                  using (var cs = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
-                  using (var fs = new FileStream(tempPath, FileMode.Create, FileAccess.Write, FileShare.None))
-                        await cs.CopyToAsync(fs, 81920, cancellationToken).ConfigureAwait(false);
+                  try
+                  {
+                        using (var cs = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
+                        using (var fs = new FileStream(tempPath, FileMode.Create, FileAccess.Write, FileShare.None))
+                              await cs.CopyToAsync(fs, 81920, cancellationToken).ConfigureAwait(false);
+                  }
+                  catch
+                  {
+                        TryDelete(tempPath);
+                        throw;
+                  }
                   return new TempFileStream(tempPath);
             }
             MemoryStream memoryStream = new MemoryStream();
