@@ -149,7 +149,9 @@ public class ArchivingTests : IDisposable
     [InlineData(1.0, 4.0)]
     public void PercentileInterpolatesBetweenSortedValues(double p, double expected)
     {
-        Assert.Equal(expected, Statistics.Percentile(new[] { 4.0, 1, 3, 2 }, p), 12);
+        var values = new[] { 4.0, 1, 3, 2 };
+        Assert.Equal(expected, Statistics.Percentile(values, p), 12);
+        Assert.Equal(new[] { 4.0, 1, 3, 2 }, values); // the caller's array is left as it was
         Assert.Equal(expected, Statistics.Percentile(new List<double> { 4, 1, 3, 2 }, p), 12);
     }
 

@@ -26,7 +26,7 @@ namespace Archiving
 
         public static double Percentile(double[] sequence, double percentile)
         {
-            Array.Sort(sequence);
+            sequence = sequence.OrderBy(d => d).ToArray();
             int N = sequence.Length;
             // Convert percentile into the n based index
             double index = (N - 1) * percentile + 1;
