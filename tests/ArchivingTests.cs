@@ -81,6 +81,11 @@ public class ArchivingTests : IDisposable
         var first = ArchiveHelper.DecompressToTempFile(At("kit.zip"));
         Assert.Equal(Kit, File.ReadAllText(first));
         File.Delete(first);
+        File.WriteAllBytes(At("empty.zip"), Zip()); // no entry to extract
+        Assert.Throws<InvalidDataException>(() => ArchiveHelper.DecompressToTempFile(At("empty.zip")));
+        using (var empty = File.OpenRead(At("empty.zip")))
+            Assert.Throws<InvalidDataException>(() => ArchiveHelper.ExtractFirstZipEntryToFile(empty, At("none.txt")));
+        Assert.False(File.Exists(At("none.txt")));
         using (var zip = File.OpenRead(At("kit.zip")))
             ArchiveHelper.ExtractFirstZipEntryToFile(zip, At("first.txt"));
         Assert.Equal(Kit, File.ReadAllText(At("first.txt")));
@@ -95,7 +100,6 @@ public class ArchivingTests : IDisposable
     {
         var packed = TextCompressor.CompressToBase64(Kit);
         Assert.Equal(Kit, TextCompressor.DecompressFromBase64(packed));
-        Assert.Equal(Kit, TextCompressor.InflateFromBase64(packed));
         Assert.Equal(Kit, TextCompressor.DecompressStreamToText(TextCompressor.CompressToStream(Kit)));
         Assert.Equal(Kit, TextCompressor.GunzipFromBase64(Convert.ToBase64String(Gzip(Kit))));
         File.WriteAllBytes(At("kit.gz"), Gzip(Kit));
@@ -106,6 +110,7 @@ public class ArchivingTests : IDisposable
             deflater.Write(Encoding.UTF8.GetBytes(Kit), 0, Kit.Length);
         Assert.Equal(Kit, TextCompressor.InflateToText(zlib.ToArray()));
         Assert.Equal(Kit, new StreamReader(TextCompressor.InflateToStream(zlib.ToArray())).ReadToEnd());
+        Assert.Equal(Kit, TextCompressor.InflateFromBase64(Convert.ToBase64String(zlib.ToArray())));
     }
 
     [Theory]
@@ -144,7 +149,9 @@ public class ArchivingTests : IDisposable
     [InlineData(1.0, 4.0)]
     public void PercentileInterpolatesBetweenSortedValues(double p, double expected)
     {
-        Assert.Equal(expected, Statistics.Percentile(new[] { 4.0, 1, 3, 2 }, p), 12);
+        var values = new[] { 4.0, 1, 3, 2 };
+        Assert.Equal(expected, Statistics.Percentile(values, p), 12);
+        Assert.Equal(new[] { 4.0, 1, 3, 2 }, values); // the caller's array is left as it was
         Assert.Equal(expected, Statistics.Percentile(new List<double> { 4, 1, 3, 2 }, p), 12);
     }
 
@@ -153,8 +160,8 @@ public class ArchivingTests : IDisposable
     {
         var sorted = new List<double> { 40, 10, 30, 20 };
         Assert.Equal(75, Statistics.PercentileRank(30, sorted));
-        Assert.Equal(60, Statistics.PercentileRank(25, sorted)); // a missing value is added first
-        Assert.Equal(5, sorted.Count);
+        Assert.Equal(60, Statistics.PercentileRank(25, sorted)); // ranked as if added to the list
+        Assert.Equal(new List<double> { 40, 10, 30, 20 }, sorted); // the caller's list is left as it was
         Assert.Equal(2, new double[] { 2, 4, 4, 4, 5, 5, 7, 9 }.StandardDeviation(), 12);
         Assert.Equal(0, new double[] { 3 }.StandardDeviation());
         Assert.Equal(0.5, Statistics.NormalCdf(0), 7);

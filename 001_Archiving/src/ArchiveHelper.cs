@@ -111,12 +111,12 @@ namespace Archiving
 
 
 
-        public static int GetUncompressedSize(string filename)
+        public static long GetUncompressedSize(string filename)
         {
             return GetUncompressedSize(new FileInfo(filename));
         }
 
-        public static int GetUncompressedSize(FileInfo fileInfo)
+        public static long GetUncompressedSize(FileInfo fileInfo)
         {
             // The layout of a gzip file can be found here: http://www.gzip.org/zlib/rfc-gzip.html#file-format
 
@@ -139,7 +139,7 @@ namespace Archiving
                         byte[] buffer = new byte[4];
                         stream.Seek(-4, SeekOrigin.End);
                         stream.Read(buffer, 0, 4);
-                        int uncompressedSize = BitConverter.ToInt32(buffer, 0);
+                        long uncompressedSize = BitConverter.ToUInt32(buffer, 0);
 
                         return uncompressedSize;
                     }
@@ -220,14 +220,22 @@ namespace Archiving
         public static string DecompressToTempFile(string FilePath)
         {
             string tmpFile = Path.GetTempFileName();
-            using (var fileStream = new FileStream(FilePath, FileMode.OpenOrCreate))
+            try
             {
-                using (var dataDecompre = ExtractFirstZipEntry(fileStream))
+                using (var fileStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read))
                 {
-                    using var copyTotmpFile = new FileStream(tmpFile, FileMode.Create);
-                    dataDecompre.Position = 0;
-                    dataDecompre.CopyTo(copyTotmpFile);
+                    using (var dataDecompre = ExtractFirstZipEntry(fileStream) ?? throw new InvalidDataException())
+                    {
+                        using var copyTotmpFile = new FileStream(tmpFile, FileMode.Create);
+                        dataDecompre.Position = 0;
+                        dataDecompre.CopyTo(copyTotmpFile);
+                    }
                 }
+            }
+            catch
+            {
+                File.Delete(tmpFile);
+                throw;
             }
 
             return tmpFile;
@@ -235,7 +243,7 @@ namespace Archiving
 
         public static void ExtractFirstZipEntryToFile(Stream stream, string path)
         {
-            using var dataDecompre = ExtractFirstZipEntry(stream);
+            using var dataDecompre = ExtractFirstZipEntry(stream) ?? throw new InvalidDataException();
             using var output = new FileStream(path, FileMode.Create);
             dataDecompre.Position = 0;
             dataDecompre.CopyTo(output);

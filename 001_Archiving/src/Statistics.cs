@@ -26,7 +26,7 @@ namespace Archiving
 
         public static double Percentile(double[] sequence, double percentile)
         {
-            Array.Sort(sequence);
+            sequence = sequence.OrderBy(d => d).ToArray();
             int N = sequence.Length;
             // Convert percentile into the n based index
             double index = (N - 1) * percentile + 1;
@@ -63,7 +63,7 @@ namespace Archiving
         /// </summary>
         public static double PercentileRank(double data, List<double> sort)
         {
-            sort.Sort();
+            sort = sort.OrderBy(d => d).ToList();
             if (sort.IndexOf(data) == -1)
             {
                 sort.Add(data);
