@@ -220,6 +220,7 @@ public class ArchivingTests : IDisposable
         ["/kit.txt"] = Encoding.UTF8.GetBytes(Kit),
         ["/kit.gz"] = Gzip(Kit),
         ["/kit.zip"] = Zip("kit.txt", Kit),
+        ["/empty.zip"] = Zip(),
     });
 
     [Fact]
@@ -272,6 +273,9 @@ public class ArchivingTests : IDisposable
         Assert.False(File.Exists(At("d")));
         await Assert.ThrowsAsync<IOException>(() => FileDownloader.DownloadFileDecompressedAsync(url, At("e")));
         Assert.False(File.Exists(At("e")));
+        // An archive with no entry to extract is an error, and nothing is written.
+        await Assert.ThrowsAsync<InvalidDataException>(() => FileDownloader.DownloadDecompressedAsync(server.Url + "empty.zip", At("c.txt")));
+        Assert.False(File.Exists(At("c.txt")));
         var temp = await FileDownloader.DownloadTextToTempFileAsync(url);
         Assert.Equal(string.Empty, File.ReadAllText(temp));
         File.Delete(temp);

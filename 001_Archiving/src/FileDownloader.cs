@@ -323,7 +323,7 @@ namespace Archiving
 			if (ArchiveHelper.IsZipStream(stream))
 			{
 				stream.Position = 0;
-				using var o = ArchiveHelper.ExtractFirstZipEntry(stream);
+				using var o = ArchiveHelper.ExtractFirstZipEntry(stream) ?? throw new InvalidDataException();
 				using var p = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
 				o.Position = 0;
 				o.CopyTo(p);
