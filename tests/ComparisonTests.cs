@@ -20,7 +20,7 @@ public class ComparisonTests : IDisposable
 
     static void Set(object target, string name, object value) => target.GetType().GetField(name, Any).SetValue(target, value);
 
-    static Record R(string symbol, string name, string input, string text = "") => new Record { Symbol = symbol, Name = name, Input = input, Text = text };
+    static Record R(string symbol, string name, string input, string text = "") => new Record { Rsid = symbol, Chromosome = name, Position = input, Genotype = text };
 
     // Rows "RS1 1 100 AG", keyed by symbol.
     static RecordSet Kit(params string[] rows)
@@ -31,7 +31,7 @@ public class ComparisonTests : IDisposable
         return kit;
     }
 
-    static string Texts(RecordSet kit) => string.Join(" ", kit.Entries.Select(e => e.Key + "=" + e.Value.Text));
+    static string Texts(RecordSet kit) => string.Join(" ", kit.Entries.Select(e => e.Key + "=" + e.Value.Genotype));
 
     string Write(string name, params string[] lines)
     {
@@ -150,7 +150,7 @@ public class ComparisonTests : IDisposable
         var (first, second) = ((RecordSet, RecordSet))Call(new FileComparer2(), "SplitRecords", Kit("RS1 1 100 AG", "RS2 X 5 T"));
         Assert.Equal("RS1=AA RS2=TT", Texts(first));
         Assert.Equal("RS1=GG RS2=", Texts(second));
-        Assert.Equal("X 5 RS2", string.Join(" ", second.Entries["RS2"].Name, second.Entries["RS2"].Input, second.Entries["RS2"].Symbol));
+        Assert.Equal("X 5 RS2", string.Join(" ", second.Entries["RS2"].Chromosome, second.Entries["RS2"].Position, second.Entries["RS2"].Rsid));
     }
 
     [Fact]
@@ -173,15 +173,15 @@ public class ComparisonTests : IDisposable
         var output = Path.Combine(dir, "out.txt");
         var merger = new RecordMerger();
         var kit = new[] { R("rs1", "1", "100", "AA"), R("rs2", "1", "200", "CC"), R("rs3", "2", "5") };
-        Set(merger, "genDict", kit.ToDictionary(r => r.Symbol.ToUpper(), StringComparer.OrdinalIgnoreCase));
+        Set(merger, "genDict", kit.ToDictionary(r => r.Rsid.ToUpper(), StringComparer.OrdinalIgnoreCase));
         Set(merger, "genList", kit.ToList());
-        Set(merger, "matchedKeys", kit.ToDictionary(r => r.Symbol.ToUpper(), r => false, StringComparer.OrdinalIgnoreCase));
+        Set(merger, "matchedKeys", kit.ToDictionary(r => r.Rsid.ToUpper(), r => false, StringComparer.OrdinalIgnoreCase));
         Set(merger, "matchBySymbol", true);
         Set(merger, "writer", new RecordWriter(output, ImportFormat.TwentyThreeAndMe));
         Assert.Equal(new object[] { true, true, false }, new[] { R("RS1", "1", "100", "AG"), R("rs2", "1", "200", " "), R("rs9", "1", "1", "TT") }.Select(r => Call(merger, "MarkMatchedRow", r)));
         Call(merger, "CompleteUnmatchedRecords", true);
         merger.Dispose();
-        Assert.Equal(new[] { "rs1\t1\t100\tAG", "rs2\t1\t200\t" + NameRules.DefaultText, "rs3\t2\t5\t" + NameRules.DefaultText }, File.ReadAllLines(output));
+        Assert.Equal(new[] { "rs1\t1\t100\tAG", "rs2\t1\t200\t" + NameRules.NoCall, "rs3\t2\t5\t" + NameRules.NoCall }, File.ReadAllLines(output));
 
         var messages = new List<string>();
         merger = new RecordMerger();
@@ -204,10 +204,10 @@ public class ComparisonTests : IDisposable
         var kits = reader.ReadVariants(vcf, null);
         Assert.Equal(new[] { "S1 RS1=AG", "S2 RS1=GG RS2=CC" }, kits.Select(k => k.Name + " " + Texts(k)));
         Assert.Equal((StringTable.GetString304() + "S2", RawDataFormat.Vcf), (kits[1].Header, kits[1].Format));
-        Assert.Equal("1 100 rs1", string.Join(" ", kits[0].Entries["RS1"].Name, kits[0].Entries["RS1"].Input, kits[0].Entries["RS1"].Symbol));
+        Assert.Equal("1 100 rs1", string.Join(" ", kits[0].Entries["RS1"].Chromosome, kits[0].Entries["RS1"].Position, kits[0].Entries["RS1"].Rsid));
         var one = reader.ReadVariants(vcf, new Dictionary<string, string> { ["RS2"] = "" }, "s2").Single();
         Assert.Equal("s2 RS2=CC", one.Name + " " + Texts(one));
-        Assert.Equal("S1 RS1=AG", string.Join(" ", reader.ReadVariantMap(vcf, new[] { "s1" }).Select(s => s.Key + " " + string.Join(" ", s.Value.Select(e => e.Key + "=" + e.Value.Text)))));
+        Assert.Equal("S1 RS1=AG", string.Join(" ", reader.ReadVariantMap(vcf, new[] { "s1" }).Select(s => s.Key + " " + string.Join(" ", s.Value.Select(e => e.Key + "=" + e.Value.Genotype)))));
     }
 
     // ConvertFile can't run here: its three output names end in hidden suffixes. This drives the

@@ -15,7 +15,7 @@ public class RawDataTests
         return path;
     }
 
-    static Record R(string symbol, string name, string input, string text) => new Record { Symbol = symbol, Name = name, Input = input, Text = text };
+    static Record R(string symbol, string name, string input, string text) => new Record { Rsid = symbol, Chromosome = name, Position = input, Genotype = text };
 
     static List<string> Lines(string path) => CompressionUtils.ReadLinesFromFile(path).ToList();
 
@@ -33,11 +33,11 @@ public class RawDataTests
         using (LineReader reader = new LineReader(path, RawDataFormat.Ftdna20))
         {
             // The short line is dropped; LineReader keeps repeats and upper-cases genotypes.
-            Assert.Equal(new[] { "rs1:AG", "rs2:CC", "RS1:GG", "rs4:A" }, reader.ReadEntries().Select(r => r.Symbol + ":" + r.Text));
+            Assert.Equal(new[] { "rs1:AG", "rs2:CC", "RS1:GG", "rs4:A" }, reader.ReadEntries().Select(r => r.Rsid + ":" + r.Genotype));
         }
         RecordSet kit = new Loader().Load(path, RawDataFormat.Ftdna20, true, null);
         Assert.Equal(new[] { "RS1", "RS2", "RS4" }, kit.Entries.Keys);
-        Assert.Equal("ag", kit.Entries["RS1"].Text);
+        Assert.Equal("ag", kit.Entries["RS1"].Genotype);
         Assert.Equal(RawDataFormat.Ftdna20, kit.Format);
         // By position the keys are built as RecordMerger's BuildKey builds them.
         RecordSet byPosition = new Loader().Load(path, RawDataFormat.Ftdna20, false, null);
@@ -82,7 +82,7 @@ public class RawDataTests
         }
         // Empty genotypes are no-calls and dropped; one allele is doubled except on a haploid
         // chromosome, where two are cut to one.
-        Assert.Equal(new[] { StringTable.GetTwentyThreeAndMeHeader(), "rs1\t1\t100\tA-", "rs2\t3\t5\tGG", "rs3\t" + NameRules.NormalizeName(StringTable.GetString287()) + "\t7\tC" }, Lines(tsv));
+        Assert.Equal(new[] { StringTable.GetTwentyThreeAndMeHeader(), "rs1\t1\t100\tA-", "rs2\t3\t5\tGG", "rs3\t" + NameRules.NormalizeChromosome(StringTable.GetString287()) + "\t7\tC" }, Lines(tsv));
 
         string ancestry = Path.GetTempFileName();
         string csv = Path.GetTempFileName();
@@ -107,10 +107,10 @@ public class RawDataTests
         writer.WriteEntry(entry);
         writer.Close();
         // The record itself is changed: its name normalized, its empty genotype filled.
-        Assert.Equal(StringTable.GetString285(), entry.Name);
-        Assert.Equal(NameRules.DefaultText, entry.Text);
+        Assert.Equal(StringTable.GetString285(), entry.Chromosome);
+        Assert.Equal(NameRules.NoCall, entry.Genotype);
         string sep = StringTable.GetString38();
-        Assert.Equal(new[] { "pre", StringTable.GetTwentyThreeAndMeHeader(), "rs1" + sep + entry.Name + sep + "100" + sep + entry.Text.Replace(StringTable.GetString41(), StringTable.GetString96()) }, Lines(path));
+        Assert.Equal(new[] { "pre", StringTable.GetTwentyThreeAndMeHeader(), "rs1" + sep + entry.Chromosome + sep + "100" + sep + entry.Genotype.Replace(StringTable.GetString41(), StringTable.GetString96()) }, Lines(path));
     }
 
     static RecordSet Kit(RawDataFormat format, params Record[] records)
@@ -118,7 +118,7 @@ public class RawDataTests
         RecordSet kit = new RecordSet { Format = format, Header = "preamble\n" };
         foreach (Record record in records)
         {
-            kit.Entries.Add(record.Symbol.ToUpper(), record);
+            kit.Entries.Add(record.Rsid.ToUpper(), record);
         }
         return kit;
     }
@@ -147,19 +147,19 @@ public class RawDataTests
         target.Entries.Add("c", R("rs3", "1", "3", "TT"));
         target.Entries.Add("d", R("RS3", "1", "4", "GG"));
         ExportWriter.MergeByName(source, target, path, false);
-        Assert.Equal(new[] { "AG", NameRules.DefaultText, "TT", "GG" }, target.Entries.Values.Select(r => r.Text));
+        Assert.Equal(new[] { "AG", NameRules.NoCall, "TT", "GG" }, target.Entries.Values.Select(r => r.Genotype));
         Assert.Equal(4, Lines(path).Count);
         // MergeAndWrite also re-keys the target by symbol, keeping the first of each.
-        target.Entries["a"].Text = "";
+        target.Entries["a"].Genotype = "";
         ExportWriter.MergeAndWrite(source, target, path, false);
         Assert.Equal(new[] { "RS1", "RS2", "RS3" }, target.Entries.Keys);
-        Assert.Equal("AG", target.Entries["RS1"].Text);
-        Assert.Equal("TT", target.Entries["RS3"].Text);
+        Assert.Equal("AG", target.Entries["RS1"].Genotype);
+        Assert.Equal("TT", target.Entries["RS3"].Genotype);
         // By position the source is keyed by name, separator and position.
         RecordSet byPosition = new RecordSet();
         byPosition.Entries.Add("1" + StringTable.GetString352() + "3", R("x", "1", "3", "CA"));
         ExportWriter.MergeAndWrite(byPosition, target, path, false, false);
-        Assert.Equal("CA", target.Entries["RS3"].Text);
+        Assert.Equal("CA", target.Entries["RS3"].Genotype);
     }
 
     [Theory]
@@ -170,38 +170,38 @@ public class RawDataTests
     public void RecordTextSetsCodeAndFlags(string text, int code, bool combined, bool simple)
     {
         Record record = R("rs1", "7", "12x", text);
-        Assert.Equal(code, record.Code);
-        Assert.Equal(combined, record.IsCombined);
-        Assert.Equal(simple, record.IsSimple);
-        Assert.False(record.IsSpecial);
-        Assert.True(record.IsPrintable);
-        Assert.Equal(0, record.Ordinal);
-        Assert.Equal(Column.Slot07, record.Key);
-        Assert.Equal(text.Substring(0, 1), record.FirstChar);
+        Assert.Equal(code, record.GenotypeCode);
+        Assert.Equal(combined, record.IsHomozygous);
+        Assert.Equal(simple, record.IsNotHomozygous);
+        Assert.False(record.IsNoCall);
+        Assert.True(record.IsCalled);
+        Assert.Equal(0, record.PositionNumber);
+        Assert.Equal(Column.Slot07, record.Column);
+        Assert.Equal(text.Substring(0, 1), record.FirstAllele);
     }
 
     [Fact]
     public void NoCallTextIsSpecialAndClearsFlags()
     {
         Record record = R("rs1", "x", "42", "AA");
-        record.Text = NameRules.DefaultText;
-        Assert.True(record.IsSpecial);
-        Assert.False(record.IsCombined);
-        record.Text = "";
-        Assert.Equal(int.MinValue, record.Code);
-        Assert.False(record.IsPrintable);
-        // IsPrintable is computed once and kept.
-        record.Text = "AG";
-        Assert.False(record.IsPrintable);
-        Assert.Equal(42, record.Ordinal);
-        Assert.Equal((Column)0, record.Key);
-        Assert.Equal("G", record.SecondChar);
+        record.Genotype = NameRules.NoCall;
+        Assert.True(record.IsNoCall);
+        Assert.False(record.IsHomozygous);
+        record.Genotype = "";
+        Assert.Equal(int.MinValue, record.GenotypeCode);
+        Assert.False(record.IsCalled);
+        // IsCalled is computed once and kept.
+        record.Genotype = "AG";
+        Assert.False(record.IsCalled);
+        Assert.Equal(42, record.PositionNumber);
+        Assert.Equal((Column)0, record.Column);
+        Assert.Equal("G", record.SecondAllele);
     }
 
     [Fact]
     public void KeyTokenComparerMatchesSymbolsIgnoringCase()
     {
-        KeyTokenComparer comparer = new KeyTokenComparer();
+        RsidComparer comparer = new RsidComparer();
         Assert.True(comparer.Equals(R("RS1", "1", "1", "AA"), R("rs1", "2", "2", "GG")));
         Assert.Equal(comparer.GetHashCode(R("RS1", "1", "1", "AA")), comparer.GetHashCode(R("rs1", "1", "1", "AA")));
         Assert.True(comparer.Equals(new Record(), new Record()));
@@ -224,13 +224,13 @@ public class RawDataTests
     {
         Assert.True(NameRules.IsNoCall(" "));
         Assert.True(NameRules.IsNoCall("A" + StringTable.GetString41()));
-        Assert.True(NameRules.IsNoCall(NameRules.DefaultText));
+        Assert.True(NameRules.IsNoCall(NameRules.NoCall));
         Assert.False(NameRules.IsNoCall("AG"));
-        Assert.Equal(StringTable.GetString287(), NameRules.NormalizeName(StringTable.GetString288()));
-        Assert.Equal(StringTable.GetString282(), NameRules.NormalizeName(StringTable.GetString283()));
-        Assert.Equal("7", NameRules.NormalizeName("7"));
-        Assert.Equal(Column.Slot22, NameRules.ToKey("22"));
-        Assert.Equal(Column.Slot25, NameRules.ToKey(StringTable.GetString289()));
+        Assert.Equal(StringTable.GetString287(), NameRules.NormalizeChromosome(StringTable.GetString288()));
+        Assert.Equal(StringTable.GetString282(), NameRules.NormalizeChromosome(StringTable.GetString283()));
+        Assert.Equal("7", NameRules.NormalizeChromosome("7"));
+        Assert.Equal(Column.Slot22, NameRules.ToColumn("22"));
+        Assert.Equal(Column.Slot25, NameRules.ToColumn(StringTable.GetString289()));
         Assert.Equal(RawDataFormat.Ftdna20, ColumnMap.ForFormat(ImportFormat.Ftdna));
         Assert.Equal(RawDataFormat.Geno20, ColumnMap.ForFormat(ImportFormat.Genographic20));
         Assert.Equal(RawDataFormat.Unknown, ColumnMap.ForFormat(ImportFormat.PLink));
@@ -242,7 +242,7 @@ public class RawDataTests
         string path = TempFile("rs1\t1\t100\tAA", "RS1 2 200 CC", "rs2 3 300");
         RecordIndex index = new RecordIndex(path);
         // A later line with the same symbol replaces the earlier one; short lines are skipped.
-        Assert.Equal("2", index.Find("rs1").Name);
+        Assert.Equal("2", index.Find("rs1").Chromosome);
         Assert.Null(index.Find("rs2"));
         Assert.Null(new RecordIndex(path + ".missing").Find("rs1"));
     }

@@ -33,7 +33,7 @@ public class SegmentSearchTests
         for (int c = 0; c < 27; c++) { ranges[c, 0] = 1; ranges[c, 1] = 0; }
         if (zero > 0) (ranges[0, 0], ranges[0, 1]) = (0, (ulong)zero - 1);
         (ranges[1, 0], ranges[1, 1]) = ((ulong)zero, (ulong)n - 1);
-        ChromosomeTable.Sites = Enumerable.Range(0, 1280).Select(i => new Record { Name = "1" }).ToList();
+        ChromosomeTable.Sites = Enumerable.Range(0, 1280).Select(i => new Record { Chromosome = "1" }).ToList();
         var runner = new SearchRunner();
         runner.Initialize();
         Tracker.Prices = Prices(64 * n, 0.1f);
@@ -109,7 +109,7 @@ public class SegmentSearchTests
         Assert.Equal((decay, level), (Metrics.FindDecayIndex(value), Metrics.FindLevelIndex(value)));
     }
 
-    static Record Rec(string chromosome, int position, double cM) => new Record { Name = chromosome, Input = position.ToString(), Delay = cM };
+    static Record Rec(string chromosome, int position, double cM) => new Record { Chromosome = chromosome, Position = position.ToString(), Centimorgans = cM };
 
     [Fact]
     public void ScoresGenomeLengthAndChunkBounds()
@@ -135,7 +135,7 @@ public class SegmentSearchTests
         return kit;
     }
 
-    static Record Marker(int c, int i, string text) => new Record { Symbol = "rs" + c + "_" + i, Name = c.ToString(), Input = (i * 1000000).ToString(), Text = text };
+    static Record Marker(int c, int i, string text) => new Record { Rsid = "rs" + c + "_" + i, Chromosome = c.ToString(), Position = (i * 1000000).ToString(), Genotype = text };
 
     static string[] Spans(List<Span2> spans) => spans.OrderBy(s => s.Origin).ThenBy(s => s.Start).Select(s => (int)s.Origin + ":" + s.Start / 1000000 + "-" + s.End / 1000000 + ":" + s.TotalValue + ":" + s.ItemCount).ToArray();
 
@@ -152,7 +152,7 @@ public class SegmentSearchTests
         Assert.Equal("1:51-101:50:100", Spans(new SegmentFinder().FindRuns(a, b, 1)).First());
         // Kits with chromosome 1 alone: the other readings have no markers and give no run.
         var one = new RecordSet();
-        foreach (var entry in Kit(false).Entries.Where(e => e.Value.Name == "1")) one.Entries.Add(entry.Key, entry.Value);
+        foreach (var entry in Kit(false).Entries.Where(e => e.Value.Chromosome == "1")) one.Entries.Add(entry.Key, entry.Value);
         Assert.Equal(new[] { "1:1-20:19:20" }, Spans(new SegmentFinder().FindRuns(one, one, 1)));
         Assert.Equal(2.5, new Span2 { Start = 1000000, End = 3500000 }.ElapsedMilliseconds);
         // Chunks of 5 with no mismatch allowed: a span needs two passing chunks and 6 cM, so

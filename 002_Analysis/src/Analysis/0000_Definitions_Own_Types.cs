@@ -120,7 +120,7 @@ namespace Analysis
         }
 
         /// <summary>
-        /// This mutates the record passed in. Empty Text is replaced by the default, and Name may
+        /// This mutates the record passed in. Empty Genotype is replaced by the default, and Chromosome may
         /// be normalized or remapped, so callers see those changes. Formats in the final case group
         /// write no line at all.
         /// </summary>
@@ -128,29 +128,29 @@ namespace Analysis
         {
             string s1 = string.Empty;
             string s2 = string.Empty;
-            if (string.IsNullOrWhiteSpace(entry.Text))
+            if (string.IsNullOrWhiteSpace(entry.Genotype))
             {
-                entry.Text = NameRules.DefaultText;
+                entry.Genotype = NameRules.NoCall;
             }
             switch (_format)
             {
                 case RawDataFormat.Ftdna10:
                 case RawDataFormat.Ftdna30:
-                    // Records whose Name equals any of these five strings produce no line. Of the
+                    // Records whose Chromosome equals any of these five strings produce no line. Of the
                     // remaining records, one name is renamed before writing.
-                    if (entry.Name != StringTable.GetString287() && entry.Name != StringTable.GetString283() && entry.Name != StringTable.GetString282() && entry.Name != StringTable.GetString288() && entry.Name != StringTable.GetString290())
+                    if (entry.Chromosome != StringTable.GetString287() && entry.Chromosome != StringTable.GetString283() && entry.Chromosome != StringTable.GetString282() && entry.Chromosome != StringTable.GetString288() && entry.Chromosome != StringTable.GetString290())
                     {
-                        if (entry.Name == StringTable.GetString286())
+                        if (entry.Chromosome == StringTable.GetString286())
                         {
-                            entry.Name = StringTable.GetString285();
+                            entry.Chromosome = StringTable.GetString285();
                         }
-                        else if (entry.Name == StringTable.GetString288())
+                        else if (entry.Chromosome == StringTable.GetString288())
                         {
-                            entry.Name = StringTable.GetString287();
+                            entry.Chromosome = StringTable.GetString287();
                         }
-                        // Symbol, Name, Input and Text are written as fields joined by the quoted
+                        // Rsid, Chromosome, Position and Genotype are written as fields joined by the quoted
                         // separator and wrapped in the outer quote string.
-                        _writer.WriteLine(StringTable.GetString217() + entry.Symbol + StringTable.GetQuotedSeparator() + entry.Name + StringTable.GetQuotedSeparator() + entry.Input + StringTable.GetQuotedSeparator() + entry.Text.Replace(StringTable.GetString41(), StringTable.GetString96()) + StringTable.GetString217());
+                        _writer.WriteLine(StringTable.GetString217() + entry.Rsid + StringTable.GetQuotedSeparator() + entry.Chromosome + StringTable.GetQuotedSeparator() + entry.Position + StringTable.GetQuotedSeparator() + entry.Genotype.Replace(StringTable.GetString41(), StringTable.GetString96()) + StringTable.GetString217());
                         break;
                     }
                     break;
@@ -158,67 +158,67 @@ namespace Analysis
                 case RawDataFormat.MyHeritage20:
                     // Normalization runs before output, and the normalized Name stays on the
                     // record.
-                    entry.Name = NameRules.NormalizeName(entry.Name);
-                    _writer.WriteLine(entry.Symbol + StringTable.GetString49() + entry.Name + StringTable.GetString49() + entry.Input + StringTable.GetString49() + entry.Text.Replace(StringTable.GetString41(), StringTable.GetString96()));
+                    entry.Chromosome = NameRules.NormalizeChromosome(entry.Chromosome);
+                    _writer.WriteLine(entry.Rsid + StringTable.GetString49() + entry.Chromosome + StringTable.GetString49() + entry.Position + StringTable.GetString49() + entry.Genotype.Replace(StringTable.GetString41(), StringTable.GetString96()));
                     break;
                 case RawDataFormat.TwentyThreeAndMe:
                 case RawDataFormat.DiyDodecad:
-                    entry.Name = NameRules.NormalizeName(entry.Name);
-                    _writer.WriteLine(entry.Symbol + StringTable.GetString38() + entry.Name + StringTable.GetString38() + entry.Input + StringTable.GetString38() + entry.Text.Replace(StringTable.GetString41(), StringTable.GetString96()));
+                    entry.Chromosome = NameRules.NormalizeChromosome(entry.Chromosome);
+                    _writer.WriteLine(entry.Rsid + StringTable.GetString38() + entry.Chromosome + StringTable.GetString38() + entry.Position + StringTable.GetString38() + entry.Genotype.Replace(StringTable.GetString41(), StringTable.GetString96()));
                     break;
                 case RawDataFormat.Ancestry:
-                    entry.Name = NameRules.NormalizeName(entry.Name);
+                    entry.Chromosome = NameRules.NormalizeChromosome(entry.Chromosome);
                     // After normalization, Ancestry rows get a pairwise name remap, and the
                     // genotype is split into two columns.
-                    if (entry.Name == StringTable.GetString285())
+                    if (entry.Chromosome == StringTable.GetString285())
                     {
-                        entry.Name = StringTable.GetString286();
+                        entry.Chromosome = StringTable.GetString286();
                     }
-                    else if (entry.Name == StringTable.GetString287())
+                    else if (entry.Chromosome == StringTable.GetString287())
                     {
-                        entry.Name = StringTable.GetString288();
+                        entry.Chromosome = StringTable.GetString288();
                     }
-                    else if (entry.Name == StringTable.GetString289())
+                    else if (entry.Chromosome == StringTable.GetString289())
                     {
-                        entry.Name = StringTable.GetString290();
+                        entry.Chromosome = StringTable.GetString290();
                     }
-                    else if (entry.Name == StringTable.GetString282() || entry.Name == StringTable.GetString283())
+                    else if (entry.Chromosome == StringTable.GetString282() || entry.Chromosome == StringTable.GetString283())
                     {
-                        entry.Name = StringTable.GetString284();
+                        entry.Chromosome = StringTable.GetString284();
                     }
                     // Splits Text into two allele columns, for example "AG" gives "A" and "G".
                     // With single-character text, the second column is empty. The replacement here
                     // runs in the opposite direction to the other layouts.
-                    s1 = entry.Text[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                    s1 = entry.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                     s2 = string.Empty;
-                    if (entry.Text.Length > 1)
+                    if (entry.Genotype.Length > 1)
                     {
-                        s2 = entry.Text[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                        s2 = entry.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                     }
-                    _writer.WriteLine(entry.Symbol + StringTable.GetString38() + entry.Name + StringTable.GetString38() + entry.Input + StringTable.GetString38() + s1 + StringTable.GetString38() + s2);
+                    _writer.WriteLine(entry.Rsid + StringTable.GetString38() + entry.Chromosome + StringTable.GetString38() + entry.Position + StringTable.GetString38() + s1 + StringTable.GetString38() + s2);
                     break;
-                // This layout has no Input column. It writes Symbol, Name and the two allele
+                // This layout has no Position column. It writes Rsid, Chromosome and the two allele
                 // columns.
                 case RawDataFormat.Geno20:
-                    if (entry.Name == StringTable.GetString286())
+                    if (entry.Chromosome == StringTable.GetString286())
                     {
-                        entry.Name = StringTable.GetString285();
+                        entry.Chromosome = StringTable.GetString285();
                     }
-                    else if (entry.Name == StringTable.GetString288())
+                    else if (entry.Chromosome == StringTable.GetString288())
                     {
-                        entry.Name = StringTable.GetString287();
+                        entry.Chromosome = StringTable.GetString287();
                     }
-                    else if (entry.Name == StringTable.GetString284() || entry.Name == StringTable.GetString283())
+                    else if (entry.Chromosome == StringTable.GetString284() || entry.Chromosome == StringTable.GetString283())
                     {
-                        entry.Name = StringTable.GetGeno20AltName();
+                        entry.Chromosome = StringTable.GetGeno20AltName();
                     }
-                    s1 = entry.Text[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                    s1 = entry.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                     s2 = string.Empty;
-                    if (entry.Text.Length > 1)
+                    if (entry.Genotype.Length > 1)
                     {
-                        s2 = entry.Text[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                        s2 = entry.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                     }
-                    _writer.WriteLine(entry.Symbol + StringTable.GetString49() + entry.Name + StringTable.GetString49() + s1 + StringTable.GetString49() + s2);
+                    _writer.WriteLine(entry.Rsid + StringTable.GetString49() + entry.Chromosome + StringTable.GetString49() + s1 + StringTable.GetString49() + s2);
                     break;
                 case RawDataFormat.Ftdna11:
                 case RawDataFormat.DecodeMe:

@@ -6,145 +6,145 @@ namespace Analysis
 {
   public class Record
   {
-    private string _input;
-    private int _ordinal;
-    private string _value;
-    private string _symbol;
-    private string _name;
-    private int _code;
-    private bool _isSpecial;
-    private bool _isCombined;
-    private bool? _isPrintable;
-    private bool _isShifted;
-    private bool _isControl;
-    private double _delay;
+    private string _position;
+    private int _positionNumber;
+    private string _genotype;
+    private string _rsid;
+    private string _chromosome;
+    private int _genotypeCode;
+    private bool _isNoCall;
+    private bool _isHomozygous;
+    private bool? _isCalled;
+    private bool _isIndel;
+    private bool _isHomozygousIndel;
+    private double _centimorgans;
 
-    private string RawInput { get => this._input; set => this._input = value; }
+    private string RawPosition { get => this._position; set => this._position = value; }
 
-    private int OrdinalValue { get => this._ordinal; set => this._ordinal = value; }
+    private int PositionNumberValue { get => this._positionNumber; set => this._positionNumber = value; }
 
-    public string Value { get => this._value; set => this._value = value; }
+    public string GenotypeValue { get => this._genotype; set => this._genotype = value; }
 
-    public string Symbol { get => this._symbol; set => this._symbol = value; }
+    public string Rsid { get => this._rsid; set => this._rsid = value; }
 
-    public string Name { get => this._name; set => this._name = value; }
+    public string Chromosome { get => this._chromosome; set => this._chromosome = value; }
 
-    public int Code { get => this._code; set => this._code = value; }
+    public int GenotypeCode { get => this._genotypeCode; set => this._genotypeCode = value; }
 
-    public bool IsSpecial { get => this._isSpecial; set => this._isSpecial = value; }
+    public bool IsNoCall { get => this._isNoCall; set => this._isNoCall = value; }
 
-    public bool IsCombined { get => this._isCombined; set => this._isCombined = value; }
+    public bool IsHomozygous { get => this._isHomozygous; set => this._isHomozygous = value; }
 
-    public bool IsSimple => !this.IsCombined;
+    public bool IsNotHomozygous => !this.IsHomozygous;
 
     /// <summary>
-    /// Computed from Text on the first read and then cached. Setting Text afterwards does not reset
+    /// Computed from Genotype on the first read and then cached. Setting Genotype afterwards does not reset
     /// the cached value.
     /// </summary>
-    public bool IsPrintable
+    public bool IsCalled
     {
       get
       {
-        if (!this._isPrintable.HasValue)
-          this._isPrintable = new bool?(!NameRules.IsSpecialText(this.Text));
-        return this._isPrintable.Value;
+        if (!this._isCalled.HasValue)
+          this._isCalled = new bool?(!NameRules.IsBlankOrNoCall(this.Genotype));
+        return this._isCalled.Value;
       }
     }
 
-    public bool IsShifted { get => this._isShifted; set => this._isShifted = value; }
+    public bool IsIndel { get => this._isIndel; set => this._isIndel = value; }
 
-    public bool IsControl { get => this._isControl; set => this._isControl = value; }
+    public bool IsHomozygousIndel { get => this._isHomozygousIndel; set => this._isHomozygousIndel = value; }
 
-    public string FirstChar => this.Text.Length < 1 ? string.Empty : this.Text[0].ToString();
+    public string FirstAllele => this.Genotype.Length < 1 ? string.Empty : this.Genotype[0].ToString();
 
-    public string SecondChar => this.Text.Length < 2 ? string.Empty : this.Text[1].ToString();
+    public string SecondAllele => this.Genotype.Length < 2 ? string.Empty : this.Genotype[1].ToString();
 
-    public Column Key => NameRules.ToKey(this.Name);
+    public Column Column => NameRules.ToColumn(this.Chromosome);
 
     /// <summary>
-    /// int.TryParse sets the result to 0 on failure, so null or non-numeric Input gives Ordinal 0,
+    /// int.TryParse sets the result to 0 on failure, so null or non-numeric Position gives PositionNumber 0,
     /// not -1.
     /// </summary>
-    public string Input
+    public string Position
     {
-      get => this.RawInput;
+      get => this.RawPosition;
       set
       {
-        this.RawInput = value;
+        this.RawPosition = value;
         int result = -1;
-        int.TryParse(this.Input, out result);
-        this.OrdinalValue = result;
+        int.TryParse(this.Position, out result);
+        this.PositionNumberValue = result;
       }
     }
 
-    public string Text
+    public string Genotype
     {
-      get => this.Value;
+      get => this.GenotypeValue;
       set
       {
         // Special text clears the combined, shifted and control flags. Otherwise each flag is
         // recomputed from the new value.
-        this.Value = value;
-        this.IsSpecial = NameRules.IsSpecialText(value);
-        if (!this.IsSpecial)
+        this.GenotypeValue = value;
+        this.IsNoCall = NameRules.IsBlankOrNoCall(value);
+        if (!this.IsNoCall)
         {
-          this.IsCombined = NameRules.IsCombinedText(value);
-          this.IsShifted = NameRules.IsShiftedText(value);
-          this.IsControl = NameRules.IsControlText(value) || NameRules.IsAltControlText(value);
+          this.IsHomozygous = NameRules.IsHomozygous(value);
+          this.IsIndel = NameRules.IsIndel(value);
+          this.IsHomozygousIndel = NameRules.IsDoubleInsertion(value) || NameRules.IsDoubleDeletion(value);
         }
         else
         {
-          this.IsCombined = false;
-          this.IsShifted = false;
-          this.IsControl = false;
+          this.IsHomozygous = false;
+          this.IsIndel = false;
+          this.IsHomozygousIndel = false;
         }
         // Code rules: null or whitespace gives int.MinValue. Two equal characters give their sum,
         // for example "AA" gives 65 + 65 = 130. One character gives its own code, and longer text
         // sums the first two. Two different characters leave Code unchanged.
         if (string.IsNullOrWhiteSpace(value))
         {
-          this.Code = int.MinValue;
+          this.GenotypeCode = int.MinValue;
           return;
         }
         if (value.Length == 2 && value[0] == value[1])
         {
-          this.Code = value[0] + value[1];
+          this.GenotypeCode = value[0] + value[1];
         }
         else
         {
           if (value.Length == 1)
           {
-            this.Code = value[0];
+            this.GenotypeCode = value[0];
             return;
           }
           if (value.Length <= 2)
             return;
-          this.Code = value[0] + value[1];
+          this.GenotypeCode = value[0] + value[1];
         }
       }
     }
 
-    public int Ordinal => this.OrdinalValue;
+    public int PositionNumber => this.PositionNumberValue;
 
-    public double Delay { get => this._delay; set => this._delay = value; }
+    public double Centimorgans { get => this._centimorgans; set => this._centimorgans = value; }
 
-    public override string ToString() => string.Format(StringTable.GetRecordFormat(), this.Name, this.Input, this.Symbol, this.Text);
+    public override string ToString() => string.Format(StringTable.GetRecordFormat(), this.Chromosome, this.Position, this.Rsid, this.Genotype);
   }
 
   /// <summary>
-  /// Records are equal when their Symbols match under invariant, case-insensitive comparison, and
-  /// two null Symbols also count as equal. The hash uses the same rule, so hash sets and Distinct
-  /// deduplicate by Symbol.
+  /// Records are equal when their rsids match under invariant, case-insensitive comparison, and
+  /// two null rsids also count as equal. The hash uses the same rule, so hash sets and Distinct
+  /// deduplicate by Rsid.
   /// </summary>
-  internal class KeyTokenComparer : IEqualityComparer<Record>
+  internal class RsidComparer : IEqualityComparer<Record>
   {
     public bool Equals(Record first, Record second)
     {
       if (first == second)
         return true;
-      return first != null && second != null && string.Equals(first.Symbol, second.Symbol, StringComparison.InvariantCultureIgnoreCase);
+      return first != null && second != null && string.Equals(first.Rsid, second.Rsid, StringComparison.InvariantCultureIgnoreCase);
     }
 
-    public int GetHashCode(Record record) => record == null ? 0 : (record.Symbol == null ? 0 : StringComparer.InvariantCultureIgnoreCase.GetHashCode(record.Symbol));
+    public int GetHashCode(Record record) => record == null ? 0 : (record.Rsid == null ? 0 : StringComparer.InvariantCultureIgnoreCase.GetHashCode(record.Rsid));
   }
 }

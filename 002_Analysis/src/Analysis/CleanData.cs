@@ -353,12 +353,12 @@ public class LineReader : IDisposable
             }
             // The chromosome is normalized before the checks below, so the comparison against the
             // table value sees the normalized form.
-            chromosome = NameRules.NormalizeName(chromosome);
+            chromosome = NameRules.NormalizeChromosome(chromosome);
             Record created = new Record();
-            created.Symbol = rsid;
-            created.Name = chromosome;
-            created.Input = location;
-            created.Text = string.IsNullOrWhiteSpace(genotype) ? string.Empty : genotype.ToUpperInvariant().Replace(StringTable.GetString41(), StringTable.GetString96());
+            created.Rsid = rsid;
+            created.Chromosome = chromosome;
+            created.Position = location;
+            created.Genotype = string.IsNullOrWhiteSpace(genotype) ? string.Empty : genotype.ToUpperInvariant().Replace(StringTable.GetString41(), StringTable.GetString96());
             Record record = created;
             // Lookup runs when the chromosome or position matches a table placeholder or the rsid
             // contains a marker string. A null location throws here, and the catch drops the line.
@@ -390,38 +390,38 @@ public class LineReader : IDisposable
             return;
         }
         // The integer argument is the pattern's group to take: 2 here, 1 for the X and Y lookups.
-        string value = RegexHelper.MatchGroup(StringTable.GetPositionLookupKey(), record.Symbol, 2, true);
+        string value = RegexHelper.MatchGroup(StringTable.GetPositionLookupKey(), record.Rsid, 2, true);
         if (!string.IsNullOrWhiteSpace(value))
         {
-            record.Input = value.Trim();
+            record.Position = value.Trim();
             return;
         }
-        value = RegexHelper.MatchGroup(StringTable.GetYPositionLookupKey(), record.Symbol, 1, true);
+        value = RegexHelper.MatchGroup(StringTable.GetYPositionLookupKey(), record.Rsid, 1, true);
         if (!string.IsNullOrWhiteSpace(value))
         {
-            record.Name = StringTable.GetString287();
-            record.Input = value.Trim();
+            record.Chromosome = StringTable.GetString287();
+            record.Position = value.Trim();
             return;
         }
-        value = RegexHelper.MatchGroup(StringTable.GetXPositionLookupKey(), record.Symbol, 1, true);
+        value = RegexHelper.MatchGroup(StringTable.GetXPositionLookupKey(), record.Rsid, 1, true);
         if (!string.IsNullOrWhiteSpace(value))
         {
-            record.Input = value.Trim();
-            record.Name = StringTable.GetString285();
+            record.Position = value.Trim();
+            record.Chromosome = StringTable.GetString285();
             return;
         }
         // Entries with fewer than two items are ignored. Index 0 is taken as the chromosome and
         // index 1 as the position.
-        List<string> list = RegexHelper.CollectGroups(StringTable.GetChromosomeLookupKey(), record.Symbol);
+        List<string> list = RegexHelper.CollectGroups(StringTable.GetChromosomeLookupKey(), record.Rsid);
         if (list != null && list.Count >= 2)
         {
-            record.Input = list[1];
-            record.Name = list[0];
+            record.Position = list[1];
+            record.Chromosome = list[0];
             return;
         }
         // The cache is consulted only if a placeholder value is still present after all the
         // reference lookups.
-        if (record.Name.Equals(StringTable.GetString289(), StringComparison.OrdinalIgnoreCase) || record.Input.Equals(StringTable.GetString41(), StringComparison.OrdinalIgnoreCase))
+        if (record.Chromosome.Equals(StringTable.GetString289(), StringComparison.OrdinalIgnoreCase) || record.Position.Equals(StringTable.GetString41(), StringComparison.OrdinalIgnoreCase))
         {
             ResolveFromCache(record);
         }
@@ -439,12 +439,12 @@ public class LineReader : IDisposable
         }
         if (cache != null)
         {
-            Record cached = cache.Find(record.Symbol);
+            Record cached = cache.Find(record.Rsid);
             if (cached != null)
             {
-                record.Name = cached.Name;
-                record.Symbol = cached.Symbol;
-                record.Input = cached.Input;
+                record.Chromosome = cached.Chromosome;
+                record.Rsid = cached.Rsid;
+                record.Position = cached.Position;
             }
         }
     }
@@ -535,15 +535,15 @@ public class RecordWriter : IDisposable
         {
             return;
         }
-        if (string.IsNullOrWhiteSpace(record.Text))
+        if (string.IsNullOrWhiteSpace(record.Genotype))
         {
-            record.Text = NameRules.DefaultText;
+            record.Genotype = NameRules.NoCall;
         }
-        if (!includeUndefined && NameRules.IsNoCall(record.Text))
+        if (!includeUndefined && NameRules.IsNoCall(record.Genotype))
         {
             return;
         }
-        if (string.Equals(record.Symbol, StringTable.GetString351(), StringComparison.OrdinalIgnoreCase))
+        if (string.Equals(record.Rsid, StringTable.GetString351(), StringComparison.OrdinalIgnoreCase))
         {
             return;
         }
@@ -584,35 +584,35 @@ public class RecordWriter : IDisposable
     {
         // Records whose chromosome matches any of the five listed values are left out of this
         // format entirely. The remapping below then rewrites the record's own chromosome.
-        if (!(record.Name == StringTable.GetString287()) && !(record.Name == StringTable.GetString283()) && !(record.Name == StringTable.GetString282()) && !(record.Name == StringTable.GetString288()) && !(record.Name == StringTable.GetString290()))
+        if (!(record.Chromosome == StringTable.GetString287()) && !(record.Chromosome == StringTable.GetString283()) && !(record.Chromosome == StringTable.GetString282()) && !(record.Chromosome == StringTable.GetString288()) && !(record.Chromosome == StringTable.GetString290()))
         {
-            if (record.Name == StringTable.GetString286())
+            if (record.Chromosome == StringTable.GetString286())
             {
-                record.Name = StringTable.GetString285();
+                record.Chromosome = StringTable.GetString285();
             }
-            else if (record.Name == StringTable.GetString288())
+            else if (record.Chromosome == StringTable.GetString288())
             {
-                record.Name = StringTable.GetString287();
+                record.Chromosome = StringTable.GetString287();
             }
-            writer.WriteLine(StringTable.GetString217() + record.Symbol + StringTable.GetQuotedSeparator() + record.Name + StringTable.GetQuotedSeparator() + record.Input + StringTable.GetQuotedSeparator() + record.Text.Replace(StringTable.GetString41(), StringTable.GetString96()) + StringTable.GetString217());
+            writer.WriteLine(StringTable.GetString217() + record.Rsid + StringTable.GetQuotedSeparator() + record.Chromosome + StringTable.GetQuotedSeparator() + record.Position + StringTable.GetQuotedSeparator() + record.Genotype.Replace(StringTable.GetString41(), StringTable.GetString96()) + StringTable.GetString217());
         }
     }
 
     private void WriteCommaSeparated(Record record)
     {
-        string chromosome = NameRules.NormalizeName(record.Name);
-        string genotype = record.Text;
+        string chromosome = NameRules.NormalizeChromosome(record.Chromosome);
+        string genotype = record.Genotype;
         // A '0' allele is written as '-' in this layout.
         if (genotype.IndexOf('0') >= 0)
         {
             genotype = genotype.Replace('0', '-');
         }
         builder.Clear();
-        builder.Append(record.Symbol);
+        builder.Append(record.Rsid);
         builder.Append(',');
         builder.Append(chromosome);
         builder.Append(',');
-        builder.Append(record.Input);
+        builder.Append(record.Position);
         builder.Append(',');
         builder.Append(genotype);
         writer.WriteLine(builder.ToString());
@@ -620,8 +620,8 @@ public class RecordWriter : IDisposable
 
     private void WriteTabSeparated(Record record)
     {
-        string chromosome = NameRules.NormalizeName(record.Name);
-        string genotype = record.Text;
+        string chromosome = NameRules.NormalizeChromosome(record.Chromosome);
+        string genotype = record.Genotype;
         // In oligo mode, genotypes longer than two characters are replaced by a fixed table value
         // chosen by whether the length is even or odd.
         if (genotype.Length > 2 && oligoMode)
@@ -645,11 +645,11 @@ public class RecordWriter : IDisposable
             genotype = genotype.Replace('0', '-');
         }
         builder.Clear();
-        builder.Append(record.Symbol);
+        builder.Append(record.Rsid);
         builder.Append('\t');
         builder.Append(chromosome);
         builder.Append('\t');
-        builder.Append(record.Input);
+        builder.Append(record.Position);
         builder.Append('\t');
         builder.Append(genotype);
         writer.WriteLine(builder.ToString());
@@ -657,7 +657,7 @@ public class RecordWriter : IDisposable
 
     private void WriteAncestry(Record record)
     {
-        string chromosome = NameRules.NormalizeName(record.Name);
+        string chromosome = NameRules.NormalizeChromosome(record.Chromosome);
         if (chromosome == StringTable.GetString285())
         {
             chromosome = StringTable.GetString286();
@@ -676,8 +676,8 @@ public class RecordWriter : IDisposable
         }
         // An empty genotype throws here. Write only turns null or whitespace into the no-call
         // value, so it is assumed never to be empty at this point.
-        char allele1 = record.Text[0];
-        char allele2 = ((record.Text.Length > 1) ? record.Text[1] : '\0');
+        char allele1 = record.Genotype[0];
+        char allele2 = ((record.Genotype.Length > 1) ? record.Genotype[1] : '\0');
         if (allele1 == '-')
         {
             allele1 = '0';
@@ -687,11 +687,11 @@ public class RecordWriter : IDisposable
             allele2 = '0';
         }
         builder.Clear();
-        builder.Append(record.Symbol);
+        builder.Append(record.Rsid);
         builder.Append('\t');
         builder.Append(chromosome);
         builder.Append('\t');
-        builder.Append(record.Input);
+        builder.Append(record.Position);
         builder.Append('\t');
         builder.Append(allele1);
         builder.Append('\t');
@@ -705,27 +705,27 @@ public class RecordWriter : IDisposable
 
     private void WriteGeno(Record record)
     {
-        if (record.Name == StringTable.GetString286())
+        if (record.Chromosome == StringTable.GetString286())
         {
-            record.Name = StringTable.GetString285();
+            record.Chromosome = StringTable.GetString285();
         }
-        else if (record.Name == StringTable.GetString288())
+        else if (record.Chromosome == StringTable.GetString288())
         {
-            record.Name = StringTable.GetString287();
+            record.Chromosome = StringTable.GetString287();
         }
-        else if (record.Name == StringTable.GetString284() || record.Name == StringTable.GetString283())
+        else if (record.Chromosome == StringTable.GetString284() || record.Chromosome == StringTable.GetString283())
         {
-            record.Name = StringTable.GetMergedChromosomeName();
+            record.Chromosome = StringTable.GetMergedChromosomeName();
         }
         // Only the first two genotype characters are written. Anything beyond the second allele is
         // dropped.
-        string first = record.Text[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+        string first = record.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
         string second = string.Empty;
-        if (record.Text.Length > 1)
+        if (record.Genotype.Length > 1)
         {
-            second = record.Text[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+            second = record.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
         }
-        writer.WriteLine(string.Concat(record.Symbol, StringTable.GetString49(), record.Name, StringTable.GetString49(), first, StringTable.GetString49(), second));
+        writer.WriteLine(string.Concat(record.Rsid, StringTable.GetString49(), record.Chromosome, StringTable.GetString49(), first, StringTable.GetString49(), second));
     }
 
     private static void WriteHeader(StreamWriter output, RawDataFormat outputFormat)

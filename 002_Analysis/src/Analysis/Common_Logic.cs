@@ -380,22 +380,22 @@ namespace Analysis
                 if (values.Length >= 4)
                 {
                     Record tempCodis = new Record();
-                    tempCodis.Symbol = values[0];
-                    tempCodis.Name = values[1];
-                    tempCodis.Input = values[2];
-                    tempCodis.Text = values[3];
+                    tempCodis.Rsid = values[0];
+                    tempCodis.Chromosome = values[1];
+                    tempCodis.Position = values[2];
+                    tempCodis.Genotype = values[3];
                     // Blank or whitespace-only symbols are skipped because they cannot serve as
                     // keys.
-                    if (! string.IsNullOrWhiteSpace( tempCodis.Symbol ))
+                    if (! string.IsNullOrWhiteSpace( tempCodis.Rsid ))
                     { 
                         // Keys are upper-cased symbols, so a later line with the same symbol in
                         // any case replaces the earlier one.
-                        if (Codises.ContainsKey(tempCodis.Symbol.ToUpper()))
+                        if (Codises.ContainsKey(tempCodis.Rsid.ToUpper()))
                         {
-                            Codises[tempCodis.Symbol.ToUpper()] = tempCodis;
+                            Codises[tempCodis.Rsid.ToUpper()] = tempCodis;
                         } else 
                         {
-                            Codises.Add(tempCodis.Symbol.ToUpper(), tempCodis);
+                            Codises.Add(tempCodis.Rsid.ToUpper(), tempCodis);
                         }
                     }
 

@@ -35,7 +35,7 @@ namespace Analysis
 
         private static IOrderedEnumerable<KeyValuePair<string, Record>> SortByName(RecordSet records)
         {
-            return from entry in records.Entries orderby entry.Value.Symbol select entry;
+            return from entry in records.Entries orderby entry.Value.Rsid select entry;
         }
 
         /// <summary>
@@ -45,27 +45,27 @@ namespace Analysis
         private static int GetChromosomeRank(KeyValuePair<string, Record> entry)
         {
             int rank = 0;
-            if (int.TryParse(entry.Value.Name, out rank))
+            if (int.TryParse(entry.Value.Chromosome, out rank))
             {
                 return rank;
             }
 
-            if (entry.Value.Name.Equals(StringTable.GetString285(), StringComparison.OrdinalIgnoreCase))
+            if (entry.Value.Chromosome.Equals(StringTable.GetString285(), StringComparison.OrdinalIgnoreCase))
             {
                 return 23;
             }
 
-            if (entry.Value.Name.Equals(StringTable.GetString287(), StringComparison.OrdinalIgnoreCase))
+            if (entry.Value.Chromosome.Equals(StringTable.GetString287(), StringComparison.OrdinalIgnoreCase))
             {
                 return 24;
             }
 
-            if (entry.Value.Name.Equals(StringTable.GetString289(), StringComparison.OrdinalIgnoreCase))
+            if (entry.Value.Chromosome.Equals(StringTable.GetString289(), StringComparison.OrdinalIgnoreCase))
             {
                 return 25;
             }
 
-            if (entry.Value.Name.Equals(StringTable.GetString282(), StringComparison.OrdinalIgnoreCase))
+            if (entry.Value.Chromosome.Equals(StringTable.GetString282(), StringComparison.OrdinalIgnoreCase))
             {
                 return 26;
             }
@@ -77,12 +77,12 @@ namespace Analysis
         {
             // A missing or non-numeric position sorts as 0 instead of throwing in the conversion
             // below.
-            if (string.IsNullOrWhiteSpace(entry.Value.Input) || !StringExtensions.IsNumeric(entry.Value.Input))
+            if (string.IsNullOrWhiteSpace(entry.Value.Position) || !StringExtensions.IsNumeric(entry.Value.Position))
             {
                 return 0;
             }
 
-            return Convert.ToUInt64(entry.Value.Input);
+            return Convert.ToUInt64(entry.Value.Position);
         }
 
         /// <summary>
@@ -124,18 +124,18 @@ namespace Analysis
                     string secondAllele = string.Empty;
                     // An empty genotype is replaced before the no-call filter runs, so the filter
                     // also catches it when includeNoCalls is false.
-                    if (string.IsNullOrWhiteSpace(entry.Value.Text))
+                    if (string.IsNullOrWhiteSpace(entry.Value.Genotype))
                     {
-                        entry.Value.Text = NameRules.DefaultText;
+                        entry.Value.Genotype = NameRules.NoCall;
                     }
 
-                    if (!includeNoCalls && NameRules.IsNoCall(entry.Value.Text))
+                    if (!includeNoCalls && NameRules.IsNoCall(entry.Value.Genotype))
                     {
                         continue;
                     }
 
                     // Records whose name matches this one string are never written in any layout.
-                    if (!string.Equals(entry.Value.Symbol, StringTable.GetString351(), StringComparison.OrdinalIgnoreCase))
+                    if (!string.Equals(entry.Value.Rsid, StringTable.GetString351(), StringComparison.OrdinalIgnoreCase))
                     {
                         switch (records.Format)
                         {
@@ -146,21 +146,21 @@ namespace Analysis
                                     // Records on these chromosomes are skipped entirely for the
                                     // three Ftdna layouts. GetString288 appears here too, so the
                                     // else-if branch below that tests it is never reached.
-                                    if (entry.Value.Name == StringTable.GetString287() || entry.Value.Name == StringTable.GetString283() || entry.Value.Name == StringTable.GetString282() || entry.Value.Name == StringTable.GetString288() || entry.Value.Name == StringTable.GetString290())
+                                    if (entry.Value.Chromosome == StringTable.GetString287() || entry.Value.Chromosome == StringTable.GetString283() || entry.Value.Chromosome == StringTable.GetString282() || entry.Value.Chromosome == StringTable.GetString288() || entry.Value.Chromosome == StringTable.GetString290())
                                     {
                                         continue;
                                     }
 
-                                    if (entry.Value.Name == StringTable.GetString286())
+                                    if (entry.Value.Chromosome == StringTable.GetString286())
                                     {
-                                        entry.Value.Name = StringTable.GetString285();
+                                        entry.Value.Chromosome = StringTable.GetString285();
                                     }
-                                    else if (entry.Value.Name == StringTable.GetString288())
+                                    else if (entry.Value.Chromosome == StringTable.GetString288())
                                     {
-                                        entry.Value.Name = StringTable.GetString287();
+                                        entry.Value.Chromosome = StringTable.GetString287();
                                     }
 
-                                    writer.WriteLine(StringTable.GetString217() + entry.Value.Symbol + StringTable.GetString1605() + entry.Value.Name + StringTable.GetString1605() + entry.Value.Input + StringTable.GetString1605() + entry.Value.Text.Replace(StringTable.GetString41(), StringTable.GetString96()) + StringTable.GetString217());
+                                    writer.WriteLine(StringTable.GetString217() + entry.Value.Rsid + StringTable.GetString1605() + entry.Value.Chromosome + StringTable.GetString1605() + entry.Value.Position + StringTable.GetString1605() + entry.Value.Genotype.Replace(StringTable.GetString41(), StringTable.GetString96()) + StringTable.GetString217());
                                     break;
                                 }
 
@@ -169,106 +169,106 @@ namespace Analysis
                                 {
                                     // The name is rebuilt from the chromosome before writing, so
                                     // any name read from input is replaced here.
-                                    entry.Value.Name = NameRules.NormalizeName(entry.Value.Name);
-                                    writer.WriteLine(StringTable.GetString1646(), entry.Value.Symbol, entry.Value.Name, entry.Value.Input, entry.Value.Text.Replace(StringTable.GetString41(), StringTable.GetString96()));
+                                    entry.Value.Chromosome = NameRules.NormalizeChromosome(entry.Value.Chromosome);
+                                    writer.WriteLine(StringTable.GetString1646(), entry.Value.Rsid, entry.Value.Chromosome, entry.Value.Position, entry.Value.Genotype.Replace(StringTable.GetString41(), StringTable.GetString96()));
                                     break;
                                 }
 
                             case RawDataFormat.TwentyThreeAndMe:
                             case RawDataFormat.DiyDodecad:
                                 {
-                                    entry.Value.Name = NameRules.NormalizeName(entry.Value.Name);
+                                    entry.Value.Chromosome = NameRules.NormalizeChromosome(entry.Value.Chromosome);
                                     // Uses a non-short-circuit &, so both sides are always
                                     // evaluated. A call longer than two characters becomes one of
                                     // two fixed strings, chosen by whether its length is even or
                                     // odd.
-                                    if (entry.Value.Text.Length > 2 & collapseLongGenotypes)
+                                    if (entry.Value.Genotype.Length > 2 & collapseLongGenotypes)
                                     {
-                                        entry.Value.Text = entry.Value.Text.Length % 2 == 0 ? StringTable.GetString1567() : StringTable.GetString1568();
+                                        entry.Value.Genotype = entry.Value.Genotype.Length % 2 == 0 ? StringTable.GetString1567() : StringTable.GetString1568();
                                     }
 
-                                    if (entry.Value.Text.Length >= 2)
+                                    if (entry.Value.Genotype.Length >= 2)
                                     {
                                         // For these three column slots, a call of two or more
                                         // characters is cut to its first character.
-                                        if (entry.Value.Key == Column.Slot24 || entry.Value.Key == Column.Slot26 || entry.Value.Key == Column.Slot25)
+                                        if (entry.Value.Column == Column.Slot24 || entry.Value.Column == Column.Slot26 || entry.Value.Column == Column.Slot25)
                                         {
-                                            entry.Value.Text = entry.Value.Text[0] + string.Empty;
+                                            entry.Value.Genotype = entry.Value.Genotype[0] + string.Empty;
                                         }
                                     }
 
                                     // On other slots a single-character call is doubled, so "A"
                                     // becomes "AA".
-                                    if (entry.Value.Text.Length == 1 && entry.Value.Key != Column.Slot24 && entry.Value.Key != Column.Slot26 && entry.Value.Key != Column.Slot25)
+                                    if (entry.Value.Genotype.Length == 1 && entry.Value.Column != Column.Slot24 && entry.Value.Column != Column.Slot26 && entry.Value.Column != Column.Slot25)
                                     {
-                                        entry.Value.Text = entry.Value.Text + entry.Value.Text;
+                                        entry.Value.Genotype = entry.Value.Genotype + entry.Value.Genotype;
                                     }
 
-                                    writer.WriteLine(entry.Value.Symbol + StringTable.GetString38() + entry.Value.Name + StringTable.GetString38() + entry.Value.Input + StringTable.GetString38() + entry.Value.Text.Replace(StringTable.GetString41(), StringTable.GetString96()));
+                                    writer.WriteLine(entry.Value.Rsid + StringTable.GetString38() + entry.Value.Chromosome + StringTable.GetString38() + entry.Value.Position + StringTable.GetString38() + entry.Value.Genotype.Replace(StringTable.GetString41(), StringTable.GetString96()));
                                     break;
                                 }
 
                             case RawDataFormat.Ancestry:
                                 {
 
-                                    entry.Value.Name = NameRules.NormalizeName(entry.Value.Name);
-                                    if (entry.Value.Name == StringTable.GetString285())
+                                    entry.Value.Chromosome = NameRules.NormalizeChromosome(entry.Value.Chromosome);
+                                    if (entry.Value.Chromosome == StringTable.GetString285())
                                     {
-                                        entry.Value.Name = StringTable.GetString286();
+                                        entry.Value.Chromosome = StringTable.GetString286();
                                     }
-                                    else if (entry.Value.Name == StringTable.GetString287())
+                                    else if (entry.Value.Chromosome == StringTable.GetString287())
                                     {
-                                        entry.Value.Name = StringTable.GetString288();
+                                        entry.Value.Chromosome = StringTable.GetString288();
                                     }
-                                    else if (entry.Value.Name == StringTable.GetString289())
+                                    else if (entry.Value.Chromosome == StringTable.GetString289())
                                     {
-                                        entry.Value.Name = StringTable.GetString290();
+                                        entry.Value.Chromosome = StringTable.GetString290();
                                     }
-                                    else if (entry.Value.Name == StringTable.GetString282() || entry.Value.Name == StringTable.GetString283())
+                                    else if (entry.Value.Chromosome == StringTable.GetString282() || entry.Value.Chromosome == StringTable.GetString283())
                                     {
-                                        entry.Value.Name = StringTable.GetString284();
+                                        entry.Value.Chromosome = StringTable.GetString284();
                                     }
 
                                     // Assumes the genotype has at least one character. The
                                     // empty-genotype fill above provides one only if that fill
                                     // value is non-empty.
-                                    firstAllele = entry.Value.Text[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                                    firstAllele = entry.Value.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                                     secondAllele = string.Empty;
-                                    if (entry.Value.Text.Length > 1)
+                                    if (entry.Value.Genotype.Length > 1)
                                     {
-                                        secondAllele = entry.Value.Text[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                                        secondAllele = entry.Value.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                                     }
 
-                                    writer.WriteLine(entry.Value.Symbol + StringTable.GetString38() + entry.Value.Name + StringTable.GetString38() + entry.Value.Input + StringTable.GetString38() + firstAllele + StringTable.GetString38() + secondAllele);
+                                    writer.WriteLine(entry.Value.Rsid + StringTable.GetString38() + entry.Value.Chromosome + StringTable.GetString38() + entry.Value.Position + StringTable.GetString38() + firstAllele + StringTable.GetString38() + secondAllele);
                                     break;
                                 }
 
                             case RawDataFormat.Geno20:
                                 {
-                                    if (entry.Value.Name == StringTable.GetString286())
+                                    if (entry.Value.Chromosome == StringTable.GetString286())
                                     {
-                                        entry.Value.Name = StringTable.GetString285();
+                                        entry.Value.Chromosome = StringTable.GetString285();
                                     }
-                                    else if (entry.Value.Name == StringTable.GetString288())
+                                    else if (entry.Value.Chromosome == StringTable.GetString288())
                                     {
-                                        entry.Value.Name = StringTable.GetString287();
+                                        entry.Value.Chromosome = StringTable.GetString287();
                                     }
-                                    else if (entry.Value.Name == StringTable.GetString284() || entry.Value.Name == StringTable.GetString283())
+                                    else if (entry.Value.Chromosome == StringTable.GetString284() || entry.Value.Chromosome == StringTable.GetString283())
                                     {
-                                        entry.Value.Name = StringTable.GetString1606();
+                                        entry.Value.Chromosome = StringTable.GetString1606();
                                     }
 
                                     // Same single-character split as the Ancestry layout, but
                                     // fields are joined with a different separator and no position
                                     // is written.
-                                    firstAllele = entry.Value.Text[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                                    firstAllele = entry.Value.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                                     secondAllele = string.Empty;
-                                    if (entry.Value.Text.Length > 1)
+                                    if (entry.Value.Genotype.Length > 1)
                                     {
-                                        secondAllele = entry.Value.Text[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                                        secondAllele = entry.Value.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                                     }
 
-                                    writer.WriteLine(entry.Value.Symbol + StringTable.GetString49() + entry.Value.Name + StringTable.GetString49() + firstAllele + StringTable.GetString49() + secondAllele);
+                                    writer.WriteLine(entry.Value.Rsid + StringTable.GetString49() + entry.Value.Chromosome + StringTable.GetString49() + firstAllele + StringTable.GetString49() + secondAllele);
                                     break;
                                 }
                         }
@@ -291,32 +291,32 @@ namespace Analysis
                 {
                     // The name key is upper-cased with the current culture, while the set is
                     // re-keyed below with ToUpperInvariant. These can differ under some cultures.
-                    key = entry.Value.Symbol.ToUpper();
+                    key = entry.Value.Rsid.ToUpper();
                 }
                 else
                 {
                     // Position-based key: chromosome, separator, then position. Only the position
                     // part is upper-cased.
-                    key = entry.Value.Name + StringTable.GetString352() + entry.Value.Input.ToUpper();
+                    key = entry.Value.Chromosome + StringTable.GetString352() + entry.Value.Position.ToUpper();
                 }
 
                 if (source.Entries.ContainsKey(key))
                 {
                     Record match = source.Entries[key];
-                    if (!string.IsNullOrWhiteSpace(match.Text))
+                    if (!string.IsNullOrWhiteSpace(match.Genotype))
                     {
-                        entry.Value.Text = match.Text;
+                        entry.Value.Genotype = match.Genotype;
                     }
                     else
                     {
-                        entry.Value.Text = NameRules.DefaultText;
+                        entry.Value.Genotype = NameRules.NoCall;
                     }
                 }
             }
 
             // Re-keys the target by invariant upper-case name. When names collide, only the first
             // record of each group is kept.
-            target.Entries = target.Entries.Select(pair => pair.Value).GroupBy(record => (record.Symbol.ToUpperInvariant())).ToDictionary(group => group.Key, group => group.FirstOrDefault());
+            target.Entries = target.Entries.Select(pair => pair.Value).GroupBy(record => (record.Rsid.ToUpperInvariant())).ToDictionary(group => group.Key, group => group.FirstOrDefault());
             WriteRecords(target, path, writeHeader, collapseLongGenotypes);
         }
 
@@ -328,16 +328,16 @@ namespace Analysis
         {
             foreach (KeyValuePair<string, Record> entry in target.Entries)
             {
-                if (source.Entries.ContainsKey(entry.Value.Symbol.ToUpper()))
+                if (source.Entries.ContainsKey(entry.Value.Rsid.ToUpper()))
                 {
-                    Record match = source.Entries[entry.Value.Symbol.ToUpper()];
-                    if (!string.IsNullOrWhiteSpace(match.Text))
+                    Record match = source.Entries[entry.Value.Rsid.ToUpper()];
+                    if (!string.IsNullOrWhiteSpace(match.Genotype))
                     {
-                        entry.Value.Text = match.Text;
+                        entry.Value.Genotype = match.Genotype;
                     }
                     else
                     {
-                        entry.Value.Text = NameRules.DefaultText;
+                        entry.Value.Genotype = NameRules.NoCall;
                     }
                 }
             }

@@ -81,11 +81,11 @@ namespace Analysis
                     string key;
                     if (matchByName)
                     {
-                        key = record.Symbol.ToUpperInvariant();
+                        key = record.Rsid.ToUpperInvariant();
                     }
                     else
                     {
-                        key = record.Name + StringTable.GetString352() + record.Input;
+                        key = record.Chromosome + StringTable.GetString352() + record.Position;
                     }
 
                     // Later duplicates of a key overwrite earlier ones, so the last record read
@@ -126,11 +126,11 @@ namespace Analysis
                     string refKey;
                     if (matchByName)
                     {
-                        refKey = record.Symbol.ToUpperInvariant();
+                        refKey = record.Rsid.ToUpperInvariant();
                     }
                     else
                     {
-                        refKey = record.Name + StringTable.GetString352() + record.Input;
+                        refKey = record.Chromosome + StringTable.GetString352() + record.Position;
                     }
 
                     Record existing;
@@ -140,9 +140,9 @@ namespace Analysis
                     // updated nor counted as new.
                     if (reference.TryGetValue(refKey, out existing))
                     {
-                        if (existing != null && NameRules.IsNoCall(existing.Text))
+                        if (existing != null && NameRules.IsNoCall(existing.Genotype))
                         {
-                            existing.Text = record.Text;
+                            existing.Genotype = record.Genotype;
                             updatedCount++;
                         }
                     }
@@ -183,11 +183,11 @@ namespace Analysis
             var sortData = new List<(Record item, int chromOrder, long posOrder)>(merged.Count);
             foreach (Record item in merged)
             {
-                int order = GetChromosomeOrder(item.Name);
+                int order = GetChromosomeOrder(item.Chromosome);
                 long posOrder = 0;
-                if (!string.IsNullOrEmpty(item.Input))
+                if (!string.IsNullOrEmpty(item.Position))
                 {
-                    long.TryParse(item.Input, out posOrder);
+                    long.TryParse(item.Position, out posOrder);
                 }
                 sortData.Add((item, order, posOrder));
             }
@@ -359,9 +359,9 @@ namespace Analysis
                     Record existing = reference.Entries[entry.Key];
                     if (existing is not null)
                     {
-                        if (string.IsNullOrWhiteSpace(existing.Text) || existing.Text.Contains(StringTable.GetString303()) || existing.Text.Contains(StringTable.GetString41()))
+                        if (string.IsNullOrWhiteSpace(existing.Genotype) || existing.Genotype.Contains(StringTable.GetString303()) || existing.Genotype.Contains(StringTable.GetString41()))
                         {
-                            combined.Entries[entry.Key].Text = entry.Value.Text;
+                            combined.Entries[entry.Key].Genotype = entry.Value.Genotype;
                         }
                     }
                 }

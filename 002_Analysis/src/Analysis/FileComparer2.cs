@@ -140,7 +140,7 @@ namespace Analysis
 			result.Entries = new Dictionary<string, Record>();
 			foreach (KeyValuePair<string, Record> item in source.Entries)
 			{
-				if (columns.ContainsKey(NameRules.ToKey(item.Value.Name))
+				if (columns.ContainsKey(NameRules.ToColumn(item.Value.Chromosome))
 					&& ((keyFilter != null && keyFilter.Count > 0 && keyFilter.ContainsKey(item.Key)) || (keyFilter == null || keyFilter.Count == 0)))
 				{
 					result.Entries.Add(item.Key, item.Value);
@@ -199,32 +199,32 @@ namespace Analysis
 				Record other = second.Entries[item.Key];
 				// With skipMarked, a pair where either side is marked bypasses the matching test.
 				// It is kept only when the first side is unmarked, and it is never counted.
-				if (skipMarked && (NameRules.IsNoCall(item.Value.Text) || NameRules.IsNoCall(other.Text)))
+				if (skipMarked && (NameRules.IsNoCall(item.Value.Genotype) || NameRules.IsNoCall(other.Genotype)))
 				{
-					if (!NameRules.IsNoCall(item.Value.Text))
+					if (!NameRules.IsNoCall(item.Value.Genotype))
 					{
 						if (appendOther)
 						{
-							item.Value.Text = item.Value.Text + StringTable.GetString38() + other.Text;
+							item.Value.Genotype = item.Value.Genotype + StringTable.GetString38() + other.Genotype;
 						}
 						result.Entries.Add(item.Key, item.Value);
 					}
 				}
-				else if (matching && NameRules.IsSame(item.Value.Text, other.Text))
+				else if (matching && NameRules.IsSame(item.Value.Genotype, other.Genotype))
 				{
 					count++;
 					if (appendOther)
 					{
-						item.Value.Text = item.Value.Text + StringTable.GetString38() + other.Text;
+						item.Value.Genotype = item.Value.Genotype + StringTable.GetString38() + other.Genotype;
 					}
 					result.Entries.Add(item.Key, item.Value);
 				}
-				else if (!matching && !NameRules.IsSame(item.Value.Text, other.Text))
+				else if (!matching && !NameRules.IsSame(item.Value.Genotype, other.Genotype))
 				{
 					count++;
 					if (appendOther)
 					{
-						item.Value.Text = item.Value.Text + StringTable.GetString38() + other.Text;
+						item.Value.Genotype = item.Value.Genotype + StringTable.GetString38() + other.Genotype;
 					}
 					result.Entries.Add(item.Key, item.Value);
 				}
@@ -280,7 +280,7 @@ namespace Analysis
 				if (second.Entries.ContainsKey(item.Key))
 				{
 					Record other = second.Entries[item.Key];
-					if (skipMarked && (NameRules.IsNoCall(item.Value.Text) || NameRules.IsNoCall(other.Text)))
+					if (skipMarked && (NameRules.IsNoCall(item.Value.Genotype) || NameRules.IsNoCall(other.Genotype)))
 					{
 						continue;
 					}
@@ -332,17 +332,17 @@ namespace Analysis
 				if (second.Entries.ContainsKey(item.Key))
 				{
 					Record other = second.Entries[item.Key];
-					if (keepMarked && (NameRules.IsNoCall(item.Value.Text) || NameRules.IsNoCall(other.Text)))
+					if (keepMarked && (NameRules.IsNoCall(item.Value.Genotype) || NameRules.IsNoCall(other.Genotype)))
 					{
 						result.Entries.Add(item.Key, item.Value);
 					}
-					else if (NameRules.IsSame(item.Value.Text, other.Text))
+					else if (NameRules.IsSame(item.Value.Genotype, other.Genotype))
 					{
 						result.Entries.Add(item.Key, item.Value);
 					}
-					else if (!NameRules.IsSame(item.Value.Text, other.Text))
+					else if (!NameRules.IsSame(item.Value.Genotype, other.Genotype))
 					{
-						item.Value.Text = NameRules.MismatchMarker;
+						item.Value.Genotype = NameRules.MismatchMarker;
 						result.Entries.Add(item.Key, item.Value);
 					}
 				}
@@ -370,7 +370,7 @@ namespace Analysis
 				{
 					// Only records whose text passes IsNoCall are exported; all others are
 					// dropped.
-					if (NameRules.IsNoCall(item.Value.Text))
+					if (NameRules.IsNoCall(item.Value.Genotype))
 					{
 						result.Entries.Add(item.Key, item.Value);
 					}
@@ -395,7 +395,7 @@ namespace Analysis
 				result.Entries = new Dictionary<string, Record>();
 				foreach (KeyValuePair<string, Record> item in records.Entries)
 				{
-					bool flag = NameRules.IsPositive(item.Value.Text);
+					bool flag = NameRules.IsHeterozygous(item.Value.Genotype);
 					// Each record goes to exactly one of the two modes, so the positive and
 					// non-positive exports together cover the whole file.
 					if ((positive && flag) || (!positive && !flag))
@@ -429,7 +429,7 @@ namespace Analysis
 
 		/// <summary>
 		/// A span applies only when some reading in ReadingStore has a kind equal to the span's
-		/// Origin. A record matches when its Key equals that Origin and Start &lt;= Ordinal &lt;=
+		/// Origin. A record matches when its Column equals that Origin and Start &lt;= PositionNumber &lt;=
 		/// End, both ends inclusive. For example, span 100 to 200 keeps ordinals 100 and 200.
 		/// </summary>
 		public RecordSet FilterByRules(RecordSet source, bool option, List<Span2> spans)
@@ -443,9 +443,9 @@ namespace Analysis
 				{
 					foreach (KeyValuePair<string, Record> entry in Enumerable.Where(source.Entries, delegate (KeyValuePair<string, Record> pair)
 					{
-						if (span.Origin == pair.Value.Key && span.Start <= pair.Value.Ordinal)
+						if (span.Origin == pair.Value.Column && span.Start <= pair.Value.PositionNumber)
 						{
-							return pair.Value.Ordinal <= span.End;
+							return pair.Value.PositionNumber <= span.End;
 						}
 						return false;
 					}))
@@ -480,7 +480,7 @@ namespace Analysis
 			StringBuilder stringBuilder = new StringBuilder();
 			foreach (KeyValuePair<string, Record> item in records.Entries)
 			{
-				stringBuilder.AppendFormat(StringTable.GetTextLineFormat(), item.Value.Name, item.Value.Input, item.Value.Symbol);
+				stringBuilder.AppendFormat(StringTable.GetTextLineFormat(), item.Value.Chromosome, item.Value.Position, item.Value.Rsid);
 				stringBuilder.AppendLine();
 			}
 			File.WriteAllText(outputPath, stringBuilder.ToString());
@@ -532,7 +532,7 @@ namespace Analysis
 		}
 
 		/// <summary>
-		/// A non-blank Symbol wins and is returned trimmed. Otherwise Name and Input are both
+		/// A non-blank Rsid wins and is returned trimmed. Otherwise Chromosome and Position are both
 		/// required and are joined by the separator, which sets combined. If neither case applies,
 		/// an empty string is returned and the caller counts the line as skipped.
 		/// </summary>
@@ -543,13 +543,13 @@ namespace Analysis
 			{
 				return string.Empty;
 			}
-			string text = ((record.Symbol == null) ? string.Empty : record.Symbol.Trim());
+			string text = ((record.Rsid == null) ? string.Empty : record.Rsid.Trim());
 			if (!string.IsNullOrWhiteSpace(text))
 			{
 				return text;
 			}
-			string text2 = ((record.Name == null) ? string.Empty : record.Name.Trim());
-			string text3 = ((record.Input == null) ? string.Empty : record.Input.Trim());
+			string text2 = ((record.Chromosome == null) ? string.Empty : record.Chromosome.Trim());
+			string text3 = ((record.Position == null) ? string.Empty : record.Position.Trim());
 			if (string.IsNullOrWhiteSpace(text2) || string.IsNullOrWhiteSpace(text3))
 			{
 				return string.Empty;
@@ -582,9 +582,9 @@ namespace Analysis
 		}
 
 		/// <summary>
-		/// Splits each record into two. The first copy's text is the FirstChar() value written
-		/// twice, and the second copy's text is the SecondChar() value written twice, so a value
-		/// "A" becomes "AA". Symbol, Input and Name are copied to both. No header is set here; the
+		/// Splits each record into two. The first copy's genotype is the FirstAllele value written
+		/// twice, and the second copy's genotype is the SecondAllele value written twice, so a value
+		/// "A" becomes "AA". Rsid, Position and Chromosome are copied to both. No header is set here; the
 		/// caller sets it.
 		/// </summary>
 		private (RecordSet, RecordSet) SplitRecords(RecordSet source)
@@ -595,17 +595,17 @@ namespace Analysis
 			{
 				Record record = item.Value;
 				Record firstRecord = new Record();
-				firstRecord.Text = record.FirstChar;
-				firstRecord.Text = firstRecord.Text + firstRecord.Text;
-				firstRecord.Symbol = record.Symbol;
-				firstRecord.Input = record.Input;
-				firstRecord.Name = record.Name;
+				firstRecord.Genotype = record.FirstAllele;
+				firstRecord.Genotype = firstRecord.Genotype + firstRecord.Genotype;
+				firstRecord.Rsid = record.Rsid;
+				firstRecord.Position = record.Position;
+				firstRecord.Chromosome = record.Chromosome;
 				Record secondRecord = new Record();
-				secondRecord.Text = record.SecondChar;
-				secondRecord.Text = secondRecord.Text + secondRecord.Text;
-				secondRecord.Symbol = record.Symbol;
-				secondRecord.Input = record.Input;
-				secondRecord.Name = record.Name;
+				secondRecord.Genotype = record.SecondAllele;
+				secondRecord.Genotype = secondRecord.Genotype + secondRecord.Genotype;
+				secondRecord.Rsid = record.Rsid;
+				secondRecord.Position = record.Position;
+				secondRecord.Chromosome = record.Chromosome;
 				firstSet.Entries.Add(item.Key, firstRecord);
 				secondSet.Entries.Add(item.Key, secondRecord);
 			}

@@ -46,7 +46,7 @@ namespace Analysis
         /// Complete unless the chromosome or the position is the placeholder that the readers look
         /// up (the same two values CleanData tests before and after its lookups).
         /// </summary>
-        public static bool IsComplete(Record record) => !string.Equals(record.Name, StringTable.GetString289(), StringComparison.OrdinalIgnoreCase) && !string.Equals(record.Input, StringTable.GetString41(), StringComparison.Ordinal);
+        public static bool IsComplete(Record record) => !string.Equals(record.Chromosome, StringTable.GetString289(), StringComparison.OrdinalIgnoreCase) && !string.Equals(record.Position, StringTable.GetString41(), StringComparison.Ordinal);
     }
 
     /// <summary>

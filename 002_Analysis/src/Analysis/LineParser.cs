@@ -292,7 +292,7 @@ namespace Analysis
 
                 // Normalised before the flag test below, so the comparison sees the normalised
                 // name.
-                name = NameRules.NormalizeName(name);
+                name = NameRules.NormalizeChromosome(name);
                 // Sets the flag once, on the first record with this name whose raw genotype is
                 // non-blank and contains neither marker. The test uses the genotype before the
                 // replacement on the next line.
@@ -302,28 +302,28 @@ namespace Analysis
                 }
 
                 Record record = new Record();
-                record.Name = name;
-                // A missing genotype becomes an empty string, so record.Text is never null.
-                record.Text = string.IsNullOrWhiteSpace(genotype) == false ? genotype.Replace(StringTable.GetString41(), StringTable.GetString96()) : string.Empty;
-                record.Input = position;
-                record.Symbol = symbol;
+                record.Chromosome = name;
+                // A missing genotype becomes an empty string, so record.Genotype is never null.
+                record.Genotype = string.IsNullOrWhiteSpace(genotype) == false ? genotype.Replace(StringTable.GetString41(), StringTable.GetString96()) : string.Empty;
+                record.Position = position;
+                record.Rsid = symbol;
                 NormalizeRecord(record);
                 if (upperKeys)
                 {
                     // && binds tighter than ||. A record is skipped when its key is already
                     // present, when its symbol is blank, or when its symbol contains the marker
                     // and the mode is not one that LineFilter.a accepts.
-                    if (recordSet.Entries.ContainsKey(record.Symbol.ToUpper()) || string.IsNullOrWhiteSpace(record.Symbol) || record.Symbol.Contains(StringTable.GetString78()) && (LineFilter.a(mode)) == false)
+                    if (recordSet.Entries.ContainsKey(record.Rsid.ToUpper()) || string.IsNullOrWhiteSpace(record.Rsid) || record.Rsid.Contains(StringTable.GetString78()) && (LineFilter.a(mode)) == false)
                     {
                         continue;
                     }
 
-                    yield return new KeyValuePair<string, Record>(record.Symbol.ToUpper(), record);
+                    yield return new KeyValuePair<string, Record>(record.Rsid.ToUpper(), record);
                 }
                 else
                 {
-                    string key = string.Format(StringTable.pj(), record.Name, record.Input);
-                    if (recordSet.Entries.ContainsKey(key) || string.IsNullOrWhiteSpace(record.Symbol) || record.Symbol.Contains(StringTable.GetString78()) && (LineFilter.a(mode)) == false)
+                    string key = string.Format(StringTable.pj(), record.Chromosome, record.Position);
+                    if (recordSet.Entries.ContainsKey(key) || string.IsNullOrWhiteSpace(record.Rsid) || record.Rsid.Contains(StringTable.GetString78()) && (LineFilter.a(mode)) == false)
                     {
                         continue;
                     }
@@ -350,36 +350,36 @@ namespace Analysis
                 string match;
 
                 // This first pattern replaces only the position and keeps the parsed name.
-                match = RegexHelper.MatchGroup(StringTable.pK(), record.Symbol, 2, true);
+                match = RegexHelper.MatchGroup(StringTable.pK(), record.Rsid, 2, true);
                 if (string.IsNullOrWhiteSpace(match) == false)
                 {
-                    record.Input = match.Trim();
+                    record.Position = match.Trim();
                 }
                 else
                 {
-                    match = RegexHelper.MatchGroup(StringTable.pk(), record.Symbol, 1, true);
+                    match = RegexHelper.MatchGroup(StringTable.pk(), record.Rsid, 1, true);
                     if (string.IsNullOrWhiteSpace(match) == false)
                     {
-                        record.Name = StringTable.GetString287();
-                        record.Input = match.Trim();
+                        record.Chromosome = StringTable.GetString287();
+                        record.Position = match.Trim();
                     }
                     else
                     {
-                        match = RegexHelper.MatchGroup(StringTable.pL(), record.Symbol, 1, true);
+                        match = RegexHelper.MatchGroup(StringTable.pL(), record.Rsid, 1, true);
                         if (string.IsNullOrWhiteSpace(match) == false)
                         {
-                            record.Input = match.Trim();
-                            record.Name = StringTable.GetString285();
+                            record.Position = match.Trim();
+                            record.Chromosome = StringTable.GetString285();
                         }
                         else
                         {
-                            List<string> groups = RegexHelper.CollectGroups(StringTable.pl(), record.Symbol);
+                            List<string> groups = RegexHelper.CollectGroups(StringTable.pl(), record.Rsid);
                             // Needs at least two groups. The first group becomes the name and the
                             // second the position. Fewer groups leave the record unchanged.
                             if (groups != null && groups.Count >= 2)
                             {
-                                record.Input = groups[1];
-                                record.Name = groups[0];
+                                record.Position = groups[1];
+                                record.Chromosome = groups[0];
                             }
                         }
                     }

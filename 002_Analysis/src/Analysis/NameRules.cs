@@ -16,7 +16,7 @@ namespace Analysis
         /// The no-call genotype, the one VariantReader gives a missing call. Writers put it in place
         /// of an empty genotype.
         /// </summary>
-        public static string DefaultText => StringTable.GetString303();
+        public static string NoCall => StringTable.GetString303();
 
         /// <summary>
         /// Stands in place of a genotype that differs between two kits.
@@ -27,15 +27,15 @@ namespace Analysis
         /// A number names its own slot; the four named chromosomes take slots 23 to 26 in the order
         /// the writers rank them. Any other name gives 0, which is no slot.
         /// </summary>
-        public static Column ToKey(string name)
+        public static Column ToColumn(string chromosome)
         {
             int number;
-            if (int.TryParse(name, out number))
+            if (int.TryParse(chromosome, out number))
             {
                 return (Column)number;
             }
             string[] named = { StringTable.GetString285(), StringTable.GetString287(), StringTable.GetString289(), StringTable.GetString282() };
-            int index = Array.FindIndex(named, text => string.Equals(text, name, StringComparison.OrdinalIgnoreCase));
+            int index = Array.FindIndex(named, text => string.Equals(text, chromosome, StringComparison.OrdinalIgnoreCase));
             return index < 0 ? 0 : Column.Slot23 + index;
         }
 
@@ -43,25 +43,25 @@ namespace Analysis
         /// The numbered names of the sex and mitochondrial chromosomes become their letter names,
         /// the reverse of the Ancestry layout's remap. Other names are returned as they are.
         /// </summary>
-        public static string NormalizeName(string name)
+        public static string NormalizeChromosome(string chromosome)
         {
-            if (string.Equals(name, StringTable.GetString286(), StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(chromosome, StringTable.GetString286(), StringComparison.OrdinalIgnoreCase))
             {
                 return StringTable.GetString285();
             }
-            if (string.Equals(name, StringTable.GetString288(), StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(chromosome, StringTable.GetString288(), StringComparison.OrdinalIgnoreCase))
             {
                 return StringTable.GetString287();
             }
-            if (string.Equals(name, StringTable.GetString290(), StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(chromosome, StringTable.GetString290(), StringComparison.OrdinalIgnoreCase))
             {
                 return StringTable.GetString289();
             }
-            if (string.Equals(name, StringTable.GetString284(), StringComparison.OrdinalIgnoreCase) || string.Equals(name, StringTable.GetString283(), StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(chromosome, StringTable.GetString284(), StringComparison.OrdinalIgnoreCase) || string.Equals(chromosome, StringTable.GetString283(), StringComparison.OrdinalIgnoreCase))
             {
                 return StringTable.GetString282();
             }
-            return name;
+            return chromosome;
         }
 
         public static string ToText(Enum value) => value.GetDescription();
@@ -72,44 +72,44 @@ namespace Analysis
         /// Blank, or holding the no-call mark or a missing allele: the test FileComparer's
         /// CombineRecords makes in line.
         /// </summary>
-        public static bool IsNoCall(string text) => string.IsNullOrWhiteSpace(text) || text.Contains(StringTable.GetString303()) || text.Contains(StringTable.GetString41());
+        public static bool IsNoCall(string genotype) => string.IsNullOrWhiteSpace(genotype) || genotype.Contains(StringTable.GetString303()) || genotype.Contains(StringTable.GetString41());
 
-        public static bool IsSpecialText(string text) => string.IsNullOrWhiteSpace(text) || text == DefaultText;
+        public static bool IsBlankOrNoCall(string genotype) => string.IsNullOrWhiteSpace(genotype) || genotype == NoCall;
 
         /// <summary>
         /// Two equal alleles, such as "AA".
         /// </summary>
-        public static bool IsCombinedText(string text) => text.Length == 2 && text[0] == text[1];
+        public static bool IsHomozygous(string genotype) => genotype.Length == 2 && genotype[0] == genotype[1];
 
         /// <summary>
         /// Two different alleles, such as "AG".
         /// </summary>
-        public static bool IsPositive(string text) => text.Length == 2 && text[0] != text[1];
+        public static bool IsHeterozygous(string genotype) => genotype.Length == 2 && genotype[0] != genotype[1];
 
         /// <summary>
         /// Any insertion or deletion call; such calls are matched by kind, not by allele.
         /// </summary>
-        public static bool IsShiftedText(string text) => f(text) || bzl(text) || IsControlText(text) || IsAltControlText(text);
+        public static bool IsIndel(string genotype) => IsInsertionAndDeletion(genotype) || IsSingleIndel(genotype) || IsDoubleInsertion(genotype) || IsDoubleDeletion(genotype);
 
         /// <summary>
         /// Two insertions.
         /// </summary>
-        public static bool IsControlText(string text) => text == StringTable.GetInsertionMark() + StringTable.GetInsertionMark();
+        public static bool IsDoubleInsertion(string genotype) => genotype == StringTable.GetInsertionMark() + StringTable.GetInsertionMark();
 
         /// <summary>
         /// Two deletions.
         /// </summary>
-        public static bool IsAltControlText(string text) => text == StringTable.GetDeletionMark() + StringTable.GetDeletionMark();
+        public static bool IsDoubleDeletion(string genotype) => genotype == StringTable.GetDeletionMark() + StringTable.GetDeletionMark();
 
         /// <summary>
         /// One insertion and one deletion, in either order.
         /// </summary>
-        public static bool f(string text) => text == StringTable.GetInsertionMark() + StringTable.GetDeletionMark() || text == StringTable.GetDeletionMark() + StringTable.GetInsertionMark();
+        public static bool IsInsertionAndDeletion(string genotype) => genotype == StringTable.GetInsertionMark() + StringTable.GetDeletionMark() || genotype == StringTable.GetDeletionMark() + StringTable.GetInsertionMark();
 
         /// <summary>
         /// A single insertion or deletion.
         /// </summary>
-        public static bool bzl(string text) => text == StringTable.GetInsertionMark() || text == StringTable.GetDeletionMark();
+        public static bool IsSingleIndel(string genotype) => genotype == StringTable.GetInsertionMark() || genotype == StringTable.GetDeletionMark();
 
         /// <summary>
         /// The same two alleles in either order, so "AG" and "GA" are the same.

@@ -230,13 +230,13 @@ namespace Analysis
                 Record target = genDict[key];
                 // A blank incoming value replaces the base text with the placeholder instead of
                 // keeping the old text.
-                if (!string.IsNullOrWhiteSpace(row.Text))
+                if (!string.IsNullOrWhiteSpace(row.Genotype))
                 {
-                    target.Text = row.Text;
+                    target.Genotype = row.Genotype;
                 }
                 else
                 {
-                    target.Text = NameRules.DefaultText;
+                    target.Genotype = NameRules.NoCall;
                 }
                 matchedKeys![key] = true;
                 return true;
@@ -253,9 +253,9 @@ namespace Analysis
                 string key = BuildKey(record, matchBySymbol);
                 if (!matchedKeys!.ContainsKey(key) || !matchedKeys[key])
                 {
-                    if (string.IsNullOrWhiteSpace(record.Text))
+                    if (string.IsNullOrWhiteSpace(record.Genotype))
                     {
-                        record.Text = NameRules.DefaultText;
+                        record.Genotype = NameRules.NoCall;
                     }
                 }
                 // Every base record is written in base order, matched or not. Rows of the new file
@@ -372,13 +372,13 @@ namespace Analysis
         {
             if (按符号匹配)
             {
-                return row.Symbol.ToUpper();
+                return row.Rsid.ToUpper();
             }
             else
             {
                 // The key joins name and input with a separator and is uppercased using the
                 // current culture.
-                return (row.Name + StringTable.GetString352() + row.Input).ToUpper();
+                return (row.Chromosome + StringTable.GetString352() + row.Position).ToUpper();
             }
         }
 

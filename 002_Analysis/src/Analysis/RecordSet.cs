@@ -36,7 +36,7 @@ namespace Analysis
             LineParser parser = new LineParser();
             foreach (KeyValuePair<string, Record> entry in parser.ParseRecords(path, format, bySymbol))
             {
-                string key = bySymbol ? entry.Key : (entry.Value.Name + StringTable.GetString352() + entry.Value.Input).ToUpper();
+                string key = bySymbol ? entry.Key : (entry.Value.Chromosome + StringTable.GetString352() + entry.Value.Position).ToUpper();
                 if ((keyFilter == null || keyFilter.Count == 0 || keyFilter.ContainsKey(key)) && !parser.Records.Entries.ContainsKey(key))
                 {
                     parser.Records.Entries.Add(key, entry.Value);

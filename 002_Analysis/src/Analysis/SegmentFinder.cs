@@ -43,7 +43,7 @@ namespace Analysis
             {
               StringBuilder chunkBuilder = new StringBuilder();
               foreach (KeyValuePair<string, Record> keyValuePair in remaining.Take<KeyValuePair<string, Record>>(chunkSize))
-                chunkBuilder.Append(keyValuePair.Value.Text);
+                chunkBuilder.Append(keyValuePair.Value.Genotype);
               // string.GetHashCode is randomized per process in .NET 8, so these values differ
               // between runs and cannot be compared across sessions.
               hashes.Add(chunkBuilder.ToString().GetHashCode());
@@ -95,9 +95,9 @@ namespace Analysis
           Record mine = keyValuePair.Value;
           Record other = ov[keyValuePair.Key];
           ++numOfAlleleCompare;
-          // Other-side records for which IsSimple holds are counted as compared but are neither
+          // Other-side records for which IsNotHomozygous holds are counted as compared but are neither
           // matches nor mismatches.
-          if (!other.IsSimple)
+          if (!other.IsNotHomozygous)
           {
             if (!this.SameAllele(mine, other))
             {
@@ -129,28 +129,28 @@ namespace Analysis
 
     /// <summary>
     /// Returns true when the two genotype strings share a value. When exactly one side satisfies
-    /// IsShiftedText, the NameRules tests decide; otherwise both must be two characters long and
+    /// NameRules.IsIndel, the NameRules tests decide; otherwise both must be two characters long and
     /// share at least one character, for example "AG" and "GT" share G.
     /// </summary>
     private bool AllelesOverlap(string alleleSeq1, string alleleSeq2)
     {
-      if (NameRules.IsShiftedText(alleleSeq1) && !NameRules.IsShiftedText(alleleSeq2))
+      if (NameRules.IsIndel(alleleSeq1) && !NameRules.IsIndel(alleleSeq2))
       {
         string upper1 = alleleSeq1.ToUpper();
         string upper2 = alleleSeq2.ToUpper();
-        if (NameRules.f(upper1) && !NameRules.IsNoCall(alleleSeq2) || NameRules.IsControlText(upper1) && NameRules.IsPositive(upper2))
+        if (NameRules.IsInsertionAndDeletion(upper1) && !NameRules.IsNoCall(alleleSeq2) || NameRules.IsDoubleInsertion(upper1) && NameRules.IsHeterozygous(upper2))
           return true;
-        if (NameRules.IsAltControlText(upper1) && NameRules.IsNoCall(alleleSeq2) || NameRules.bzl(upper1) && NameRules.IsPositive(upper2))
+        if (NameRules.IsDoubleDeletion(upper1) && NameRules.IsNoCall(alleleSeq2) || NameRules.IsSingleIndel(upper1) && NameRules.IsHeterozygous(upper2))
           return true;
         return false;
       }
-      if (!NameRules.IsShiftedText(alleleSeq1) && NameRules.IsShiftedText(alleleSeq2))
+      if (!NameRules.IsIndel(alleleSeq1) && NameRules.IsIndel(alleleSeq2))
       {
         string upper1 = alleleSeq1.ToUpper();
         string upper2 = alleleSeq2.ToUpper();
-        if (NameRules.f(upper2) && !NameRules.IsNoCall(alleleSeq1) || NameRules.IsControlText(upper2) && NameRules.IsPositive(upper1))
+        if (NameRules.IsInsertionAndDeletion(upper2) && !NameRules.IsNoCall(alleleSeq1) || NameRules.IsDoubleInsertion(upper2) && NameRules.IsHeterozygous(upper1))
           return true;
-        if (NameRules.IsAltControlText(upper2) && NameRules.IsNoCall(alleleSeq1) || NameRules.bzl(upper2) && NameRules.IsPositive(upper1))
+        if (NameRules.IsDoubleDeletion(upper2) && NameRules.IsNoCall(alleleSeq1) || NameRules.IsSingleIndel(upper2) && NameRules.IsHeterozygous(upper1))
           return true;
         return false;
       }
@@ -158,9 +158,9 @@ namespace Analysis
     }
 
     /// <summary>
-    /// Two records count as the same allele when their Code values are equal.
+    /// Two records count as the same allele when their GenotypeCode values are equal.
     /// </summary>
-    private bool SameAllele(Record allele1, Record allele2) => allele1.Code == allele2.Code;
+    private bool SameAllele(Record allele1, Record allele2) => allele1.GenotypeCode == allele2.GenotypeCode;
 
     private struct SegmentCandidate
     {
@@ -170,7 +170,7 @@ namespace Analysis
       public double Score;
       public int Mismatches;
 
-      public override string ToString() => string.Format((IFormatProvider) Culture.Culture2, StringTable.UR(), (object) this.Left.Name, (object) this.Left.Input, (object) this.Right.Input, (object) ItemCount, (object) Score, (object) Mismatches);
+      public override string ToString() => string.Format((IFormatProvider) Culture.Culture2, StringTable.UR(), (object) this.Left.Chromosome, (object) this.Left.Position, (object) this.Right.Position, (object) ItemCount, (object) Score, (object) Mismatches);
     }
 
     public delegate void MessageHandler(string message);
@@ -179,7 +179,7 @@ namespace Analysis
     {
       public Reading Target;
 
-      internal bool Matches(KeyValuePair<string, Record> entry) => NameRules.ToKey(entry.Value.Name) == this.Target.GetKind() && !entry.Value.IsSpecial && entry.Value.IsCombined && !entry.Value.IsShifted;
+      internal bool Matches(KeyValuePair<string, Record> entry) => NameRules.ToColumn(entry.Value.Chromosome) == this.Target.GetKind() && !entry.Value.IsNoCall && entry.Value.IsHomozygous && !entry.Value.IsIndel;
     }
 
     private sealed class SequenceSegmenter
@@ -195,7 +195,7 @@ namespace Analysis
       internal bool HasRecord(KeyValuePair<string, Record> entry) => this.Records.Entries.ContainsKey(entry.Key);
 
       /// <summary>
-      /// Splits one reading's entries, ordered by Ordinal, into runs broken at each non-overlapping
+      /// Splits one reading's entries, ordered by PositionNumber, into runs broken at each non-overlapping
       /// marker, merges neighbouring runs within the mismatch limit, and keeps merged spans scoring
       /// at least 6.0.
       /// </summary>
@@ -205,7 +205,7 @@ namespace Analysis
         predicate.Target = reading;
         if (predicate.Target.GetKind() == Column.Slot26 || predicate.Target.GetKind() == Column.Slot24 || predicate.Target.GetKind() == Column.Slot23)
           return;
-        List<KeyValuePair<string, Record>> entries = this.Entries.Where<KeyValuePair<string, Record>>(new Func<KeyValuePair<string, Record>, bool>(predicate.IsSameKind)).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.Ordinal).Where<KeyValuePair<string, Record>>(this.Filter ?? (this.Filter = new Func<KeyValuePair<string, Record>, bool>(this.HasOpenRecord))).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.Ordinal).ToList<KeyValuePair<string, Record>>();
+        List<KeyValuePair<string, Record>> entries = this.Entries.Where<KeyValuePair<string, Record>>(new Func<KeyValuePair<string, Record>, bool>(predicate.IsSameKind)).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.PositionNumber).Where<KeyValuePair<string, Record>>(this.Filter ?? (this.Filter = new Func<KeyValuePair<string, Record>, bool>(this.HasOpenRecord))).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.PositionNumber).ToList<KeyValuePair<string, Record>>();
         List<SegmentCandidate> candidates = new List<SegmentCandidate>();
         int count = 0;
         // A reading with no entries starts with no record and gives no run.
@@ -217,7 +217,7 @@ namespace Analysis
         {
           ++seen;
           Record other = this.Records.Entries[keyValuePair.Key];
-          bool overlaps = this.Finder.AllelesOverlap(keyValuePair.Value.Text, other.Text);
+          bool overlaps = this.Finder.AllelesOverlap(keyValuePair.Value.Genotype, other.Genotype);
           if (start == (Record) null & overlaps)
             start = keyValuePair.Value;
           else if (!overlaps)
@@ -227,7 +227,7 @@ namespace Analysis
           // while one is open, so the final run is recorded.
           if (start != (Record) null && (!overlaps || seen == entries.Count))
           {
-            double score = this.Finder.A((int) predicate.Target.GetKind(), start.Ordinal, other.Ordinal, this.Baseline.IsMale, this.Records.IsMale, false);
+            double score = this.Finder.A((int) predicate.Target.GetKind(), start.PositionNumber, other.PositionNumber, this.Baseline.IsMale, this.Records.IsMale, false);
             SegmentCandidate candidate = default(SegmentCandidate);
             candidate.Left = start;
             candidate.Right = other;
@@ -283,7 +283,7 @@ namespace Analysis
           int total = pending.Sum<SegmentCandidate>(candidate => candidate.ItemCount);
           // The merged span is rescored over its whole position range, and its mismatch count is
           // reset to 0.
-          double score = this.Finder.A((int) predicate.Target.GetKind(), left.Ordinal, right.Ordinal, this.Baseline.IsMale, this.Records.IsMale, false);
+          double score = this.Finder.A((int) predicate.Target.GetKind(), left.PositionNumber, right.PositionNumber, this.Baseline.IsMale, this.Records.IsMale, false);
           SegmentCandidate combined = default(SegmentCandidate);
           combined.Left = left;
           combined.Right = right;
@@ -298,9 +298,9 @@ namespace Analysis
           if (candidate.Score >= 6.0)
           {
             Span2 span = new Span2();
-            span.Origin = candidate.Left.Key;
-            span.Start = candidate.Left.Ordinal;
-            span.End = candidate.Right.Ordinal;
+            span.Origin = candidate.Left.Column;
+            span.Start = candidate.Left.PositionNumber;
+            span.End = candidate.Right.PositionNumber;
             span.TotalValue = candidate.Score;
             span.ItemCount = candidate.ItemCount;
             this.Spans.Add(span);
@@ -308,14 +308,14 @@ namespace Analysis
         }
       }
 
-      internal bool HasOpenRecord(KeyValuePair<string, Record> entry) => this.Records.Entries.ContainsKey(entry.Key) && !this.Records.Entries[entry.Key].IsSpecial;
+      internal bool HasOpenRecord(KeyValuePair<string, Record> entry) => this.Records.Entries.ContainsKey(entry.Key) && !this.Records.Entries[entry.Key].IsNoCall;
     }
 
     private sealed class KindPredicate
     {
       public Reading Target;
 
-      internal bool IsSameKind(KeyValuePair<string, Record> entry) => NameRules.ToKey(entry.Value.Name) == this.Target.GetKind() && !entry.Value.IsSpecial && entry.Value.IsCombined && !entry.Value.IsShifted;
+      internal bool IsSameKind(KeyValuePair<string, Record> entry) => NameRules.ToColumn(entry.Value.Chromosome) == this.Target.GetKind() && !entry.Value.IsNoCall && entry.Value.IsHomozygous && !entry.Value.IsIndel;
     }
 
     private sealed class ChunkSegmenter
@@ -345,7 +345,7 @@ namespace Analysis
         scope.Target = reading;
         if (scope.Target.GetKind() == Column.Slot26 || scope.Target.GetKind() == Column.Slot24 || scope.Target.GetKind() == Column.Slot23)
           return;
-        List<KeyValuePair<string, Record>> remaining = this.Entries.Where<KeyValuePair<string, Record>>(new Func<KeyValuePair<string, Record>, bool>(scope.MatchesKind)).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.Ordinal).Where<KeyValuePair<string, Record>>(this.Filter ?? (this.Filter = new Func<KeyValuePair<string, Record>, bool>(this.HasOpenRecord))).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.Ordinal).ToList<KeyValuePair<string, Record>>();
+        List<KeyValuePair<string, Record>> remaining = this.Entries.Where<KeyValuePair<string, Record>>(new Func<KeyValuePair<string, Record>, bool>(scope.MatchesKind)).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.PositionNumber).Where<KeyValuePair<string, Record>>(this.Filter ?? (this.Filter = new Func<KeyValuePair<string, Record>, bool>(this.HasOpenRecord))).OrderBy<KeyValuePair<string, Record>, int>(entry => entry.Value.PositionNumber).ToList<KeyValuePair<string, Record>>();
         int endIndex = 1;
         Record myAllele = (Record) null;
         Record corrAllele = (Record) null;
@@ -365,14 +365,14 @@ namespace Analysis
             if (span == null)
             {
               span = new Span2();
-              span.Start = myAllele.Ordinal;
-              span.Title = myAllele.Symbol;
+              span.Start = myAllele.PositionNumber;
+              span.Title = myAllele.Rsid;
               span.Origin = scope.Target.GetKind();
             }
             else
             {
-              span.End = corrAllele.Ordinal;
-              span.Subtitle = corrAllele.Symbol;
+              span.End = corrAllele.PositionNumber;
+              span.Subtitle = corrAllele.Rsid;
               span.TotalValue = this.Finder.A((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false);
             }
             // Adds only the agreeing markers of this chunk: compared minus mismatched.
@@ -401,7 +401,7 @@ namespace Analysis
       }
 
       /// <summary>
-      /// Unlike the SequenceSegmenter version, this one does not reject records for which IsSpecial
+      /// Unlike the SequenceSegmenter version, this one does not reject records for which IsNoCall
       /// holds; it only requires the key to exist.
       /// </summary>
       internal bool HasOpenRecord(KeyValuePair<string, Record> entry) => this.Records.Entries.ContainsKey(entry.Key);
@@ -411,7 +411,7 @@ namespace Analysis
     {
       public Reading Target;
 
-      internal bool MatchesKind(KeyValuePair<string, Record> entry) => NameRules.ToKey(entry.Value.Name) == this.Target.GetKind() && !entry.Value.IsSpecial && entry.Value.IsCombined && !entry.Value.IsShifted;
+      internal bool MatchesKind(KeyValuePair<string, Record> entry) => NameRules.ToColumn(entry.Value.Chromosome) == this.Target.GetKind() && !entry.Value.IsNoCall && entry.Value.IsHomozygous && !entry.Value.IsIndel;
     }
   }
 }

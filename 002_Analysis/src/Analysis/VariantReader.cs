@@ -123,10 +123,10 @@ namespace Analysis
                             if (TryGetAllele(line, formatValueStart, formatValueLength, refChar, altChar, out var genotype) && genotype != StringTable.GetString303())
                             {
                                 var snpDataValue = new Record();
-                                snpDataValue.Symbol = idStr;
-                                snpDataValue.Name = chr;
-                                snpDataValue.Input = pos;
-                                snpDataValue.Text = genotype;
+                                snpDataValue.Rsid = idStr;
+                                snpDataValue.Chromosome = chr;
+                                snpDataValue.Position = pos;
+                                snpDataValue.Genotype = genotype;
                                 var targetSampleName = samples[0];
                                 if (!samplesSnpDict[targetSampleName].ContainsKey(rsid))
                                 {
@@ -151,10 +151,10 @@ namespace Analysis
                                 && genotype != StringTable.GetString303())
                             {
                                 var snpDataValue = new Record();
-                                snpDataValue.Symbol = idStr;
-                                snpDataValue.Name = chr;
-                                snpDataValue.Input = pos;
-                                snpDataValue.Text = genotype;
+                                snpDataValue.Rsid = idStr;
+                                snpDataValue.Chromosome = chr;
+                                snpDataValue.Position = pos;
+                                snpDataValue.Genotype = genotype;
                                 var targetSampleName = samples[oldIndex];
                                 if (!samplesSnpDict[targetSampleName].ContainsKey(rsid))
                                 {
@@ -319,10 +319,10 @@ namespace Analysis
                                 && genotype != StringTable.GetString303())
                             {
                                 var snpDataValue = new Record();
-                                snpDataValue.Symbol = idStr;
-                                snpDataValue.Name = NormalizeChrom(line.Substring(positionScratch[0], endScratch[0] - positionScratch[0]));
-                                snpDataValue.Input = line.Substring(positionScratch[1], endScratch[1] - positionScratch[1]);
-                                snpDataValue.Text = genotype;
+                                snpDataValue.Rsid = idStr;
+                                snpDataValue.Chromosome = NormalizeChrom(line.Substring(positionScratch[0], endScratch[0] - positionScratch[0]));
+                                snpDataValue.Position = line.Substring(positionScratch[1], endScratch[1] - positionScratch[1]);
+                                snpDataValue.Genotype = genotype;
                                 var targetSampleName = samples[currentSampleIdx];
                                 if (!result[targetSampleName].ContainsKey(rsid))
                                 {

@@ -16,7 +16,7 @@ namespace App.Utilities
         {
             counts = new int[(int)Column.Slot26 + 1];
             foreach (Record site in Sites)
-                counts[(int)site.Key]++;
+                counts[(int)site.Column]++;
         }
 
         public static int Count() { return counts.Length; }

@@ -53,8 +53,8 @@ public static class Metrics
 	}
 
 	/// <summary>
-	/// Keys outside 1 to 22 are dropped. Each group adds its last-minus-first Delay, ordered by
-	/// Ordinal, only when positive. Null, empty or no rise returns 3568.0.
+	/// Keys outside 1 to 22 are dropped. Each group adds its last-minus-first Centimorgans, ordered by
+	/// PositionNumber, only when positive. Null, empty or no rise returns 3568.0.
 	/// </summary>
 	public static double SumGroupedRise(List<Record> qrsEvents)
 	{
@@ -63,16 +63,16 @@ public static class Metrics
 			return 3568.0;
 		}
 		List<IGrouping<int, Record>> list = (from q in qrsEvents
-			where (int)q.Key > 0 && (int)q.Key <= 22
-			group q by (int)q.Key).ToList();
+			where (int)q.Column > 0 && (int)q.Column <= 22
+			group q by (int)q.Column).ToList();
 		double num = 0.0;
 		foreach (IGrouping<int, Record> item in list)
 		{
-			List<Record> list2 = item.OrderBy((Record q) => q.Ordinal).ToList();
+			List<Record> list2 = item.OrderBy((Record q) => q.PositionNumber).ToList();
 			if (list2.Count > 0)
 			{
 				Record first = list2.First();
-				double num2 = list2.Last().Delay - first.Delay;
+				double num2 = list2.Last().Centimorgans - first.Centimorgans;
 				if (num2 > 0.0)
 				{
 					num += num2;
