@@ -194,13 +194,13 @@ namespace Archiving
 			try
 			{
 				var downloader = new HttpDownloader();
-				downloader.A(handler); // progress
+				downloader.AddProgressHandler(handler); // progress
 				// The caller owns the returned stream and must dispose it; its position is at the
 				// end after the copy, so callers reset it to 0 before reading.
 				var stream = new MemoryStream();
 
 				await HttpStreamCopier
-					.A(httpClient, url, stream, downloader)
+					.CopyAsync(httpClient, url, stream, downloader)
 					.ConfigureAwait(false);
 
 				return stream;
@@ -221,11 +221,11 @@ namespace Archiving
 			try
 			{
 				var downloader = new HttpDownloader();
-				downloader.A(handler); // progress
+				downloader.AddProgressHandler(handler); // progress
 				using (var output = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
 				{
 					await HttpStreamCopier
-						.A(
+						.CopyAsync(
 							httpClient,
 							url,
 							output,
@@ -439,7 +439,7 @@ namespace Archiving
 			try
 			{
 				var downloader = new HttpDownloader();
-				downloader.A(handler);
+				downloader.AddProgressHandler(handler);
 
 				using var output = new FileStream(
 					path,
@@ -447,7 +447,7 @@ namespace Archiving
 					FileAccess.Write,
 					FileShare.None);
 
-				await HttpStreamCopier.A(
+				await HttpStreamCopier.CopyAsync(
 					httpClient,
 					url,
 					output,
@@ -495,11 +495,11 @@ namespace Archiving
 			try
 			{
 				var downloader = new HttpDownloader();
-				downloader.A(handler);
+				downloader.AddProgressHandler(handler);
 				var stream = new MemoryStream();
 
 				await HttpStreamCopier
-					.A(
+					.CopyAsync(
 						httpClient,
 						url,
 						stream,
@@ -520,11 +520,11 @@ namespace Archiving
 			try
 			{
 				var downloader = new HttpDownloader();
-				downloader.A(handler);
+				downloader.AddProgressHandler(handler);
 				var stream = new MemoryStream();
 
 				await HttpStreamCopier
-					.A(
+					.CopyAsync(
 						httpClient,
 						url,
 						stream,

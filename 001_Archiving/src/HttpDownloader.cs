@@ -8,7 +8,7 @@ namespace Archiving
 
         internal ResponseHandler Progress;
 
-        public void A(ResponseHandler handler)
+        public void AddProgressHandler(ResponseHandler handler)
         {
             Progress += handler;
         }
@@ -20,7 +20,7 @@ namespace Archiving
         /// GETs url, fails on a non-success status, copies the body into destination and reports
         /// progress in percent through the downloader's handler when the length is known.
         /// </summary>
-        public static async Task A(HttpClient client, string url, Stream destination, HttpDownloader downloader)
+        public static async Task CopyAsync(HttpClient client, string url, Stream destination, HttpDownloader downloader)
         {
             using var response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead).ConfigureAwait(false);
             response.EnsureSuccessStatusCode();
