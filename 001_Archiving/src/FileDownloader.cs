@@ -153,14 +153,14 @@ namespace Archiving
 					// DownloadMemoryAsync catches every exception and returns null, so a failed
 					// download returns an empty string at once and is never retried; only decoding
 					// errors reach the retry below.
-					using var s = await DownloadMemoryAsync(url, Placeholder)
+					using var stream = await DownloadMemoryAsync(url, Placeholder)
 					.ConfigureAwait(false);
 
-					if (s == null)
+					if (stream == null)
 						return string.Empty;
 
-					s.Position = 0;
-					return TextDecoder.ConvertStreamToString(s);
+					stream.Position = 0;
+					return TextDecoder.ConvertStreamToString(stream);
 				}
 				catch
 				{
@@ -311,10 +311,10 @@ namespace Archiving
 			if (ArchiveHelper.IsGzipStream(stream))
 			{
 				stream.Position = 0;
-				using var n = ArchiveHelper.GunzipStream(stream);
-				using var o = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
-				n.Position = 0;
-				n.CopyTo(o);
+				using var decompressed = ArchiveHelper.GunzipStream(stream);
+				using var decompressedFile = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
+				decompressed.Position = 0;
+				decompressed.CopyTo(decompressedFile);
 				return path;
 			}
 
@@ -323,16 +323,16 @@ namespace Archiving
 			if (ArchiveHelper.IsZipStream(stream))
 			{
 				stream.Position = 0;
-				using var o = ArchiveHelper.ExtractFirstZipEntry(stream) ?? throw new InvalidDataException();
-				using var p = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
-				o.Position = 0;
-				o.CopyTo(p);
+				using var entry = ArchiveHelper.ExtractFirstZipEntry(stream) ?? throw new InvalidDataException();
+				using var entryFile = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
+				entry.Position = 0;
+				entry.CopyTo(entryFile);
 				return path;
 			}
 
 			stream.Position = 0;
-			using var q = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
-			stream.CopyTo(q);
+			using var rawFile = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
+			stream.CopyTo(rawFile);
 			return path;
 		}
 
