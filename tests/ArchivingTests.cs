@@ -235,7 +235,7 @@ public class ArchivingTests : IDisposable
         using (var memory = await FileDownloader.DownloadMemoryAsync(url, p => progress.Add(p)))
             Assert.Equal(Encoding.UTF8.GetBytes(Kit), memory.ToArray());
         Assert.Equal(100f, progress.Last());
-        Assert.True(await FileDownloader.DownloadFileAsync(url, At("kit.txt"), FileDownloader.Placeholder));
+        Assert.True(await FileDownloader.DownloadFileAsync(url, At("kit.txt"), FileDownloader.IgnoreProgress));
         Assert.Equal(Kit, File.ReadAllText(At("kit.txt")));
         Assert.Equal(Kit, await FileDownloader.DownloadGzipStringAsync(server.Url + "kit.gz"));
         Assert.Equal(Kit, FileDownloader.DownloadGzipString(server.Url + "kit.gz"));
@@ -266,8 +266,8 @@ public class ArchivingTests : IDisposable
         using var server = Serve();
         var url = server.Url + "missing";
         Assert.Equal(string.Empty, await FileDownloader.DownloadTextAsync(url));
-        Assert.Null(await FileDownloader.DownloadMemoryAsync(url, FileDownloader.Placeholder));
-        Assert.False(await FileDownloader.DownloadFileAsync(url, At("f"), FileDownloader.Placeholder));
+        Assert.Null(await FileDownloader.DownloadMemoryAsync(url, FileDownloader.IgnoreProgress));
+        Assert.False(await FileDownloader.DownloadFileAsync(url, At("f"), FileDownloader.IgnoreProgress));
         Assert.Equal(string.Empty, await FileDownloader.DownloadGzipStringAsync(url));
         Assert.Equal(At("d"), await FileDownloader.DownloadDecompressedAsync(url, At("d")));
         Assert.False(File.Exists(At("d")));

@@ -88,7 +88,7 @@ namespace Archiving
 			var text = string.Empty;
 
 			// cache MemoryStream result into a local directly
-			using (var stream = DownloadMemoryWithHandler(url, Placeholder))
+			using (var stream = DownloadMemoryWithHandler(url, IgnoreProgress))
 			{
 				stream.Position = 0;
 				text = TextDecoder.ConvertStreamToString(stream);
@@ -125,7 +125,7 @@ namespace Archiving
 				try
 				{
 					var text = string.Empty;
-					using (var stream = DownloadMemoryWithHandler(url, Placeholder))
+					using (var stream = DownloadMemoryWithHandler(url, IgnoreProgress))
 					{
 						stream.Position = 0;
 						text = TextDecoder.ConvertStreamToString(stream);
@@ -153,7 +153,7 @@ namespace Archiving
 					// DownloadMemoryAsync catches every exception and returns null, so a failed
 					// download returns an empty string at once and is never retried; only decoding
 					// errors reach the retry below.
-					using var stream = await DownloadMemoryAsync(url, Placeholder)
+					using var stream = await DownloadMemoryAsync(url, IgnoreProgress)
 					.ConfigureAwait(false);
 
 					if (stream == null)
@@ -178,7 +178,7 @@ namespace Archiving
 		public static string DownloadString(string url)
 		{
 			var text = string.Empty;
-			using (var stream = DownloadMemoryWithHandler(url, Placeholder))
+			using (var stream = DownloadMemoryWithHandler(url, IgnoreProgress))
 			{
 				stream.Position = 0;
 				text = TextDecoder.ConvertStreamToString(stream);
@@ -243,7 +243,7 @@ namespace Archiving
 			}
 		}
 
-		public static void Placeholder(float progress)
+		public static void IgnoreProgress(float progress)
 		{
 		}
 
@@ -260,7 +260,7 @@ namespace Archiving
 		[Obsolete("Use DownloadFileMemoryAsync to avoid deadlocks.")]
 		public static MemoryStream DownloadMemory(string url)
 		{
-			return Task.Run(() => DownloadMemoryAsync(url, Placeholder)).Result;
+			return Task.Run(() => DownloadMemoryAsync(url, IgnoreProgress)).Result;
 		}
 
 		[Obsolete("Use DownloadGzipFileToStringAsync to avoid deadlocks.")]
@@ -275,7 +275,7 @@ namespace Archiving
 		public static async Task<string> DownloadGzipStringAsync(string url,
 		CancellationToken ct = default)
 		{
-			var stream = await DownloadMemoryAsync(url, Placeholder)
+			var stream = await DownloadMemoryAsync(url, IgnoreProgress)
 				.ConfigureAwait(false);
 
 			if (stream == null)
@@ -299,7 +299,7 @@ namespace Archiving
 
 		public static async Task<string> DownloadDecompressedAsync(string url, string path)
 		{
-			var stream = await DownloadMemoryAsync(url, Placeholder)
+			var stream = await DownloadMemoryAsync(url, IgnoreProgress)
 				.ConfigureAwait(false);
 
 			if (stream == null)
@@ -350,7 +350,7 @@ namespace Archiving
 				var ok = await DownloadFileStreamAsync(
 					url,
 					tempFile,
-					Placeholder).ConfigureAwait(false);
+					IgnoreProgress).ConfigureAwait(false);
 
 				// The boolean from DownloadFileStreamAsync hides the cause, so only the URL goes
 				// into this exception.
@@ -486,7 +486,7 @@ namespace Archiving
 		// STREAM DOWNLOAD ASYNC
 		// ======================
 		public static Task<MemoryStream> DownloadMemoryDefaultAsync(string url)
-			=> DownloadMemoryCopyAsync(url, Placeholder);
+			=> DownloadMemoryCopyAsync(url, IgnoreProgress);
 
 		public static async Task<MemoryStream> DownloadMemoryCopyAsync(
 	string url,
@@ -544,7 +544,7 @@ namespace Archiving
 		public static Task<bool> DownloadFileDefaultAsync(
 	string url,
 	string path)
-			=> DownloadFileAsync(url, path, Placeholder);
+			=> DownloadFileAsync(url, path, IgnoreProgress);
 
 		// ======================
 		// DOWNLOAD TO TEMP FILE
@@ -555,7 +555,7 @@ namespace Archiving
 			var path = Path.GetTempFileName();
 			// The boolean is ignored, so on failure the returned path points to an empty or partly
 			// written file.
-			var ok = Task.Run(() => DownloadFileAsync(url, path, Placeholder)).Result;
+			var ok = Task.Run(() => DownloadFileAsync(url, path, IgnoreProgress)).Result;
 			return path;
 		}
 		public static async Task<string> DownloadFileToTempFileAsync(
@@ -569,7 +569,7 @@ namespace Archiving
 			await DownloadFileAsync(
 				url,
 				tempFile,
-				Placeholder).ConfigureAwait(false);
+				IgnoreProgress).ConfigureAwait(false);
 
 			return tempFile;
 		}
