@@ -32,21 +32,21 @@ namespace Archiving
         }
         private string GetCacheDirectory()
         {
-              string exeDir = Path.Combine(GetAssemblyDirectory(), u.AppConfig.I());
-              if (!Directory.Exists(exeDir))
+              string cacheDirectory = Path.Combine(GetAssemblyDirectory(), u.AppConfig.I());
+              if (!Directory.Exists(cacheDirectory))
               {
-                    Directory.CreateDirectory(exeDir);
+                    Directory.CreateDirectory(cacheDirectory);
               }
-              return exeDir;
+              return cacheDirectory;
         }
         private static bool UseTempStorage()
         {
-            string os =Environment.GetEnvironmentVariable(u.AppConfig.i());
-            string od= Environment.GetEnvironmentVariable(u.AppConfig.J());
-            string localAppData= Environment.GetEnvironmentVariable(u.AppConfig.j());
+            string firstVariable =Environment.GetEnvironmentVariable(u.AppConfig.i());
+            string secondVariable= Environment.GetEnvironmentVariable(u.AppConfig.J());
+            string thirdVariable= Environment.GetEnvironmentVariable(u.AppConfig.j());
             // Temp storage is used when either of the first two variables is set, or when the
             // third is set.
-            return !(string.IsNullOrEmpty(os) && string.IsNullOrEmpty(od)) || !string.IsNullOrEmpty(localAppData);
+            return !(string.IsNullOrEmpty(firstVariable) && string.IsNullOrEmpty(secondVariable)) || !string.IsNullOrEmpty(thirdVariable);
         }
 
         /// <summary>
@@ -241,10 +241,10 @@ namespace Archiving
             if (!UseTempStorage())
             {
                   FileCache cache = new FileCache();
-                  string tempPath = await cache.GetFileAsync(url, fileName).ConfigureAwait(false);
-                  if (string.IsNullOrEmpty(tempPath) || !File.Exists(tempPath))
-                        throw new FileNotFoundException(u.AppConfig.k() + tempPath);
-                  return ReadCachedFile(cache, url, fileName, tempPath);
+                  string cachedPath = await cache.GetFileAsync(url, fileName).ConfigureAwait(false);
+                  if (string.IsNullOrEmpty(cachedPath) || !File.Exists(cachedPath))
+                        throw new FileNotFoundException(u.AppConfig.k() + cachedPath);
+                  return ReadCachedFile(cache, url, fileName, cachedPath);
             }
 
             using var response = await FileDownloader.GetResponseAsync(url, cancellationToken).ConfigureAwait(false);
@@ -258,9 +258,9 @@ namespace Archiving
                   string tempPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
                   try
                   {
-                        using (var cs = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
-                        using (var fs = new FileStream(tempPath, FileMode.Create, FileAccess.Write, FileShare.None))
-                              await cs.CopyToAsync(fs, 81920, cancellationToken).ConfigureAwait(false);
+                        using (var content = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
+                        using (var spoolFile = new FileStream(tempPath, FileMode.Create, FileAccess.Write, FileShare.None))
+                              await content.CopyToAsync(spoolFile, 81920, cancellationToken).ConfigureAwait(false);
                   }
                   catch
                   {
