@@ -80,7 +80,6 @@ namespace Archiving
                               // minimumSize bytes is returned without a network call.
                               if (age <= 30 && fi.Length >= minimumSize)
                                     return tempPath;
-                              fi = null;
                         }
 
                         // Downloading to a random name and moving it into place keeps a partial
@@ -136,7 +135,6 @@ namespace Archiving
                         double age = (DateTime.Now - fi.LastWriteTime).TotalDays;
                         if (age > 30) needsDownload = true;
                         else if (fi.Length < minimumSize && !FileDecryptor.B(cachePath)) needsDownload = true;
-                        fi = null;
                   }
 
                   if (needsDownload)
@@ -163,7 +161,6 @@ namespace Archiving
                               TryDelete(tempPath);
                               throw;
                         }
-                        tempPath = null;
                   }
 
                   // Empty string when nothing was downloaded and no earlier copy exists. A stale
