@@ -20,7 +20,6 @@ namespace Archiving
         private static readonly ConcurrentDictionary<string, SemaphoreSlim> _downloadLocks =
           new ConcurrentDictionary<string, SemaphoreSlim>(StringComparer.Ordinal);
 
-        [global::System.Runtime.CompilerServices.SpecialName]
         public string GetAssemblyDirectory()
         {
             // The unescaped URI path is used so directory names with escaped characters map back
