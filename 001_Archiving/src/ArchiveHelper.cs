@@ -13,10 +13,10 @@ namespace Archiving
         private const int GZIP_FLG_MAX = 0x20;
 
 
-        public static string DecompressFile(string FileDataPath)
+        public static string DecompressFile(string filePath)
         {
             // Get the stream of the source file.
-            FileInfo fileToDecompress = new FileInfo(FileDataPath);
+            FileInfo fileToDecompress = new FileInfo(filePath);
             string? newFileName = null;
             using (var originalFileStream = fileToDecompress.OpenRead())
             {
@@ -30,26 +30,26 @@ namespace Archiving
                 return newFileName;
             }
         }
-        public static MemoryStream GunzipStream(MemoryStream FileData)
+        public static MemoryStream GunzipStream(MemoryStream stream)
         {
-            MemoryStream productResult = new MemoryStream();
+            MemoryStream decompressed = new MemoryStream();
 
-            using var decompressionStream = new GZipInputStream(FileData);
-            decompressionStream.CopyTo(productResult);
-            productResult.Position = 0;
+            using var decompressionStream = new GZipInputStream(stream);
+            decompressionStream.CopyTo(decompressed);
+            decompressed.Position = 0;
 
-            return productResult;
+            return decompressed;
         }
 
-        public static MemoryStream GunzipStream(Stream FileData)
+        public static MemoryStream GunzipStream(Stream stream)
         {
-            MemoryStream productResult = new MemoryStream();
+            MemoryStream decompressed = new MemoryStream();
 
-            using var decompressionStream = new GZipInputStream(FileData);
-            decompressionStream.CopyTo(productResult);
-            productResult.Position = 0;
+            using var decompressionStream = new GZipInputStream(stream);
+            decompressionStream.CopyTo(decompressed);
+            decompressed.Position = 0;
 
-            return productResult;
+            return decompressed;
         }
         public static bool IsGzipFile(string path)
         {
@@ -183,52 +183,52 @@ namespace Archiving
                 return false;
             }
         }
-        public static bool ExtractZipFile(string filePath, string Path_unZip)
+        public static bool ExtractZipFile(string filePath, string targetDirectory)
         {
             if (!IsZipFile(filePath))
             {
                 return false;
             }
             FastZip fastZip = new FastZip();
-            fastZip.ExtractZip(filePath, Path_unZip, null);
+            fastZip.ExtractZip(filePath, targetDirectory, null);
             return true;
         }
-        public static long GetDecompressedSize(string FilePath)
+        public static long GetDecompressedSize(string filePath)
         {
-            var fileInfo = new FileInfo(FilePath);
+            var fileInfo = new FileInfo(filePath);
             if (fileInfo.Length > 1000_000_000)
             {
                 return fileInfo.Length * 25;
             }
 
             long result = 0;
-            using Stream fileStream = File.OpenRead(FilePath);
-            using (var productResult = new ICSharpCode.SharpZipLib.GZip.GZipInputStream(fileStream))
+            using Stream fileStream = File.OpenRead(filePath);
+            using (var gzipStream = new ICSharpCode.SharpZipLib.GZip.GZipInputStream(fileStream))
             {
-                using var bufferedStream = new BufferedStream(productResult, 1024_000);
-                var arrayData = new byte[1024_000];
-                int readData;
-                while ((readData = bufferedStream.Read(arrayData, 0, arrayData.Length)) > 0)
+                using var bufferedStream = new BufferedStream(gzipStream, 1024_000);
+                var buffer = new byte[1024_000];
+                int bytesRead;
+                while ((bytesRead = bufferedStream.Read(buffer, 0, buffer.Length)) > 0)
                 {
-                    result += readData;
+                    result += bytesRead;
                 }
             }
 
             return result;
         }
 
-        public static string DecompressToTempFile(string FilePath)
+        public static string DecompressToTempFile(string filePath)
         {
             string tmpFile = Path.GetTempFileName();
             try
             {
-                using (var fileStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read))
+                using (var fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
-                    using (var dataDecompre = ExtractFirstZipEntry(fileStream) ?? throw new InvalidDataException())
+                    using (var entryStream = ExtractFirstZipEntry(fileStream) ?? throw new InvalidDataException())
                     {
-                        using var copyTotmpFile = new FileStream(tmpFile, FileMode.Create);
-                        dataDecompre.Position = 0;
-                        dataDecompre.CopyTo(copyTotmpFile);
+                        using var tempFileStream = new FileStream(tmpFile, FileMode.Create);
+                        entryStream.Position = 0;
+                        entryStream.CopyTo(tempFileStream);
                     }
                 }
             }
@@ -243,10 +243,10 @@ namespace Archiving
 
         public static void ExtractFirstZipEntryToFile(Stream stream, string path)
         {
-            using var dataDecompre = ExtractFirstZipEntry(stream) ?? throw new InvalidDataException();
+            using var entryStream = ExtractFirstZipEntry(stream) ?? throw new InvalidDataException();
             using var output = new FileStream(path, FileMode.Create);
-            dataDecompre.Position = 0;
-            dataDecompre.CopyTo(output);
+            entryStream.Position = 0;
+            entryStream.CopyTo(output);
         }
 
         public static void SaveStreamToFile(Stream stream, string path)
@@ -258,20 +258,20 @@ namespace Archiving
         {
             try
             {
-                using (ZipInputStream s = new ZipInputStream(stream))
+                using (ZipInputStream zipStream = new ZipInputStream(stream))
                 {
                     while (true)
                     {
-                        ZipEntry theEntry = s.GetNextEntry();
-                        if (theEntry != null)
+                        ZipEntry entry = zipStream.GetNextEntry();
+                        if (entry != null)
                         {
-                            string fileName = theEntry.Name;
-                            byte[] arrayData = new byte[4096];
-                            string temporaryAddress = Path.GetFullPath(Path.GetTempPath());
-                            if (!temporaryAddress.EndsWith(Path.DirectorySeparatorChar.ToString()))
-                                temporaryAddress += Path.DirectorySeparatorChar;
-                            string path = Path.GetFullPath(Path.Combine(temporaryAddress, fileName));
-                            if (!path.StartsWith(temporaryAddress, StringComparison.Ordinal))
+                            string fileName = entry.Name;
+                            byte[] buffer = new byte[4096];
+                            string tempDirectory = Path.GetFullPath(Path.GetTempPath());
+                            if (!tempDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                                tempDirectory += Path.DirectorySeparatorChar;
+                            string path = Path.GetFullPath(Path.Combine(tempDirectory, fileName));
+                            if (!path.StartsWith(tempDirectory, StringComparison.Ordinal))
                             {
                                 continue;
                             }
@@ -285,7 +285,7 @@ namespace Archiving
                             }
 
                             MemoryStream memoryStream = new MemoryStream();
-                            StreamUtils.Copy(s, memoryStream, arrayData);
+                            StreamUtils.Copy(zipStream, memoryStream, buffer);
                             return memoryStream;
                         }
                         else
