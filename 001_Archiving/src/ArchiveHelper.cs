@@ -132,7 +132,7 @@ namespace Archiving
                         // Check for GZip marker
                         byte[] header = new byte[3];
                         stream.Read(header, 0, 3);
-                        if (header[0] != 0x1f || header[1] != 0x8b || header[2] != 8)
+                        if (header[0] != GZIP_MAGIC_NUMBER_1 || header[1] != GZIP_MAGIC_NUMBER_2 || header[2] != GZIP_CM_DEFLATE)
                             return -1;
 
                         //read uncompressed size (modulo 2^32)
