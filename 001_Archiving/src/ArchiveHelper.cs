@@ -161,7 +161,7 @@ namespace Archiving
             {
                 using (ZipFile zipFile = new ZipFile(path))
                 {
-                    var count = (long)zipFile.Count;
+                    var count = zipFile.Count;
                     return true;
                 }
             }
@@ -175,7 +175,7 @@ namespace Archiving
             try
             {
                 ZipFile zipFile = new ZipFile(data, true);
-                var count = (long)zipFile.Count;
+                var count = zipFile.Count;
                 return true;
             }
             catch
