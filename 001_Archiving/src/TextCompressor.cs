@@ -6,26 +6,26 @@ namespace Archiving
 {
     public static class TextCompressor
     {
-        public static string DecompressFromBase64(string tmpHexString)
+        public static string DecompressFromBase64(string base64)
         {
-            byte[] inputBytes = Convert.FromBase64String(tmpHexString);
-            var productResult = DecompressBytes(inputBytes);
-            return System.Text.Encoding.UTF8.GetString(productResult);
+            byte[] inputBytes = Convert.FromBase64String(base64);
+            var decompressedBytes = DecompressBytes(inputBytes);
+            return System.Text.Encoding.UTF8.GetString(decompressedBytes);
         }
 
-        public static string CompressToBase64(string str)
+        public static string CompressToBase64(string text)
         {
-            byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(str);
-            var productResult = CompressBytes(inputBytes);
-            return Convert.ToBase64String(productResult);
+            byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(text);
+            var compressedBytes = CompressBytes(inputBytes);
+            return Convert.ToBase64String(compressedBytes);
         }
 
-        public static Stream CompressToStream(string tmpHexString)
+        public static Stream CompressToStream(string text)
         {
-            byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(tmpHexString);
+            byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(text);
 
-            var productResult = CompressBytes(inputBytes);
-            var stream = BinaryData.FromBytes(productResult).ToStream();
+            var compressedBytes = CompressBytes(inputBytes);
+            var stream = BinaryData.FromBytes(compressedBytes).ToStream();
             stream.Position = 0;
             return stream;
         }
@@ -33,19 +33,19 @@ namespace Archiving
         public static byte[] DecompressBytes(byte[] bytes)
         {
             // the first 4 bytes hold the uncompressed size
-            using (var tmpMemoryStream = new MemoryStream(bytes))
+            using (var input = new MemoryStream(bytes))
             {
                 // decompress actual data
                 var size = new byte[4];
-                tmpMemoryStream.Read(size, 0, 4);
+                input.Read(size, 0, 4);
                 var uncompressedSize = BitConverter.ToInt32(size, 0);
 
-                using (var zlibStream = new GZipStream(tmpMemoryStream, CompressionMode.Decompress))
+                using (var gzipStream = new GZipStream(input, CompressionMode.Decompress))
                 {
                     var result = new byte[uncompressedSize];
                     int offset = 0;
                     int read;
-                    while (offset < uncompressedSize && (read = zlibStream.Read(result, offset, uncompressedSize - offset)) > 0)
+                    while (offset < uncompressedSize && (read = gzipStream.Read(result, offset, uncompressedSize - offset)) > 0)
                         offset += read;
                     return result;
                 }
@@ -54,33 +54,33 @@ namespace Archiving
 
         public static byte[] CompressBytes(byte[] bytes)
         {
-            using var zlibMemory = new MemoryStream();
-            var lengthMemory = BitConverter.GetBytes(bytes.Length);
-            zlibMemory.Write(lengthMemory, 0, 4);
-            using (var zlibStream = new GZipStream(zlibMemory, CompressionMode.Compress))
+            using var output = new MemoryStream();
+            var lengthBytes = BitConverter.GetBytes(bytes.Length);
+            output.Write(lengthBytes, 0, 4);
+            using (var gzipStream = new GZipStream(output, CompressionMode.Compress))
             {
-                zlibStream.Write(bytes, 0, bytes.Length);
-                zlibStream.Flush();
+                gzipStream.Write(bytes, 0, bytes.Length);
+                gzipStream.Flush();
             }
-            return zlibMemory.ToArray();
+            return output.ToArray();
         }
 
         public static void GunzipFileToFile(string path, string newPath)
         {
             using (var fileStream = new FileStream(path, FileMode.Open, FileAccess.Read))
-            using (var productResult = new ICSharpCode.SharpZipLib.GZip.GZipInputStream(fileStream))
-            using (var reader = new StreamReader(productResult))
+            using (var gzipStream = new ICSharpCode.SharpZipLib.GZip.GZipInputStream(fileStream))
+            using (var reader = new StreamReader(gzipStream))
             {
                 var text = reader.ReadToEnd();
                 File.WriteAllText(newPath, text);
             }
         }
 
-        public static string DecompressStreamToText(Stream streamData)
+        public static string DecompressStreamToText(Stream compressedStream)
         {
-            var arrayData = System.BinaryData.FromStream(streamData).ToArray();
+            var compressedBytes = System.BinaryData.FromStream(compressedStream).ToArray();
 
-            var binaryData = System.BinaryData.FromBytes(DecompressBytes(arrayData));
+            var binaryData = System.BinaryData.FromBytes(DecompressBytes(compressedBytes));
 
             using (Stream stream = binaryData.ToStream())
             {
@@ -110,9 +110,9 @@ namespace Archiving
                 return TextDecoder.ConvertStreamToString(outputMemory);
             }
         }
-        public static string InflateFromBase64(string tmp_data)
+        public static string InflateFromBase64(string base64)
         {
-            byte[] inputBytes = Convert.FromBase64String(tmp_data);
+            byte[] inputBytes = Convert.FromBase64String(base64);
             string text = InflateToText(inputBytes);
             return text;
         }
