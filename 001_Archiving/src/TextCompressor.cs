@@ -113,8 +113,7 @@ namespace Archiving
         public static string InflateFromBase64(string base64)
         {
             byte[] inputBytes = Convert.FromBase64String(base64);
-            string text = InflateToText(inputBytes);
-            return text;
+            return InflateToText(inputBytes);
         }
 
         public static string GunzipFromBase64(string value)
