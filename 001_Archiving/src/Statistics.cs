@@ -61,17 +61,17 @@ namespace Archiving
         /// <summary>
         /// List的百分比
         /// </summary>
-        public static double PercentileRank(double data, List<double> sort)
+        public static double PercentileRank(double value, List<double> values)
         {
-            sort = sort.OrderBy(d => d).ToList();
-            if (sort.IndexOf(data) == -1)
+            values = values.OrderBy(d => d).ToList();
+            if (values.IndexOf(value) == -1)
             {
-                sort.Add(data);
-                sort.Sort();
+                values.Add(value);
+                values.Sort();
             }
 
-            var rank = sort.IndexOf(data) + 1;
-            double count = sort.Count;
+            var rank = values.IndexOf(value) + 1;
+            double count = values.Count;
 
             var percentileRank = ((rank / count) * 100);
             return percentileRank;
@@ -81,11 +81,11 @@ namespace Archiving
         {
             double constant = 1 / Math.Sqrt(2 * Math.PI);
             double constantP = p / constant;
-            double intergral = 0;
+            double integral = 0;
             for (double x = -5; x < 5; x += delta)
             {
-                intergral += Math.Pow(Math.E, -0.5 * Math.Pow(x, 2)) * delta;
-                if (intergral > constantP)
+                integral += Math.Pow(Math.E, -0.5 * Math.Pow(x, 2)) * delta;
+                if (integral > constantP)
                 {
                     return x;
                 }
