@@ -15,7 +15,7 @@ namespace Archiving
                 //Compute the Average      
                 double avg = values.Average();
 
-                //Perform the Sum of (value-avg)_2_2      
+                //Perform the Sum of (value-avg)^2      
                 double sum = values.Sum(d => (d - avg) * (d - avg));
 
                 //Put it all together      
