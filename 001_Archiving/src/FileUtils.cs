@@ -47,9 +47,9 @@ namespace Archiving
             }
         }
 
-        public static string SanitizeFileName(string pPath)
+        public static string SanitizeFileName(string fileName)
         {
-            return string.Join("_", pPath.Split(Path.GetInvalidFileNameChars()));
+            return string.Join("_", fileName.Split(Path.GetInvalidFileNameChars()));
         }
 
         public static string GetSafeFileName(string name)
