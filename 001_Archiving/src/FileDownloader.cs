@@ -249,7 +249,7 @@ namespace Archiving
 
 		// Keep old API, but make it non-breaking by delegating to the new implementation.
 		// NOTE: This method is intentionally blocking. For async usage, use DownloadMemoryAsync.
-		[Obsolete("Use DownloadFileMemoryAsync to avoid deadlocks.")]
+		[Obsolete("Use DownloadMemoryAsync to avoid deadlocks.")]
 		public static MemoryStream DownloadMemoryWithHandler(string url, HttpDownloader.ResponseHandler handler)
 		{
 			// Task.Run moves the await onto the thread pool so a caller with a synchronization
@@ -257,13 +257,13 @@ namespace Archiving
 			return Task.Run(() => DownloadMemoryAsync(url, handler)).Result;
 		}
 
-		[Obsolete("Use DownloadFileMemoryAsync to avoid deadlocks.")]
+		[Obsolete("Use DownloadMemoryAsync to avoid deadlocks.")]
 		public static MemoryStream DownloadMemory(string url)
 		{
 			return Task.Run(() => DownloadMemoryAsync(url, IgnoreProgress)).Result;
 		}
 
-		[Obsolete("Use DownloadGzipFileToStringAsync to avoid deadlocks.")]
+		[Obsolete("Use DownloadGzipStringAsync to avoid deadlocks.")]
 		public static string DownloadGzipString(string url)
 		{
 			// Null is not checked here, so a failed download throws a NullReferenceException.
