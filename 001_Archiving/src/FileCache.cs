@@ -86,7 +86,7 @@ namespace Archiving
                         string tempDownloadPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
                         try
                         {
-                              bool downloaded = await FileDownloader.DownloadFileStreamAsync(url, tempDownloadPath, new HttpDownloader.ResponseHandler(OnProgress));
+                              bool downloaded = await FileDownloader.DownloadFileStreamAsync(url, tempDownloadPath, OnProgress);
                               if (downloaded && File.Exists(tempDownloadPath))
                               {
                                     MoveWithRetry(tempDownloadPath, tempPath);
@@ -143,7 +143,7 @@ namespace Archiving
                         {
                               // This download runs inside the same per-path lock, so a concurrent
                               // caller sees either the old copy or the fully moved new one.
-                              bool downloaded = await FileDownloader.DownloadFileStreamAsync(url, tempPath, new HttpDownloader.ResponseHandler(OnProgress));
+                              bool downloaded = await FileDownloader.DownloadFileStreamAsync(url, tempPath, OnProgress);
                               if (downloaded && System.IO.File.Exists(tempPath))
                               {
                                     MoveWithRetry(tempPath, cachePath);

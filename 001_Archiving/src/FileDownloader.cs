@@ -469,7 +469,7 @@ namespace Archiving
 		{
 			// Each retry builds a new random path, so a failed attempt can leave a file behind
 			// under an earlier name.
-			return Retry(new Func<string>(() =>
+			return Retry(() =>
 			{
                 var path = Path.Combine(Path.GetTempPath(), AppConfig.Q() + Path.GetRandomFileName());
 				// download binary to file
@@ -480,7 +480,7 @@ namespace Archiving
 				}
 
 				return path;
-			}));
+			});
 		}
 		// ======================
 		// STREAM DOWNLOAD ASYNC
