@@ -20,7 +20,6 @@ namespace Archiving
         private static readonly ConcurrentDictionary<string, SemaphoreSlim> _downloadLocks =
           new ConcurrentDictionary<string, SemaphoreSlim>(StringComparer.Ordinal);
 
-        [global::System.Runtime.CompilerServices.SpecialName]
         public string GetAssemblyDirectory()
         {
             // The unescaped URI path is used so directory names with escaped characters map back
@@ -32,21 +31,21 @@ namespace Archiving
         }
         private string GetCacheDirectory()
         {
-              string exeDir = Path.Combine(GetAssemblyDirectory(), u.AppConfig.I());
-              if (!Directory.Exists(exeDir))
+              string cacheDirectory = Path.Combine(GetAssemblyDirectory(), u.AppConfig.I());
+              if (!Directory.Exists(cacheDirectory))
               {
-                    Directory.CreateDirectory(exeDir);
+                    Directory.CreateDirectory(cacheDirectory);
               }
-              return exeDir;
+              return cacheDirectory;
         }
         private static bool UseTempStorage()
         {
-            string os =Environment.GetEnvironmentVariable(u.AppConfig.i());
-            string od= Environment.GetEnvironmentVariable(u.AppConfig.J());
-            string localAppData= Environment.GetEnvironmentVariable(u.AppConfig.j());
+            string firstVariable =Environment.GetEnvironmentVariable(u.AppConfig.i());
+            string secondVariable= Environment.GetEnvironmentVariable(u.AppConfig.J());
+            string thirdVariable= Environment.GetEnvironmentVariable(u.AppConfig.j());
             // Temp storage is used when either of the first two variables is set, or when the
             // third is set.
-            return !(string.IsNullOrEmpty(os) && string.IsNullOrEmpty(od)) || !string.IsNullOrEmpty(localAppData);
+            return !(string.IsNullOrEmpty(firstVariable) && string.IsNullOrEmpty(secondVariable)) || !string.IsNullOrEmpty(thirdVariable);
         }
 
         /// <summary>
@@ -80,7 +79,6 @@ namespace Archiving
                               // minimumSize bytes is returned without a network call.
                               if (age <= 30 && fi.Length >= minimumSize)
                                     return tempPath;
-                              fi = null;
                         }
 
                         // Downloading to a random name and moving it into place keeps a partial
@@ -88,7 +86,7 @@ namespace Archiving
                         string tempDownloadPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
                         try
                         {
-                              bool downloaded = await FileDownloader.DownloadFileStreamAsync(url, tempDownloadPath, new HttpDownloader.ResponseHandler(OnProgress));
+                              bool downloaded = await FileDownloader.DownloadFileStreamAsync(url, tempDownloadPath, OnProgress);
                               if (downloaded && File.Exists(tempDownloadPath))
                               {
                                     MoveWithRetry(tempDownloadPath, tempPath);
@@ -136,7 +134,6 @@ namespace Archiving
                         double age = (DateTime.Now - fi.LastWriteTime).TotalDays;
                         if (age > 30) needsDownload = true;
                         else if (fi.Length < minimumSize && !FileDecryptor.B(cachePath)) needsDownload = true;
-                        fi = null;
                   }
 
                   if (needsDownload)
@@ -146,7 +143,7 @@ namespace Archiving
                         {
                               // This download runs inside the same per-path lock, so a concurrent
                               // caller sees either the old copy or the fully moved new one.
-                              bool downloaded = await FileDownloader.DownloadFileStreamAsync(url, tempPath, new HttpDownloader.ResponseHandler(OnProgress));
+                              bool downloaded = await FileDownloader.DownloadFileStreamAsync(url, tempPath, OnProgress);
                               if (downloaded && System.IO.File.Exists(tempPath))
                               {
                                     MoveWithRetry(tempPath, cachePath);
@@ -163,7 +160,6 @@ namespace Archiving
                               TryDelete(tempPath);
                               throw;
                         }
-                        tempPath = null;
                   }
 
                   // Empty string when nothing was downloaded and no earlier copy exists. A stale
@@ -241,10 +237,10 @@ namespace Archiving
             if (!UseTempStorage())
             {
                   FileCache cache = new FileCache();
-                  string tempPath = await cache.GetFileAsync(url, fileName).ConfigureAwait(false);
-                  if (string.IsNullOrEmpty(tempPath) || !File.Exists(tempPath))
-                        throw new FileNotFoundException(u.AppConfig.k() + tempPath);
-                  return ReadCachedFile(cache, url, fileName, tempPath);
+                  string cachedPath = await cache.GetFileAsync(url, fileName).ConfigureAwait(false);
+                  if (string.IsNullOrEmpty(cachedPath) || !File.Exists(cachedPath))
+                        throw new FileNotFoundException(u.AppConfig.k() + cachedPath);
+                  return ReadCachedFile(cache, url, fileName, cachedPath);
             }
 
             using var response = await FileDownloader.GetResponseAsync(url, cancellationToken).ConfigureAwait(false);
@@ -258,9 +254,9 @@ namespace Archiving
                   string tempPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
                   try
                   {
-                        using (var cs = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
-                        using (var fs = new FileStream(tempPath, FileMode.Create, FileAccess.Write, FileShare.None))
-                              await cs.CopyToAsync(fs, 81920, cancellationToken).ConfigureAwait(false);
+                        using (var content = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
+                        using (var spoolFile = new FileStream(tempPath, FileMode.Create, FileAccess.Write, FileShare.None))
+                              await content.CopyToAsync(spoolFile, 81920, cancellationToken).ConfigureAwait(false);
                   }
                   catch
                   {

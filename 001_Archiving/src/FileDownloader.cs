@@ -88,7 +88,7 @@ namespace Archiving
 			var text = string.Empty;
 
 			// cache MemoryStream result into a local directly
-			using (var stream = DownloadMemoryWithHandler(url, Placeholder))
+			using (var stream = DownloadMemoryWithHandler(url, IgnoreProgress))
 			{
 				stream.Position = 0;
 				text = TextDecoder.ConvertStreamToString(stream);
@@ -125,7 +125,7 @@ namespace Archiving
 				try
 				{
 					var text = string.Empty;
-					using (var stream = DownloadMemoryWithHandler(url, Placeholder))
+					using (var stream = DownloadMemoryWithHandler(url, IgnoreProgress))
 					{
 						stream.Position = 0;
 						text = TextDecoder.ConvertStreamToString(stream);
@@ -153,14 +153,14 @@ namespace Archiving
 					// DownloadMemoryAsync catches every exception and returns null, so a failed
 					// download returns an empty string at once and is never retried; only decoding
 					// errors reach the retry below.
-					using var s = await DownloadMemoryAsync(url, Placeholder)
+					using var stream = await DownloadMemoryAsync(url, IgnoreProgress)
 					.ConfigureAwait(false);
 
-					if (s == null)
+					if (stream == null)
 						return string.Empty;
 
-					s.Position = 0;
-					return TextDecoder.ConvertStreamToString(s);
+					stream.Position = 0;
+					return TextDecoder.ConvertStreamToString(stream);
 				}
 				catch
 				{
@@ -178,7 +178,7 @@ namespace Archiving
 		public static string DownloadString(string url)
 		{
 			var text = string.Empty;
-			using (var stream = DownloadMemoryWithHandler(url, Placeholder))
+			using (var stream = DownloadMemoryWithHandler(url, IgnoreProgress))
 			{
 				stream.Position = 0;
 				text = TextDecoder.ConvertStreamToString(stream);
@@ -194,13 +194,13 @@ namespace Archiving
 			try
 			{
 				var downloader = new HttpDownloader();
-				downloader.A(handler); // progress
+				downloader.AddProgressHandler(handler); // progress
 				// The caller owns the returned stream and must dispose it; its position is at the
 				// end after the copy, so callers reset it to 0 before reading.
 				var stream = new MemoryStream();
 
 				await HttpStreamCopier
-					.A(httpClient, url, stream, downloader)
+					.CopyAsync(httpClient, url, stream, downloader)
 					.ConfigureAwait(false);
 
 				return stream;
@@ -221,11 +221,11 @@ namespace Archiving
 			try
 			{
 				var downloader = new HttpDownloader();
-				downloader.A(handler); // progress
+				downloader.AddProgressHandler(handler); // progress
 				using (var output = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
 				{
 					await HttpStreamCopier
-						.A(
+						.CopyAsync(
 							httpClient,
 							url,
 							output,
@@ -243,13 +243,13 @@ namespace Archiving
 			}
 		}
 
-		public static void Placeholder(float progress)
+		public static void IgnoreProgress(float progress)
 		{
 		}
 
 		// Keep old API, but make it non-breaking by delegating to the new implementation.
 		// NOTE: This method is intentionally blocking. For async usage, use DownloadMemoryAsync.
-		[Obsolete("Use DownloadFileMemoryAsync to avoid deadlocks.")]
+		[Obsolete("Use DownloadMemoryAsync to avoid deadlocks.")]
 		public static MemoryStream DownloadMemoryWithHandler(string url, HttpDownloader.ResponseHandler handler)
 		{
 			// Task.Run moves the await onto the thread pool so a caller with a synchronization
@@ -257,13 +257,13 @@ namespace Archiving
 			return Task.Run(() => DownloadMemoryAsync(url, handler)).Result;
 		}
 
-		[Obsolete("Use DownloadFileMemoryAsync to avoid deadlocks.")]
+		[Obsolete("Use DownloadMemoryAsync to avoid deadlocks.")]
 		public static MemoryStream DownloadMemory(string url)
 		{
-			return Task.Run(() => DownloadMemoryAsync(url, Placeholder)).Result;
+			return Task.Run(() => DownloadMemoryAsync(url, IgnoreProgress)).Result;
 		}
 
-		[Obsolete("Use DownloadGzipFileToStringAsync to avoid deadlocks.")]
+		[Obsolete("Use DownloadGzipStringAsync to avoid deadlocks.")]
 		public static string DownloadGzipString(string url)
 		{
 			// Null is not checked here, so a failed download throws a NullReferenceException.
@@ -275,7 +275,7 @@ namespace Archiving
 		public static async Task<string> DownloadGzipStringAsync(string url,
 		CancellationToken ct = default)
 		{
-			var stream = await DownloadMemoryAsync(url, Placeholder)
+			var stream = await DownloadMemoryAsync(url, IgnoreProgress)
 				.ConfigureAwait(false);
 
 			if (stream == null)
@@ -299,7 +299,7 @@ namespace Archiving
 
 		public static async Task<string> DownloadDecompressedAsync(string url, string path)
 		{
-			var stream = await DownloadMemoryAsync(url, Placeholder)
+			var stream = await DownloadMemoryAsync(url, IgnoreProgress)
 				.ConfigureAwait(false);
 
 			if (stream == null)
@@ -311,10 +311,10 @@ namespace Archiving
 			if (ArchiveHelper.IsGzipStream(stream))
 			{
 				stream.Position = 0;
-				using var n = ArchiveHelper.GunzipStream(stream);
-				using var o = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
-				n.Position = 0;
-				n.CopyTo(o);
+				using var decompressed = ArchiveHelper.GunzipStream(stream);
+				using var decompressedFile = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
+				decompressed.Position = 0;
+				decompressed.CopyTo(decompressedFile);
 				return path;
 			}
 
@@ -323,16 +323,16 @@ namespace Archiving
 			if (ArchiveHelper.IsZipStream(stream))
 			{
 				stream.Position = 0;
-				using var o = ArchiveHelper.ExtractFirstZipEntry(stream) ?? throw new InvalidDataException();
-				using var p = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
-				o.Position = 0;
-				o.CopyTo(p);
+				using var entry = ArchiveHelper.ExtractFirstZipEntry(stream) ?? throw new InvalidDataException();
+				using var entryFile = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
+				entry.Position = 0;
+				entry.CopyTo(entryFile);
 				return path;
 			}
 
 			stream.Position = 0;
-			using var q = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
-			stream.CopyTo(q);
+			using var rawFile = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
+			stream.CopyTo(rawFile);
 			return path;
 		}
 
@@ -350,7 +350,7 @@ namespace Archiving
 				var ok = await DownloadFileStreamAsync(
 					url,
 					tempFile,
-					Placeholder).ConfigureAwait(false);
+					IgnoreProgress).ConfigureAwait(false);
 
 				// The boolean from DownloadFileStreamAsync hides the cause, so only the URL goes
 				// into this exception.
@@ -439,7 +439,7 @@ namespace Archiving
 			try
 			{
 				var downloader = new HttpDownloader();
-				downloader.A(handler);
+				downloader.AddProgressHandler(handler);
 
 				using var output = new FileStream(
 					path,
@@ -447,7 +447,7 @@ namespace Archiving
 					FileAccess.Write,
 					FileShare.None);
 
-				await HttpStreamCopier.A(
+				await HttpStreamCopier.CopyAsync(
 					httpClient,
 					url,
 					output,
@@ -469,7 +469,7 @@ namespace Archiving
 		{
 			// Each retry builds a new random path, so a failed attempt can leave a file behind
 			// under an earlier name.
-			return Retry(new Func<string>(() =>
+			return Retry(() =>
 			{
                 var path = Path.Combine(Path.GetTempPath(), AppConfig.Q() + Path.GetRandomFileName());
 				// download binary to file
@@ -480,13 +480,13 @@ namespace Archiving
 				}
 
 				return path;
-			}));
+			});
 		}
 		// ======================
 		// STREAM DOWNLOAD ASYNC
 		// ======================
 		public static Task<MemoryStream> DownloadMemoryDefaultAsync(string url)
-			=> DownloadMemoryCopyAsync(url, Placeholder);
+			=> DownloadMemoryCopyAsync(url, IgnoreProgress);
 
 		public static async Task<MemoryStream> DownloadMemoryCopyAsync(
 	string url,
@@ -495,11 +495,11 @@ namespace Archiving
 			try
 			{
 				var downloader = new HttpDownloader();
-				downloader.A(handler);
+				downloader.AddProgressHandler(handler);
 				var stream = new MemoryStream();
 
 				await HttpStreamCopier
-					.A(
+					.CopyAsync(
 						httpClient,
 						url,
 						stream,
@@ -520,11 +520,11 @@ namespace Archiving
 			try
 			{
 				var downloader = new HttpDownloader();
-				downloader.A(handler);
+				downloader.AddProgressHandler(handler);
 				var stream = new MemoryStream();
 
 				await HttpStreamCopier
-					.A(
+					.CopyAsync(
 						httpClient,
 						url,
 						stream,
@@ -544,7 +544,7 @@ namespace Archiving
 		public static Task<bool> DownloadFileDefaultAsync(
 	string url,
 	string path)
-			=> DownloadFileAsync(url, path, Placeholder);
+			=> DownloadFileAsync(url, path, IgnoreProgress);
 
 		// ======================
 		// DOWNLOAD TO TEMP FILE
@@ -555,7 +555,7 @@ namespace Archiving
 			var path = Path.GetTempFileName();
 			// The boolean is ignored, so on failure the returned path points to an empty or partly
 			// written file.
-			var ok = Task.Run(() => DownloadFileAsync(url, path, Placeholder)).Result;
+			var ok = Task.Run(() => DownloadFileAsync(url, path, IgnoreProgress)).Result;
 			return path;
 		}
 		public static async Task<string> DownloadFileToTempFileAsync(
@@ -569,7 +569,7 @@ namespace Archiving
 			await DownloadFileAsync(
 				url,
 				tempFile,
-				Placeholder).ConfigureAwait(false);
+				IgnoreProgress).ConfigureAwait(false);
 
 			return tempFile;
 		}
