@@ -141,13 +141,13 @@ public class GenealogyTests
     public void GenotypeIntegerFields()
     {
         var call = new SampleCall { ReadDepth = 7, GenotypeQuality = 120, AlleleDepths = new[] { 3, 4 } };
-        Assert.Equal(new[] { 7 }, new StrategyMap.Core().GetIndices(call));
-        Assert.Equal(new[] { 99 }, new StrategyMap.CappedCountStrategy().GetIndices(call));
-        Assert.Same(call.AlleleDepths, new StrategyMap.ArrayIndexStrategy().GetIndices(call));
-        Assert.Equal(0, new StrategyMap.ListIndexStrategy().CountItems(call));
+        Assert.Equal(new[] { 7 }, new StrategyMap.ReadDepthStrategy().GetIndices(call));
+        Assert.Equal(new[] { 99 }, new StrategyMap.GenotypeQualityStrategy().GetIndices(call));
+        Assert.Same(call.AlleleDepths, new StrategyMap.AlleleDepthStrategy().GetIndices(call));
+        Assert.Equal(0, new StrategyMap.LikelihoodStrategy().CountItems(call));
         call.ReadDepth = -1;
-        Assert.Null(new StrategyMap.Core().GetIndices(call));
-        Assert.Equal(0, new StrategyMap.Core().CountItems(call));
+        Assert.Null(new StrategyMap.ReadDepthStrategy().GetIndices(call));
+        Assert.Equal(0, new StrategyMap.ReadDepthStrategy().CountItems(call));
         Assert.Null(new StrategyMap().Find("XX"));
         Assert.Throws<KeyNotFoundException>(() => new StrategyMap().GetStrategy("XX"));
     }

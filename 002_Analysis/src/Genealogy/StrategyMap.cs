@@ -20,10 +20,10 @@ namespace Genealogy {
         /// </summary>
         public StrategyMap()
         {
-            strategies[StringTable.GetString76()] = new Core();
-            strategies[StringTable.GetString73()] = new ArrayIndexStrategy();
-            strategies[StringTable.GetString74()] = new ListIndexStrategy();
-            strategies[StringTable.GetString71()] = new CappedCountStrategy();
+            strategies[StringTable.GetString76()] = new ReadDepthStrategy();
+            strategies[StringTable.GetString73()] = new AlleleDepthStrategy();
+            strategies[StringTable.GetString74()] = new LikelihoodStrategy();
+            strategies[StringTable.GetString71()] = new GenotypeQualityStrategy();
         }
 
         /// <summary>
@@ -56,20 +56,20 @@ namespace Genealogy {
 
             #region Methods
             /// <summary>
-            /// Gets the values found for the specified loci.
+            /// Gets the values found for the specified sample.
             /// </summary>
-            /// <param name="loci">The loci to be looked for.</param>
+            /// <param name="sample">The sample to be looked at.</param>
             /// <returns>The values, or null if there are none.</returns>
-            public abstract int[] GetIndices(SampleCall loci);
+            public abstract int[] GetIndices(SampleCall sample);
 
             /// <summary>
             /// Returns total number of personally hit counts.
             /// </summary>
-            /// <param name="loci">The loci to be looked for.</param>
+            /// <param name="sample">The sample to be looked at.</param>
             /// <returns>Total number of locus.</returns>
-            public int CountItems(SampleCall loci)
+            public int CountItems(SampleCall sample)
             {
-                int[] indices = GetIndices(loci);
+                int[] indices = GetIndices(sample);
                 if (indices != null) {
                     return indices.Length;
                 }
@@ -91,9 +91,9 @@ namespace Genealogy {
             #endregion
 
             #region Methods
-            public override int[] GetIndices(SampleCall loci)
+            public override int[] GetIndices(SampleCall sample)
             {
-                buffer[0] = GetCount(loci);
+                buffer[0] = GetCount(sample);
                 // A count of -1 means there is no value. It is returned as null, so CountItems
                 // gives 0 rather than 1.
                 if (buffer[0] != -1) {
@@ -102,50 +102,50 @@ namespace Genealogy {
                 return null;
             }
 
-            public abstract int GetCount(SampleCall loci);
+            public abstract int GetCount(SampleCall sample);
             #endregion
         }
 
-        public class CappedCountStrategy : SingleValueStrategy {
+        public class GenotypeQualityStrategy : SingleValueStrategy {
 
             #region Methods
-            public override int GetCount(SampleCall loci)
+            public override int GetCount(SampleCall sample)
             {
                 // The count is capped at 99; for example, 120 becomes 99. A result of -1 still
                 // maps to null through GetIndices.
-                return Math.Min(loci.GenotypeQuality, 99);
+                return Math.Min(sample.GenotypeQuality, 99);
             }
             #endregion
         }
 
-        public class Core : SingleValueStrategy {
+        public class ReadDepthStrategy : SingleValueStrategy {
 
             #region Methods
-            public override int GetCount(SampleCall loci)
+            public override int GetCount(SampleCall sample)
             {
-                return loci.ReadDepth;
+                return sample.ReadDepth;
             }
             #endregion
         }
 
-        public class ArrayIndexStrategy : IndexStrategy {
+        public class AlleleDepthStrategy : IndexStrategy {
 
             #region Methods
-            public override int[] GetIndices(SampleCall loci)
+            public override int[] GetIndices(SampleCall sample)
             {
                 // The record's array is returned as is, so changes to it by the caller affect the
                 // record.
-                return loci.AlleleDepths;
+                return sample.AlleleDepths;
             }
             #endregion
         }
 
-        public class ListIndexStrategy : IndexStrategy {
+        public class LikelihoodStrategy : IndexStrategy {
 
             #region Methods
-            public override int[] GetIndices(SampleCall loci)
+            public override int[] GetIndices(SampleCall sample)
             {
-                return loci.Likelihoods;
+                return sample.Likelihoods;
             }
             #endregion
         }
