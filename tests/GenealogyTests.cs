@@ -13,17 +13,17 @@ public class GenealogyTests
 
     class Writer : ModelWriter
     {
-        public Writer(EnumMap map, Options flag = Options.None) : base(flag) { currentModel = map; }
-        public string Format(EnumRow row) => FormatRecord(row);
+        public Writer(VcfHeader map, Options flag = Options.None) : base(flag) { currentModel = map; }
+        public string Format(VcfRecord row) => FormatRecord(row);
     }
 
-    static EnumMap Map(params Library[] lines) => new EnumMap(lines, new[] { "s1", "s2" });
+    static VcfHeader Map(params VcfHeaderLine[] lines) => new VcfHeader(lines, new[] { "s1", "s2" });
 
     static Allele A(string bases) => new Allele(bases);
 
-    static EnumRow Row() => new EnumRow { Chromosome = "1", Index = 100, Name = "rs1", Alleles = { A("A"), A("G"), A("T") } };
+    static VcfRecord Row() => new VcfRecord { Chromosome = "1", Position = 100, Id = "rs1", Alleles = { A("A"), A("G"), A("T") } };
 
-    static readonly Library Gt = new D.PageDescriptor(StringTable.GetString62(), 1, Mode.Item2, "");
+    static readonly VcfHeaderLine Gt = new Definitions.FormatDefinition(StringTable.GetString62(), 1, FieldType.Item2, "");
 
     [Fact]
     public void WritesARecordWithGenotypesAsAlleleIndices()
@@ -36,28 +36,28 @@ public class GenealogyTests
         Assert.Equal(expected, new Writer(Map(Gt)).Format(row));
         // Under a header without samples the row ends at its INFO column.
         Assert.Equal(string.Join(T, "1", "100", "rs1", "A", "G" + StringTable.GetString49() + "T", Dot, Dot, Dot) + StringTable.GetString263(),
-            new Writer(new EnumMap(new[] { Gt })).Format(Row()));
+            new Writer(new VcfHeader(new[] { Gt })).Format(Row()));
     }
 
     [Fact]
     public void AnnotationsAndFiltersAreSortedAndCheckedAgainstTheHeader()
     {
         var row = Row();
-        row.Annotations["DB"] = true;
-        row.Annotations["NS"] = false;
-        row.Annotations["AF"] = "0.5";
+        row.Info["DB"] = true;
+        row.Info["NS"] = false;
+        row.Info["AF"] = "0.5";
         row.Filters = new List<string> { "q2", "q1" };
-        var map = Map(new D.FragmentDescriptor("DB", 0, Mode.Item4, ""), new D.FragmentDescriptor("AF", FormatDetector.a, Mode.Item1, ""),
-            new D.FragmentDescriptor("NS", 1, Mode.Item0, ""), new Library(StringTable.GetString210(), "", "q1"), new Library(StringTable.GetString210(), "", "q2"), Gt);
+        var map = Map(new Definitions.InfoDefinition("DB", 0, FieldType.Item4, ""), new Definitions.InfoDefinition("AF", FieldCountKind.a, FieldType.Item1, ""),
+            new Definitions.InfoDefinition("NS", 1, FieldType.Item0, ""), new VcfHeaderLine(StringTable.GetString210(), "", "q1"), new VcfHeaderLine(StringTable.GetString210(), "", "q2"), Gt);
         string line = new Writer(map).Format(row);
         // A false flag is dropped, a declared Flag of count 0 is written alone.
         string info = StringTable.GetString45() + "AF" + StringTable.GetString24() + "0.5" + StringTable.GetString121() + "DB";
         Assert.Contains("q1" + StringTable.GetString121() + "q2" + T + info, line);
 
-        row.Annotations["XX"] = "1";
+        row.Info["XX"] = "1";
         Assert.Throws<Exception>(() => new Writer(map).Format(row));
         Assert.Contains("XX", new Writer(map, Options.Secondary).Format(row));
-        row.Annotations.Remove("XX");
+        row.Info.Remove("XX");
         row.Filters.Add("q3");
         Assert.Throws<Exception>(() => new Writer(map).Format(row));
         row.Filters.Clear();
@@ -75,14 +75,14 @@ public class GenealogyTests
         var stream = new MemoryStream();
         var output = new StreamWriter(stream);
         typeof(ModelWriter).GetField("output", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(writer, output);
-        var map = Map(new Library(FormatVersion.Current.Key, "v"), new Library("source", "me"));
+        var map = Map(new VcfHeaderLine(FormatVersion.Current.Key, "v"), new VcfHeaderLine("source", "me"));
         typeof(ModelWriter).GetMethod("WriteHeader", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(writer, new object[] { map });
         output.Flush();
         string eol = StringTable.GetString263();
         // Compact output rebuilds the header without samples.
         string samples = flag == Options.Primary ? "" : T + StringTable.GetString14() + T + "s1" + T + "s2";
         string expected = ModelWriter.Header + eol + StringTable.GetString4() + "source" + StringTable.GetString24() + "me" + eol
-            + StringTable.GetString7() + string.Join(T, EnumMap.StandardStrings) + samples + eol;
+            + StringTable.GetString7() + string.Join(T, VcfHeader.ColumnNames) + samples + eol;
         Assert.Equal(expected, System.Text.Encoding.UTF8.GetString(stream.ToArray()));
         Assert.Same(map, writer.currentModel);
     }
@@ -92,49 +92,49 @@ public class GenealogyTests
     {
         // The blank texts make standard IDs coincide, so the registry's first use fails on the
         // duplicate; its store is driven directly below.
-        Assert.IsType<S>(Assert.Throws<TypeInitializationException>(() => CacheRegistry.GetPage("GT")).InnerException);
+        Assert.IsType<VcfException>(Assert.Throws<TypeInitializationException>(() => CacheRegistry.GetFormatDefinition("GT")).InnerException);
 
-        var type = typeof(CacheRegistry).GetNestedType("EntryStore`1", BindingFlags.NonPublic).MakeGenericType(typeof(D.PageDescriptor));
+        var type = typeof(CacheRegistry).GetNestedType("EntryStore`1", BindingFlags.NonPublic).MakeGenericType(typeof(Definitions.FormatDefinition));
         object store = Activator.CreateInstance(type);
         object Call(string name, params object[] args)
         {
             try { return type.GetMethod(name).Invoke(store, args); }
             catch (TargetInvocationException e) { throw e.InnerException; }
         }
-        var ad = new D.PageDescriptor("AD", FormatDetector.b, Mode.Item0, "");
-        var dp = new D.PageDescriptor("DP", 1, Mode.Item0, "");
+        var ad = new Definitions.FormatDefinition("AD", FieldCountKind.b, FieldType.Item0, "");
+        var dp = new Definitions.FormatDefinition("DP", 1, FieldType.Item0, "");
         Call("AddEntry", ad);
         Call("AddEntry", dp);
-        Assert.Throws<S>(() => Call("AddEntry", new D.PageDescriptor("DP", 2, Mode.Item0, "")));
+        Assert.Throws<VcfException>(() => Call("AddEntry", new Definitions.FormatDefinition("DP", 2, FieldType.Item0, "")));
         Assert.Same(dp, Call("FindEntry", "DP", true));
         Assert.Null(Call("FindEntry", "XX", false));
-        Assert.Throws<S>(() => Call("FindEntry", "XX", true));
+        Assert.Throws<VcfException>(() => Call("FindEntry", "XX", true));
 
         // A line that differs from the stored one in kind, type or fixed count is replaced by it.
-        var same = new D.PageDescriptor("DP", 1, Mode.Item0, "other");
+        var same = new Definitions.FormatDefinition("DP", 1, FieldType.Item0, "other");
         Assert.Same(same, Call("ReplaceIfChanged", same));
-        Assert.Same(dp, Call("ReplaceIfChanged", new D.PageDescriptor("DP", 2, Mode.Item0, "")));
-        Assert.Same(dp, Call("ReplaceIfChanged", new D.PageDescriptor("DP", 1, Mode.Item1, "")));
-        Assert.Same(ad, Call("ReplaceIfChanged", new D.PageDescriptor("AD", 3, Mode.Item0, "")));
-        var unknown = new D.PageDescriptor("ZZ", 1, Mode.Item0, "");
+        Assert.Same(dp, Call("ReplaceIfChanged", new Definitions.FormatDefinition("DP", 2, FieldType.Item0, "")));
+        Assert.Same(dp, Call("ReplaceIfChanged", new Definitions.FormatDefinition("DP", 1, FieldType.Item1, "")));
+        Assert.Same(ad, Call("ReplaceIfChanged", new Definitions.FormatDefinition("AD", 3, FieldType.Item0, "")));
+        var unknown = new Definitions.FormatDefinition("ZZ", 1, FieldType.Item0, "");
         Assert.Same(unknown, Call("ReplaceIfChanged", unknown));
 
-        ISet<Library> set = new ItemSet<Library>(false);
+        ISet<VcfHeaderLine> set = new ItemSet<VcfHeaderLine>(false);
         Assert.Equal(new[] { "XX" }, (ISet<string>)Call("LoadEntries", set, new[] { "DP", "XX", "DP" }, false));
-        Assert.Equal(new Library[] { dp }, set);
+        Assert.Equal(new VcfHeaderLine[] { dp }, set);
     }
 
     [Fact]
     public void CountsOfAHeaderLineFollowTheRecord()
     {
         var row = Row();
-        Assert.Equal(2, new D.PageDescriptor("AD", FormatDetector.a, Mode.Item0, "").Count(row));
-        Assert.Equal(3, new D.PageDescriptor("AD", FormatDetector.b, Mode.Item0, "").Count(row));
+        Assert.Equal(2, new Definitions.FormatDefinition("AD", FieldCountKind.a, FieldType.Item0, "").Count(row));
+        Assert.Equal(3, new Definitions.FormatDefinition("AD", FieldCountKind.b, FieldType.Item0, "").Count(row));
         // 3 alleles at the default ploidy 2 give 6 genotypes, at ploidy 3 give 10.
-        Assert.Equal(6, new D.PageDescriptor("PL", FormatDetector.B, Mode.Item0, "").Count(row));
+        Assert.Equal(6, new Definitions.FormatDefinition("PL", FieldCountKind.B, FieldType.Item0, "").Count(row));
         row.Samples.Add(new SampleCall { Name = "s1", Alleles = { A("A"), A("A"), A("G") } });
-        Assert.Equal(10, new D.PageDescriptor("PL", FormatDetector.B, Mode.Item0, "").Count(row));
-        Assert.Equal(4, new D.PageDescriptor("XY", 4, Mode.Item0, "").Count(row));
+        Assert.Equal(10, new Definitions.FormatDefinition("PL", FieldCountKind.B, FieldType.Item0, "").Count(row));
+        Assert.Equal(4, new Definitions.FormatDefinition("XY", 4, FieldType.Item0, "").Count(row));
     }
 
     [Fact]

@@ -6,54 +6,51 @@ using Definitions;
 
 namespace Genealogy {
     /// <summary>
-    /// Holds shared page and fragment descriptors, looked up by their IDs.
+    /// Holds shared FORMAT and INFO definitions, looked up by their IDs.
     /// </summary>
     public class CacheRegistry
     {
         /// <summary>
-        /// Indicates the cache of features.
+        /// Indicates the cache of FORMAT definitions.
         /// </summary>
         private const bool UseFeatureCache = false;
 
         /// <summary>
-        /// A cache of features.
+        /// A cache of FORMAT definitions.
         /// </summary>
-        private static EntryStore<global::D.PageDescriptor> pages;
+        private static EntryStore<FormatDefinition> formatDefinitions;
 
         /// <summary>
-        /// A cache of strong reference groups.
+        /// A cache of INFO definitions.
         /// </summary>
-        private static EntryStore<global::D.FragmentDescriptor> fragments;
+        private static EntryStore<InfoDefinition> infoDefinitions;
 
         /// <summary>
-        /// Optimizes the specified set by replacing feature and group instances 
+        /// Optimizes the specified set by replacing FORMAT and INFO definitions 
         /// with unique one found in the cache.
         /// </summary>
         /// <param name="set">The set to be optimized.</param>
         /// <returns>A optimized copy of the original object.</returns>
-        public static EnumMap Optimize(EnumMap set)
+        public static VcfHeader Optimize(VcfHeader set)
         {
-            // Items that are neither a page nor a fragment descriptor are copied into the new set
+            // Items that are neither a FORMAT nor an INFO definition are copied into the new set
             // unchanged.
-            ISet<Library> items = new ItemSet<Library>(false);
-            foreach (Library item in set.Values) {
-                Library unique = item;
-                // The cast goes through object so the type test compiles whatever Library's
-                // relation to the descriptor types is.
-                if (((object)item) is global::D.PageDescriptor) {
+            ISet<VcfHeaderLine> items = new ItemSet<VcfHeaderLine>(false);
+            foreach (VcfHeaderLine item in set.Lines) {
+                VcfHeaderLine unique = item;
+                if (item is FormatDefinition) {
                     // This returns the shared copy only when the cached entry with the same ID
                     // differs from the item in one of the compared values. Otherwise it returns
                     // the item itself, and an ID not in the store also keeps the item.
-                    unique = pages.ReplaceIfChanged((global::D.PageDescriptor)((object)item));
+                    unique = formatDefinitions.ReplaceIfChanged((FormatDefinition)item);
                 }
-                else if (((object)item) is global::D.FragmentDescriptor) {
-                    unique = fragments.ReplaceIfChanged((global::D.FragmentDescriptor)((object)item));
+                else if (item is InfoDefinition) {
+                    unique = infoDefinitions.ReplaceIfChanged((InfoDefinition)item);
                 }
                 items.Add(unique);
             }
-            // The second list is passed through from the source set. The explicit cast throws
-            // InvalidCastException if SampleNames is something that is not an IList<string>.
-            return new EnumMap(items, (IList<string>)set.SampleNames);
+            // The sample names are passed through from the source set.
+            return new VcfHeader(items, set.SampleNames);
         }
 
         /// <summary>
@@ -66,11 +63,11 @@ namespace Genealogy {
         /// <param name="IDs">The IDs whose instance need to be added.</param>
         /// <returns>If can not find any instance in the pool with specified ID,
         /// the ID will be returned.</returns>
-        public static ISet<string> LookupPages(ISet<Library> set, bool reportNotExist, ICollection<string> IDs)
+        public static ISet<string> LookupFormatDefinitions(ISet<VcfHeaderLine> set, bool reportNotExist, ICollection<string> IDs)
         {
             // Found entries go into the caller's set as a side effect. When reportNotExist is
             // true, the first unknown ID throws, and entries added before it stay in the set.
-            return pages.LoadEntries(set, IDs, reportNotExist);
+            return formatDefinitions.LoadEntries(set, IDs, reportNotExist);
         }
 
         /// <summary>
@@ -83,50 +80,50 @@ namespace Genealogy {
         /// <param name="IDs">The IDs whose instance need to be added.</param>
         /// <returns>If can not find any instance in the pool with specified ID,
         /// the ID will be returned.</returns>
-        public static ISet<string> LookupPagesByIds(ISet<Library> set, bool reportNotExist, params string[] IDs)
+        public static ISet<string> LookupFormatDefinitionsByIds(ISet<VcfHeaderLine> set, bool reportNotExist, params string[] IDs)
         {
             // Calling with no IDs adds nothing and returns an empty set.
-            return LookupPages(set, reportNotExist, IDs);
+            return LookupFormatDefinitions(set, reportNotExist, IDs);
         }
 
         /// <summary>
-        /// Gets a feature which describes the specified identifier
+        /// Gets a FORMAT definition which describes the specified identifier
         /// from the cache.
         /// </summary>
-        /// <param name="ID">The feature ID.</param>
+        /// <param name="ID">The FORMAT ID.</param>
         /// <param name="reportNotExist">If the ID not found and true is passed,
         /// an exception is thrown, otherwhise null is returned.</param>
-        /// <returns>The feature described with the specified ID.</returns>
-        public static global::D.PageDescriptor FindPage(string ID, bool reportNotExist)
+        /// <returns>The FORMAT definition described with the specified ID.</returns>
+        public static FormatDefinition FindFormatDefinition(string ID, bool reportNotExist)
         {
             // With reportNotExist false, an unknown ID gives null rather than an exception.
-            return pages.FindEntry(ID, reportNotExist);
+            return formatDefinitions.FindEntry(ID, reportNotExist);
         }
 
         /// <summary>
-        /// Gets a feature which describes the specified identifier
+        /// Gets a FORMAT definition which describes the specified identifier
         /// from the cache. Throws an exception of the ID not found.
         /// </summary>
-        /// <param name="ID">The feature ID.</param>
-        /// <returns>The feature described with the specified ID.</returns>
-        public static global::D.PageDescriptor GetPage(string ID)
+        /// <param name="ID">The FORMAT ID.</param>
+        /// <returns>The FORMAT definition described with the specified ID.</returns>
+        public static FormatDefinition GetFormatDefinition(string ID)
         {
-            return pages.FindEntry(ID, true);
+            return formatDefinitions.FindEntry(ID, true);
         }
 
         /// <summary>
-        /// Adds a new feature to pool. Throws an exception 
-        /// if there's any other feature with the same ID. 
+        /// Adds a new FORMAT definition to pool. Throws an exception 
+        /// if there's any other FORMAT definition with the same ID. 
         /// </summary>
-        /// <param name="feature">The new feature to be added.</param>
-        private static void AddPage(global::D.PageDescriptor feature)
+        /// <param name="definition">The new FORMAT definition to be added.</param>
+        private static void AddFormatDefinition(FormatDefinition definition)
         {
             // A duplicate ID throws, and the entry already stored is kept.
-            pages.AddEntry(feature);
+            formatDefinitions.AddEntry(definition);
         }
 
         /// <summary>
-        /// Gets a set of groups from the pool by using list of IDs 
+        /// Gets a set of INFO definitions from the pool by using list of IDs 
         /// and add them to the passed set.
         /// </summary>
         /// <param name="set">The set whose new item will be added.</param>
@@ -135,15 +132,15 @@ namespace Genealogy {
         /// <param name="IDs">The IDs whose instance need to be added.</param>
         /// <returns>If can not find any instance in the pool with specified ID,
         /// the ID will be returned.</returns>
-        public static ISet<string> LookupFragments(ISet<Library> set, bool reportNotExist, ICollection<string> IDs)
+        public static ISet<string> LookupInfoDefinitions(ISet<VcfHeaderLine> set, bool reportNotExist, ICollection<string> IDs)
         {
-            // This works like LookupPages but against the fragment store. The two stores are
+            // This works like LookupFormatDefinitions but against the INFO store. The two stores are
             // separate, so the same ID may exist in both.
-            return fragments.LoadEntries(set, IDs, reportNotExist);
+            return infoDefinitions.LoadEntries(set, IDs, reportNotExist);
         }
 
         /// <summary>
-        /// Gets a set of groups from the pool by using list of IDs 
+        /// Gets a set of INFO definitions from the pool by using list of IDs 
         /// and add them to the passed set.
         /// </summary>
         /// <param name="set">The set whose new item will be added.</param>
@@ -152,45 +149,45 @@ namespace Genealogy {
         /// <param name="IDs">The IDs whose instance need to be added.</param>
         /// <returns>If can not find any instance in the pool with specified ID,
         /// the ID will be returned.</returns>
-        public static ISet<string> LookupFragmentsByIds(ISet<Library> set, bool reportNotExist, params string[] IDs)
+        public static ISet<string> LookupInfoDefinitionsByIds(ISet<VcfHeaderLine> set, bool reportNotExist, params string[] IDs)
         {
-            return LookupFragments(set, reportNotExist, IDs);
+            return LookupInfoDefinitions(set, reportNotExist, IDs);
         }
 
         /// <summary>
-        /// Gets a group which describes the specified identifier
+        /// Gets an INFO definition which describes the specified identifier
         /// from the cache.
         /// </summary>
-        /// <param name="name">The group ID.</param>
+        /// <param name="name">The INFO ID.</param>
         /// <param name="reportNotExist">If the ID not found and true is passed, an exception is thrown,
         /// otherwhise null is returned.</param>
-        /// <returns>The group described with the specified ID.</returns>
-        public static global::D.FragmentDescriptor FindFragment(string name, bool reportNotExist)
+        /// <returns>The INFO definition described with the specified ID.</returns>
+        public static InfoDefinition FindInfoDefinition(string name, bool reportNotExist)
         {
-            return fragments.FindEntry(name, reportNotExist);
+            return infoDefinitions.FindEntry(name, reportNotExist);
         }
 
         /// <summary>
-        /// Gets a group which describes the specified identifier
+        /// Gets an INFO definition which describes the specified identifier
         /// from the cache.
         /// </summary>
-        /// <param name="name">The group ID.</param>
-        /// <returns>The group described with the specified ID.</returns>
-        public static global::D.FragmentDescriptor GetFragment(string name)
+        /// <param name="name">The INFO ID.</param>
+        /// <returns>The INFO definition described with the specified ID.</returns>
+        public static InfoDefinition GetInfoDefinition(string name)
         {
             // This always throws on an unknown ID and never returns null.
-            return FindFragment(name, true);
+            return FindInfoDefinition(name, true);
         }
 
         /// <summary>
-        /// Adds a new group to pool. 
+        /// Adds a new INFO definition to pool. 
         /// Throws an exception 
-        /// if there's any other group with the same ID. 
+        /// if there's any other INFO definition with the same ID. 
         /// </summary>
-        /// <param name="name">The new group to be added.</param>
-        private static void AddFragment(global::D.FragmentDescriptor name)
+        /// <param name="definition">The new INFO definition to be added.</param>
+        private static void AddInfoDefinition(InfoDefinition definition)
         {
-            fragments.AddEntry(name);
+            infoDefinitions.AddEntry(definition);
         }
         
         /// <summary>
@@ -199,35 +196,35 @@ namespace Genealogy {
         /// CacheRegistry then fails with TypeInitializationException.
         /// </summary>
         static CacheRegistry() {
-          pages = new EntryStore<global::D.PageDescriptor>();
-          fragments = new EntryStore<global::D.FragmentDescriptor>();
+          formatDefinitions = new EntryStore<FormatDefinition>();
+          infoDefinitions = new EntryStore<InfoDefinition>();
 
-          // Install Features
-          AddPage(new global::D.PageDescriptor(StringTable.GetString62(), 1, Mode.Item2, StringTable.GetString231()));
-          // These page IDs come from the same string table calls that StrategyMap uses as its
+          // Install FORMAT definitions
+          AddFormatDefinition(new FormatDefinition(StringTable.GetString62(), 1, FieldType.Item2, StringTable.GetString231()));
+          // These FORMAT IDs come from the same string table calls that StrategyMap uses as its
           // group keys.
-          AddPage(new global::D.PageDescriptor(StringTable.GetString71(), 1, Mode.Item0, StringTable.GetString232()));
-          AddPage(new global::D.PageDescriptor(StringTable.GetString76(), 1, Mode.Item0, StringTable.GetString233()));
-          AddPage(new global::D.PageDescriptor(StringTable.GetString74(), FormatDetector.B, Mode.Item0, StringTable.GetString234()));
-          AddPage(new global::D.PageDescriptor(StringTable.GetString73(), FormatDetector.b, Mode.Item0, StringTable.GetString235()));
-          AddPage(new global::D.PageDescriptor(StringTable.GetString70(), 1, Mode.Item2, StringTable.GetString236()));
+          AddFormatDefinition(new FormatDefinition(StringTable.GetString71(), 1, FieldType.Item0, StringTable.GetString232()));
+          AddFormatDefinition(new FormatDefinition(StringTable.GetString76(), 1, FieldType.Item0, StringTable.GetString233()));
+          AddFormatDefinition(new FormatDefinition(StringTable.GetString74(), FieldCountKind.B, FieldType.Item0, StringTable.GetString234()));
+          AddFormatDefinition(new FormatDefinition(StringTable.GetString73(), FieldCountKind.b, FieldType.Item0, StringTable.GetString235()));
+          AddFormatDefinition(new FormatDefinition(StringTable.GetString70(), 1, FieldType.Item2, StringTable.GetString236()));
 
-          // Install Groups
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString35(), 1, Mode.Item0, StringTable.GetString237()));
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString238(), FormatDetector.a, Mode.Item0, StringTable.GetString239()));
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString240(), FormatDetector.a, Mode.Item1, StringTable.GetString241()));
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString242(), 0, Mode.Item4, StringTable.GetString243()));
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString244(), 0, Mode.Item4, StringTable.GetString245()));
-          // This reuses the ID of a page above, which is allowed only because fragments have their
+          // Install INFO definitions
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString35(), 1, FieldType.Item0, StringTable.GetString237()));
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString238(), FieldCountKind.a, FieldType.Item0, StringTable.GetString239()));
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString240(), FieldCountKind.a, FieldType.Item1, StringTable.GetString241()));
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString242(), 0, FieldType.Item4, StringTable.GetString243()));
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString244(), 0, FieldType.Item4, StringTable.GetString245()));
+          // This reuses the ID of a FORMAT definition above, which is allowed only because INFO definitions have their
           // own store.
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString76(), 1, Mode.Item0, StringTable.GetString246()));
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString247(), 1, Mode.Item1, StringTable.GetString248()));
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString194(), FormatDetector.a, Mode.Item1, StringTable.GetString249()));
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString184(), FormatDetector.a, Mode.Item0, StringTable.GetString250()));
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString182(), 1, Mode.Item0, StringTable.GetString251()));
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString252(), 1, Mode.Item0, StringTable.GetString253()));
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString254(), 1, Mode.Item1, StringTable.GetString255()));
-          AddFragment(new global::D.FragmentDescriptor(StringTable.GetString256(), 0, Mode.Item4, StringTable.GetString257()));
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString76(), 1, FieldType.Item0, StringTable.GetString246()));
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString247(), 1, FieldType.Item1, StringTable.GetString248()));
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString194(), FieldCountKind.a, FieldType.Item1, StringTable.GetString249()));
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString184(), FieldCountKind.a, FieldType.Item0, StringTable.GetString250()));
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString182(), 1, FieldType.Item0, StringTable.GetString251()));
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString252(), 1, FieldType.Item0, StringTable.GetString253()));
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString254(), 1, FieldType.Item1, StringTable.GetString255()));
+          AddInfoDefinition(new InfoDefinition(StringTable.GetString256(), 0, FieldType.Item4, StringTable.GetString257()));
         }
 
         #region NClasses
@@ -236,7 +233,7 @@ namespace Genealogy {
         /// Represemts a cache unit.
         /// </summary>
         /// <typeparam name="T0">Type of cached object.</typeparam>
-        private class EntryStore<T0> where T0:global::Index.CacheableBase {
+        private class EntryStore<T0> where T0:global::Index.FieldDefinition {
             /// <summary>
             /// A reference to caches.
             /// </summary>
@@ -251,12 +248,12 @@ namespace Genealogy {
             public void AddEntry(T0 entry)
             {
                 // Check if the instance is already added, report an exception
-                if (entries.ContainsKey(((global::Index.CacheableBase)entry).Id)) {
+                if (entries.ContainsKey(entry.Id)) {
                     // The message is the table text followed by the duplicate ID.
-                    throw new S(StringTable.TQ() + ((global::Index.CacheableBase)entry).Id, null);
+                    throw new VcfException(StringTable.TQ() + entry.Id, null);
                 }
                 // Add the instance
-                entries[((global::Index.CacheableBase)entry).Id] = entry;
+                entries[entry.Id] = entry;
             }
 
             /// <summary>
@@ -275,7 +272,7 @@ namespace Genealogy {
 
                 // ID not found
                 if (reportNotExist && !found) {
-                    throw new S(StringTable.Tq() + ID, null);
+                    throw new VcfException(StringTable.Tq() + ID, null);
                 }
                 // Null here means not found, because the store never holds null for a key that was
                 // added through AddEntry.
@@ -294,13 +291,13 @@ namespace Genealogy {
             /// </summary>
             public T0 ReplaceIfChanged(T0 entry)
             {
-                T0 cached = FindEntry(((global::Index.CacheableBase)entry).Id, false);
+                T0 cached = FindEntry(entry.Id, false);
                 if (cached != null) {
-                    bool ac = ((global::Index.CacheableBase)entry).Kind != ((global::Index.CacheableBase)cached).Kind;
+                    bool ac = entry.CountKind != cached.CountKind;
                     // Number is compared only when Kind already matches, and never when IsFixedCount
                     // is false on the given entry.
-                    bool ad = ((global::Index.CacheableBase)entry).IsFixedCount && !ac && ((global::Index.CacheableBase)entry).Number != ((global::Index.CacheableBase)cached).Number;
-                    bool ae = ((global::Index.CacheableBase)entry).Type != ((global::Index.CacheableBase)cached).Type;
+                    bool ad = entry.IsFixedCount && !ac && entry.Number != cached.Number;
+                    bool ae = entry.Type != cached.Type;
                     if (ac || ad || ae) {
                         return cached;
                     }
@@ -312,7 +309,7 @@ namespace Genealogy {
             /// Duplicate IDs are added to the set once, because ISet.Add ignores repeats, and they
             /// appear once in the returned set of missing IDs.
             /// </summary>
-            public ISet<string> LoadEntries(ISet<Library> set, ICollection<string> IDs, bool reportNotExist)
+            public ISet<string> LoadEntries(ISet<VcfHeaderLine> set, ICollection<string> IDs, bool reportNotExist)
             {
                 ISet<string> missing = new HashSet<string>();
                 foreach (string id in IDs) {
@@ -321,8 +318,7 @@ namespace Genealogy {
                         missing.Add(id);
                     }
                     else {
-                        // The runtime cast throws InvalidCastException if T0 is not a Library.
-                        set.Add((Library)((object)entry));
+                        set.Add(entry);
                     }
                 }
                 return missing;

@@ -75,14 +75,14 @@ namespace Definitions {
     /// <summary>
     /// A record's genotypes, parsed: one call per sample.
     /// </summary>
-    public class FormatMapper : List<SampleCall> {
+    public class SampleCallList : List<SampleCall> {
         public virtual bool IsUnparsed => false;
     }
 
     /// <summary>
     /// A record's genotypes not parsed yet: the text of its sample columns as read.
     /// </summary>
-    public class SampleText : FormatMapper {
+    public class SampleText : SampleCallList {
         public readonly string Unparsed;
 
         public SampleText(string unparsed) {
@@ -96,15 +96,15 @@ namespace Definitions {
     /// One VCF record. Alleles holds the reference first, then the alternates. Quality is NaN when
     /// missing. Filters is null when no filter was applied and empty when the record passed.
     /// </summary>
-    public class EnumRow {
+    public class VcfRecord {
         public string Chromosome;
-        public int Index;
-        public string Name;
+        public int Position;
+        public string Id;
         public IList<Allele> Alleles = new List<Allele>();
         public double Quality = double.NaN;
         public ICollection<string> Filters;
-        public IDictionary<string, object> Annotations = new Dictionary<string, object>();
-        public FormatMapper Samples = new FormatMapper();
+        public IDictionary<string, object> Info = new Dictionary<string, object>();
+        public SampleCallList Samples = new SampleCallList();
 
         public Allele Reference => Alleles[0];
         public IList<Allele> Alternates => Alleles.Skip(1).ToList();
@@ -115,7 +115,7 @@ namespace Definitions {
 
         public Allele Alternate(int i) => Alleles[i + 1];
 
-        public IDictionary<string, object> GetAnnotations() => Annotations;
+        public IDictionary<string, object> GetInfo() => Info;
 
         public SampleCall Sample(string name) => Samples.FirstOrDefault(sample => sample.Name == name);
 
@@ -129,32 +129,32 @@ namespace Definitions {
     }
 
     /// <summary>
-    /// Builds a record from another: Multiplex drops the genotypes, Normalize gives the record.
+    /// Builds a record from another: DropGenotypes drops the genotypes, Build gives the record.
     /// </summary>
-    public class Haplotypes {
-        private EnumRow row;
+    public class VcfRecordBuilder {
+        private VcfRecord row;
 
-        public Haplotypes(EnumRow row) {
+        public VcfRecordBuilder(VcfRecord row) {
             this.row = row;
         }
 
-        public Haplotypes Multiplex() {
-            row = new EnumRow { Chromosome = row.Chromosome, Index = row.Index, Name = row.Name, Alleles = row.Alleles, Quality = row.Quality, Filters = row.Filters, Annotations = row.Annotations };
+        public VcfRecordBuilder DropGenotypes() {
+            row = new VcfRecord { Chromosome = row.Chromosome, Position = row.Position, Id = row.Id, Alleles = row.Alleles, Quality = row.Quality, Filters = row.Filters, Info = row.Info };
             return this;
         }
 
-        public EnumRow Normalize() => row;
+        public VcfRecord Build() => row;
     }
 
     /// <summary>
     /// A VCF header line: key and value. Id names the line; it is the key unless given apart.
     /// </summary>
-    public class Library {
+    public class VcfHeaderLine {
         public readonly string Key;
         public readonly string Id;
         public readonly string Value;
 
-        public Library(string key, string value, string id = null) {
+        public VcfHeaderLine(string key, string value, string id = null) {
             Key = key;
             Value = value;
             Id = id ?? key;
@@ -164,35 +164,35 @@ namespace Definitions {
     }
 
     /// <summary>
-    /// A VCF header: its meta lines in order and its sample names. A FILTER line is a Library with
+    /// A VCF header: its meta lines in order and its sample names. A FILTER line is a VcfHeaderLine with
     /// the FILTER key whose Id is the filter's name.
     /// </summary>
-    public class EnumMap {
+    public class VcfHeader {
 
         /// <summary>
         /// The fixed column names, in column order.
         /// </summary>
-        public static readonly string[] StandardStrings = { StringTable.ChromosomeColumn(), StringTable.PositionColumn(), StringTable.IdColumn(), StringTable.ReferenceColumn(), StringTable.AlternateColumn(), StringTable.QualityColumn(), StringTable.GetString210(), StringTable.GetString211() };
+        public static readonly string[] ColumnNames = { StringTable.ChromosomeColumn(), StringTable.PositionColumn(), StringTable.IdColumn(), StringTable.ReferenceColumn(), StringTable.AlternateColumn(), StringTable.QualityColumn(), StringTable.GetString210(), StringTable.GetString211() };
 
-        public readonly IEnumerable<Library> Values;
+        public readonly IEnumerable<VcfHeaderLine> Lines;
         public readonly IList<string> SampleNames;
 
-        public EnumMap(IEnumerable<Library> values, IList<string> sampleNames = null) {
-            Values = values;
+        public VcfHeader(IEnumerable<VcfHeaderLine> values, IList<string> sampleNames = null) {
+            Lines = values;
             SampleNames = sampleNames ?? new List<string>();
         }
 
         public bool HasSamples => SampleNames.Count > 0;
 
-        public bool IsFilter(string id) => Values.Any(line => line.Key == StringTable.GetString210() && line.Id == id);
+        public bool IsFilter(string id) => Lines.Any(line => line.Key == StringTable.GetString210() && line.Id == id);
 
-        public bool IsAnnotation(string id) => Annotation(id) != null;
+        public bool HasInfoDefinition(string id) => GetInfoDefinition(id) != null;
 
-        public bool IsVariableElement(string id) => VariableElement(id) != null;
+        public bool HasFormatDefinition(string id) => GetFormatDefinition(id) != null;
 
-        public global::D.FragmentDescriptor Annotation(string id) => Values.OfType<global::D.FragmentDescriptor>().FirstOrDefault(line => line.Id == id);
+        public InfoDefinition GetInfoDefinition(string id) => Lines.OfType<InfoDefinition>().FirstOrDefault(line => line.Id == id);
 
-        public global::D.PageDescriptor VariableElement(string id) => Values.OfType<global::D.PageDescriptor>().FirstOrDefault(line => line.Id == id);
+        public FormatDefinition GetFormatDefinition(string id) => Lines.OfType<FormatDefinition>().FirstOrDefault(line => line.Id == id);
     }
 
     /// <summary>
@@ -211,7 +211,7 @@ namespace Definitions {
     /// How a header line gives its count of values: Fixed (its Number), a: one per alternate
     /// allele, b: one per allele (the reference included), B: one per possible genotype.
     /// </summary>
-    public enum FormatDetector {
+    public enum FieldCountKind {
         Fixed,
         a,
         b,
@@ -221,8 +221,8 @@ namespace Definitions {
     /// <summary>
     /// An error in a VCF header or record.
     /// </summary>
-    public class S : Exception {
-        public S(string message, Exception inner) : base(message, inner) {
+    public class VcfException : Exception {
+        public VcfException(string message, Exception inner) : base(message, inner) {
         }
     }
 
@@ -238,7 +238,7 @@ namespace Definitions {
         /// <summary>
         /// Separates the names in a FILTER column: the text the writer joins them with.
         /// </summary>
-        public static readonly string[] GroupDelimiters = { StringTable.GetString121() };
+        public static readonly string[] FilterDelimiters = { StringTable.GetString121() };
     }
 }
 
@@ -246,35 +246,35 @@ namespace Index {
 
     /// <summary>
     /// A structured header line: its ID, how its count is given (Number when fixed), its value
-    /// type (Mode: Integer, Float, String, Character, Flag) and its description.
+    /// type (FieldType: Integer, Float, String, Character, Flag) and its description.
     /// </summary>
-    public abstract class CacheableBase : Library {
-        public readonly FormatDetector Kind;
+    public abstract class FieldDefinition : VcfHeaderLine {
+        public readonly FieldCountKind CountKind;
         public readonly int Number;
-        public readonly Mode Type;
+        public readonly FieldType Type;
         public readonly string Description;
 
-        protected CacheableBase(string key, string id, int number, FormatDetector kind, Mode type, string description) : base(key, null, id) {
+        protected FieldDefinition(string key, string id, int number, FieldCountKind kind, FieldType type, string description) : base(key, null, id) {
             Number = number;
-            Kind = kind;
+            CountKind = kind;
             Type = type;
             Description = description;
         }
 
-        public bool IsFixedCount => Kind == FormatDetector.Fixed;
+        public bool IsFixedCount => CountKind == FieldCountKind.Fixed;
 
         /// <summary>
         /// The number of values in the given record. For one per genotype, the ploidy is the
         /// record's (2 without samples): n alleles and ploidy p give (n + p - 1)! / (p! (n - 1)!).
         /// </summary>
-        public int Count(EnumRow row) {
+        public int Count(VcfRecord row) {
             int alleles = row.Alleles.Count, count = 1;
-            switch (Kind) {
-                case FormatDetector.a:
+            switch (CountKind) {
+                case FieldCountKind.a:
                     return alleles - 1;
-                case FormatDetector.b:
+                case FieldCountKind.b:
                     return alleles;
-                case FormatDetector.B:
+                case FieldCountKind.B:
                     for (int i = 1; i <= row.Ploidy(2); i++) {
                         count = count * (alleles + i - 1) / i;
                     }
@@ -284,34 +284,34 @@ namespace Index {
         }
 
         public override string ToString() {
-            string number = IsFixedCount ? Number.ToString() : Kind == FormatDetector.a ? StringTable.CountPerAlternate() : Kind == FormatDetector.b ? StringTable.CountPerAllele() : StringTable.CountPerGenotype();
+            string number = IsFixedCount ? Number.ToString() : CountKind == FieldCountKind.a ? StringTable.CountPerAlternate() : CountKind == FieldCountKind.b ? StringTable.CountPerAllele() : StringTable.CountPerGenotype();
             string[] types = { StringTable.IntegerType(), StringTable.FloatType(), StringTable.StringType(), StringTable.CharacterType(), StringTable.FlagType() };
             return Key + StringTable.GetString24() + string.Format(StringTable.HeaderLineFields(), Id, number, types[(int)Type], Description);
         }
     }
 }
 
-namespace D {
+namespace Definitions {
 
     /// <summary>
     /// A FORMAT header line: a per-sample field.
     /// </summary>
-    public class PageDescriptor : CacheableBase {
-        public PageDescriptor(string id, int number, Mode type, string description) : base(StringTable.GetString14(), id, number, FormatDetector.Fixed, type, description) {
+    public class FormatDefinition : FieldDefinition {
+        public FormatDefinition(string id, int number, FieldType type, string description) : base(StringTable.GetString14(), id, number, FieldCountKind.Fixed, type, description) {
         }
 
-        public PageDescriptor(string id, FormatDetector kind, Mode type, string description) : base(StringTable.GetString14(), id, -1, kind, type, description) {
+        public FormatDefinition(string id, FieldCountKind kind, FieldType type, string description) : base(StringTable.GetString14(), id, -1, kind, type, description) {
         }
     }
 
     /// <summary>
     /// An INFO header line: a per-record annotation.
     /// </summary>
-    public class FragmentDescriptor : CacheableBase {
-        public FragmentDescriptor(string id, int number, Mode type, string description) : base(StringTable.GetString211(), id, number, FormatDetector.Fixed, type, description) {
+    public class InfoDefinition : FieldDefinition {
+        public InfoDefinition(string id, int number, FieldType type, string description) : base(StringTable.GetString211(), id, number, FieldCountKind.Fixed, type, description) {
         }
 
-        public FragmentDescriptor(string id, FormatDetector kind, Mode type, string description) : base(StringTable.GetString211(), id, -1, kind, type, description) {
+        public InfoDefinition(string id, FieldCountKind kind, FieldType type, string description) : base(StringTable.GetString211(), id, -1, kind, type, description) {
         }
     }
 }

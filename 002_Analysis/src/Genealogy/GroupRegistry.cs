@@ -34,12 +34,12 @@ namespace Genealogy
 		private GroupRegistry.Group Create(string key)
 		{
 			System.Collections.Generic.List<string> names;
-			// A key that contains this text is split on Delimiters.GroupDelimiters with empty
+			// A key that contains this text is split on Delimiters.FilterDelimiters with empty
 			// parts dropped, and each part goes through the resolver. Any other key is used as the
 			// only name, unresolved.
 			if (key.IndexOf(App.Strings.StringTable.GetString121()) != -1)
 			{
-				names = System.Linq.Enumerable.ToList<string>(key.Split(Delimiters.GroupDelimiters, StringSplitOptions.RemoveEmptyEntries).Select(name => this.resolver.Resolve(name)));
+				names = System.Linq.Enumerable.ToList<string>(key.Split(Delimiters.FilterDelimiters, StringSplitOptions.RemoveEmptyEntries).Select(name => this.resolver.Resolve(name)));
 			}
 			else
 			{

@@ -3,7 +3,7 @@ namespace Genealogy
     /// <summary>
     /// Positional values 0 to 4; default(Mode) is Item0.
     /// </summary>
-    public enum Mode
+    public enum FieldType
     {
         Item0,
         Item1,

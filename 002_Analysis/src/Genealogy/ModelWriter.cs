@@ -18,7 +18,7 @@ namespace Genealogy {
         private const string ZeroDecimals = ".00";
 
         protected internal readonly bool compactOutput;
-        protected internal EnumMap currentModel;
+        protected internal VcfHeader currentModel;
         private readonly bool ignoreEnumMisMatch;
         private StreamWriter output;
 
@@ -34,7 +34,7 @@ namespace Genealogy {
         /// come out as indices. No-call maps to the missing marker, which is why the capacity is
         /// the allele count plus one.
         /// </summary>
-        private static IDictionary<Allele, string> Lookup(EnumRow theRow) {
+        private static IDictionary<Allele, string> Lookup(VcfRecord theRow) {
             IDictionary<Allele, string> lookup = new Dictionary<Allele, string>(theRow.Alleles.Count + 1);
             lookup[Allele.NoCall] = StringTable.GetString34();
             IList<Allele> alleles = theRow.Alleles;
@@ -93,7 +93,7 @@ namespace Genealogy {
         /// Builds the per-sample field keys as the union over all samples, plus the standard keys
         /// that any sample carries.
         /// </summary>
-        private static IList<string> Indices(EnumRow theRow) {
+        private static IList<string> FormatKeys(VcfRecord theRow) {
             HashSet<string> keys = new HashSet<string>();
             bool hasGenotype = false;
             bool hasFilter = false;
@@ -164,14 +164,14 @@ namespace Genealogy {
         /// WriteHeader sets currentModel, so the header must be written before any record is
         /// formatted.
         /// </summary>
-        public void Save(string theOutFile, IEnumerable<EnumRow> theRows, EnumMap theMap) {
+        public void Save(string theOutFile, IEnumerable<VcfRecord> theRows, VcfHeader theMap) {
             Encoding encoding = Encoding.GetEncoding(encodingName);
             output = new StreamWriter(theOutFile, false, encoding);
             try {
                 // Header
                 this.WriteHeader(theMap);
                 // Each row
-                foreach (EnumRow row in theRows) {
+                foreach (VcfRecord row in theRows) {
                     output.Write(this.FormatRecord(row));
                 }
             } finally {
@@ -195,12 +195,12 @@ namespace Genealogy {
         /// <summary>
         /// Returns one record as a line of text, including the end of line.
         /// </summary>
-        protected string FormatRecord(EnumRow theRow) {
+        protected string FormatRecord(VcfRecord theRow) {
 
             // In compact mode the row is rewritten before anything is formatted. WriteHeader
             // rebuilds the header map to match.
             if (compactOutput) {
-                theRow = new Haplotypes(theRow).Multiplex().Normalize();
+                theRow = new VcfRecordBuilder(theRow).DropGenotypes().Build();
             }
 
             try {
@@ -210,7 +210,7 @@ namespace Genealogy {
                 StringBuilder theCSVString = new StringBuilder();
 
                 // The fixed columns.
-                theCSVString.Append(string.Join(StringTable.GetString38(), new string[] { theRow.Chromosome, theRow.Index.ToString(), theRow.Name, theRow.Reference.Bases }));
+                theCSVString.Append(string.Join(StringTable.GetString38(), new string[] { theRow.Chromosome, theRow.Position.ToString(), theRow.Id, theRow.Reference.Bases }));
 
                 // Alternate columns.
                 if (theRow.HasAlternates) {
@@ -240,7 +240,7 @@ namespace Genealogy {
                 // Filter column.
                 theCSVString.Append(StringTable.GetString38());
                 // Filters are checked against the header while the column text is built.
-                string strTab = this.Str(theRow);
+                string strTab = this.FilterColumn(theRow);
                 theCSVString.Append(strTab);
                 theCSVString.Append(StringTable.GetString38());
 
@@ -249,10 +249,10 @@ namespace Genealogy {
                 // Annotations go into a sorted dictionary so they are written in key order,
                 // whatever order the row gives. Values that format to null, such as false, are
                 // left out.
-                foreach (KeyValuePair<string, object> pair in theRow.GetAnnotations()) {
+                foreach (KeyValuePair<string, object> pair in theRow.GetInfo()) {
                     string id = pair.Key;
                     // An id not declared in the header throws unless mismatches are ignored.
-                    if (!currentModel.IsAnnotation(id)) {
+                    if (!currentModel.HasInfoDefinition(id)) {
                         BadlyFormattedLocus(theRow, id, StringTable.GetString211());
                     }
 
@@ -262,33 +262,33 @@ namespace Genealogy {
                         annotations[id] = annoStr;
                     }
                 }
-                theCSVString.Append(this.AnnotationStr(annotations));
+                theCSVString.Append(this.InfoColumn(annotations));
 
                 // Sample columns.
-                FormatMapper samples = theRow.Samples;
+                SampleCallList samples = theRow.Samples;
                 // Sample text that was never parsed is copied as it stands, with no key checks
                 // against the header.
-                if (samples.IsUnparsed && ((SampleText)(object)samples).Unparsed != null) {
+                if (samples.IsUnparsed && ((SampleText)samples).Unparsed != null) {
                     theCSVString.Append(StringTable.GetString38());
-                    theCSVString.Append(((SampleText)(object)samples).Unparsed.ToString());
+                    theCSVString.Append(((SampleText)samples).Unparsed.ToString());
                 } else {
-                    IList<string> indices = Indices(theRow);
+                    IList<string> indices = FormatKeys(theRow);
                     // Under a header without samples the row ends at its annotation column.
                     if (currentModel.HasSamples && indices.Count > 0) {
-                        string Str;
+                        string formatColumn;
                         foreach (string varLabel in indices) {
                             // Every field key must be declared in the header unless mismatches are
                             // ignored.
-                            if (!currentModel.IsVariableElement(varLabel)) {
+                            if (!currentModel.HasFormatDefinition(varLabel)) {
                                 BadlyFormattedLocus(theRow, varLabel, StringTable.GetString14());
                             }
                         }
                         // The joined keys form the format column, followed by one column per
                         // sample.
-                        Str = string.Join(StringTable.GetString78(), indices);
+                        formatColumn = string.Join(StringTable.GetString78(), indices);
                         theCSVString.Append(StringTable.GetString38());
-                        theCSVString.Append(Str);
-                        theCSVString.Append(this.GenotypeCall(theRow, lookup, indices));
+                        theCSVString.Append(formatColumn);
+                        theCSVString.Append(this.SampleColumns(theRow, lookup, indices));
                     }
                 }
 
@@ -305,14 +305,14 @@ namespace Genealogy {
         /// therefore use the original, while meta lines come from the rebuilt map. The output order
         /// is: version line, non-reserved meta lines, then the column line.
         /// </summary>
-        private void WriteHeader(EnumMap theMap) {
+        private void WriteHeader(VcfHeader theMap) {
             currentModel = theMap;
-            theMap = compactOutput ? new EnumMap(theMap.Values) : theMap;
+            theMap = compactOutput ? new VcfHeader(theMap.Lines) : theMap;
             try {
                 output.Write(header + StringTable.GetString263());
 
                 // Meta lines
-                foreach (Library rowHeader in theMap.Values) {
+                foreach (VcfHeaderLine rowHeader in theMap.Lines) {
                     if (!FormatVersion.IsReserved(rowHeader.Id)) {
                         output.Write(StringTable.GetString4());
                         output.Write(rowHeader.ToString());
@@ -323,10 +323,10 @@ namespace Genealogy {
                 // Column headers
                 output.Write(StringTable.GetString7());
                 // Marks the first name so separators fall only between names.
-                bool @is = true;
-                foreach (string matrixHeader in EnumMap.StandardStrings) {
-                    if (@is) {
-                        @is = false;
+                bool isFirst = true;
+                foreach (string matrixHeader in VcfHeader.ColumnNames) {
+                    if (isFirst) {
+                        isFirst = false;
                     } else {
                         output.Write(StringTable.GetString38());
                     }
@@ -355,7 +355,7 @@ namespace Genealogy {
         /// With no filters, a passed row writes the pass text and any other row writes the missing
         /// marker.
         /// </summary>
-        private string Str(EnumRow theRow) {
+        private string FilterColumn(VcfRecord theRow) {
             if (theRow.HasFilters) {
                 foreach (string filter in theRow.Filters) {
                     if (!currentModel.IsFilter(filter)) {
@@ -387,7 +387,7 @@ namespace Genealogy {
         /// flag text, or when the header declares it a Flag with number 0. Otherwise it is written
         /// as key, separator, value. Undeclared keys always get their value.
         /// </summary>
-        private string AnnotationStr(IDictionary<string, string> annotations) {
+        private string InfoColumn(IDictionary<string, string> annotations) {
             if (annotations.Count == 0) {
                 return StringTable.GetString34();
             }
@@ -402,8 +402,8 @@ namespace Genealogy {
                 string id = pair.Key;
                 annoTab += id;
                 if (!pair.Value.Equals(StringTable.GetString45())) {
-                    global::D.FragmentDescriptor definition = currentModel.Annotation(id);
-                    if (definition == null || definition.Type != Mode.Item4 || definition.Number != 0) {
+                    InfoDefinition definition = currentModel.GetInfoDefinition(id);
+                    if (definition == null || definition.Type != FieldType.Item4 || definition.Number != 0) {
                         annoTab += StringTable.GetString24();
                         annoTab += pair.Value;
                     }
@@ -416,7 +416,7 @@ namespace Genealogy {
         /// Writes one tab-led column per sample, in header order rather than row order. Samples
         /// absent from the row get a missing call with the row's ploidy, which defaults to 2.
         /// </summary>
-        private string GenotypeCall(EnumRow theRow, IDictionary<Allele, string> lookup, IList<string> indices) {
+        private string SampleColumns(VcfRecord theRow, IDictionary<Allele, string> lookup, IList<string> indices) {
             StringBuilder alleleTab = new StringBuilder();
             int ploidy = theRow.Ploidy(2);
             foreach (string sampleName in currentModel.SampleNames) {
@@ -460,7 +460,7 @@ namespace Genealogy {
                                 }
                             } else {
                                 object alleleValue = sample.HasField(key) ? sample.Field(key) : StringTable.GetString34();
-                                global::D.PageDescriptor column = currentModel.VariableElement(key);
+                                FormatDefinition column = currentModel.GetFormatDefinition(key);
                                 if (column != null) {
                                     int count = column.Count(theRow);
                                     // A field declared with more than one value that is missing
@@ -532,9 +532,9 @@ namespace Genealogy {
         /// <summary>
         /// With mismatches ignored, this returns silently and the value is still written.
         /// </summary>
-        private void BadlyFormattedLocus(EnumRow theRow, string theVal, string theMethod) {
+        private void BadlyFormattedLocus(VcfRecord theRow, string theVal, string theMethod) {
             if (!ignoreEnumMisMatch) {
-                throw new Exception(StringTable.GetString269() + theVal + StringTable.GetString270() + theMethod + StringTable.GetString100() + theRow.Chromosome + StringTable.GetString78() + theRow.Index.ToString() + StringTable.GetString271());
+                throw new Exception(StringTable.GetString269() + theVal + StringTable.GetString270() + theMethod + StringTable.GetString100() + theRow.Chromosome + StringTable.GetString78() + theRow.Position.ToString() + StringTable.GetString271());
             }
         }
 
