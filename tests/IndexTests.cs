@@ -20,22 +20,22 @@ public class IndexTests
     public void FamiliesFromTheFam()
     {
         string none = StringTable.GetString41();
-        var index = new global::Index.RecordIndex(Write(
+        var index = new global::Index.SampleIndex(Write(
             Fam("F1", "kid1", "dad", "mom"), Fam("F1", "dad", none, none), Fam("F2", "x", "p", "q"), Fam("F1", "mom", none, none),
             "F1  kid2\t\tdad mom 1 -9", Fam("F3", "a", "b", none), Fam("F3", "b", none, none), Fam("F3", "c", "d", none)));
         Assert.Equal(8, index.Count);
         // Runs of blanks separate fields as one blank does.
-        Assert.Equal("kid2", index.Records[4].Location);
+        Assert.Equal("kid2", index.Samples[4].IndividualId);
         Assert.Equal(new[] { "F1", "F2", "F3" }, index.Families.Select(family => family.FamilyId));
         var f1 = index.Families[0];
         Assert.False(f1.IsAmbiguous);
-        Assert.Equal("dad", f1.Primary.Location);
-        Assert.Equal("mom", f1.Secondary.Location);
-        Assert.Equal(new[] { "kid1", "kid2" }, f1.Others.Select(sample => sample.Location));
+        Assert.Equal("dad", f1.FirstParent.IndividualId);
+        Assert.Equal("mom", f1.SecondParent.IndividualId);
+        Assert.Equal(new[] { "kid1", "kid2" }, f1.Others.Select(sample => sample.IndividualId));
         // F2's parents are not members; F3 names two fathers and no mother.
         Assert.True(index.Families[1].IsAmbiguous);
         Assert.True(index.Families[2].IsAmbiguous);
-        Assert.Null(index.Families[2].Primary);
+        Assert.Null(index.Families[2].FirstParent);
     }
 
     [Fact]

@@ -3,28 +3,28 @@ using Index;
 namespace Genealogy
 {
     /// <summary>
-    /// Data, index and name files are addressed separately; RecordCount is read-only, unlike the
+    /// Data, variant and sample files are addressed separately; SampleCount is read-only, unlike the
     /// paths.
     /// </summary>
     public interface IRecordInfo
     {
         string DataPath { get; set; }
 
-        string IndexPath { get; set; }
+        string VariantPath { get; set; }
 
-        string NamePath { get; set; }
+        string SamplePath { get; set; }
 
-        int RecordCount { get; }
+        int SampleCount { get; }
 
-        RecordIndex Source { get; set; }
+        SampleIndex Samples { get; set; }
 
-        NameIndex Destination { get; set; }
+        NameIndex Variants { get; set; }
 
         void Reset();
 
         /// <summary>
         /// Takes one string key and returns an Analysis.Sequence.
         /// </summary>
-        Analysis.Sequence Find(string p0);
+        Analysis.Sequence Find(string name);
     }
 }

@@ -24,7 +24,7 @@ namespace Genealogy
 			foreach (string path in paths)
 			{
 				BinaryGenotypeReader reader = new BinaryGenotypeReader(path);
-				foreach (IndexRecord record in reader.Destination().Records)
+				foreach (IndexRecord record in reader.GetVariants().Records)
 				{
 					recordsByKey[CombineKey(record.Chromosome, record.Start)] = record;
 					recordsByName[record.Key] = record;

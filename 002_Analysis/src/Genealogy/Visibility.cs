@@ -3,7 +3,7 @@ namespace Genealogy
     /// <summary>
     /// Byte-backed; Zero is declared last but equals 0, the default value.
     /// </summary>
-    public enum Visibility : byte
+    public enum Sex : byte
     {
         First = 1,
         Second = 2,

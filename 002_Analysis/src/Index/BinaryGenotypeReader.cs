@@ -12,12 +12,12 @@ namespace Index
 	public class BinaryGenotypeReader : IRecordInfo
 	{
 		private string dataPath;
-		private string indexPath;
-		private string namePath;
-		private RecordIndex recordIndex;
-		private NameIndex nameIndex;
+		private string variantPath;
+		private string samplePath;
+		private SampleIndex sampleIndex;
+		private NameIndex variantIndex;
 		private Status[][] byteTable;
-		private int bytesPerRecord;
+		private int bytesPerVariant;
 		private byte[] data;
 		private const byte MagicByte1 = 108;
 		private const byte MagicByte2 = 27;
@@ -25,67 +25,67 @@ namespace Index
 		public readonly bool isSnpMajor;
 		private int remainder;
 
-		public string DataPath()
+		public string GetDataPath()
 		{
 			return dataPath;
 		}
 
-		public void DataPath(string value)
+		public void SetDataPath(string value)
 		{
 			dataPath = value;
 		}
 
-		public string IndexPath()
+		public string GetVariantPath()
 		{
-			return indexPath;
+			return variantPath;
 		}
 
-		public void IndexPath(string value)
+		public void SetVariantPath(string value)
 		{
-			indexPath = value;
+			variantPath = value;
 		}
 
-		public string NamePath()
+		public string GetSamplePath()
 		{
-			return namePath;
+			return samplePath;
 		}
 
-		public void NamePath(string value)
+		public void SetSamplePath(string value)
 		{
-			namePath = value;
+			samplePath = value;
 		}
 
-		public int RecordCount()
+		public int GetSampleCount()
 		{
-			return Source().Count;
+			return GetSamples().Count;
 		}
 
-		public RecordIndex Source()
+		public SampleIndex GetSamples()
 		{
-			return recordIndex;
+			return sampleIndex;
 		}
 
-		public void RecordIndex(RecordIndex value)
+		public void SetSamples(SampleIndex value)
 		{
-			recordIndex = value;
+			sampleIndex = value;
 		}
 
-		public NameIndex Destination()
+		public NameIndex GetVariants()
 		{
-			return nameIndex;
+			return variantIndex;
 		}
 
-		public void NameIndex(NameIndex value)
+		public void SetVariants(NameIndex value)
 		{
-			nameIndex = value;
+			variantIndex = value;
 		}
 
-		string IRecordInfo.DataPath { get => DataPath(); set => DataPath(value); }
-		string IRecordInfo.IndexPath { get => IndexPath(); set => IndexPath(value); }
-		string IRecordInfo.NamePath { get => NamePath(); set => NamePath(value); }
-		int IRecordInfo.RecordCount => RecordCount();
-		RecordIndex IRecordInfo.Source { get => Source(); set => RecordIndex(value); }
-		NameIndex IRecordInfo.Destination { get => Destination(); set => NameIndex(value); }
+		string IRecordInfo.DataPath { get => GetDataPath(); set => SetDataPath(value); }
+		string IRecordInfo.VariantPath { get => GetVariantPath(); set => SetVariantPath(value); }
+		string IRecordInfo.SamplePath { get => GetSamplePath(); set => SetSamplePath(value); }
+		int IRecordInfo.SampleCount => GetSampleCount();
+		SampleIndex IRecordInfo.Samples { get => GetSamples(); set => SetSamples(value); }
+		NameIndex IRecordInfo.Variants { get => GetVariants(); set => SetVariants(value); }
 
 		private GenotypeCache cache = new GenotypeCache();
 
@@ -96,36 +96,36 @@ namespace Index
 		/// </summary>
 		public BinaryGenotypeReader(string basePath)
 		{
-			this.NamePath(basePath + StringTable.GetString297());
-			this.IndexPath(basePath + StringTable.GetString296());
-			this.DataPath(basePath + StringTable.GetString298());
+			this.SetSamplePath(basePath + StringTable.GetString297());
+			this.SetVariantPath(basePath + StringTable.GetString296());
+			this.SetDataPath(basePath + StringTable.GetString298());
 			int partial;
 			byte second, mode;
-			foreach (string path in new string[] { this.NamePath(), this.IndexPath(), this.DataPath() })
+			foreach (string path in new string[] { this.GetSamplePath(), this.GetVariantPath(), this.GetDataPath() })
 			{
 				if (!File.Exists(path))
 				{
 					throw new FileNotFoundException(path);
 				}
 			}
-			this.RecordIndex(new RecordIndex(this.NamePath()));
-			this.NameIndex(new NameIndex(this.IndexPath()));
+			this.SetSamples(new SampleIndex(this.GetSamplePath()));
+			this.SetVariants(new NameIndex(this.GetVariantPath()));
 			BuildByteTable();
 			// Calls are packed four to a byte, with the last byte partly used. For example, 10
 			// calls give 2 full bytes plus 1, so 3 bytes per block and a remainder of 2.
-			remainder = this.RecordCount() % 4;
+			remainder = this.GetSampleCount() % 4;
 			partial = remainder > 0 ? 1 : 0;
-			bytesPerRecord = this.RecordCount() / 4 + partial;
-			data = File.ReadAllBytes(this.DataPath());
+			bytesPerVariant = this.GetSampleCount() / 4 + partial;
+			data = File.ReadAllBytes(this.GetDataPath());
 			if (data.Length < HeaderLength)
 			{
-				throw new Exception(StringTable.GetString2010() + this.DataPath());
+				throw new Exception(StringTable.GetString2010() + this.GetDataPath());
 			}
 			byte first = data[0];
 			second = data[1];
 			if (first != MagicByte1 || second != MagicByte2)
 			{
-				throw new Exception(StringTable.GetString2010() + this.DataPath());
+				throw new Exception(StringTable.GetString2010() + this.GetDataPath());
 			}
 			mode = data[2];
 			if (mode > 1)
@@ -149,26 +149,26 @@ namespace Index
 			{
 				return sequence;
 			}
-			int? index = Destination().IndexOf(name);
+			int? index = GetVariants().IndexOf(name);
 			if (index.HasValue)
 			{
 				int position = index.Value;
-				IndexRecord record = Destination().Records[position];
-				// The block starts at 3 + bytesPerRecord × offset, computed in long to avoid
+				IndexRecord record = GetVariants().Records[position];
+				// The block starts at 3 + bytesPerVariant × offset, computed in long to avoid
 				// overflow. For example, 3 bytes per block at offset 5 starts at byte 18. The
 				// range is checked before any pointer read.
-				long start64 = HeaderLength + (long)bytesPerRecord * (long)record.Offset;
-				if (record.Offset < 0 || start64 + bytesPerRecord > data.Length)
+				long start64 = HeaderLength + (long)bytesPerVariant * (long)record.Offset;
+				if (record.Offset < 0 || start64 + bytesPerVariant > data.Length)
 				{
-					throw new Exception(StringTable.GetString2010() + this.DataPath());
+					throw new Exception(StringTable.GetString2010() + this.GetDataPath());
 				}
 				int offset = (int)start64;
-				Status[] calls = new Status[this.RecordCount()];
+				Status[] calls = new Status[this.GetSampleCount()];
 				int filled = 0;
 				fixed (byte* start = data)
 				{
 					byte* current = start + offset;
-					int fullBytes = bytesPerRecord;
+					int fullBytes = bytesPerVariant;
 					if (remainder > 0)
 					{
 						fullBytes--;

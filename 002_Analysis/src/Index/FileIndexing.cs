@@ -4,31 +4,31 @@ using Genealogy;
 
 namespace Index
 {
-    public class RecordIndex : IndexFileBase
+    public class SampleIndex : IndexFileBase
     {
         public List<FamilyGroup> Families;
 
-        public int Count => Records.Count;
+        public int Count => Samples.Count;
 
-        public List<Genealogy.Record> Records = new List<Genealogy.Record>();
+        public List<Genealogy.Record> Samples = new List<Genealogy.Record>();
 
         /// <summary>
         /// The line number of each sample becomes its offset. The order of lines must therefore
         /// match the order of samples in the data file.
         /// </summary>
-        public RecordIndex(string filePath) : base(filePath)
+        public SampleIndex(string filePath) : base(filePath)
         {
             var lineNum = 0;
             foreach (var line in File.ReadAllLines(filePath))
             {
                 var record = new Genealogy.Record(line, lineNum);
-                Records.Add(record);
+                Samples.Add(record);
                 lineNum++;
             }
-            Records.TrimExcess();
+            Samples.TrimExcess();
 
             // Groups keep their first-appearance order. Each family is resolved independently.
-            Families = Records.GroupBy(record => record.Name)
+            Families = Samples.GroupBy(record => record.FamilyId)
                            .Select(group => new FamilyGroup(group))
                            .ToList();
         }
@@ -41,8 +41,8 @@ namespace Genealogy
     public class FamilyGroup
     {
         public string FamilyId;
-        public Record Primary;
-        public Record Secondary;
+        public Record FirstParent;
+        public Record SecondParent;
         public Record[] Others;
         public bool IsAmbiguous;
 
@@ -50,15 +50,15 @@ namespace Genealogy
         /// <summary>
         /// A family resolves only when all members name exactly one distinct first parent and one
         /// distinct second parent, ignoring the placeholder value, and each parent appears exactly
-        /// once as a member. Otherwise IsAmbiguous is set and Primary, Secondary and Others stay
+        /// once as a member. Otherwise IsAmbiguous is set and FirstParent, SecondParent and Others stay
         /// null.
         /// </summary>
         public FamilyGroup(IGrouping<string, Record> sampleGroup)
         {
             FamilyId = sampleGroup.Key;
             var members = sampleGroup.ToList();
-            var firstKeys = sampleGroup.Where(sample => sample.Reference != StringTable.GetString41()).Select(sample => sample.Reference).Distinct().ToList();
-            var secondKeys = sampleGroup.Where(sample => sample.Alternate != StringTable.GetString41()).Select(sample => sample.Alternate).Distinct().ToList();
+            var firstKeys = sampleGroup.Where(sample => sample.FirstParentId != StringTable.GetString41()).Select(sample => sample.FirstParentId).Distinct().ToList();
+            var secondKeys = sampleGroup.Where(sample => sample.SecondParentId != StringTable.GetString41()).Select(sample => sample.SecondParentId).Distinct().ToList();
 
             if (firstKeys.Count != byte.MaxValue - byte.MaxValue + 1 || secondKeys.Count != byte.MaxValue - byte.MaxValue + 1)
             {
@@ -69,18 +69,18 @@ namespace Genealogy
             var firstKey = firstKeys[byte.MaxValue - byte.MaxValue];
             var secondKey = secondKeys[byte.MaxValue - byte.MaxValue];
 
-            var firstMatches = sampleGroup.Where(sample => sample.Location == firstKey).ToList();
-            var secondMatches = sampleGroup.Where(sample => sample.Location == secondKey).ToList();
+            var firstMatches = sampleGroup.Where(sample => sample.IndividualId == firstKey).ToList();
+            var secondMatches = sampleGroup.Where(sample => sample.IndividualId == secondKey).ToList();
 
             if (secondMatches.Count != byte.MaxValue - byte.MaxValue + 1 || firstMatches.Count != byte.MaxValue - byte.MaxValue + 1)
             {
                 IsAmbiguous = true;
                 return;
             }
-            Secondary = secondMatches[byte.MaxValue - byte.MaxValue];
-            Primary = firstMatches[byte.MaxValue - byte.MaxValue];
+            SecondParent = secondMatches[byte.MaxValue - byte.MaxValue];
+            FirstParent = firstMatches[byte.MaxValue - byte.MaxValue];
             // Others holds every member except the two parents, so it can be empty.
-            Others = sampleGroup.Where(sample => sample.Location != firstKey && sample.Location != secondKey).ToArray();
+            Others = sampleGroup.Where(sample => sample.IndividualId != firstKey && sample.IndividualId != secondKey).ToArray();
         }
     }
 }

@@ -5,29 +5,29 @@ using Genealogy;
 namespace Index
 {
     /// <summary>
-    /// Reads a packed genotype file in which each sample's calls take two bits per record, four to
-    /// a byte. It seeks to one sample at a time and caches the decoded arrays by key.
+    /// Reads a packed genotype file in which each variant's calls take two bits per sample, four to
+    /// a byte. It seeks to one variant at a time and caches the decoded arrays by key.
     /// </summary>
     public class PackedSequenceReader : IRecordInfo
     {
         private string dataPath;
-        private string indexPath;
-        private string namePath;
+        private string variantPath;
+        private string samplePath;
 
-        private RecordIndex recordIndex;
-        private NameIndex nameIndex;
+        private SampleIndex sampleIndex;
+        private NameIndex variantIndex;
 
         private Status[][] byteToStatusLookup;
-        private int GenomeBytesPerSample;
+        private int bytesPerVariant;
         private byte[] byteArray;
         /// <summary>
         /// The data file must open with these two bytes, followed by one format byte. That makes a
-        /// header of MagicByteLength bytes before the first sample.
+        /// header of MagicByteLength bytes before the first variant.
         /// </summary>
         private const byte MagicByte1 = byte.MaxValue - byte.MaxValue + 108;
         private const byte MagicByte2 = byte.MaxValue - byte.MaxValue + 27;
         private const int MagicByteLength = byte.MaxValue - byte.MaxValue + 3;
-        public readonly bool UseSecondFormat = false;
+        public readonly bool IsSnpMajor = false;
 
         private int leftoverSNPsInLastByte;
 
@@ -35,29 +35,29 @@ namespace Index
         private BufferedStream bufferedStream;
 
         public string DataPath { get => dataPath; set => dataPath = value; }
-        public string IndexPath { get => indexPath; set => indexPath = value; }
-        public string NamePath { get => namePath; set => namePath = value; }
-        public int RecordCount { get => Source.Count; }
+        public string VariantPath { get => variantPath; set => variantPath = value; }
+        public string SamplePath { get => samplePath; set => samplePath = value; }
+        public int SampleCount { get => Samples.Count; }
 
-        public RecordIndex Source { get => recordIndex; set => recordIndex = value; }
-        public RecordIndex RecordIndex { set => recordIndex = value; }
-        public NameIndex Destination { get => nameIndex; set => nameIndex = value; }
-        public NameIndex NameIndex { set => nameIndex = value; }
+        public SampleIndex Samples { get => sampleIndex; set => sampleIndex = value; }
+        public SampleIndex SampleIndex { set => sampleIndex = value; }
+        public NameIndex Variants { get => variantIndex; set => variantIndex = value; }
+        public NameIndex NameIndex { set => variantIndex = value; }
 
-        private GenotypeCache database = new GenotypeCache();
+        private GenotypeCache cache = new GenotypeCache();
 
         public PackedSequenceReader(string filePathArg)
         {
             // The three file paths are built by appending suffixes to the same base path, so all
             // three files must share that base.
-            NamePath = filePathArg + StringTable.GetString297();
-            IndexPath = filePathArg + StringTable.GetString296();
+            SamplePath = filePathArg + StringTable.GetString297();
+            VariantPath = filePathArg + StringTable.GetString296();
             DataPath = filePathArg + StringTable.GetString298();
 
             var requiredFiles = new List<string>
             {
-                NamePath,
-                IndexPath,
+                SamplePath,
+                VariantPath,
                 DataPath
             };
             foreach (var path in requiredFiles)
@@ -68,20 +68,20 @@ namespace Index
                 }
             }
 
-            RecordIndex = new RecordIndex(NamePath);
-            NameIndex = new NameIndex(IndexPath);
+            SampleIndex = new SampleIndex(SamplePath);
+            NameIndex = new NameIndex(VariantPath);
             // The lookup must exist before any Find call, because decoding indexes it by raw byte
             // value.
             BuildStatusLookup();
 
-            _ = Destination.Records.Count;
+            _ = Variants.Records.Count;
 
-            // Each sample is padded to whole bytes. For example, 10 records give 2 leftover calls
-            // and 10/4 + 1 = 3 bytes per sample.
-            leftoverSNPsInLastByte = RecordCount % (byte.MaxValue - byte.MaxValue + 4);
+            // Each variant is padded to whole bytes. For example, 10 samples give 2 leftover calls
+            // and 10/4 + 1 = 3 bytes per variant.
+            leftoverSNPsInLastByte = SampleCount % (byte.MaxValue - byte.MaxValue + 4);
             var extraByte = leftoverSNPsInLastByte > 0 ? byte.MaxValue - byte.MaxValue + 1 : byte.MaxValue - byte.MaxValue;
 
-            GenomeBytesPerSample = RecordCount / (byte.MaxValue - byte.MaxValue + 4) + extraByte;
+            bytesPerVariant = SampleCount / (byte.MaxValue - byte.MaxValue + 4) + extraByte;
 
             using (var fs = new FileStream(DataPath, FileMode.Open, FileAccess.Read))
             {
@@ -96,14 +96,14 @@ namespace Index
                     throw new Exception(StringTable.GetString2114() + DataPath);
                 }
 
-                // Only format value 1 is accepted, so after this check UseSecondFormat is always
+                // Only format value 1 is accepted, so after this check IsSnpMajor is always
                 // true.
                 if (formatByte != byte.MaxValue - byte.MaxValue + 1)
                 {
                     throw new NotImplementedException(StringTable.GetString2116());
                 }
 
-                UseSecondFormat = formatByte != byte.MaxValue - byte.MaxValue;
+                IsSnpMajor = formatByte != byte.MaxValue - byte.MaxValue;
             }
             // This stream stays open for the reader's lifetime and is released only by Reset.
             fileStream = new FileStream(DataPath, FileMode.Open, FileAccess.Read);
@@ -114,15 +114,15 @@ namespace Index
         /// Returns null when the key is not in the index. Results are cached, so repeated lookups
         /// return the same Sequence instance.
         /// </summary>
-        public unsafe Sequence Find(string strArg)
+        public unsafe Sequence Find(string name)
         {
             Sequence ret;
-            if (database.TryGetGenotype(strArg, out ret))
+            if (cache.TryGetGenotype(name, out ret))
             {
                 return ret;
             }
 
-            var record = Destination.Find(strArg);
+            var record = Variants.Find(name);
 
 
             // Find on the index returns a default record with a null Key on a miss, which is what
@@ -131,16 +131,16 @@ namespace Index
             {
                 // The cast to long keeps the offset from overflowing int when there are many
                 // samples or records.
-                var startLoc = MagicByteLength + GenomeBytesPerSample * (long)record.Offset;
-                var genotypeArray = new Status[RecordCount];
+                var startLoc = MagicByteLength + bytesPerVariant * (long)record.Offset;
+                var genotypeArray = new Status[SampleCount];
                 var arrayPos = 0;
                 bufferedStream.Seek(startLoc, SeekOrigin.Begin);
-                var byteRepresentationOfTheGenome = new byte[GenomeBytesPerSample];
-                bufferedStream.Read(byteRepresentationOfTheGenome, byte.MaxValue - byte.MaxValue, GenomeBytesPerSample);
+                var byteRepresentationOfTheGenome = new byte[bytesPerVariant];
+                bufferedStream.Read(byteRepresentationOfTheGenome, byte.MaxValue - byte.MaxValue, bytesPerVariant);
                 fixed (byte* bPtr = byteRepresentationOfTheGenome)
                 {
                     var currentBPtr = bPtr; // point to the beginning of the fixed array
-                    var fullBytes = GenomeBytesPerSample;
+                    var fullBytes = bytesPerVariant;
                     // A partly filled last byte is decoded separately below, so only its used
                     // calls are copied and genotypeArray is not overrun.
                     if (leftoverSNPsInLastByte > byte.MaxValue - byte.MaxValue)
@@ -166,7 +166,7 @@ namespace Index
                 }
 
                 ret = new Sequence(record, genotypeArray);
-                database.SetGenotype(strArg, ret);
+                cache.SetGenotype(name, ret);
                 return ret;
             }
             return null;
