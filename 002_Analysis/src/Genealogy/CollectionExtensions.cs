@@ -10,10 +10,10 @@ namespace Genealogy
 		/// Returns default(TValue) when the key is absent: null for reference types, zero for
 		/// numbers.
 		/// </summary>
-		public static TValue GetValueOrNull<TKey, TValue>(this IDictionary<TKey, TValue> src, TKey key)
+		public static TValue GetValueOrNull<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
 		{
 			TValue value;
-			src.TryGetValue(key, out value);
+			dictionary.TryGetValue(key, out value);
 			return value;
 		}
 
@@ -43,15 +43,15 @@ namespace Genealogy
 					throw new InvalidOperationException(StringTable.GetString275());
 				}
 				TSource result = enumerator.Current;
-				TComparison arg = selector(result);
+				TComparison maxKey = selector(result);
 				while (enumerator.MoveNext())
 				{
 					TSource current = enumerator.Current;
-					TComparison arg2 = selector(current);
-					if (comparer.Compare(arg2, arg) > 0)
+					TComparison key = selector(current);
+					if (comparer.Compare(key, maxKey) > 0)
 					{
 						result = current;
-						arg = arg2;
+						maxKey = key;
 					}
 				}
 				return result;

@@ -47,9 +47,8 @@ namespace Genealogy
 			}
 			if (keepRest && count == capacity)
 			{
-				char c = separator;
 				// Puts the separator back and joins the unsplit remainder onto the last field.
-				parts[count - 1] = parts[count - 1] + c.ToString() + text.Substring(start);
+				parts[count - 1] = parts[count - 1] + separator.ToString() + text.Substring(start);
 				return count;
 			}
 			if (count < capacity)

@@ -7,6 +7,6 @@ namespace Genealogy
         /// <summary>
         /// expectedTagOrder is params, so callers may pass none, several or an array.
         /// </summary>
-        IDictionary<string, string> ParseTags(string p0, params string[] expectedTagOrder);
+        IDictionary<string, string> ParseTags(string text, params string[] expectedTagOrder);
     }
 }

@@ -16,15 +16,15 @@ namespace Genealogy
 
         /// <summary>
         /// Parses one whitespace-separated line that must have exactly six fields. Field 2 is never
-        /// read, and the two allele fields must each be a single character. The i argument becomes
+        /// read, and the two allele fields must each be a single character. The offset argument becomes
         /// the record's position in the data file.
         /// </summary>
-        public IndexRecord(string str, int i)
+        public IndexRecord(string line, int offset)
         {
-            var split = str.Split(RecordFormat.Separators, StringSplitOptions.RemoveEmptyEntries);
+            var split = line.Split(RecordFormat.Separators, StringSplitOptions.RemoveEmptyEntries);
             if (split.Length != byte.MaxValue - byte.MaxValue + 6)
             {
-                throw new Exception(StringTable.GetString277() + str);
+                throw new Exception(StringTable.GetString277() + line);
             }
 
             Chromosome = (byte)Convert.ToInt16(split[byte.MaxValue - byte.MaxValue]);
@@ -34,11 +34,11 @@ namespace Genealogy
             //Enforce documented format
             if (split[byte.MaxValue - byte.MaxValue + 4].Length != byte.MaxValue - byte.MaxValue + 1 || split[byte.MaxValue - byte.MaxValue + 5].Length != byte.MaxValue - byte.MaxValue + 1)
             {
-                throw new ArgumentException(StringTable.GetString278() + str);
+                throw new ArgumentException(StringTable.GetString278() + line);
             }
             ReferenceAllele = (byte)split[byte.MaxValue - byte.MaxValue + 4][byte.MaxValue - byte.MaxValue];
             AlternateAllele = (byte)split[byte.MaxValue - byte.MaxValue + 5][byte.MaxValue - byte.MaxValue];
-            Offset = i;
+            Offset = offset;
             ReferenceChar = (char)ReferenceAllele;
             AlternateChar = (char)AlternateAllele;
             IsValid = byte.MaxValue - byte.MaxValue + 1 == byte.MaxValue - byte.MaxValue + 1;
@@ -47,10 +47,10 @@ namespace Genealogy
         /// <summary>
         /// Builds a probe holding only a key, for binary search. IsValid stays false.
         /// </summary>
-        public IndexRecord(string strArg)
+        public IndexRecord(string key)
         {
             this = default;
-            Key = strArg;
+            Key = key;
             Start = byte.MaxValue - byte.MaxValue;
             Chromosome = byte.MaxValue - byte.MaxValue;
             ReferenceAllele = byte.MaxValue - byte.MaxValue;

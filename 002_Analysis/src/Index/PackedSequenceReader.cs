@@ -46,13 +46,13 @@ namespace Index
 
         private GenotypeCache cache = new GenotypeCache();
 
-        public PackedSequenceReader(string filePathArg)
+        public PackedSequenceReader(string basePath)
         {
             // The three file paths are built by appending suffixes to the same base path, so all
             // three files must share that base.
-            SamplePath = filePathArg + StringTable.GetString297();
-            VariantPath = filePathArg + StringTable.GetString296();
-            DataPath = filePathArg + StringTable.GetString298();
+            SamplePath = basePath + StringTable.GetString297();
+            VariantPath = basePath + StringTable.GetString296();
+            DataPath = basePath + StringTable.GetString298();
 
             var requiredFiles = new List<string>
             {
@@ -116,10 +116,10 @@ namespace Index
         /// </summary>
         public unsafe Sequence Find(string name)
         {
-            Sequence ret;
-            if (cache.TryGetGenotype(name, out ret))
+            Sequence sequence;
+            if (cache.TryGetGenotype(name, out sequence))
             {
-                return ret;
+                return sequence;
             }
 
             var record = Variants.Find(name);
@@ -135,9 +135,9 @@ namespace Index
                 var genotypeArray = new Status[SampleCount];
                 var arrayPos = 0;
                 bufferedStream.Seek(startLoc, SeekOrigin.Begin);
-                var byteRepresentationOfTheGenome = new byte[bytesPerVariant];
-                bufferedStream.Read(byteRepresentationOfTheGenome, byte.MaxValue - byte.MaxValue, bytesPerVariant);
-                fixed (byte* bPtr = byteRepresentationOfTheGenome)
+                var variantBytes = new byte[bytesPerVariant];
+                bufferedStream.Read(variantBytes, byte.MaxValue - byte.MaxValue, bytesPerVariant);
+                fixed (byte* bPtr = variantBytes)
                 {
                     var currentBPtr = bPtr; // point to the beginning of the fixed array
                     var fullBytes = bytesPerVariant;
@@ -165,9 +165,9 @@ namespace Index
                     }
                 }
 
-                ret = new Sequence(record, genotypeArray);
-                cache.SetGenotype(name, ret);
-                return ret;
+                sequence = new Sequence(record, genotypeArray);
+                cache.SetGenotype(name, sequence);
+                return sequence;
             }
             return null;
         }
