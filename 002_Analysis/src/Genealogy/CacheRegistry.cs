@@ -293,12 +293,12 @@ namespace Genealogy {
             {
                 T0 cached = FindEntry(entry.Id, false);
                 if (cached != null) {
-                    bool ac = entry.CountKind != cached.CountKind;
+                    bool countKindDiffers = entry.CountKind != cached.CountKind;
                     // Number is compared only when Kind already matches, and never when IsFixedCount
                     // is false on the given entry.
-                    bool ad = entry.IsFixedCount && !ac && entry.Number != cached.Number;
-                    bool ae = entry.Type != cached.Type;
-                    if (ac || ad || ae) {
+                    bool numberDiffers = entry.IsFixedCount && !countKindDiffers && entry.Number != cached.Number;
+                    bool typeDiffers = entry.Type != cached.Type;
+                    if (countKindDiffers || numberDiffers || typeDiffers) {
                         return cached;
                     }
                 }
