@@ -250,11 +250,11 @@ public class RawDataTests
     [Fact]
     public void SequenceStatistics()
     {
-        Sequence sequence = new Sequence(new IndexRecord("1 rs1 0 100 A G", 0), new[] { Status.Item3, Status.Item0, Status.Item0, Status.Item1 });
+        Sequence sequence = new Sequence(new IndexRecord("1 rs1 0 100 A G", 0), new[] { GenotypeCode.Item3, GenotypeCode.Item0, GenotypeCode.Item0, GenotypeCode.Item1 });
         Assert.Equal(1.0 / 3, sequence.MinorAlleleFrequency, 9);
         Assert.Equal(0.25, sequence.AlternateFrequency, 9);
         Assert.Equal(new[] { "GG", "AA", "AA", "" }, Enumerable.Range(0, 4).Select(sequence.GenotypeString));
-        Sequence folded = new Sequence(new IndexRecord("1 rs2 0 100 A 0", 0), new[] { Status.Item3, Status.Item3, Status.Item2 });
+        Sequence folded = new Sequence(new IndexRecord("1 rs2 0 100 A 0", 0), new[] { GenotypeCode.Item3, GenotypeCode.Item3, GenotypeCode.Item2 });
         Assert.Equal(1 - 2.5 / 3, folded.MinorAlleleFrequency, 9);
         Assert.Equal(new[] { "AA", "A0" }, new[] { 0, 2 }.Select(folded.GenotypeString));
     }

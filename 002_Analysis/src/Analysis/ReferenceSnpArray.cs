@@ -38,7 +38,7 @@ namespace Analysis
     /// </summary>
     public class Sequence
     {
-        public readonly global::Genealogy.Status[] Genotypes;
+        public readonly global::Genealogy.GenotypeCode[] Genotypes;
         /// <summary>
         /// This sentinel lies outside every value Compute can produce, so it marks a statistic as
         /// not yet computed.
@@ -92,18 +92,18 @@ namespace Analysis
             double missing = 0d;
             for (int i = 0; i < Genotypes.Length; i++)
             {
-                global::Genealogy.Status status = Genotypes[i];
-                if (status == global::Genealogy.Status.Item3)
+                global::Genealogy.GenotypeCode status = Genotypes[i];
+                if (status == global::Genealogy.GenotypeCode.Item3)
                 {
                     alleleSum += 1.0;
                     continue;
                 }
-                if (status == global::Genealogy.Status.Item2)
+                if (status == global::Genealogy.GenotypeCode.Item2)
                 {
                     alleleSum += 0.5;
                     continue;
                 }
-                if (status == global::Genealogy.Status.Item1)
+                if (status == global::Genealogy.GenotypeCode.Item1)
                 {
                     missing += 1.0;
                 }
@@ -114,7 +114,7 @@ namespace Analysis
             _alternateFrequency = missing / (double)Genotypes.Length;
         }
 
-        public Sequence(global::Genealogy.IndexRecord type, global::Genealogy.Status[] values)
+        public Sequence(global::Genealogy.IndexRecord type, global::Genealogy.GenotypeCode[] values)
         {
             Genotypes = values;
             Alleles = type;
@@ -122,31 +122,31 @@ namespace Analysis
 
         public string GenotypeString(int index)
         {
-            global::Genealogy.Status status = Genotypes[index];
-            if (status == global::Genealogy.Status.Item3)
+            global::Genealogy.GenotypeCode status = Genotypes[index];
+            if (status == global::Genealogy.GenotypeCode.Item3)
             {
                 // A '0' alternate falls back to the reference base, so the call reads as reference
                 // homozygous.
                 char allele = ((Alleles.AlternateChar != '0') ? Alleles.AlternateChar : Alleles.ReferenceChar);
                 return new string(allele, 1) + new string(allele, 1);
             }
-            if (status == global::Genealogy.Status.Item0)
+            if (status == global::Genealogy.GenotypeCode.Item0)
             {
                 return new string(Alleles.ReferenceChar, 1) + new string(Alleles.ReferenceChar, 1);
             }
-            if (status == global::Genealogy.Status.Item2)
+            if (status == global::Genealogy.GenotypeCode.Item2)
             {
                 return new string(Alleles.ReferenceChar, 1) + new string(Alleles.AlternateChar, 1);
             }
             // Item1 and any unlisted status both give an empty string.
-            if (status == global::Genealogy.Status.Item1)
+            if (status == global::Genealogy.GenotypeCode.Item1)
             {
                 return string.Empty;
             }
             return string.Empty;
         }
 
-        public global::Genealogy.Status GenotypeAt(int index)
+        public global::Genealogy.GenotypeCode GenotypeAt(int index)
         {
             return Genotypes[index];
         }

@@ -16,7 +16,7 @@ namespace Index
 		private string samplePath;
 		private SampleIndex sampleIndex;
 		private NameIndex variantIndex;
-		private Status[][] byteTable;
+		private GenotypeCode[][] byteTable;
 		private int bytesPerVariant;
 		private byte[] data;
 		private const byte MagicByte1 = 108;
@@ -163,7 +163,7 @@ namespace Index
 					throw new Exception(StringTable.GetString2010() + this.GetDataPath());
 				}
 				int offset = (int)start64;
-				Status[] calls = new Status[this.GetSampleCount()];
+				GenotypeCode[] calls = new GenotypeCode[this.GetSampleCount()];
 				int filled = 0;
 				fixed (byte* start = data)
 				{
@@ -205,15 +205,15 @@ namespace Index
 		/// </summary>
 		private void BuildByteTable()
 		{
-			byteTable = new Status[256][];
+			byteTable = new GenotypeCode[256][];
 			for (int i = 0; i < byteTable.Length; i++)
 			{
 				int bits = i;
-				Status[] calls = new Status[4];
+				GenotypeCode[] calls = new GenotypeCode[4];
 				for (int j = 0; j < 4; j++)
 				{
 					byte value = (byte)(bits & 3);
-					calls[j] = (Status)value;
+					calls[j] = (GenotypeCode)value;
 					bits >>= 2;
 				}
 				byteTable[i] = calls;

@@ -17,7 +17,7 @@ namespace Index
         private SampleIndex sampleIndex;
         private NameIndex variantIndex;
 
-        private Status[][] byteToStatusLookup;
+        private GenotypeCode[][] byteToCodeLookup;
         private int bytesPerVariant;
         private byte[] byteArray;
         /// <summary>
@@ -72,7 +72,7 @@ namespace Index
             NameIndex = new NameIndex(VariantPath);
             // The lookup must exist before any Find call, because decoding indexes it by raw byte
             // value.
-            BuildStatusLookup();
+            BuildCodeLookup();
 
             _ = Variants.Records.Count;
 
@@ -132,7 +132,7 @@ namespace Index
                 // The cast to long keeps the offset from overflowing int when there are many
                 // samples or records.
                 var startLoc = MagicByteLength + bytesPerVariant * (long)record.Offset;
-                var genotypeArray = new Status[SampleCount];
+                var genotypeArray = new GenotypeCode[SampleCount];
                 var arrayPos = 0;
                 bufferedStream.Seek(startLoc, SeekOrigin.Begin);
                 var variantBytes = new byte[bytesPerVariant];
@@ -151,7 +151,7 @@ namespace Index
                     for (var i = byte.MaxValue - byte.MaxValue; i < fullBytes; i++)
                     {
                         var bval = *currentBPtr;
-                        Array.Copy(byteToStatusLookup[Convert.ToInt32(bval)], byte.MaxValue - byte.MaxValue, genotypeArray, arrayPos, byte.MaxValue - byte.MaxValue + 4);
+                        Array.Copy(byteToCodeLookup[Convert.ToInt32(bval)], byte.MaxValue - byte.MaxValue, genotypeArray, arrayPos, byte.MaxValue - byte.MaxValue + 4);
                         arrayPos += byte.MaxValue - byte.MaxValue + 4;
                         ++currentBPtr;
                     }
@@ -161,7 +161,7 @@ namespace Index
                         var bval = *currentBPtr;
                         // Only the low-order two-bit pairs of the final byte hold calls. The
                         // padding pairs above them are ignored.
-                        Array.Copy(byteToStatusLookup[Convert.ToInt32(bval)], 0, genotypeArray, arrayPos, leftoverSNPsInLastByte);
+                        Array.Copy(byteToCodeLookup[Convert.ToInt32(bval)], 0, genotypeArray, arrayPos, leftoverSNPsInLastByte);
                     }
                 }
 
@@ -193,22 +193,22 @@ namespace Index
         }
 
 
-        private void BuildStatusLookup()
+        private void BuildCodeLookup()
         {
             // There is one entry per possible byte value. Entry j holds the call in bits 2j to
             // 2j+1, taking the low bits first. For example, 0b00000110 gives [2, 1, 0, 0].
-            byteToStatusLookup = new Status[byte.MaxValue - byte.MaxValue + 256][];
-            for (var i = byte.MaxValue - byte.MaxValue; i < byteToStatusLookup.Length; i++)
+            byteToCodeLookup = new GenotypeCode[byte.MaxValue - byte.MaxValue + 256][];
+            for (var i = byte.MaxValue - byte.MaxValue; i < byteToCodeLookup.Length; i++)
             {
                 var j0 = i;
-                var lookup = new Status[byte.MaxValue - byte.MaxValue + 4];
+                var lookup = new GenotypeCode[byte.MaxValue - byte.MaxValue + 4];
                 for (var j = byte.MaxValue - byte.MaxValue; j < 4; j++)
                 {
                     var masked = (byte)(j0 & byte.MaxValue - byte.MaxValue + 3);
-                    lookup[j] = (Status)masked;
+                    lookup[j] = (GenotypeCode)masked;
                     j0 >>= byte.MaxValue - byte.MaxValue + 2;
                 }
-                byteToStatusLookup[i] = lookup;
+                byteToCodeLookup[i] = lookup;
             }
         }
     }

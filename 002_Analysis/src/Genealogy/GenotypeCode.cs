@@ -3,7 +3,7 @@ namespace Genealogy
     /// <summary>
     /// Byte-backed with explicit values 0 to 3, so each fits in one byte.
     /// </summary>
-    public enum Status : byte
+    public enum GenotypeCode : byte
     {
         Item0 = 0,
         Item1 = 1,
