@@ -13,7 +13,7 @@ public class GenealogyTests
 
     class Writer : ModelWriter
     {
-        public Writer(VcfHeader map, Options flag = Options.None) : base(flag) { currentModel = map; }
+        public Writer(VcfHeader map, ModelWriterOptions flag = ModelWriterOptions.None) : base(flag) { currentModel = map; }
         public string Format(VcfRecord row) => FormatRecord(row);
     }
 
@@ -56,7 +56,7 @@ public class GenealogyTests
 
         row.Info["XX"] = "1";
         Assert.Throws<Exception>(() => new Writer(map).Format(row));
-        Assert.Contains("XX", new Writer(map, Options.Secondary).Format(row));
+        Assert.Contains("XX", new Writer(map, ModelWriterOptions.Secondary).Format(row));
         row.Info.Remove("XX");
         row.Filters.Add("q3");
         Assert.Throws<Exception>(() => new Writer(map).Format(row));
@@ -67,9 +67,9 @@ public class GenealogyTests
     }
 
     [Theory]
-    [InlineData(Options.None)]
-    [InlineData(Options.Primary)]
-    public void WritesTheHeaderWithoutTheReservedLine(Options flag)
+    [InlineData(ModelWriterOptions.None)]
+    [InlineData(ModelWriterOptions.Primary)]
+    public void WritesTheHeaderWithoutTheReservedLine(ModelWriterOptions flag)
     {
         var writer = new Writer(null, flag);
         var stream = new MemoryStream();
@@ -80,7 +80,7 @@ public class GenealogyTests
         output.Flush();
         string eol = StringTable.GetString263();
         // Compact output rebuilds the header without samples.
-        string samples = flag == Options.Primary ? "" : T + StringTable.GetString14() + T + "s1" + T + "s2";
+        string samples = flag == ModelWriterOptions.Primary ? "" : T + StringTable.GetString14() + T + "s1" + T + "s2";
         string expected = ModelWriter.Header + eol + StringTable.GetString4() + "source" + StringTable.GetString24() + "me" + eol
             + StringTable.GetString7() + string.Join(T, VcfHeader.ColumnNames) + samples + eol;
         Assert.Equal(expected, System.Text.Encoding.UTF8.GetString(stream.ToArray()));

@@ -187,9 +187,9 @@ namespace Genealogy {
         /// Primary turns on compact output. Secondary makes a mismatch against the header pass
         /// instead of throwing.
         /// </summary>
-        public ModelWriter(Options flag = Options.None) {
-            compactOutput = flag.HasFlag(Options.Primary);
-            ignoreEnumMisMatch = flag.HasFlag(Options.Secondary);
+        public ModelWriter(ModelWriterOptions options = ModelWriterOptions.None) {
+            compactOutput = options.HasFlag(ModelWriterOptions.Primary);
+            ignoreEnumMisMatch = options.HasFlag(ModelWriterOptions.Secondary);
         }
 
         /// <summary>

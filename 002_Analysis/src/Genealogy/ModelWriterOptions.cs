@@ -6,7 +6,7 @@ namespace Genealogy
     /// Flags: Primary | Secondary gives 3; None is 0, so testing HasFlag(None) is always true.
     /// </summary>
     [Flags]
-    public enum Options
+    public enum ModelWriterOptions
     {
         None = 0,
         Primary = 1,
