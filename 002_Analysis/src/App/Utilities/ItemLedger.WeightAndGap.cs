@@ -21,9 +21,4 @@ namespace App.Utilities
             return next.AnchorIndex - current.ExitIndex;
         }
     }
-
-    public partial class WeightedItemLedger
-    {
-        private static double GetWeight(Tracker package) { return ItemLedger.GetWeight(package); }
-    }
 }
