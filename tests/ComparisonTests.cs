@@ -116,11 +116,11 @@ public class ComparisonTests : IDisposable
     {
         var kit = Kit("RS1 1 100 AG", "RS2 1 200 CC", "RS3 1 201 TT", "RS4 2 150 GG", "RS5 25 150 AA");
         Assert.Equal("RS2=CC RS4=GG", Texts(new FileComparer2().FilterByKeys(kit, true, new Dictionary<string, int> { ["RS2"] = 0, ["RS4"] = 9, ["RS9"] = 0 })));
-        var spans = new List<Span2>
+        var spans = new List<Segment>
         {
-            new Span2 { Origin = Column.Slot01, Start = 100, End = 200 },
-            new Span2 { Origin = Column.Slot01, Start = 150, End = 250 },
-            new Span2 { Origin = Column.Slot25, Start = 0, End = 999 }
+            new Segment { Chromosome = Column.Slot01, Start = 100, End = 200 },
+            new Segment { Chromosome = Column.Slot01, Start = 150, End = 250 },
+            new Segment { Chromosome = Column.Slot25, Start = 0, End = 999 }
         };
         Assert.Equal("RS1=AG RS2=CC RS3=TT", Texts(new FileComparer2().FilterByRules(kit, true, spans)));
     }

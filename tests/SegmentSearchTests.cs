@@ -137,7 +137,7 @@ public class SegmentSearchTests
 
     static Record Marker(int c, int i, string text) => new Record { Rsid = "rs" + c + "_" + i, Chromosome = c.ToString(), Position = (i * 1000000).ToString(), Genotype = text };
 
-    static string[] Spans(List<Span2> spans) => spans.OrderBy(s => s.Origin).ThenBy(s => s.Start).Select(s => (int)s.Origin + ":" + s.Start / 1000000 + "-" + s.End / 1000000 + ":" + s.TotalValue + ":" + s.ItemCount).ToArray();
+    static string[] Spans(List<Segment> spans) => spans.OrderBy(s => s.Chromosome).ThenBy(s => s.Start).Select(s => (int)s.Chromosome + ":" + s.Start / 1000000 + "-" + s.End / 1000000 + ":" + s.Centimorgans + ":" + s.ItemCount).ToArray();
 
     [Fact]
     public void SharedSegmentsOfTwoKitsThroughBothSegmenters()
@@ -154,7 +154,7 @@ public class SegmentSearchTests
         var one = new RecordSet();
         foreach (var entry in Kit(false).Entries.Where(e => e.Value.Chromosome == "1")) one.Entries.Add(entry.Key, entry.Value);
         Assert.Equal(new[] { "1:1-20:19:20" }, Spans(new SegmentFinder().FindRuns(one, one, 1)));
-        Assert.Equal(2.5, new Span2 { Start = 1000000, End = 3500000 }.ElapsedMilliseconds);
+        Assert.Equal(2.5, new Segment { Start = 1000000, End = 3500000 }.Megabases);
         // Chunks of 5 with no mismatch allowed: a span needs two passing chunks and 6 cM, so
         // chromosome 2 keeps none and chromosome 3 stops before its last chunk.
         var chunks = Spans(new SegmentFinder().FindChunks(Kit(false), Kit(true), 5, 0, 5, 6, 6));

@@ -8,7 +8,7 @@ namespace Analysis
 {
     public class ScanState
     {
-        private List<Span2> _items;
+        private List<Segment> _items;
         private int _position;
         private int _length;
         private int _column;
@@ -24,7 +24,7 @@ namespace Analysis
         private bool _isActive;
         private bool _isComplete;
 
-        public List<Span2> Items { get => _items; set => _items = value; }
+        public List<Segment> Items { get => _items; set => _items = value; }
 
         public int Position { get => _position; set => _position = value; }
 
@@ -54,7 +54,7 @@ namespace Analysis
 
         public bool IsComplete { get => _isComplete; set => _isComplete = value; }
 
-        public ScanState() => this.Items = new List<Span2>();
+        public ScanState() => this.Items = new List<Segment>();
     }
 
     /// <summary>

@@ -429,21 +429,21 @@ namespace Analysis
 
 		/// <summary>
 		/// A span applies only when some reading in ReadingStore has a kind equal to the span's
-		/// Origin. A record matches when its Column equals that Origin and Start &lt;= PositionNumber &lt;=
+		/// Chromosome. A record matches when its Column equals that Chromosome and Start &lt;= PositionNumber &lt;=
 		/// End, both ends inclusive. For example, span 100 to 200 keeps ordinals 100 and 200.
 		/// </summary>
-		public RecordSet FilterByRules(RecordSet source, bool option, List<Span2> spans)
+		public RecordSet FilterByRules(RecordSet source, bool option, List<Segment> spans)
 		{
 			RecordSet result = new RecordSet();
 			result.Header = source.Header;
 			result.Entries = new Dictionary<string, Record>();
 			foreach (Reading reading in ReadingStore.entries)
 			{
-				foreach (Span2 span in Enumerable.Where(spans, (Span2 candidate) => candidate.Origin == reading.GetKind()))
+				foreach (Segment span in Enumerable.Where(spans, (Segment candidate) => candidate.Chromosome == reading.GetKind()))
 				{
 					foreach (KeyValuePair<string, Record> entry in Enumerable.Where(source.Entries, delegate (KeyValuePair<string, Record> pair)
 					{
-						if (span.Origin == pair.Value.Column && span.Start <= pair.Value.PositionNumber)
+						if (span.Chromosome == pair.Value.Column && span.Start <= pair.Value.PositionNumber)
 						{
 							return pair.Value.PositionNumber <= span.End;
 						}

@@ -13,9 +13,9 @@ namespace Analysis
     /// Segments of baseline's homozygous markers that records shares, run by run, over every
     /// reading of ReadingStore in parallel.
     /// </summary>
-    public List<Span2> FindRuns(RecordSet baseline, RecordSet records, int mismatchLimit)
+    public List<Segment> FindRuns(RecordSet baseline, RecordSet records, int mismatchLimit)
     {
-      SequenceSegmenter segmenter = new SequenceSegmenter { Records = records, Entries = baseline.Entries.ToList(), Finder = this, Baseline = baseline, MismatchLimit = mismatchLimit, Spans = new ConcurrentBag<Span2>() };
+      SequenceSegmenter segmenter = new SequenceSegmenter { Records = records, Entries = baseline.Entries.ToList(), Finder = this, Baseline = baseline, MismatchLimit = mismatchLimit, Spans = new ConcurrentBag<Segment>() };
       return this.Run(segmenter.SegmentReading, segmenter.Spans);
     }
 
@@ -23,13 +23,13 @@ namespace Analysis
     /// The same search chunk by chunk: chunkSize markers at a time, each chunk allowed
     /// mismatchAllowance mismatches.
     /// </summary>
-    public List<Span2> FindChunks(RecordSet baseline, RecordSet records, int chunkSize, int mismatchAllowance, int minLength, double minScore, double minFinalScore)
+    public List<Segment> FindChunks(RecordSet baseline, RecordSet records, int chunkSize, int mismatchAllowance, int minLength, double minScore, double minFinalScore)
     {
-      ChunkSegmenter segmenter = new ChunkSegmenter { Records = records, Entries = baseline.Entries.ToList(), ChunkSize = chunkSize, Finder = this, MismatchAllowance = mismatchAllowance, Baseline = baseline, MinLength = minLength, MinScore = minScore, MinFinalScore = minFinalScore, Spans = new ConcurrentBag<Span2>() };
+      ChunkSegmenter segmenter = new ChunkSegmenter { Records = records, Entries = baseline.Entries.ToList(), ChunkSize = chunkSize, Finder = this, MismatchAllowance = mismatchAllowance, Baseline = baseline, MinLength = minLength, MinScore = minScore, MinFinalScore = minFinalScore, Spans = new ConcurrentBag<Segment>() };
       return this.Run(segmenter.SegmentReading, segmenter.Spans);
     }
 
-    private List<Span2> Run(Action<Reading> segmentReading, ConcurrentBag<Span2> spans)
+    private List<Segment> Run(Action<Reading> segmentReading, ConcurrentBag<Segment> spans)
     {
       GenomeCompareUtil.LoadReference();
       Parallel.ForEach(ReadingStore.entries, segmentReading);

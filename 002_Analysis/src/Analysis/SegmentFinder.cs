@@ -189,7 +189,7 @@ namespace Analysis
       public SegmentFinder Finder;
       public RecordSet Baseline;
       public int MismatchLimit;
-      public ConcurrentBag<Span2> Spans;
+      public ConcurrentBag<Segment> Spans;
       public Func<KeyValuePair<string, Record>, bool> Filter;
 
       internal bool HasRecord(KeyValuePair<string, Record> entry) => this.Records.Entries.ContainsKey(entry.Key);
@@ -297,11 +297,11 @@ namespace Analysis
         {
           if (candidate.Score >= 6.0)
           {
-            Span2 span = new Span2();
-            span.Origin = candidate.Left.Column;
+            Segment span = new Segment();
+            span.Chromosome = candidate.Left.Column;
             span.Start = candidate.Left.PositionNumber;
             span.End = candidate.Right.PositionNumber;
-            span.TotalValue = candidate.Score;
+            span.Centimorgans = candidate.Score;
             span.ItemCount = candidate.ItemCount;
             this.Spans.Add(span);
           }
@@ -329,7 +329,7 @@ namespace Analysis
       public int MinLength;
       public double MinScore;
       public double MinFinalScore;
-      public ConcurrentBag<Span2> Spans;
+      public ConcurrentBag<Segment> Spans;
       public Func<KeyValuePair<string, Record>, bool> Filter;
 
       internal bool HasRecord(KeyValuePair<string, Record> entry) => this.Records.Entries.ContainsKey(entry.Key);
@@ -349,7 +349,7 @@ namespace Analysis
         int endIndex = 1;
         Record myAllele = (Record) null;
         Record corrAllele = (Record) null;
-        Span2 span = (Span2) null;
+        Segment span = (Segment) null;
         List<KeyValuePair<string, Record>> tail;
         do
         {
@@ -364,16 +364,16 @@ namespace Analysis
           {
             if (span == null)
             {
-              span = new Span2();
+              span = new Segment();
               span.Start = myAllele.PositionNumber;
-              span.Title = myAllele.Rsid;
-              span.Origin = scope.Target.GetKind();
+              span.StartRsid = myAllele.Rsid;
+              span.Chromosome = scope.Target.GetKind();
             }
             else
             {
               span.End = corrAllele.PositionNumber;
-              span.Subtitle = corrAllele.Rsid;
-              span.TotalValue = this.Finder.A((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false);
+              span.EndRsid = corrAllele.Rsid;
+              span.Centimorgans = this.Finder.A((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false);
             }
             // Adds only the agreeing markers of this chunk: compared minus mismatched.
             span.ItemCount = span.ItemCount + (numOfAlleleCompare - errAlleleCount);
@@ -385,7 +385,7 @@ namespace Analysis
             // Both MinScore and MinFinalScore must be met, so the larger of the two decides.
             if (span != null && span.ItemCount >= this.MinLength && score >= this.MinScore && score >= this.MinFinalScore)
               this.Spans.Add(span);
-            span = (Span2) null;
+            span = (Segment) null;
             myAllele = (Record) null;
             corrAllele = (Record) null;
           }

@@ -2,17 +2,17 @@ using System.Collections.Generic;
 
 namespace Analysis
 {
-    public class Span2
+    public class Segment
     {
-        public Column Origin
+        public Column Chromosome
         {
             get
             {
-                return origin;
+                return chromosome;
             }
             set
             {
-                origin = value;
+                chromosome = value;
             }
         }
 
@@ -52,27 +52,27 @@ namespace Analysis
             }
         }
 
-        public string Title
+        public string StartRsid
         {
             get
             {
-                return title;
+                return startRsid;
             }
             set
             {
-                title = value;
+                startRsid = value;
             }
         }
 
-        public string Subtitle
+        public string EndRsid
         {
             get
             {
-                return subtitle;
+                return endRsid;
             }
             set
             {
-                subtitle = value;
+                endRsid = value;
             }
         }
 
@@ -127,15 +127,15 @@ namespace Analysis
             }
         }
 
-        public double TotalValue
+        public double Centimorgans
         {
             get
             {
-                return totalValue;
+                return centimorgans;
             }
             set
             {
-                totalValue = value;
+                centimorgans = value;
             }
         }
 
@@ -191,7 +191,7 @@ namespace Analysis
         /// End - Start in millions, with its fraction: a difference of 2,500,000 gives 2.5. The
         /// subtraction itself is done in int.
         /// </summary>
-        public double ElapsedMilliseconds
+        public double Megabases
         {
             get
             {
@@ -203,12 +203,12 @@ namespace Analysis
         /// Items starts as an empty list so callers can add to it directly. The setter still
         /// accepts null.
         /// </summary>
-        public Span2()
+        public Segment()
         {
             this.Items = new List<Record>();
         }
 
-        private Column origin;
+        private Column chromosome;
 
         private string label;
 
@@ -216,9 +216,9 @@ namespace Analysis
 
         private int end;
 
-        private string title;
+        private string startRsid;
 
-        private string subtitle;
+        private string endRsid;
 
         private int itemCount;
 
@@ -228,7 +228,7 @@ namespace Analysis
 
         private List<Record> items;
 
-        private double totalValue;
+        private double centimorgans;
 
         private bool isValid;
 
