@@ -4,7 +4,7 @@ using Xunit;
 using Record = Analysis.Record;
 
 // Run apart from the other classes: 004's LoadReference fills its static maps unguarded, and
-// GenomeCommonTests loads them too. Tracker.Prices is static: every test here that reads it sets it first.
+// GenomeCommonTests loads them too. Tracker.Centimorgans is static: every test here that reads it sets it first.
 [CollectionDefinition(nameof(SegmentSearchTests), DisableParallelization = true)]
 public class SegmentSearchCollection { }
 
@@ -36,7 +36,7 @@ public class SegmentSearchTests
         ChromosomeTable.Sites = Enumerable.Range(0, 1280).Select(i => new Record { Chromosome = "1" }).ToList();
         var runner = new SearchRunner();
         runner.Initialize();
-        Tracker.Prices = Prices(64 * n, 0.1f);
+        Tracker.Centimorgans = Prices(64 * n, 0.1f);
         int count = 0;
         // 700 sites for a half segment, 600 for a full one: the half part after the full one is short
         // but complete. The segments count when the pair shares at least 0.1 of its 128 cM.
@@ -45,12 +45,12 @@ public class SegmentSearchTests
         Assert.Equal(expected, count);
     }
 
-    static Tracker Seg(int extra, int start, int end) { var t = new Tracker { Extra = extra, Revision = 1 }; t.StartAt(start); t.Accumulate(end, 0, 0, 0); return t; }
+    static Tracker Seg(int extra, int start, int end) { var t = new Tracker { Kind = extra, Chromosome = 1 }; t.StartAt(start); t.Accumulate(end, 0, 0, 0); return t; }
 
     [Fact]
     public void LedgerCollectsAndSplitsTheHalfSegmentAroundTheFullOne()
     {
-        Tracker.Prices = Prices(200, 0.5f);
+        Tracker.Centimorgans = Prices(200, 0.5f);
         var ledger = new ItemLedger();
         var full = Seg(2, 50, 80);
         Assert.True(ledger.TryAddAccumulated(full, 10, 5));
@@ -64,7 +64,7 @@ public class SegmentSearchTests
         Assert.True(ledger.TryAddAccumulated(half, 10, 5));
         Assert.Equal(new[] { "20-50", "50-80", "80-100" }, ledger.Segments().Select(t => t.StartIndex + "-" + t.EndIndex));
         Assert.Equal((25.0, 15.0), (ledger.FirstTotal(), ledger.SecondTotal()));
-        Assert.Equal((2, 1, 3), (ledger.SelectKindOne().Count, ledger.SelectKindTwo().Count, ledger.SelectByPosition(1).Count));
+        Assert.Equal((2, 1, 3), (ledger.SelectKindOne().Count, ledger.SelectKindTwo().Count, ledger.SelectByChromosome(1).Count));
         // A package starting after the last segment only resumes at its end.
         half = Seg(1, 90, 120);
         Assert.False(ledger.TryShiftAgainstLast(half, 0));
@@ -74,7 +74,7 @@ public class SegmentSearchTests
     [Fact]
     public void WeightedLedgerSendsBackwardsSegmentsToTheThirdTotal()
     {
-        Tracker.Prices = Prices(200, 0.5f);
+        Tracker.Centimorgans = Prices(200, 0.5f);
         var ledger = new WeightedItemLedger();
         Assert.True(ledger.TryAddWeighted(Seg(2, 50, 80), 10, 5));
         var half = Seg(1, 20, 100);
@@ -84,7 +84,7 @@ public class SegmentSearchTests
         Assert.Equal((15.0, 15.0, 10.0), (ledger.FirstTotal(), ledger.SecondTotal(), ledger.ThirdTotal()));
     }
 
-    static Tracker Span(int extra, int anchor, int exit) { var t = new Tracker { Extra = extra }; t.Begin(anchor, anchor, anchor); t.Record(exit, exit, exit, 0, 0, 0); return t; }
+    static Tracker Span(int extra, int anchor, int exit) { var t = new Tracker { Kind = extra }; t.Begin(anchor, anchor, anchor); t.Record(exit, exit, exit, 0, 0, 0); return t; }
 
     [Theory]
     [InlineData(15, "1:0-90 2:35-50")]
@@ -93,7 +93,7 @@ public class SegmentSearchTests
     {
         var ledger = new ItemLedger();
         foreach (var t in new[] { Span(1, 25, 45), Span(2, 35, 50), Span(1, 60, 90), Span(1, 0, 30) }) ledger.AddAccumulated(t);
-        Assert.Equal(expected, string.Join(" ", ledger.Regroup(gap).Select(t => t.Extra + ":" + t.AnchorIndex + "-" + t.ExitIndex)));
+        Assert.Equal(expected, string.Join(" ", ledger.Regroup(gap).Select(t => t.Kind + ":" + t.AnchorIndex + "-" + t.ExitIndex)));
         var overlap = Assert.Single(ledger.FindOverlaps());
         Assert.Equal((0, 25), (overlap.edge1.AnchorIndex, overlap.edge2.AnchorIndex));
         Assert.Empty(ItemLedger.RegroupSegments(null, gap));

@@ -3,13 +3,13 @@ namespace App.Utilities
     public partial class ItemLedger
     {
         /// <summary>
-        /// A segment's length in cM: the Prices span between its indices, as IsMoveAbove measures
-        /// it, or Change() when Prices does not cover them.
+        /// A segment's length in cM: the Centimorgans span between its indices, as IsLongEnough measures
+        /// it, or Change() when Centimorgans does not cover them.
         /// </summary>
         internal static double GetWeight(Tracker package)
         {
-            if (Tracker.Prices != null && package.StartIndex >= 0 && package.EndIndex < Tracker.Prices.Count && package.StartIndex < Tracker.Prices.Count)
-                return Tracker.Prices[package.EndIndex] - Tracker.Prices[package.StartIndex];
+            if (Tracker.Centimorgans != null && package.StartIndex >= 0 && package.EndIndex < Tracker.Centimorgans.Count && package.StartIndex < Tracker.Centimorgans.Count)
+                return Tracker.Centimorgans[package.EndIndex] - Tracker.Centimorgans[package.StartIndex];
             return package.Change();
         }
 

@@ -32,12 +32,12 @@ namespace App.Utilities
             segments.Add(pkg);
             
             
-            // Extra 1 feeds firstTotal and Extra 2 feeds secondTotal. Any other value is still
+            // Kind 1 feeds firstTotal and Kind 2 feeds secondTotal. Any other value is still
             // stored but counted in neither.
             double weight = GetWeight(pkg);
-            if (pkg.Extra == 1)
+            if (pkg.Kind == 1)
                 firstTotal += weight;
-            else if (pkg.Extra == 2)
+            else if (pkg.Kind == 2)
                 secondTotal += weight;
         }
 
@@ -57,18 +57,18 @@ namespace App.Utilities
             segments.Insert(insertPos, pkg);
             
             double weight = GetWeight(pkg);
-            if (pkg.Extra == 1)
+            if (pkg.Kind == 1)
                 firstTotal += weight;
-            else if (pkg.Extra == 2)
+            else if (pkg.Kind == 2)
                 secondTotal += weight;
         }
 
-        public bool TryAddAccumulated(Tracker package, double maxweight, int add)
+        public bool TryAddAccumulated(Tracker package, double minLength, int minSites)
         {
             // Clear runs whether or not the package was stored, so the caller always gets back an
             // emptied tracker.
             bool converted = false;
-            if (package.IsMoveAbove(maxweight, add))
+            if (package.IsLongEnough(minLength, minSites))
             {
                 this.AddAccumulated(package);
                 converted = true;
@@ -78,10 +78,10 @@ namespace App.Utilities
             return converted;
         }
 
-        public bool TryAddUntyped(Tracker package, double maxweight, int add)
+        public bool TryAddUntyped(Tracker package, double minLength, int minSites)
         {
             bool converted = false;
-            if (package.IsMoveAbove(maxweight, add))
+            if (package.IsLongEnough(minLength, minSites))
             {
                 this.AddUntyped(package);
                 converted = true;
@@ -136,7 +136,7 @@ namespace App.Utilities
         }
 
         /// <summary>
-        /// Merges segments with the same Revision and Extra whose GetGap is at most sollimit. The
+        /// Merges segments with the same Chromosome and Kind whose GetGap is at most sollimit. The
         /// result is a new list, grouped in order of each group's first appearance and sorted by
         /// AnchorIndex within a group. segments and the totals stay unchanged.
         /// </summary>
@@ -147,7 +147,7 @@ namespace App.Utilities
             if (segments.Count <= 1) return new List<Tracker>(segments);
 
             
-            var kaytala = segments.GroupBy(b => new { b.Revision, b.Extra }).ToList();
+            var kaytala = segments.GroupBy(b => new { b.Chromosome, b.Kind }).ToList();
             var result = new List<Tracker>();
 
             
@@ -239,12 +239,12 @@ namespace App.Utilities
         public List<Tracker> SelectByKind(int type)
         {
             // Returns a new list holding the same segment objects.
-            return segments.Where(m => m.Extra == type).ToList();
+            return segments.Where(m => m.Kind == type).ToList();
         }
 
-        public List<Tracker> SelectByPosition(int info)
+        public List<Tracker> SelectByChromosome(int chromosome)
         {
-            return segments.Where(m => m.Revision == info).ToList();
+            return segments.Where(m => m.Chromosome == chromosome).ToList();
         }
 
         public List<Tracker> SelectKindOne()
@@ -259,13 +259,13 @@ namespace App.Utilities
 
         public void SortSegments()
         {
-            // List.Sort is unstable, so segments with equal Revision and AnchorIndex may swap
+            // List.Sort is unstable, so segments with equal Chromosome and AnchorIndex may swap
             // places.
             segments.Sort((a, b) =>
             {
-                int byRevision = a.Revision.CompareTo(b.Revision);
-                if (byRevision != 0)
-                    return byRevision;
+                int byChromosome = a.Chromosome.CompareTo(b.Chromosome);
+                if (byChromosome != 0)
+                    return byChromosome;
                 return a.AnchorIndex.CompareTo(b.AnchorIndex);
             });
         }
@@ -281,15 +281,15 @@ namespace App.Utilities
             {
                 // Totals are rebuilt from Change() here, not from GetWeight.
                 double weight = package.Change();
-                if (package.Extra == 1)
+                if (package.Kind == 1)
                     firstTotal += weight;
-                else if (package.Extra == 2)
+                else if (package.Kind == 2)
                     secondTotal += weight;
             }
         }
 
         /// <summary>
-        /// After sorting by AnchorIndex within a Revision and Extra group, only neighbours are
+        /// After sorting by AnchorIndex within a Chromosome and Kind group, only neighbours are
         /// compared. A segment covering several later ones is therefore paired only with the next.
         /// Touching ends, where ExitIndex equals the next AnchorIndex, do not count.
         /// </summary>
@@ -298,7 +298,7 @@ namespace App.Utilities
             var overlaps = new List<(Tracker, Tracker)>();
 
             
-            var kaytala = segments.GroupBy(b => new { b.Revision, b.Extra }).ToList();
+            var kaytala = segments.GroupBy(b => new { b.Chromosome, b.Kind }).ToList();
 
 
             foreach (var grup in kaytala)

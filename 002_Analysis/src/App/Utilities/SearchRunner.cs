@@ -20,14 +20,14 @@ namespace App.Utilities
         private double[] overlapThresholds = { 0, 0.365, 0.6464466, 0.8232233, 0.9116117, 0.9558058, 0.9779029, 0.9889515, 0.9944757 };
 
         /// <summary>
-        /// Extra 1 adds the segment's length in cM (GetWeight) to halfTotal and Extra 2 adds it to
+        /// Kind 1 adds the segment's length in cM (GetWeight) to halfTotal and Kind 2 adds it to
         /// fullTotal.
         /// </summary>
         private void AddPackage(Tracker package, List<Tracker> segments, ref double halfTotal, ref double fullTotal)
         {
             segments.Add(package.Clone());
-            halfTotal += ItemLedger.GetWeight(package) * (package.Extra == 1 ? 1 : 0);
-            fullTotal += ItemLedger.GetWeight(package) * (package.Extra == 2 ? 1 : 0);
+            halfTotal += ItemLedger.GetWeight(package) * (package.Kind == 1 ? 1 : 0);
+            fullTotal += ItemLedger.GetWeight(package) * (package.Kind == 2 ? 1 : 0);
         }
         private void AddUntyped(Tracker package, List<Tracker> segments, ref double total)
         { segments.Add(package.Clone()); total += ItemLedger.GetWeight(package); }
@@ -37,8 +37,8 @@ namespace App.Utilities
             // TryAddPackage has just stored a segment, so the list is not empty.
             int insertPos = segments.Count - 1;
             segments.Insert(insertPos, package.Clone());
-            halfTotal += ItemLedger.GetWeight(package) * (package.Extra == 1 ? 1 : 0);
-            fullTotal += ItemLedger.GetWeight(package) * (package.Extra == 2 ? 1 : 0);
+            halfTotal += ItemLedger.GetWeight(package) * (package.Kind == 1 ? 1 : 0);
+            fullTotal += ItemLedger.GetWeight(package) * (package.Kind == 2 ? 1 : 0);
         }
 
         private bool TryAddPackage(Tracker package, float minLength, 
@@ -46,7 +46,7 @@ namespace App.Utilities
             List<Tracker> segments, ref double halfTotal, ref double fullTotal)
         {
             bool converted = false;
-            if (package.IsMoveAbove(minLength, minSites)) { this.AddPackage(package, segments, ref halfTotal, ref fullTotal); converted = true; }
+            if (package.IsLongEnough(minLength, minSites)) { this.AddPackage(package, segments, ref halfTotal, ref fullTotal); converted = true; }
             package.Clear();
             return converted;
         }
@@ -54,7 +54,7 @@ namespace App.Utilities
         private bool TryAddUntyped(Tracker package, float minLength, int minSites, List<Tracker> segments, ref double total)
         {
             bool converted = false;
-            if (package.IsMoveAbove(minLength, minSites)) { this.AddUntyped(package, segments, ref total); converted = true; }
+            if (package.IsLongEnough(minLength, minSites)) { this.AddUntyped(package, segments, ref total); converted = true; }
             package.Clear();
             return converted;
         }
@@ -162,7 +162,7 @@ namespace App.Utilities
             ranges = new ulong[ChromosomeTable.Count(), 2];
             
             // This replaces the static list shared by every Tracker.
-            Tracker.Prices = new List<float>();
+            Tracker.Centimorgans = new List<float>();
            
             // With no chromosomes this index throws.
             offsets[0] = 0;
@@ -198,8 +198,8 @@ namespace App.Utilities
             {
                 double halfTotal = 0,fullTotal = 0;
                 Tracker half = new Tracker(), full = new Tracker();
-                half.Extra = 1;
-                full.Extra = 2;
+                half.Kind = 1;
+                full.Kind = 2;
                 // Each kit owns blockSize consecutive accumulators starting at kit * blockSize.
                 BitAccumulator[] first = Slice(accumulators, kitIndex, blockSize), second = Slice(accumulators, other, blockSize);
                 // The slices start with chromosome 0, which the pair walk leaves out, so its sites
@@ -210,8 +210,8 @@ namespace App.Utilities
                 double shared, overlap;
                 for (int chromosome = 1; chromosome < 23; chromosome++)
                 {
-                    half.Revision = chromosome;
-                    full.Revision = chromosome;
+                    half.Chromosome = chromosome;
+                    full.Chromosome = chromosome;
                     // Both bounds in ranges are inclusive.
                     for (ulong site = ranges[chromosome, 0]; site <= ranges[chromosome, 1]; site++)
                     {
@@ -336,7 +336,7 @@ namespace App.Utilities
                 Tracker run = new Tracker();
             for (int chromosome = 0; chromosome < ChromosomeTable.Count(); chromosome++)
                 {
-                    run.Revision = chromosome;
+                    run.Chromosome = chromosome;
                     for (ulong site = ranges[chromosome, 0]; site <= ranges[chromosome, 1]; site++)
                     {
                         int mismatches;

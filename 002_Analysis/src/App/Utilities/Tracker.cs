@@ -33,21 +33,21 @@ public class Tracker
 	public int DeferredCount;
 
 	/// <summary>
-	/// Shared by every instance. When both indices fall inside it, IsMoveAbove uses these prices
+	/// Shared by every instance. When both indices fall inside it, IsLongEnough uses these values
 	/// instead of EndValue minus StartValue.
 	/// </summary>
-	public static List<float> Prices;
+	public static List<float> Centimorgans;
 
-	public int Extra;
+	public int Kind;
 
 	public bool IsComplete;
 
-	public int Revision;
+	public int Chromosome;
 
 	public int ActiveLength => EndIndex - StartIndex - SkippedCount + 1;
 
 	/// <summary>
-	/// EndIndex -100 sits below StartIndex -1, so a fresh tracker fails IsMoveAbove and Efficiency
+	/// EndIndex -100 sits below StartIndex -1, so a fresh tracker fails IsLongEnough and Efficiency
 	/// returns 0.
 	/// </summary>
 	public Tracker()
@@ -71,14 +71,14 @@ public class Tracker
 		return EndValue - StartValue;
 	}
 
-	public int BarCount()
+	public int SiteCount()
 	{
 		return EndIndex - StartIndex + 1 - SkippedCount;
 	}
 
 	public double Efficiency()
 	{
-		int num = BarCount();
+		int num = SiteCount();
 		if (num <= 0)
 		{
 			return 0.0;
@@ -174,7 +174,7 @@ public class Tracker
 		DeferredCount = 0;
 	}
 
-	public bool IsMoveAbove(double threshold, int minimumBars)
+	public bool IsLongEnough(double minLength, int minimumSites)
 	{
 		if (EndIndex <= StartIndex || StartIndex < 0)
 		{
@@ -184,16 +184,16 @@ public class Tracker
 		{
 			return true;
 		}
-		if (EndIndex - StartIndex - SkippedCount < minimumBars)
+		if (EndIndex - StartIndex - SkippedCount < minimumSites)
 		{
 			return false;
 		}
 		double num = EndValue - StartValue;
-		if (Prices != null && EndIndex < Prices.Count && StartIndex < Prices.Count && StartIndex >= 0)
+		if (Centimorgans != null && EndIndex < Centimorgans.Count && StartIndex < Centimorgans.Count && StartIndex >= 0)
 		{
-			num = Prices[EndIndex] - Prices[StartIndex];
+			num = Centimorgans[EndIndex] - Centimorgans[StartIndex];
 		}
-		return num > threshold;
+		return num > minLength;
 	}
 
 	public bool IsActive()
@@ -202,7 +202,7 @@ public class Tracker
 	}
 
 	/// <summary>
-	/// BaseValue, Extra and Revision are left as they are.
+	/// BaseValue, Kind and Chromosome are left as they are.
 	/// </summary>
 	public void Clear()
 	{
@@ -240,9 +240,9 @@ public class Tracker
 			PendingSum = PendingSum,
 			SkippedCount = SkippedCount,
 			DeferredCount = DeferredCount,
-			Extra = Extra,
+			Kind = Kind,
 			IsComplete = IsComplete,
-			Revision = Revision
+			Chromosome = Chromosome
 		};
 	}
 

@@ -22,10 +22,10 @@ namespace App.Utilities
             Tracker clone = package.Clone(); 
             segments.Add(clone);
             double weight = GetWeight(clone);
-            // Multiplying by 0 or 1 sends the weight to firstTotal for Extra 1 and to secondTotal
-            // for Extra 2. Other kinds add to neither.
-            firstTotal += weight * (clone.Extra == 1 ? 1 : 0);
-            secondTotal += weight * (clone.Extra == 2 ? 1 : 0);
+            // Multiplying by 0 or 1 sends the weight to firstTotal for Kind 1 and to secondTotal
+            // for Kind 2. Other kinds add to neither.
+            firstTotal += weight * (clone.Kind == 1 ? 1 : 0);
+            secondTotal += weight * (clone.Kind == 2 ? 1 : 0);
         }
 
         public void AddUntypedWeighted(Tracker package)
@@ -43,18 +43,18 @@ namespace App.Utilities
             Tracker clone = package.Clone(); 
             segments.Insert(insertPos, clone);
             double weight = GetWeight(clone);
-            firstTotal += weight * (clone.Extra == 1 ? 1 : 0);
-            secondTotal += weight * (clone.Extra == 2 ? 1 : 0);
+            firstTotal += weight * (clone.Kind == 1 ? 1 : 0);
+            secondTotal += weight * (clone.Kind == 2 ? 1 : 0);
         }
 
         /// <summary>
         /// backwards sends an accepted package to thirdTotal instead of the typed totals. Clear
         /// runs whether or not the package was accepted.
         /// </summary>
-        public bool TryAddWeighted(Tracker package, double maxWeight, int add, bool backwards = false)
+        public bool TryAddWeighted(Tracker package, double minLength, int minSites, bool backwards = false)
         {
             bool converted = false;
-            if (package.IsMoveAbove(maxWeight, add))
+            if (package.IsLongEnough(minLength, minSites))
             {
                 if (backwards) this.AddUntypedWeighted(package);
                 else this.AddWeightedFirst(package);
