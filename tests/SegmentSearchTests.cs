@@ -117,8 +117,8 @@ public class SegmentSearchTests
         Assert.Equal(0.035, Metrics.BlendedScore(100, 20, 1000, 0), 9);
         Assert.Equal(0.7, Metrics.ResidualFraction(300, 1000, 0), 9);
         // Chromosome 1 rises 24 cM in position order; 2 has one marker, 3 falls, 23 is not counted.
-        Assert.Equal(24, Metrics.SumGroupedRise(new List<Record> { Rec("1", 900, 25), Rec("1", 50, 1), Rec("1", 100, 5), Rec("2", 5, 9), Rec("3", 1, 8), Rec("3", 2, 4), Rec("23", 1, 0), Rec("23", 9, 50) }));
-        Assert.Equal(3568, Metrics.SumGroupedRise(new List<Record> { Rec("3", 1, 8), Rec("3", 2, 4) }));
+        Assert.Equal(24, Metrics.SumAutosomalCentimorgans(new List<Record> { Rec("1", 900, 25), Rec("1", 50, 1), Rec("1", 100, 5), Rec("2", 5, 9), Rec("3", 1, 8), Rec("3", 2, 4), Rec("23", 1, 0), Rec("23", 9, 50) }));
+        Assert.Equal(3568, Metrics.SumAutosomalCentimorgans(new List<Record> { Rec("3", 1, 8), Rec("3", 2, 4) }));
         var bounds = Metrics.BuildChunkBounds(Enumerable.Range(0, 130).Select(i => Rec("1", i, 0)).ToList());
         Assert.Equal(new[] { 0, 64, 128 }, bounds.StartIndexes);
         Assert.Equal(new[] { 63, 127, 129 }, bounds.EndIndexes);

@@ -40,7 +40,7 @@ namespace Analysis
     /// The cM between two positions of a chromosome from 004's genetic maps; a male kit passes 'M',
     /// any other 'F'.
     /// </summary>
-    private double A(int chromosome, int start, int end, bool male1, bool male2, bool flag)
+    private double GetCentimorgans(int chromosome, int start, int end, bool male1, bool male2, bool flag)
     {
       return GenomeCompareUtil.CalculateCentimorgans(chromosome, start, end, male1 ? 'M' : 'F', male2 ? 'M' : 'F');
     }

@@ -227,7 +227,7 @@ namespace Analysis
           // while one is open, so the final run is recorded.
           if (start != (Record) null && (!overlaps || seen == entries.Count))
           {
-            double score = this.Finder.A((int) predicate.Target.GetKind(), start.PositionNumber, other.PositionNumber, this.Baseline.IsMale, this.Records.IsMale, false);
+            double score = this.Finder.GetCentimorgans((int) predicate.Target.GetKind(), start.PositionNumber, other.PositionNumber, this.Baseline.IsMale, this.Records.IsMale, false);
             SegmentCandidate candidate = default(SegmentCandidate);
             candidate.Left = start;
             candidate.Right = other;
@@ -283,7 +283,7 @@ namespace Analysis
           int total = pending.Sum<SegmentCandidate>(candidate => candidate.ItemCount);
           // The merged span is rescored over its whole position range, and its mismatch count is
           // reset to 0.
-          double score = this.Finder.A((int) predicate.Target.GetKind(), left.PositionNumber, right.PositionNumber, this.Baseline.IsMale, this.Records.IsMale, false);
+          double score = this.Finder.GetCentimorgans((int) predicate.Target.GetKind(), left.PositionNumber, right.PositionNumber, this.Baseline.IsMale, this.Records.IsMale, false);
           SegmentCandidate combined = default(SegmentCandidate);
           combined.Left = left;
           combined.Right = right;
@@ -373,7 +373,7 @@ namespace Analysis
             {
               span.End = corrAllele.PositionNumber;
               span.EndRsid = corrAllele.Rsid;
-              span.Centimorgans = this.Finder.A((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false);
+              span.Centimorgans = this.Finder.GetCentimorgans((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false);
             }
             // Adds only the agreeing markers of this chunk: compared minus mismatched.
             span.ItemCount = span.ItemCount + (numOfAlleleCompare - errAlleleCount);
@@ -381,7 +381,7 @@ namespace Analysis
           }
           else
           {
-            double score = span != null ? this.Finder.A((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false) : 0.0;
+            double score = span != null ? this.Finder.GetCentimorgans((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false) : 0.0;
             // Both MinScore and MinFinalScore must be met, so the larger of the two decides.
             if (span != null && span.ItemCount >= this.MinLength && score >= this.MinScore && score >= this.MinFinalScore)
               this.Spans.Add(span);
@@ -395,7 +395,7 @@ namespace Analysis
         while (tail != null && remaining.Any<KeyValuePair<string, Record>>());
         // The span still open when the entries run out is checked against the same limits as spans
         // closed mid-walk.
-        double finalScore = span != null ? this.Finder.A((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false) : 0.0;
+        double finalScore = span != null ? this.Finder.GetCentimorgans((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false) : 0.0;
         if (span != null && span.ItemCount >= this.MinLength && finalScore >= this.MinScore && finalScore >= this.MinFinalScore)
           this.Spans.Add(span);
       }

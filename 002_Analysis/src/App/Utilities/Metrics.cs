@@ -56,13 +56,13 @@ public static class Metrics
 	/// Keys outside 1 to 22 are dropped. Each group adds its last-minus-first Centimorgans, ordered by
 	/// PositionNumber, only when positive. Null, empty or no rise returns 3568.0.
 	/// </summary>
-	public static double SumGroupedRise(List<Record> qrsEvents)
+	public static double SumAutosomalCentimorgans(List<Record> records)
 	{
-		if (qrsEvents == null || qrsEvents.Count == 0)
+		if (records == null || records.Count == 0)
 		{
 			return 3568.0;
 		}
-		List<IGrouping<int, Record>> list = (from q in qrsEvents
+		List<IGrouping<int, Record>> list = (from q in records
 			where (int)q.Column > 0 && (int)q.Column <= 22
 			group q by (int)q.Column).ToList();
 		double num = 0.0;

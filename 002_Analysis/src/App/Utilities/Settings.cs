@@ -52,7 +52,7 @@ public class Settings
 	private double spreadRate = 0.00138;
 
 	/// <summary>
-	/// Metrics.SumGroupedRise returns its own literal 3568.0, so editing this default does not
+	/// Metrics.SumAutosomalCentimorgans returns its own literal 3568.0, so editing this default does not
 	/// change that fallback.
 	/// </summary>
 	private double defaultScore = 3568.0;
