@@ -136,60 +136,60 @@ namespace App.Utilities
         }
 
         /// <summary>
-        /// Merges segments with the same Chromosome and Kind whose GetGap is at most sollimit. The
+        /// Merges segments with the same Chromosome and Kind whose GetGap is at most maxGap. The
         /// result is a new list, grouped in order of each group's first appearance and sorted by
         /// AnchorIndex within a group. segments and the totals stay unchanged.
         /// </summary>
-        public List<Tracker> Regroup(double sollimit)
+        public List<Tracker> Regroup(double maxGap)
         {
             
             // With zero or one segment nothing is cloned; the copy holds the same objects.
             if (segments.Count <= 1) return new List<Tracker>(segments);
 
             
-            var kaytala = segments.GroupBy(b => new { b.Chromosome, b.Kind }).ToList();
+            var groups = segments.GroupBy(b => new { b.Chromosome, b.Kind }).ToList();
             var result = new List<Tracker>();
 
             
-            foreach (var grup in kaytala)
+            foreach (var group in groups)
             {
-                var kidul = grup.OrderBy(b => b.AnchorIndex).ToList();
+                var ordered = group.OrderBy(b => b.AnchorIndex).ToList();
 
                 
-                Tracker buyrak = null;
+                Tracker merged = null;
 
-                foreach (var tazi in kidul)
+                foreach (var segment in ordered)
                 {
-                    if (buyrak == null)
+                    if (merged == null)
                     {
                         // Result entries built here are clones, so later edits to them leave
                         // segments untouched.
-                        buyrak = tazi.Clone();  
+                        merged = segment.Clone();  
                     }
                     else
                     {
                         
-                        int lastend = GetGap(buyrak, tazi);
+                        int gap = GetGap(merged, segment);
 
-                        // A gap equal to sollimit still merges.
-                        if (lastend <= sollimit)  
+                        // A gap equal to maxGap still merges.
+                        if (gap <= maxGap)  
                         {
                             
-                            buyrak = Merge(buyrak, tazi);
+                            merged = Merge(merged, segment);
                         }
                         else  
                         {
                             
-                            result.Add(buyrak);
-                            buyrak = tazi.Clone();  
+                            result.Add(merged);
+                            merged = segment.Clone();  
                         }
                     }
                 }
 
                 // Don't forget the last one
-                if (buyrak != null)
+                if (merged != null)
                 {
-                    result.Add(buyrak);
+                    result.Add(merged);
                 }
             }
 
@@ -197,35 +197,35 @@ namespace App.Utilities
         }
 
         /// <summary>
-        /// Keeps package's start fields and takes every end field plus Label from tazim. It sums
+        /// Keeps package's start fields and takes every end field plus Label from next. It sums
         /// ConfirmedCount and SkippedCount, then refreshes BaseValue from Change().
         /// </summary>
-        private Tracker Merge(Tracker package, Tracker tazim)
+        private Tracker Merge(Tracker package, Tracker next)
         {
             Tracker pkg = package.Clone();
-            pkg.EndIndex = tazim.EndIndex;
-            pkg.ExitIndex = tazim.ExitIndex;
-            pkg.EndValue = tazim.EndValue;
-            pkg.Label = tazim.Label;
-            pkg.ConfirmedCount = pkg.ConfirmedCount + tazim.ConfirmedCount;
-            pkg.SkippedCount = pkg.SkippedCount + tazim.SkippedCount;
+            pkg.EndIndex = next.EndIndex;
+            pkg.ExitIndex = next.ExitIndex;
+            pkg.EndValue = next.EndValue;
+            pkg.Label = next.Label;
+            pkg.ConfirmedCount = pkg.ConfirmedCount + next.ConfirmedCount;
+            pkg.SkippedCount = pkg.SkippedCount + next.SkippedCount;
             pkg.BaseValue = pkg.Change();
             return pkg;
         }
 
-        public static List<Tracker> RegroupSegments(List<Tracker> packages, double sollimit)
+        public static List<Tracker> RegroupSegments(List<Tracker> packages, double maxGap)
         {
             // A null input yields a new empty list. A one-element list comes back as the same
             // instance.
             if (packages == null || packages.Count <= 1)
                 return packages ?? new List<Tracker>();
 
-            var tampon = new ItemLedger();
+            var ledger = new ItemLedger();
             // Entries are added directly, with no clone and no totals. Regroup never writes to
             // them.
             foreach (var pkg in packages)
-                tampon.segments.Add(pkg);
-            return tampon.Regroup(sollimit);
+                ledger.segments.Add(pkg);
+            return ledger.Regroup(maxGap);
         }
 
         public void Reset()
@@ -298,21 +298,21 @@ namespace App.Utilities
             var overlaps = new List<(Tracker, Tracker)>();
 
             
-            var kaytala = segments.GroupBy(b => new { b.Chromosome, b.Kind }).ToList();
+            var groups = segments.GroupBy(b => new { b.Chromosome, b.Kind }).ToList();
 
 
-            foreach (var grup in kaytala)
+            foreach (var group in groups)
             {
                 
-                var kidul = grup.OrderBy(b => b.AnchorIndex).ToList();
+                var ordered = group.OrderBy(b => b.AnchorIndex).ToList();
 
                 
-                for (int i = 0; i < kidul.Count - 1; i++)
+                for (int i = 0; i < ordered.Count - 1; i++)
                 {
                     
-                    if (kidul[i].ExitIndex > kidul[i + 1].AnchorIndex)
+                    if (ordered[i].ExitIndex > ordered[i + 1].AnchorIndex)
                     {
-                        overlaps.Add((kidul[i], kidul[i + 1]));
+                        overlaps.Add((ordered[i], ordered[i + 1]));
                     }
                 }
             }
