@@ -136,14 +136,14 @@ namespace App.Utilities
 
         private int CountBits(ulong value)
         {
-            int edd = 0;
+            int count = 0;
             while (value != 0)
             {
-                edd = edd + (int)(value & 1);
+                count = count + (int)(value & 1);
                 value >>= 1;
             }
 
-            return edd;
+            return count;
         }
 
         private BitAccumulator[] Slice(BitAccumulator[] accumulators, int index, int blockSize)
