@@ -4,7 +4,7 @@ using Xunit;
 using Record = Analysis.Record;
 
 // Run apart from the other classes: 004's LoadReference fills its static maps unguarded, and
-// GenomeCommonTests loads them too. Tracker.Prices is static: every test here that reads it sets it first.
+// GenomeCommonTests loads them too. Tracker.Centimorgans is static: every test here that reads it sets it first.
 [CollectionDefinition(nameof(SegmentSearchTests), DisableParallelization = true)]
 public class SegmentSearchCollection { }
 
@@ -36,7 +36,7 @@ public class SegmentSearchTests
         ChromosomeTable.Sites = Enumerable.Range(0, 1280).Select(i => new Record { Chromosome = "1" }).ToList();
         var runner = new SearchRunner();
         runner.Initialize();
-        Tracker.Prices = Prices(64 * n, 0.1f);
+        Tracker.Centimorgans = Prices(64 * n, 0.1f);
         int count = 0;
         // 700 sites for a half segment, 600 for a full one: the half part after the full one is short
         // but complete. The segments count when the pair shares at least 0.1 of its 128 cM.
@@ -45,12 +45,12 @@ public class SegmentSearchTests
         Assert.Equal(expected, count);
     }
 
-    static Tracker Seg(int extra, int start, int end) { var t = new Tracker { Extra = extra, Revision = 1 }; t.StartAt(start); t.Accumulate(end, 0, 0, 0); return t; }
+    static Tracker Seg(int extra, int start, int end) { var t = new Tracker { Kind = extra, Chromosome = 1 }; t.StartAt(start); t.Accumulate(end, 0, 0, 0); return t; }
 
     [Fact]
     public void LedgerCollectsAndSplitsTheHalfSegmentAroundTheFullOne()
     {
-        Tracker.Prices = Prices(200, 0.5f);
+        Tracker.Centimorgans = Prices(200, 0.5f);
         var ledger = new ItemLedger();
         var full = Seg(2, 50, 80);
         Assert.True(ledger.TryAddAccumulated(full, 10, 5));
@@ -64,7 +64,7 @@ public class SegmentSearchTests
         Assert.True(ledger.TryAddAccumulated(half, 10, 5));
         Assert.Equal(new[] { "20-50", "50-80", "80-100" }, ledger.Segments().Select(t => t.StartIndex + "-" + t.EndIndex));
         Assert.Equal((25.0, 15.0), (ledger.FirstTotal(), ledger.SecondTotal()));
-        Assert.Equal((2, 1, 3), (ledger.SelectKindOne().Count, ledger.SelectKindTwo().Count, ledger.SelectByPosition(1).Count));
+        Assert.Equal((2, 1, 3), (ledger.SelectKindOne().Count, ledger.SelectKindTwo().Count, ledger.SelectByChromosome(1).Count));
         // A package starting after the last segment only resumes at its end.
         half = Seg(1, 90, 120);
         Assert.False(ledger.TryShiftAgainstLast(half, 0));
@@ -74,7 +74,7 @@ public class SegmentSearchTests
     [Fact]
     public void WeightedLedgerSendsBackwardsSegmentsToTheThirdTotal()
     {
-        Tracker.Prices = Prices(200, 0.5f);
+        Tracker.Centimorgans = Prices(200, 0.5f);
         var ledger = new WeightedItemLedger();
         Assert.True(ledger.TryAddWeighted(Seg(2, 50, 80), 10, 5));
         var half = Seg(1, 20, 100);
@@ -84,7 +84,7 @@ public class SegmentSearchTests
         Assert.Equal((15.0, 15.0, 10.0), (ledger.FirstTotal(), ledger.SecondTotal(), ledger.ThirdTotal()));
     }
 
-    static Tracker Span(int extra, int anchor, int exit) { var t = new Tracker { Extra = extra }; t.Begin(anchor, anchor, anchor); t.Record(exit, exit, exit, 0, 0, 0); return t; }
+    static Tracker Span(int extra, int anchor, int exit) { var t = new Tracker { Kind = extra }; t.Begin(anchor, anchor, anchor); t.Record(exit, exit, exit, 0, 0, 0); return t; }
 
     [Theory]
     [InlineData(15, "1:0-90 2:35-50")]
@@ -93,7 +93,7 @@ public class SegmentSearchTests
     {
         var ledger = new ItemLedger();
         foreach (var t in new[] { Span(1, 25, 45), Span(2, 35, 50), Span(1, 60, 90), Span(1, 0, 30) }) ledger.AddAccumulated(t);
-        Assert.Equal(expected, string.Join(" ", ledger.Regroup(gap).Select(t => t.Extra + ":" + t.AnchorIndex + "-" + t.ExitIndex)));
+        Assert.Equal(expected, string.Join(" ", ledger.Regroup(gap).Select(t => t.Kind + ":" + t.AnchorIndex + "-" + t.ExitIndex)));
         var overlap = Assert.Single(ledger.FindOverlaps());
         Assert.Equal((0, 25), (overlap.edge1.AnchorIndex, overlap.edge2.AnchorIndex));
         Assert.Empty(ItemLedger.RegroupSegments(null, gap));
@@ -117,8 +117,8 @@ public class SegmentSearchTests
         Assert.Equal(0.035, Metrics.BlendedScore(100, 20, 1000, 0), 9);
         Assert.Equal(0.7, Metrics.ResidualFraction(300, 1000, 0), 9);
         // Chromosome 1 rises 24 cM in position order; 2 has one marker, 3 falls, 23 is not counted.
-        Assert.Equal(24, Metrics.SumGroupedRise(new List<Record> { Rec("1", 900, 25), Rec("1", 50, 1), Rec("1", 100, 5), Rec("2", 5, 9), Rec("3", 1, 8), Rec("3", 2, 4), Rec("23", 1, 0), Rec("23", 9, 50) }));
-        Assert.Equal(3568, Metrics.SumGroupedRise(new List<Record> { Rec("3", 1, 8), Rec("3", 2, 4) }));
+        Assert.Equal(24, Metrics.SumAutosomalCentimorgans(new List<Record> { Rec("1", 900, 25), Rec("1", 50, 1), Rec("1", 100, 5), Rec("2", 5, 9), Rec("3", 1, 8), Rec("3", 2, 4), Rec("23", 1, 0), Rec("23", 9, 50) }));
+        Assert.Equal(3568, Metrics.SumAutosomalCentimorgans(new List<Record> { Rec("3", 1, 8), Rec("3", 2, 4) }));
         var bounds = Metrics.BuildChunkBounds(Enumerable.Range(0, 130).Select(i => Rec("1", i, 0)).ToList());
         Assert.Equal(new[] { 0, 64, 128 }, bounds.StartIndexes);
         Assert.Equal(new[] { 63, 127, 129 }, bounds.EndIndexes);
@@ -137,7 +137,7 @@ public class SegmentSearchTests
 
     static Record Marker(int c, int i, string text) => new Record { Rsid = "rs" + c + "_" + i, Chromosome = c.ToString(), Position = (i * 1000000).ToString(), Genotype = text };
 
-    static string[] Spans(List<Span2> spans) => spans.OrderBy(s => s.Origin).ThenBy(s => s.Start).Select(s => (int)s.Origin + ":" + s.Start / 1000000 + "-" + s.End / 1000000 + ":" + s.TotalValue + ":" + s.ItemCount).ToArray();
+    static string[] Spans(List<Segment> spans) => spans.OrderBy(s => s.Chromosome).ThenBy(s => s.Start).Select(s => (int)s.Chromosome + ":" + s.Start / 1000000 + "-" + s.End / 1000000 + ":" + s.Centimorgans + ":" + s.ItemCount).ToArray();
 
     [Fact]
     public void SharedSegmentsOfTwoKitsThroughBothSegmenters()
@@ -154,7 +154,7 @@ public class SegmentSearchTests
         var one = new RecordSet();
         foreach (var entry in Kit(false).Entries.Where(e => e.Value.Chromosome == "1")) one.Entries.Add(entry.Key, entry.Value);
         Assert.Equal(new[] { "1:1-20:19:20" }, Spans(new SegmentFinder().FindRuns(one, one, 1)));
-        Assert.Equal(2.5, new Span2 { Start = 1000000, End = 3500000 }.ElapsedMilliseconds);
+        Assert.Equal(2.5, new Segment { Start = 1000000, End = 3500000 }.Megabases);
         // Chunks of 5 with no mismatch allowed: a span needs two passing chunks and 6 cM, so
         // chromosome 2 keeps none and chromosome 3 stops before its last chunk.
         var chunks = Spans(new SegmentFinder().FindChunks(Kit(false), Kit(true), 5, 0, 5, 6, 6));

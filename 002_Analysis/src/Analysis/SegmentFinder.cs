@@ -189,7 +189,7 @@ namespace Analysis
       public SegmentFinder Finder;
       public RecordSet Baseline;
       public int MismatchLimit;
-      public ConcurrentBag<Span2> Spans;
+      public ConcurrentBag<Segment> Spans;
       public Func<KeyValuePair<string, Record>, bool> Filter;
 
       internal bool HasRecord(KeyValuePair<string, Record> entry) => this.Records.Entries.ContainsKey(entry.Key);
@@ -227,7 +227,7 @@ namespace Analysis
           // while one is open, so the final run is recorded.
           if (start != (Record) null && (!overlaps || seen == entries.Count))
           {
-            double score = this.Finder.A((int) predicate.Target.GetKind(), start.PositionNumber, other.PositionNumber, this.Baseline.IsMale, this.Records.IsMale, false);
+            double score = this.Finder.GetCentimorgans((int) predicate.Target.GetKind(), start.PositionNumber, other.PositionNumber, this.Baseline.IsMale, this.Records.IsMale, false);
             SegmentCandidate candidate = default(SegmentCandidate);
             candidate.Left = start;
             candidate.Right = other;
@@ -283,7 +283,7 @@ namespace Analysis
           int total = pending.Sum<SegmentCandidate>(candidate => candidate.ItemCount);
           // The merged span is rescored over its whole position range, and its mismatch count is
           // reset to 0.
-          double score = this.Finder.A((int) predicate.Target.GetKind(), left.PositionNumber, right.PositionNumber, this.Baseline.IsMale, this.Records.IsMale, false);
+          double score = this.Finder.GetCentimorgans((int) predicate.Target.GetKind(), left.PositionNumber, right.PositionNumber, this.Baseline.IsMale, this.Records.IsMale, false);
           SegmentCandidate combined = default(SegmentCandidate);
           combined.Left = left;
           combined.Right = right;
@@ -297,11 +297,11 @@ namespace Analysis
         {
           if (candidate.Score >= 6.0)
           {
-            Span2 span = new Span2();
-            span.Origin = candidate.Left.Column;
+            Segment span = new Segment();
+            span.Chromosome = candidate.Left.Column;
             span.Start = candidate.Left.PositionNumber;
             span.End = candidate.Right.PositionNumber;
-            span.TotalValue = candidate.Score;
+            span.Centimorgans = candidate.Score;
             span.ItemCount = candidate.ItemCount;
             this.Spans.Add(span);
           }
@@ -329,7 +329,7 @@ namespace Analysis
       public int MinLength;
       public double MinScore;
       public double MinFinalScore;
-      public ConcurrentBag<Span2> Spans;
+      public ConcurrentBag<Segment> Spans;
       public Func<KeyValuePair<string, Record>, bool> Filter;
 
       internal bool HasRecord(KeyValuePair<string, Record> entry) => this.Records.Entries.ContainsKey(entry.Key);
@@ -349,7 +349,7 @@ namespace Analysis
         int endIndex = 1;
         Record myAllele = (Record) null;
         Record corrAllele = (Record) null;
-        Span2 span = (Span2) null;
+        Segment span = (Segment) null;
         List<KeyValuePair<string, Record>> tail;
         do
         {
@@ -364,16 +364,16 @@ namespace Analysis
           {
             if (span == null)
             {
-              span = new Span2();
+              span = new Segment();
               span.Start = myAllele.PositionNumber;
-              span.Title = myAllele.Rsid;
-              span.Origin = scope.Target.GetKind();
+              span.StartRsid = myAllele.Rsid;
+              span.Chromosome = scope.Target.GetKind();
             }
             else
             {
               span.End = corrAllele.PositionNumber;
-              span.Subtitle = corrAllele.Rsid;
-              span.TotalValue = this.Finder.A((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false);
+              span.EndRsid = corrAllele.Rsid;
+              span.Centimorgans = this.Finder.GetCentimorgans((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false);
             }
             // Adds only the agreeing markers of this chunk: compared minus mismatched.
             span.ItemCount = span.ItemCount + (numOfAlleleCompare - errAlleleCount);
@@ -381,11 +381,11 @@ namespace Analysis
           }
           else
           {
-            double score = span != null ? this.Finder.A((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false) : 0.0;
+            double score = span != null ? this.Finder.GetCentimorgans((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false) : 0.0;
             // Both MinScore and MinFinalScore must be met, so the larger of the two decides.
             if (span != null && span.ItemCount >= this.MinLength && score >= this.MinScore && score >= this.MinFinalScore)
               this.Spans.Add(span);
-            span = (Span2) null;
+            span = (Segment) null;
             myAllele = (Record) null;
             corrAllele = (Record) null;
           }
@@ -395,7 +395,7 @@ namespace Analysis
         while (tail != null && remaining.Any<KeyValuePair<string, Record>>());
         // The span still open when the entries run out is checked against the same limits as spans
         // closed mid-walk.
-        double finalScore = span != null ? this.Finder.A((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false) : 0.0;
+        double finalScore = span != null ? this.Finder.GetCentimorgans((int) scope.Target.GetKind(), span.Start, span.End, this.Baseline.IsMale, this.Records.IsMale, false) : 0.0;
         if (span != null && span.ItemCount >= this.MinLength && finalScore >= this.MinScore && finalScore >= this.MinFinalScore)
           this.Spans.Add(span);
       }
