@@ -13,7 +13,7 @@ public class SegmentSearchTests
 {
     static BitAccumulator Word(ulong a, ulong b) { var word = new BitAccumulator(); word.Accumulate(a, b, 0); return word; }
 
-    static List<float> Prices(int count, float step) => Enumerable.Range(0, count).Select(i => i * step).ToList();
+    static List<float> CentimorganSteps(int count, float step) => Enumerable.Range(0, count).Select(i => i * step).ToList();
 
     // Two kits, 64 markers a word, the first homozygous throughout. The second's words, chromosome
     // 0 before the bar and 1 after it: F the same homozygote, H heterozygous, O the opposite
@@ -36,7 +36,7 @@ public class SegmentSearchTests
         ChromosomeTable.Sites = Enumerable.Range(0, 1280).Select(i => new Record { Chromosome = "1" }).ToList();
         var runner = new SearchRunner();
         runner.Initialize();
-        Tracker.Centimorgans = Prices(64 * n, 0.1f);
+        Tracker.Centimorgans = CentimorganSteps(64 * n, 0.1f);
         int count = 0;
         // 700 sites for a half segment, 600 for a full one: the half part after the full one is short
         // but complete. The segments count when the pair shares at least 0.1 of its 128 cM.
@@ -50,7 +50,7 @@ public class SegmentSearchTests
     [Fact]
     public void LedgerCollectsAndSplitsTheHalfSegmentAroundTheFullOne()
     {
-        Tracker.Centimorgans = Prices(200, 0.5f);
+        Tracker.Centimorgans = CentimorganSteps(200, 0.5f);
         var ledger = new ItemLedger();
         var full = Seg(2, 50, 80);
         Assert.True(ledger.TryAddAccumulated(full, 10, 5));
@@ -74,7 +74,7 @@ public class SegmentSearchTests
     [Fact]
     public void WeightedLedgerSendsBackwardsSegmentsToTheThirdTotal()
     {
-        Tracker.Centimorgans = Prices(200, 0.5f);
+        Tracker.Centimorgans = CentimorganSteps(200, 0.5f);
         var ledger = new WeightedItemLedger();
         Assert.True(ledger.TryAddWeighted(Seg(2, 50, 80), 10, 5));
         var half = Seg(1, 20, 100);
