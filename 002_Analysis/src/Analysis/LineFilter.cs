@@ -44,7 +44,7 @@ namespace Analysis
 
         /// <summary>
         /// Complete unless the chromosome or the position is the placeholder that the readers look
-        /// up (the same two values CleanData tests before and after its lookups).
+        /// up (the same two values LineReader tests before and after its lookups).
         /// </summary>
         public static bool IsComplete(Record record) => !string.Equals(record.Chromosome, StringTable.GetString289(), StringComparison.OrdinalIgnoreCase) && !string.Equals(record.Position, StringTable.GetString41(), StringComparison.Ordinal);
     }
