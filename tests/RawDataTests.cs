@@ -74,7 +74,7 @@ public class RawDataTests
         string tsv = Path.GetTempFileName();
         using (RecordWriter writer = new RecordWriter(tsv, ImportFormat.TwentyThreeAndMe, true, true, false))
         {
-            writer.WriteFooter();
+            writer.WriteHeader();
             foreach (Record record in new[] { R("rs1", "1", "100", "A0"), R("rs2", "3", "5", "G"), R("rs3", StringTable.GetString287(), "7", "CT"), R("rs5", "1", "10", "") })
             {
                 writer.Write(record);
@@ -252,7 +252,7 @@ public class RawDataTests
     {
         Sequence sequence = new Sequence(new IndexRecord("1 rs1 0 100 A G", 0), new[] { Status.Item3, Status.Item0, Status.Item0, Status.Item1 });
         Assert.Equal(1.0 / 3, sequence.MinorAlleleFrequency, 9);
-        Assert.Equal(0.25, sequence.AlternateFrequency, 9);
+        Assert.Equal(0.25, sequence.MissingRate, 9);
         Assert.Equal(new[] { "GG", "AA", "AA", "" }, Enumerable.Range(0, 4).Select(sequence.GenotypeString));
         Sequence folded = new Sequence(new IndexRecord("1 rs2 0 100 A 0", 0), new[] { Status.Item3, Status.Item3, Status.Item2 });
         Assert.Equal(1 - 2.5 / 3, folded.MinorAlleleFrequency, 9);

@@ -222,7 +222,7 @@ namespace Analysis
             using (RecordWriter writer = new RecordWriter(outputPath, format, true, true, true))
             {
                 writer.WriteRaw(Schema.GetPrimaryLabel(format));
-                writer.WriteFooter();
+                writer.WriteHeader();
                 foreach (Record record in merged)
                 {
                     writer.Write(record);

@@ -10,13 +10,13 @@ namespace Analysis
     /// </summary>
     public static class LineFilter
     {
-        public static bool A(RawDataFormat mode) => mode == RawDataFormat.Ftdna10 || mode == RawDataFormat.Ftdna20 || mode == RawDataFormat.Ftdna30 || mode == RawDataFormat.MyHeritage20;
+        public static bool IsFtdnaFamily(RawDataFormat mode) => mode == RawDataFormat.Ftdna10 || mode == RawDataFormat.Ftdna20 || mode == RawDataFormat.Ftdna30 || mode == RawDataFormat.MyHeritage20;
 
         /// <summary>
         /// GENO 2.0 has no position column, so a symbol holding the marker, from which
         /// LineParser derives the position, is kept only there.
         /// </summary>
-        public static bool a(RawDataFormat mode) => mode == RawDataFormat.Geno20;
+        public static bool HasNoPositionColumn(RawDataFormat mode) => mode == RawDataFormat.Geno20;
 
         /// <summary>
         /// Blank lines, comment lines and the layout's column header line.

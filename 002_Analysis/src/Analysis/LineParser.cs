@@ -15,7 +15,7 @@ namespace Analysis
         /// Returns only the leading header block of the file. Header lines are collected until the
         /// first line that is not a header, and the method returns at that line.
         /// </summary>
-        public string FilterText(string input, RawDataFormat mode, bool upperKeys = true)
+        public string ReadHeaderText(string input, RawDataFormat mode, bool upperKeys = true)
         {
             IEnumerable<string> lines = null;
             string result = string.Empty;
@@ -35,7 +35,7 @@ namespace Analysis
 
             foreach (string line in lines)
             {
-                if (LineFilter.A(mode))
+                if (LineFilter.IsFtdnaFamily(mode))
                 {
                     if (LineFilter.IsHeaderLine(line, mode))
                     {
@@ -131,7 +131,7 @@ namespace Analysis
                 string position = null;
                 string genotype = null;
 
-                if (LineFilter.A(mode))
+                if (LineFilter.IsFtdnaFamily(mode))
                 {
                     if (LineFilter.IsHeaderLine(line, mode))
                     {
@@ -312,8 +312,8 @@ namespace Analysis
                 {
                     // && binds tighter than ||. A record is skipped when its key is already
                     // present, when its symbol is blank, or when its symbol contains the marker
-                    // and the mode is not one that LineFilter.a accepts.
-                    if (recordSet.Entries.ContainsKey(record.Rsid.ToUpper()) || string.IsNullOrWhiteSpace(record.Rsid) || record.Rsid.Contains(StringTable.GetString78()) && (LineFilter.a(mode)) == false)
+                    // and the mode is not one that LineFilter.HasNoPositionColumn accepts.
+                    if (recordSet.Entries.ContainsKey(record.Rsid.ToUpper()) || string.IsNullOrWhiteSpace(record.Rsid) || record.Rsid.Contains(StringTable.GetString78()) && (LineFilter.HasNoPositionColumn(mode)) == false)
                     {
                         continue;
                     }
@@ -323,7 +323,7 @@ namespace Analysis
                 else
                 {
                     string key = string.Format(StringTable.pj(), record.Chromosome, record.Position);
-                    if (recordSet.Entries.ContainsKey(key) || string.IsNullOrWhiteSpace(record.Rsid) || record.Rsid.Contains(StringTable.GetString78()) && (LineFilter.a(mode)) == false)
+                    if (recordSet.Entries.ContainsKey(key) || string.IsNullOrWhiteSpace(record.Rsid) || record.Rsid.Contains(StringTable.GetString78()) && (LineFilter.HasNoPositionColumn(mode)) == false)
                     {
                         continue;
                     }

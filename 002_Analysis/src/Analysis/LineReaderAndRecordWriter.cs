@@ -516,7 +516,7 @@ public class RecordWriter : IDisposable
     /// The header is written only when this method is called, at whatever point that happens in the
     /// output. Callers needing it first must call it before any Write.
     /// </summary>
-    public void WriteFooter()
+    public void WriteHeader()
     {
         if (includeHeader)
         {
@@ -774,7 +774,7 @@ public class RecordWriter : IDisposable
         return line.TrimEnd(Environment.NewLine.ToCharArray());
     }
 
-    public void Flush2()
+    public void Flush()
     {
         writer?.Flush();
     }

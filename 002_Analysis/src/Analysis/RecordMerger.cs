@@ -66,7 +66,7 @@ namespace Analysis
                 writer = new RecordWriter(输出表路径, 输出格式, true, true, 写入选项);
                 // The header goes out before any record.
                 writer.WriteRaw(Schema.GetPrimaryLabel(输出格式));
-                writer.WriteFooter();
+                writer.WriteHeader();
 
                 Record? row;
                 long labeledCount = 0;
@@ -128,7 +128,7 @@ namespace Analysis
                 reader = new LineReader(新增表路径, RawDataFormat.Autodetect, true);
                 writer = new RecordWriter(输出表路径, 输出格式, true, true, 写入选项);
                 writer.WriteRaw(Schema.GetPrimaryLabel(输出格式));
-                writer.WriteFooter();
+                writer.WriteHeader();
 
                 Record? row;
                 while ((row = reader.ReadNext()) != null)
@@ -277,7 +277,7 @@ namespace Analysis
                 using (var mergeWriter = new RecordWriter(tempPath, 输出格式, true, true, 写入选项))
                 {
                     mergeWriter.WriteRaw(Schema.GetPrimaryLabel(输出格式));
-                    mergeWriter.WriteFooter();
+                    mergeWriter.WriteHeader();
 
                     // 将输出表数据存入字典
                     var currentDict = new Dictionary<string, Record>();

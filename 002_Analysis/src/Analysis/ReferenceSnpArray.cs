@@ -45,7 +45,7 @@ namespace Analysis
         /// </summary>
         private const double Unset = -10d;
         private double _minorAlleleFrequency = Unset;
-        private double _alternateFrequency = Unset;
+        private double _missingRate = Unset;
 
         public global::Genealogy.IndexRecord Alleles;
 
@@ -69,15 +69,15 @@ namespace Analysis
         /// <summary>
         /// 参考文件中的缺失率
         /// </summary>
-        public double AlternateFrequency
+        public double MissingRate
         {
             get
             {
-                if (_alternateFrequency == Unset)
+                if (_missingRate == Unset)
                 {
                     Compute();
                 }
-                return _alternateFrequency;
+                return _missingRate;
             }
         }
 
@@ -108,10 +108,10 @@ namespace Analysis
                     missing += 1.0;
                 }
             }
-            double called = (double)Genotypes.Length - missing;
+            double called = Genotypes.Length - missing;
             _minorAlleleFrequency = alleleSum / called;
             _minorAlleleFrequency = System.Math.Min(_minorAlleleFrequency, 1.0 - _minorAlleleFrequency);
-            _alternateFrequency = missing / (double)Genotypes.Length;
+            _missingRate = missing / Genotypes.Length;
         }
 
         public Sequence(global::Genealogy.IndexRecord type, global::Genealogy.Status[] values)
