@@ -160,7 +160,7 @@ public class ComparisonTests : IDisposable
         var second = Write("b.txt", "rs2 1 200 T", "rs1 1 100 G", "rs9 1 1 A");
         var output = Path.Combine(dir, "sub", "out.txt");
         var tally = new Exporter().Export(first, second, output);
-        Assert.Equal((4, 3, 2, 1), (tally.Added(), tally.Removed(), tally.Modified(), tally.Unchanged()));
+        Assert.Equal((4, 3, 2, 1), (tally.FirstRowCount(), tally.SecondRowCount(), tally.MatchedCount(), tally.UnmatchedCount()));
         Assert.Equal(new[] { StringTable.PR(), "rs1\t1\t100\tTG", "rs2\t1\t200\tGT" }, File.ReadAllLines(output));
         Assert.Throws<FileNotFoundException>(() => new Exporter().Export(first, Path.Combine(dir, "none"), output));
         Assert.Throws<ArgumentException>(() => new Exporter().Export(first, second, " "));

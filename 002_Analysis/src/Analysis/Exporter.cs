@@ -48,21 +48,20 @@ namespace Analysis
             int matchedCount = WriteComparison(firstIndex, secondIndex, outputPath);
 
             ComparisonTally tally = new ComparisonTally();
-            // Added and Removed hold the accepted row counts of the first and second file.
+            // FirstRowCount and SecondRowCount hold the accepted row counts of the two files.
             // Duplicate keys are counted each time, so these can exceed the number of distinct
             // keys.
-            tally.Added(firstIndex.EntryCount);
-            tally.Removed(secondIndex.EntryCount);
-            tally.Modified(matchedCount);
+            tally.FirstRowCount(firstIndex.EntryCount);
+            tally.SecondRowCount(secondIndex.EntryCount);
+            tally.MatchedCount(matchedCount);
             // Distinct keys in the first file that were not written. For example, 10 distinct keys
             // with 7 written rows gives 3.
-            tally.Unchanged(firstIndex.OrderedKeys.Count - matchedCount);
-            ComparisonTally result = tally;
-            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.qC(), result.Modified()));
-            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.qc(), result.Unchanged()));
+            tally.UnmatchedCount(firstIndex.OrderedKeys.Count - matchedCount);
+            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.qC(), tally.MatchedCount()));
+            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.qc(), tally.UnmatchedCount()));
             ReportStatus(StringTable.qD());
             ReportProgress(100, StringTable.qd());
-            return result;
+            return tally;
         }
 
         /// <summary>
@@ -97,10 +96,10 @@ namespace Analysis
 
                 index.EntriesByKey[key] = new LookupRow
                 {
-                    Code = key,
-                    Category = columns[1],
-                    Kind = columns[2],
-                    Grade = GetInitial(columns[3])
+                    Rsid = key,
+                    Chromosome = columns[1],
+                    Position = columns[2],
+                    Allele = GetInitial(columns[3])
                 };
                 // Counts every accepted line, including repeats, so EntryCount and
                 // OrderedKeys.Count can differ.
@@ -111,7 +110,7 @@ namespace Analysis
         }
 
         /// <summary>
-        /// Writes one row per key that appears in both files with a non-empty grade on each side,
+        /// Writes one row per key that appears in both files with a non-empty allele on each side,
         /// in the first file's order. Returns the number of rows written, not counting the header.
         /// </summary>
         private static int WriteComparison(EntryIndex firstIndex, EntryIndex secondIndex, string outputPath)
@@ -131,18 +130,18 @@ namespace Analysis
                 writer.WriteLine(StringTable.PR());
                 foreach (string key in firstIndex.OrderedKeys)
                 {
-                    if (firstIndex.EntriesByKey.TryGetValue(key, out LookupRow first) && secondIndex.EntriesByKey.TryGetValue(key, out LookupRow second) && !string.IsNullOrEmpty(first.Grade) && !string.IsNullOrEmpty(second.Grade))
+                    if (firstIndex.EntriesByKey.TryGetValue(key, out LookupRow first) && secondIndex.EntriesByKey.TryGetValue(key, out LookupRow second) && !string.IsNullOrEmpty(first.Allele) && !string.IsNullOrEmpty(second.Allele))
                     {
-                        writer.Write(first.Code);
+                        writer.Write(first.Rsid);
                         writer.Write('\t');
-                        writer.Write(first.Category);
+                        writer.Write(first.Chromosome);
                         writer.Write('\t');
-                        writer.Write(first.Kind);
+                        writer.Write(first.Position);
                         writer.Write('\t');
-                        // The two grades are written back to back with no tab between them. For
+                        // The two alleles are written back to back with no tab between them. For
                         // example, "A" and "G" give a last column of "AG".
-                        writer.Write(first.Grade);
-                        writer.WriteLine(second.Grade);
+                        writer.Write(first.Allele);
+                        writer.WriteLine(second.Allele);
                         matchedCount++;
                     }
                 }
@@ -185,9 +184,9 @@ namespace Analysis
             }
         }
 
-        public delegate void MessageHandler(string p0);
+        public delegate void MessageHandler(string message);
 
-        public delegate void ProgressHandler(int p0, string p1);
+        public delegate void ProgressHandler(int percent, string stage);
 
         public MessageHandler OnStatus;
 
@@ -250,59 +249,59 @@ namespace Analysis
 
         private sealed class LookupRow
         {
-            private string code;
+            private string rsid;
 
-            private string category;
+            private string chromosome;
 
-            private string kind;
+            private string position;
 
-            private string grade;
+            private string allele;
 
-            public string Code
+            public string Rsid
             {
                 get
                 {
-                    return code;
+                    return rsid;
                 }
                 set
                 {
-                    code = value;
+                    rsid = value;
                 }
             }
 
-            public string Category
+            public string Chromosome
             {
                 get
                 {
-                    return category;
+                    return chromosome;
                 }
                 set
                 {
-                    category = value;
+                    chromosome = value;
                 }
             }
 
-            public string Kind
+            public string Position
             {
                 get
                 {
-                    return kind;
+                    return position;
                 }
                 set
                 {
-                    kind = value;
+                    position = value;
                 }
             }
 
-            public string Grade
+            public string Allele
             {
                 get
                 {
-                    return grade;
+                    return allele;
                 }
                 set
                 {
-                    grade = value;
+                    allele = value;
                 }
             }
         }

@@ -430,8 +430,8 @@ namespace Analysis
 
         public FileComparer.ProgressCallback ProgressReporter;
 
-        public delegate void StatusCallback(string p0);
+        public delegate void StatusCallback(string message);
 
-        public delegate void ProgressCallback(int p0, string p1);
+        public delegate void ProgressCallback(int percent, string message);
     }
 }

@@ -645,52 +645,52 @@ namespace Analysis
     }
     public sealed class ComparisonTally
 	{
-		private int added;
+		private int firstRowCount;
 
-		private int removed;
+		private int secondRowCount;
 
-		private int modified;
+		private int matchedCount;
 
-		private int unchanged;
+		private int unmatchedCount;
 
-		public int Added()
+		public int FirstRowCount()
 		{
-			return added;
+			return firstRowCount;
 		}
 
-		public void Added(int value)
+		public void FirstRowCount(int value)
 		{
-			added = value;
+			firstRowCount = value;
 		}
 
-		public int Removed()
+		public int SecondRowCount()
 		{
-			return removed;
+			return secondRowCount;
 		}
 
-		public void Removed(int value)
+		public void SecondRowCount(int value)
 		{
-			removed = value;
+			secondRowCount = value;
 		}
 
-		public int Modified()
+		public int MatchedCount()
 		{
-			return modified;
+			return matchedCount;
 		}
 
-		public void Modified(int value)
+		public void MatchedCount(int value)
 		{
-			modified = value;
+			matchedCount = value;
 		}
 
-		public int Unchanged()
+		public int UnmatchedCount()
 		{
-			return unchanged;
+			return unmatchedCount;
 		}
 
-		public void Unchanged(int value)
+		public void UnmatchedCount(int value)
 		{
-			unchanged = value;
+			unmatchedCount = value;
 		}
 	}
 }
