@@ -86,16 +86,16 @@ namespace Analysis
                 return false; // No tenemos 10 bytes para un header
 
             // Comprueba los 3 primeros bytes estadnar
-            if (header[0] != 0x1F || header[1] != 0x8B || header[2] != 8)
+            if (header[0] != GzipId1 || header[1] != GzipId2 || header[2] != GzipMethodDeflate)
                 return false;
 
             // Use of unallocated flags
-            if (header[3] > 32)
+            if (header[3] > GzipMaxFlags)
                 return false;
 
             // Byte 8 is the extra-flags field; only 0, 2 and 4 are accepted, so any other value
             // makes the file count as not GZip.
-            if (header[8] != 0 && header[8] != 2 && header[8] != 4)
+            if (header[GzipExtraFlagsOffset] != 0 && header[GzipExtraFlagsOffset] != 2 && header[GzipExtraFlagsOffset] != 4)
                 return false;
 
             return true;
@@ -127,7 +127,7 @@ namespace Analysis
                         // in the buffer and fails the signature test, giving -1.
                         fileStream.Read(signatureBuffer, 0, bytesToRead);
 
-                        if (signatureBuffer[0] == 0x1F && signatureBuffer[1] == 0x8B && signatureBuffer[2] == 0x08)
+                        if (signatureBuffer[0] == GzipId1 && signatureBuffer[1] == GzipId2 && signatureBuffer[2] == GzipMethodDeflate)
                         {
                             var lengthBuffer = new byte[4];
                             // The last four bytes of a GZip member hold the uncompressed size
@@ -302,7 +302,7 @@ namespace Analysis
         /// <summary>
         /// Open a text file transparently whether the payload is plain text, GZip-compressed, or zipped.
         /// </summary>
-        public static StreamReader OpenTextReader(string path, Encoding encoding = null, int bufferSize = 65536)
+        public static StreamReader OpenTextReader(string path, Encoding encoding = null, int bufferSize = DefaultBufferSize)
         {
             if (string.IsNullOrWhiteSpace(path))
                 throw new ArgumentException(StringTable.GetString308(), StringTable.GetString309());
@@ -327,7 +327,7 @@ namespace Analysis
         /// <summary>
         /// Open a text stream transparently whether the payload is plain text, GZip-compressed, or zipped.
         /// </summary>
-        public static StreamReader OpenTextReader(Stream input, Encoding encoding = null, int bufferSize = 65536)
+        public static StreamReader OpenTextReader(Stream input, Encoding encoding = null, int bufferSize = DefaultBufferSize)
         {
             if (input == null)
                 throw new ArgumentNullException(StringTable.GetString311());
@@ -399,7 +399,7 @@ namespace Analysis
         /// <summary>
         /// Create a text writer that preserves the requested output container for large already-processed files.
         /// </summary>
-        public static StreamWriter CreateTextWriter(string path, Encoding encoding = null, int bufferSize = 65536)
+        public static StreamWriter CreateTextWriter(string path, Encoding encoding = null, int bufferSize = DefaultBufferSize)
         {
             if (string.IsNullOrWhiteSpace(path))
                 throw new ArgumentException(StringTable.GetString312(), StringTable.GetString313());

@@ -90,7 +90,7 @@ namespace Analysis
             _bufferedStream = null;
             // The text is buffered in 65536-byte blocks. The null encoding is passed through
             // unchanged to CompressionUtils.
-            _writer = CompressionUtils.CreateTextWriter(path, (Encoding)null, 65536);
+            _writer = CompressionUtils.CreateTextWriter(path, null, 65536);
             _isOpen = true;
             _format = format;
             // The preamble is written before the header line, and only when it has visible text.
@@ -300,6 +300,6 @@ namespace Analysis
         /// The argument order must match the placeholders {0} to {6} in the format string. Kind is
         /// cast so the enum is written as its number, and Label is not written.
         /// </summary>
-        public override string ToString() => string.Format((IFormatProvider)global::App.Utilities.Culture.Culture2, StringTable.GetResultRowFormat(), (int)this.Kind, this.Count, this.Ratio, this.Note, this.Score, this.Page, this.Weight);
+        public override string ToString() => string.Format(global::App.Utilities.Culture.Culture2, StringTable.GetResultRowFormat(), (int)this.Kind, this.Count, this.Ratio, this.Note, this.Score, this.Page, this.Weight);
     }
 }

@@ -59,7 +59,7 @@ namespace Analysis
     /// Sums the first 22 entries of the samples array; Take stops early on a shorter array, so
     /// fewer entries are summed without error. Throws if the array was never set.
     /// </summary>
-    public int HeadTotal() => ((IEnumerable<int>) this.Samples()).Take<int>(22).Sum();
+    public int HeadTotal() => this.Samples().Take(22).Sum();
 
     /// <summary>
     /// Reads the entry at position 22, right after the first 22 that HeadTotal sums, so the array

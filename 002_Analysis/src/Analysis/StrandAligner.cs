@@ -131,10 +131,9 @@ namespace Analysis
             using FileStream genotypeStream = new FileStream(genotypePath, FileMode.Create, FileAccess.Write, FileShare.None);
             
             // These three fixed bytes precede every packed row, so row data starts at offset 3.
-            // They equal HeaderByte1 to HeaderByte3.
-            genotypeStream.WriteByte(108);
-            genotypeStream.WriteByte(27);
-            genotypeStream.WriteByte(1);
+            genotypeStream.WriteByte(HeaderByte1);
+            genotypeStream.WriteByte(HeaderByte2);
+            genotypeStream.WriteByte(HeaderByte3);
             
             foreach (string sampleName in sampleNames)
             {
