@@ -329,21 +329,21 @@ namespace Analysis
         }
 
         /// <summary>
-        /// Picks the p-th colon-separated field; a sample with too few fields counts as missing.
+        /// Picks the colon-separated field at fieldIndex; too few fields count as missing.
         /// </summary>
-        private static Tuple<int?, int?> ParseGenotypeField(string s, int p)
+        private static Tuple<int?, int?> ParseGenotypeField(string sampleField, int fieldIndex)
         {
-            if (p < 0)
+            if (fieldIndex < 0)
             {
-                return ParseGenotype(s);
+                return ParseGenotype(sampleField);
             }
 
-            string[] parts = s.Split(':');
-            if (p >= parts.Length)
+            string[] parts = sampleField.Split(':');
+            if (fieldIndex >= parts.Length)
             {
                 return new Tuple<int?, int?>(null, null);
             }
-            return ParseGenotype(parts[p]);
+            return ParseGenotype(parts[fieldIndex]);
         }
 
         private static Tuple<int?, int?> ParseGenotype(string genotype)
@@ -393,25 +393,25 @@ namespace Analysis
 
         /// <summary>
         /// Code 1 means missing or any allele other than 0 and 1, and 2 means heterozygous. Codes 0
-        /// and 3 are the homozygous calls, swapped when au is true. For example, "0/2" gives 1 and
-        /// "1/0" gives 2.
+        /// and 3 are the homozygous calls, swapped when alternateFirst is true. For example, "0/2"
+        /// gives 1 and "1/0" gives 2.
         /// </summary>
-        private static byte EncodeGenotype(Tuple<int?, int?> at, bool au)
+        private static byte EncodeGenotype(Tuple<int?, int?> alleles, bool alternateFirst)
         {
-            if (at == null || !at.Item1.HasValue || !at.Item2.HasValue)
+            if (alleles == null || !alleles.Item1.HasValue || !alleles.Item2.HasValue)
             {
                 return 1;
             }
 
-            int value = at.Item1.Value;
-            int value2 = at.Item2.Value;
+            int value = alleles.Item1.Value;
+            int value2 = alleles.Item2.Value;
             if (value == 0 && value2 == 0)
             {
-                return (byte)(au ? 3 : 0);
+                return (byte)(alternateFirst ? 3 : 0);
             }
             if (value == 1 && value2 == 1)
             {
-                return (byte)(au ? 0 : 3);
+                return (byte)(alternateFirst ? 0 : 3);
             }
             if ((value == 0 && value2 == 1) || (value == 1 && value2 == 0))
             {
