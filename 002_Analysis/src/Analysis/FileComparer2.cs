@@ -543,19 +543,19 @@ namespace Analysis
 			{
 				return string.Empty;
 			}
-			string text = ((record.Rsid == null) ? string.Empty : record.Rsid.Trim());
-			if (!string.IsNullOrWhiteSpace(text))
+			string rsid = ((record.Rsid == null) ? string.Empty : record.Rsid.Trim());
+			if (!string.IsNullOrWhiteSpace(rsid))
 			{
-				return text;
+				return rsid;
 			}
-			string text2 = ((record.Chromosome == null) ? string.Empty : record.Chromosome.Trim());
-			string text3 = ((record.Position == null) ? string.Empty : record.Position.Trim());
-			if (string.IsNullOrWhiteSpace(text2) || string.IsNullOrWhiteSpace(text3))
+			string chromosome = ((record.Chromosome == null) ? string.Empty : record.Chromosome.Trim());
+			string position = ((record.Position == null) ? string.Empty : record.Position.Trim());
+			if (string.IsNullOrWhiteSpace(chromosome) || string.IsNullOrWhiteSpace(position))
 			{
 				return string.Empty;
 			}
 			combined = true;
-			return text2 + StringTable.GetString78() + text3;
+			return chromosome + StringTable.GetString78() + position;
 		}
 
 		public void ExportSplitPair(string inputPath, string firstOutputPath, string secondOutputPath, ImportFormat format)

@@ -346,30 +346,30 @@ namespace Analysis
     {
 
         private string FilePath;
-        private Dictionary<string, Record> Codises;
+        private Dictionary<string, Record> records;
 
 
-        public RecordIndex(string CodisFilePath)
+        public RecordIndex(string filePath)
         {
-            FilePath = CodisFilePath;
+            FilePath = filePath;
         }
 
         /// <summary>
-        /// Returns false without touching Codises when the file is missing, so an earlier load
+        /// Returns false without touching records when the file is missing, so an earlier load
         /// stays in place.
         /// </summary>
-        private bool LoadData(string CodisPath)
+        private bool LoadData(string path)
         {
 
-            if (!File.Exists(CodisPath))
+            if (!File.Exists(path))
             {
                 return false;
             }
 
             // Each load starts a fresh dictionary.
-            Codises = new Dictionary<string, Record>();
+            records = new Dictionary<string, Record>();
 
-            foreach (string Line in File.ReadLines(CodisPath))
+            foreach (string Line in File.ReadLines(path))
             {
 
                 // Splits on every tab and space, so two separators in a row give an empty field
@@ -379,23 +379,23 @@ namespace Analysis
                 // ignored.
                 if (values.Length >= 4)
                 {
-                    Record tempCodis = new Record();
-                    tempCodis.Rsid = values[0];
-                    tempCodis.Chromosome = values[1];
-                    tempCodis.Position = values[2];
-                    tempCodis.Genotype = values[3];
+                    Record record = new Record();
+                    record.Rsid = values[0];
+                    record.Chromosome = values[1];
+                    record.Position = values[2];
+                    record.Genotype = values[3];
                     // Blank or whitespace-only symbols are skipped because they cannot serve as
                     // keys.
-                    if (! string.IsNullOrWhiteSpace( tempCodis.Rsid ))
+                    if (! string.IsNullOrWhiteSpace( record.Rsid ))
                     { 
                         // Keys are upper-cased symbols, so a later line with the same symbol in
                         // any case replaces the earlier one.
-                        if (Codises.ContainsKey(tempCodis.Rsid.ToUpper()))
+                        if (records.ContainsKey(record.Rsid.ToUpper()))
                         {
-                            Codises[tempCodis.Rsid.ToUpper()] = tempCodis;
+                            records[record.Rsid.ToUpper()] = record;
                         } else 
                         {
-                            Codises.Add(tempCodis.Rsid.ToUpper(), tempCodis);
+                            records.Add(record.Rsid.ToUpper(), record);
                         }
                     }
 
@@ -414,19 +414,19 @@ namespace Analysis
         /// </summary>
         public Record Find(string LocusID)
         {
-            if(Codises == null || Codises.Count == 0 ) 
+            if(records == null || records.Count == 0 ) 
             { 
                 LoadData(FilePath); 
             }
 
-            if(Codises == null || !Codises.ContainsKey(LocusID.ToUpper() ) )
+            if(records == null || !records.ContainsKey(LocusID.ToUpper() ) )
             {
                 return null;
             }
 
 
             // Upper-casing here must match the way LoadData builds its keys.
-            return Codises[LocusID.ToUpper()];
+            return records[LocusID.ToUpper()];
         }
 
 

@@ -101,7 +101,7 @@ namespace Analysis
                             continue;
                         }
                         char altChar = NormalizeAllele(line[positionScratch[4]]);
-                        int indexFormat = GetIndex(line.Substring(positionScratch[8], endScratch[8] - positionScratch[8]));
+                        int indexFormat = GetGenotypeFieldIndex(line.Substring(positionScratch[8], endScratch[8] - positionScratch[8]));
                         if (indexFormat < 0)
                         {
                             continue;
@@ -297,7 +297,7 @@ namespace Analysis
                             continue;
                         }
                         char altChar = NormalizeAllele(line[positionScratch[4]]);
-                        int indexFormat = GetIndex(line.Substring(positionScratch[8], endScratch[8] - positionScratch[8]));
+                        int indexFormat = GetGenotypeFieldIndex(line.Substring(positionScratch[8], endScratch[8] - positionScratch[8]));
                         if (indexFormat < 0)
                         {
                             continue;
@@ -456,7 +456,7 @@ namespace Analysis
             }
             return false;
         }
-        private static int GetIndex(string str)
+        private static int GetGenotypeFieldIndex(string str)
         {
             int strLength = str.Length;
             if (strLength >= 2 && str[0] == 'G' && str[1] == 'T' && (strLength == 2 || str[2] == ':'))
