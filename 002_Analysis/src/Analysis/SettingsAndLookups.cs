@@ -58,92 +58,92 @@ namespace Analysis
             set { fromFileOption = value; }
         }
 
-        public string GetHost()
+        public string GetAnalysisFolder()
         {
             return AnalysisFolder;
         }
 
-        public void SetHost(string value)
+        public void SetAnalysisFolder(string value)
         {
             AnalysisFolder = value;
         }
 
-        public string GetUserAgent()
+        public string GetCodisDataFolder()
         {
             return CodisDataFolder;
         }
 
-        public void SetUserAgent(string value)
+        public void SetCodisDataFolder(string value)
         {
             CodisDataFolder = value;
         }
 
-        public string GetReferer()
+        public string GetCodisDataFileName()
         {
             return CodisDataFileName;
         }
 
-        public void SetReferer(string value)
+        public void SetCodisDataFileName(string value)
         {
             CodisDataFileName = value;
         }
 
-        public bool GetVerbose()
+        public bool GetCpSSFDataOnly()
         {
             return CpSSFDataOnly;
         }
 
-        public void SetVerbose(bool value)
+        public void SetCpSSFDataOnly(bool value)
         {
             CpSSFDataOnly = value;
         }
 
-        public string GetToken()
+        public string GetNewProjectName()
         {
             return NewProjectName;
         }
 
-        public void SetToken(string value)
+        public void SetNewProjectName(string value)
         {
             NewProjectName = value;
         }
 
-        public bool GetEnabled()
+        public bool GetIsSGS()
         {
             return IsSGS;
         }
 
-        public void SetEnabled(bool value)
+        public void SetIsSGS(bool value)
         {
             IsSGS = value;
         }
 
-        public bool GetRetry()
+        public bool GetIsMPS()
         {
             return IsMPS;
         }
 
-        public void SetRetry(bool value)
+        public void SetIsMPS(bool value)
         {
             IsMPS = value;
         }
 
-        public List<Column> GetFilters()
+        public List<Column> GetTargetCodises()
         {
             return TargetCodises;
         }
 
-        public void SetFilters(List<Column> value)
+        public void SetTargetCodises(List<Column> value)
         {
             TargetCodises = value;
         }
 
-        public ImportFormat GetOptions()
+        public ImportFormat GetTargetKit()
         {
             return TargetKit;
         }
 
-        public void SetOptions(ImportFormat value)
+        public void SetTargetKit(ImportFormat value)
         {
             TargetKit = value;
         }
@@ -158,22 +158,22 @@ namespace Analysis
             Paused = value;
         }
 
-        public bool GetStrict()
+        public bool GetVerifyAllSampleTemplate()
         {
             return VerifyAllSampleTemplate;
         }
 
-        public void SetStrict(bool value)
+        public void SetVerifyAllSampleTemplate(bool value)
         {
             VerifyAllSampleTemplate = value;
         }
 
-        public bool GetSecure()
+        public bool GetVerifyAllMarkers()
         {
             return VerifyAllMarkers;
         }
 
-        public void SetSecure(bool value)
+        public void SetVerifyAllMarkers(bool value)
         {
             VerifyAllMarkers = value;
         }
@@ -188,12 +188,12 @@ namespace Analysis
             Compress = value;
         }
 
-        public bool GetUseCache()
+        public bool GetReportAfterAnalysis()
         {
             return ReportAfterAnalysis;
         }
 
-        public void SetUseCache(bool value)
+        public void SetReportAfterAnalysis(bool value)
         {
             ReportAfterAnalysis = value;
         }
@@ -208,32 +208,32 @@ namespace Analysis
             Logging = value;
         }
 
-        public int GetThreads()
+        public int GetTemplateForAnalysisValueControl()
         {
             return TemplateForAnalysisValueControl;
         }
 
-        public void SetThreads(int value)
+        public void SetTemplateForAnalysisValueControl(int value)
         {
             TemplateForAnalysisValueControl = value;
         }
 
-        public int GetTimeoutSeconds()
+        public int GetTemplateForAnalysisValueCase()
         {
             return TemplateForAnalysisValueCase;
         }
 
-        public void SetTimeoutSeconds(int value)
+        public void SetTemplateForAnalysisValueCase(int value)
         {
             TemplateForAnalysisValueCase = value;
         }
 
-        public int GetRetryDelay()
+        public int GetTemplateForAnalysisValueEnrich()
         {
             return TemplateForAnalysisValueEnrich;
         }
 
-        public void SetRetryDelay(int value)
+        public void SetTemplateForAnalysisValueEnrich(int value)
         {
             TemplateForAnalysisValueEnrich = value;
         }
@@ -268,42 +268,42 @@ namespace Analysis
             IsAuthorize = value;
         }
 
-        public double GetMinDelay()
+        public double GetMinCpRate()
         {
             return MinCpRate;
         }
 
-        public void SetMinDelay(double value)
+        public void SetMinCpRate(double value)
         {
             MinCpRate = value;
         }
 
-        public double GetMaxDelay()
+        public double GetMaxCpRate()
         {
             return MaxCpRate;
         }
 
-        public void SetMaxDelay(double value)
+        public void SetMaxCpRate(double value)
         {
             MaxCpRate = value;
         }
 
-        public double GetMultiplier()
+        public double GetHeteroRate()
         {
             return HeteroRate;
         }
 
-        public void SetMultiplier(double value)
+        public void SetHeteroRate(double value)
         {
             HeteroRate = value;
         }
 
-        public double GetScale()
+        public double GetMitochondrialThHomoRate()
         {
             return MitochondrialThHomoRate;
         }
 
-        public void SetScale(double value)
+        public void SetMitochondrialThHomoRate(double value)
         {
             MitochondrialThHomoRate = value;
         }
