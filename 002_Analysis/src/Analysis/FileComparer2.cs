@@ -395,10 +395,10 @@ namespace Analysis
 				result.Entries = new Dictionary<string, Record>();
 				foreach (KeyValuePair<string, Record> item in records.Entries)
 				{
-					bool flag = NameRules.IsHeterozygous(item.Value.Genotype);
+					bool isHeterozygous = NameRules.IsHeterozygous(item.Value.Genotype);
 					// Each record goes to exactly one of the two modes, so the positive and
 					// non-positive exports together cover the whole file.
-					if ((positive && flag) || (!positive && !flag))
+					if ((positive && isHeterozygous) || (!positive && !isHeterozygous))
 					{
 						result.Entries.Add(item.Key, item.Value);
 					}
@@ -569,15 +569,15 @@ namespace Analysis
 				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(records.Format)));
 				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), records.Entries.Keys.Count));
 				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
-				(RecordSet, RecordSet) valueTuple = SplitRecords(records);
-				RecordSet item = valueTuple.Item1;
-				RecordSet item2 = valueTuple.Item2;
-				item.Header = Schema.GetPrimaryLabel(format);
-				item.Format = ColumnMap.ForFormat(format);
-				item2.Header = Schema.GetPrimaryLabel(format);
-				item2.Format = ColumnMap.ForFormat(format);
-				ExportWriter.WriteRecords(item, firstOutputPath, false, false, true);
-				ExportWriter.WriteRecords(item2, secondOutputPath, false, false, true);
+				(RecordSet, RecordSet) halves = SplitRecords(records);
+				RecordSet firstHalf = halves.Item1;
+				RecordSet secondHalf = halves.Item2;
+				firstHalf.Header = Schema.GetPrimaryLabel(format);
+				firstHalf.Format = ColumnMap.ForFormat(format);
+				secondHalf.Header = Schema.GetPrimaryLabel(format);
+				secondHalf.Format = ColumnMap.ForFormat(format);
+				ExportWriter.WriteRecords(firstHalf, firstOutputPath, false, false, true);
+				ExportWriter.WriteRecords(secondHalf, secondOutputPath, false, false, true);
 			}
 		}
 

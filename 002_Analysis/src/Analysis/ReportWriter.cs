@@ -126,8 +126,8 @@ namespace Analysis
         /// </summary>
         public void WriteEntry(Record entry)
         {
-            string s1 = string.Empty;
-            string s2 = string.Empty;
+            string firstAllele = string.Empty;
+            string secondAllele = string.Empty;
             if (string.IsNullOrWhiteSpace(entry.Genotype))
             {
                 entry.Genotype = NameRules.NoCall;
@@ -189,13 +189,13 @@ namespace Analysis
                     // Splits Text into two allele columns, for example "AG" gives "A" and "G".
                     // With single-character text, the second column is empty. The replacement here
                     // runs in the opposite direction to the other layouts.
-                    s1 = entry.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
-                    s2 = string.Empty;
+                    firstAllele = entry.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                    secondAllele = string.Empty;
                     if (entry.Genotype.Length > 1)
                     {
-                        s2 = entry.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                        secondAllele = entry.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                     }
-                    _writer.WriteLine(entry.Rsid + StringTable.GetString38() + entry.Chromosome + StringTable.GetString38() + entry.Position + StringTable.GetString38() + s1 + StringTable.GetString38() + s2);
+                    _writer.WriteLine(entry.Rsid + StringTable.GetString38() + entry.Chromosome + StringTable.GetString38() + entry.Position + StringTable.GetString38() + firstAllele + StringTable.GetString38() + secondAllele);
                     break;
                 // This layout has no Position column. It writes Rsid, Chromosome and the two allele
                 // columns.
@@ -212,13 +212,13 @@ namespace Analysis
                     {
                         entry.Chromosome = StringTable.GetGeno20AltName();
                     }
-                    s1 = entry.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
-                    s2 = string.Empty;
+                    firstAllele = entry.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                    secondAllele = string.Empty;
                     if (entry.Genotype.Length > 1)
                     {
-                        s2 = entry.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                        secondAllele = entry.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                     }
-                    _writer.WriteLine(entry.Rsid + StringTable.GetString49() + entry.Chromosome + StringTable.GetString49() + s1 + StringTable.GetString49() + s2);
+                    _writer.WriteLine(entry.Rsid + StringTable.GetString49() + entry.Chromosome + StringTable.GetString49() + firstAllele + StringTable.GetString49() + secondAllele);
                     break;
                 case RawDataFormat.Ftdna11:
                 case RawDataFormat.DecodeMe:
