@@ -173,8 +173,8 @@ public class ComparisonTests : IDisposable
         var output = Path.Combine(dir, "out.txt");
         var merger = new RecordMerger();
         var kit = new[] { R("rs1", "1", "100", "AA"), R("rs2", "1", "200", "CC"), R("rs3", "2", "5") };
-        Set(merger, "genDict", kit.ToDictionary(r => r.Rsid.ToUpper(), StringComparer.OrdinalIgnoreCase));
-        Set(merger, "genList", kit.ToList());
+        Set(merger, "baseRecordsByKey", kit.ToDictionary(r => r.Rsid.ToUpper(), StringComparer.OrdinalIgnoreCase));
+        Set(merger, "baseRecords", kit.ToList());
         Set(merger, "matchedKeys", kit.ToDictionary(r => r.Rsid.ToUpper(), r => false, StringComparer.OrdinalIgnoreCase));
         Set(merger, "matchBySymbol", true);
         Set(merger, "writer", new RecordWriter(output, ImportFormat.TwentyThreeAndMe));

@@ -13,8 +13,8 @@ namespace Analysis
     {
         private LineReader? reader;
         private RecordWriter? writer;
-        private Dictionary<string, Record>? genDict;
-        private List<Record>? genList;
+        private Dictionary<string, Record>? baseRecordsByKey;
+        private List<Record>? baseRecords;
         private Dictionary<string, bool>? matchedKeys;
         private bool matchBySymbol;
         private long processedCount;
@@ -60,7 +60,7 @@ namespace Analysis
                     throw new FileNotFoundException(StringTable.BaseFileNotFound() + 原始表路径);
 
                 // 初始化标记映射上下文
-                InitializeGenerationLists(原始表路径, 按符号匹配);
+                LoadBaseRecords(原始表路径, 按符号匹配);
 
                 reader = new LineReader(新增表路径, RawDataFormat.Autodetect, 按符号匹配);
                 writer = new RecordWriter(输出表路径, 输出格式, true, true, 写入选项);
@@ -199,11 +199,11 @@ namespace Analysis
             }
         }
 
-        private void InitializeGenerationLists(string 原始表路径, bool 按符号匹配)
+        private void LoadBaseRecords(string 原始表路径, bool 按符号匹配)
         {
             matchBySymbol = 按符号匹配;
-            genDict = new Dictionary<string, Record>(StringComparer.OrdinalIgnoreCase);
-            genList = new List<Record>();
+            baseRecordsByKey = new Dictionary<string, Record>(StringComparer.OrdinalIgnoreCase);
+            baseRecords = new List<Record>();
             matchedKeys = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
 
             Loader loader = new Loader();
@@ -215,8 +215,8 @@ namespace Analysis
                 Record record = kvp.Value;
                 // A repeated key overwrites the dictionary entry, but the list keeps both records,
                 // and both are written.
-                genDict[key] = record;
-                genList.Add(record);
+                baseRecordsByKey[key] = record;
+                baseRecords.Add(record);
                 // Every base key starts unmatched until a row of the new file claims it.
                 matchedKeys[key] = false;
             }
@@ -225,9 +225,9 @@ namespace Analysis
         private bool MarkMatchedRow(Record row)
         {
             string key = BuildKey(row, matchBySymbol);
-            if (genDict!.ContainsKey(key))
+            if (baseRecordsByKey!.ContainsKey(key))
             {
-                Record target = genDict[key];
+                Record target = baseRecordsByKey[key];
                 // A blank incoming value replaces the base text with the placeholder instead of
                 // keeping the old text.
                 if (!string.IsNullOrWhiteSpace(row.Genotype))
@@ -246,7 +246,7 @@ namespace Analysis
 
         private void CompleteUnmatchedRecords(bool 写入选项)
         {
-            foreach (Record record in genList!)
+            foreach (Record record in baseRecords!)
             {
                 // The key is rebuilt from the record rather than taken from the loader. If it
                 // differs from the loader's key, the record counts as unmatched.

@@ -21,13 +21,13 @@ namespace Analysis
         /// <summary>
         /// Always reports a miss with a null result, so callers must load the data themselves.
         /// </summary>
-        public bool TryGetGenotype(string path, out Sequence indices)
+        public bool TryGetGenotype(string path, out Sequence sequence)
         {
-            indices = null;
+            sequence = null;
             return false;
         }
 
-        public void SetGenotype(string path, Sequence indices)
+        public void SetGenotype(string path, Sequence sequence)
         {
             // 参考文件缓存已禁用
         }
