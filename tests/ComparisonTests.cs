@@ -160,7 +160,7 @@ public class ComparisonTests : IDisposable
         var second = Write("b.txt", "rs2 1 200 T", "rs1 1 100 G", "rs9 1 1 A");
         var output = Path.Combine(dir, "sub", "out.txt");
         var tally = new Exporter().Export(first, second, output);
-        Assert.Equal((4, 3, 2, 1), (tally.Added(), tally.Removed(), tally.Modified(), tally.Unchanged()));
+        Assert.Equal((4, 3, 2, 1), (tally.FirstRowCount(), tally.SecondRowCount(), tally.MatchedCount(), tally.UnmatchedCount()));
         Assert.Equal(new[] { StringTable.PR(), "rs1\t1\t100\tTG", "rs2\t1\t200\tGT" }, File.ReadAllLines(output));
         Assert.Throws<FileNotFoundException>(() => new Exporter().Export(first, Path.Combine(dir, "none"), output));
         Assert.Throws<ArgumentException>(() => new Exporter().Export(first, second, " "));
@@ -173,8 +173,8 @@ public class ComparisonTests : IDisposable
         var output = Path.Combine(dir, "out.txt");
         var merger = new RecordMerger();
         var kit = new[] { R("rs1", "1", "100", "AA"), R("rs2", "1", "200", "CC"), R("rs3", "2", "5") };
-        Set(merger, "genDict", kit.ToDictionary(r => r.Rsid.ToUpper(), StringComparer.OrdinalIgnoreCase));
-        Set(merger, "genList", kit.ToList());
+        Set(merger, "baseRecordsByKey", kit.ToDictionary(r => r.Rsid.ToUpper(), StringComparer.OrdinalIgnoreCase));
+        Set(merger, "baseRecords", kit.ToList());
         Set(merger, "matchedKeys", kit.ToDictionary(r => r.Rsid.ToUpper(), r => false, StringComparer.OrdinalIgnoreCase));
         Set(merger, "matchBySymbol", true);
         Set(merger, "writer", new RecordWriter(output, ImportFormat.TwentyThreeAndMe));

@@ -395,10 +395,10 @@ namespace Analysis
 				result.Entries = new Dictionary<string, Record>();
 				foreach (KeyValuePair<string, Record> item in records.Entries)
 				{
-					bool flag = NameRules.IsHeterozygous(item.Value.Genotype);
+					bool isHeterozygous = NameRules.IsHeterozygous(item.Value.Genotype);
 					// Each record goes to exactly one of the two modes, so the positive and
 					// non-positive exports together cover the whole file.
-					if ((positive && flag) || (!positive && !flag))
+					if ((positive && isHeterozygous) || (!positive && !isHeterozygous))
 					{
 						result.Entries.Add(item.Key, item.Value);
 					}
@@ -543,19 +543,19 @@ namespace Analysis
 			{
 				return string.Empty;
 			}
-			string text = ((record.Rsid == null) ? string.Empty : record.Rsid.Trim());
-			if (!string.IsNullOrWhiteSpace(text))
+			string rsid = ((record.Rsid == null) ? string.Empty : record.Rsid.Trim());
+			if (!string.IsNullOrWhiteSpace(rsid))
 			{
-				return text;
+				return rsid;
 			}
-			string text2 = ((record.Chromosome == null) ? string.Empty : record.Chromosome.Trim());
-			string text3 = ((record.Position == null) ? string.Empty : record.Position.Trim());
-			if (string.IsNullOrWhiteSpace(text2) || string.IsNullOrWhiteSpace(text3))
+			string chromosome = ((record.Chromosome == null) ? string.Empty : record.Chromosome.Trim());
+			string position = ((record.Position == null) ? string.Empty : record.Position.Trim());
+			if (string.IsNullOrWhiteSpace(chromosome) || string.IsNullOrWhiteSpace(position))
 			{
 				return string.Empty;
 			}
 			combined = true;
-			return text2 + StringTable.GetString78() + text3;
+			return chromosome + StringTable.GetString78() + position;
 		}
 
 		public void ExportSplitPair(string inputPath, string firstOutputPath, string secondOutputPath, ImportFormat format)
@@ -569,15 +569,15 @@ namespace Analysis
 				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(records.Format)));
 				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), records.Entries.Keys.Count));
 				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
-				(RecordSet, RecordSet) valueTuple = SplitRecords(records);
-				RecordSet item = valueTuple.Item1;
-				RecordSet item2 = valueTuple.Item2;
-				item.Header = Schema.GetPrimaryLabel(format);
-				item.Format = ColumnMap.ForFormat(format);
-				item2.Header = Schema.GetPrimaryLabel(format);
-				item2.Format = ColumnMap.ForFormat(format);
-				ExportWriter.WriteRecords(item, firstOutputPath, false, false, true);
-				ExportWriter.WriteRecords(item2, secondOutputPath, false, false, true);
+				(RecordSet, RecordSet) halves = SplitRecords(records);
+				RecordSet firstHalf = halves.Item1;
+				RecordSet secondHalf = halves.Item2;
+				firstHalf.Header = Schema.GetPrimaryLabel(format);
+				firstHalf.Format = ColumnMap.ForFormat(format);
+				secondHalf.Header = Schema.GetPrimaryLabel(format);
+				secondHalf.Format = ColumnMap.ForFormat(format);
+				ExportWriter.WriteRecords(firstHalf, firstOutputPath, false, false, true);
+				ExportWriter.WriteRecords(secondHalf, secondOutputPath, false, false, true);
 			}
 		}
 
@@ -645,52 +645,52 @@ namespace Analysis
     }
     public sealed class ComparisonTally
 	{
-		private int added;
+		private int firstRowCount;
 
-		private int removed;
+		private int secondRowCount;
 
-		private int modified;
+		private int matchedCount;
 
-		private int unchanged;
+		private int unmatchedCount;
 
-		public int Added()
+		public int FirstRowCount()
 		{
-			return added;
+			return firstRowCount;
 		}
 
-		public void Added(int value)
+		public void FirstRowCount(int value)
 		{
-			added = value;
+			firstRowCount = value;
 		}
 
-		public int Removed()
+		public int SecondRowCount()
 		{
-			return removed;
+			return secondRowCount;
 		}
 
-		public void Removed(int value)
+		public void SecondRowCount(int value)
 		{
-			removed = value;
+			secondRowCount = value;
 		}
 
-		public int Modified()
+		public int MatchedCount()
 		{
-			return modified;
+			return matchedCount;
 		}
 
-		public void Modified(int value)
+		public void MatchedCount(int value)
 		{
-			modified = value;
+			matchedCount = value;
 		}
 
-		public int Unchanged()
+		public int UnmatchedCount()
 		{
-			return unchanged;
+			return unmatchedCount;
 		}
 
-		public void Unchanged(int value)
+		public void UnmatchedCount(int value)
 		{
-			unchanged = value;
+			unmatchedCount = value;
 		}
 	}
 }

@@ -90,7 +90,7 @@ namespace Analysis
             _bufferedStream = null;
             // The text is buffered in 65536-byte blocks. The null encoding is passed through
             // unchanged to CompressionUtils.
-            _writer = CompressionUtils.CreateTextWriter(path, (Encoding)null, 65536);
+            _writer = CompressionUtils.CreateTextWriter(path, null, 65536);
             _isOpen = true;
             _format = format;
             // The preamble is written before the header line, and only when it has visible text.
@@ -126,8 +126,8 @@ namespace Analysis
         /// </summary>
         public void WriteEntry(Record entry)
         {
-            string s1 = string.Empty;
-            string s2 = string.Empty;
+            string firstAllele = string.Empty;
+            string secondAllele = string.Empty;
             if (string.IsNullOrWhiteSpace(entry.Genotype))
             {
                 entry.Genotype = NameRules.NoCall;
@@ -189,13 +189,13 @@ namespace Analysis
                     // Splits Text into two allele columns, for example "AG" gives "A" and "G".
                     // With single-character text, the second column is empty. The replacement here
                     // runs in the opposite direction to the other layouts.
-                    s1 = entry.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
-                    s2 = string.Empty;
+                    firstAllele = entry.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                    secondAllele = string.Empty;
                     if (entry.Genotype.Length > 1)
                     {
-                        s2 = entry.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                        secondAllele = entry.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                     }
-                    _writer.WriteLine(entry.Rsid + StringTable.GetString38() + entry.Chromosome + StringTable.GetString38() + entry.Position + StringTable.GetString38() + s1 + StringTable.GetString38() + s2);
+                    _writer.WriteLine(entry.Rsid + StringTable.GetString38() + entry.Chromosome + StringTable.GetString38() + entry.Position + StringTable.GetString38() + firstAllele + StringTable.GetString38() + secondAllele);
                     break;
                 // This layout has no Position column. It writes Rsid, Chromosome and the two allele
                 // columns.
@@ -212,13 +212,13 @@ namespace Analysis
                     {
                         entry.Chromosome = StringTable.GetGeno20AltName();
                     }
-                    s1 = entry.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
-                    s2 = string.Empty;
+                    firstAllele = entry.Genotype[0].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                    secondAllele = string.Empty;
                     if (entry.Genotype.Length > 1)
                     {
-                        s2 = entry.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
+                        secondAllele = entry.Genotype[1].ToString().Replace(StringTable.GetString96(), StringTable.GetString41());
                     }
-                    _writer.WriteLine(entry.Rsid + StringTable.GetString49() + entry.Chromosome + StringTable.GetString49() + s1 + StringTable.GetString49() + s2);
+                    _writer.WriteLine(entry.Rsid + StringTable.GetString49() + entry.Chromosome + StringTable.GetString49() + firstAllele + StringTable.GetString49() + secondAllele);
                     break;
                 case RawDataFormat.Ftdna11:
                 case RawDataFormat.DecodeMe:
@@ -300,6 +300,6 @@ namespace Analysis
         /// The argument order must match the placeholders {0} to {6} in the format string. Kind is
         /// cast so the enum is written as its number, and Label is not written.
         /// </summary>
-        public override string ToString() => string.Format((IFormatProvider)global::App.Utilities.Culture.Culture2, StringTable.GetResultRowFormat(), (int)this.Kind, this.Count, this.Ratio, this.Note, this.Score, this.Page, this.Weight);
+        public override string ToString() => string.Format(global::App.Utilities.Culture.Culture2, StringTable.GetResultRowFormat(), (int)this.Kind, this.Count, this.Ratio, this.Note, this.Score, this.Page, this.Weight);
     }
 }

@@ -58,92 +58,92 @@ namespace Analysis
             set { fromFileOption = value; }
         }
 
-        public string GetHost()
+        public string GetAnalysisFolder()
         {
             return AnalysisFolder;
         }
 
-        public void SetHost(string value)
+        public void SetAnalysisFolder(string value)
         {
             AnalysisFolder = value;
         }
 
-        public string GetUserAgent()
+        public string GetCodisDataFolder()
         {
             return CodisDataFolder;
         }
 
-        public void SetUserAgent(string value)
+        public void SetCodisDataFolder(string value)
         {
             CodisDataFolder = value;
         }
 
-        public string GetReferer()
+        public string GetCodisDataFileName()
         {
             return CodisDataFileName;
         }
 
-        public void SetReferer(string value)
+        public void SetCodisDataFileName(string value)
         {
             CodisDataFileName = value;
         }
 
-        public bool GetVerbose()
+        public bool GetCpSSFDataOnly()
         {
             return CpSSFDataOnly;
         }
 
-        public void SetVerbose(bool value)
+        public void SetCpSSFDataOnly(bool value)
         {
             CpSSFDataOnly = value;
         }
 
-        public string GetToken()
+        public string GetNewProjectName()
         {
             return NewProjectName;
         }
 
-        public void SetToken(string value)
+        public void SetNewProjectName(string value)
         {
             NewProjectName = value;
         }
 
-        public bool GetEnabled()
+        public bool GetIsSGS()
         {
             return IsSGS;
         }
 
-        public void SetEnabled(bool value)
+        public void SetIsSGS(bool value)
         {
             IsSGS = value;
         }
 
-        public bool GetRetry()
+        public bool GetIsMPS()
         {
             return IsMPS;
         }
 
-        public void SetRetry(bool value)
+        public void SetIsMPS(bool value)
         {
             IsMPS = value;
         }
 
-        public List<Column> GetFilters()
+        public List<Column> GetTargetCodises()
         {
             return TargetCodises;
         }
 
-        public void SetFilters(List<Column> value)
+        public void SetTargetCodises(List<Column> value)
         {
             TargetCodises = value;
         }
 
-        public ImportFormat GetOptions()
+        public ImportFormat GetTargetKit()
         {
             return TargetKit;
         }
 
-        public void SetOptions(ImportFormat value)
+        public void SetTargetKit(ImportFormat value)
         {
             TargetKit = value;
         }
@@ -158,22 +158,22 @@ namespace Analysis
             Paused = value;
         }
 
-        public bool GetStrict()
+        public bool GetVerifyAllSampleTemplate()
         {
             return VerifyAllSampleTemplate;
         }
 
-        public void SetStrict(bool value)
+        public void SetVerifyAllSampleTemplate(bool value)
         {
             VerifyAllSampleTemplate = value;
         }
 
-        public bool GetSecure()
+        public bool GetVerifyAllMarkers()
         {
             return VerifyAllMarkers;
         }
 
-        public void SetSecure(bool value)
+        public void SetVerifyAllMarkers(bool value)
         {
             VerifyAllMarkers = value;
         }
@@ -188,12 +188,12 @@ namespace Analysis
             Compress = value;
         }
 
-        public bool GetUseCache()
+        public bool GetReportAfterAnalysis()
         {
             return ReportAfterAnalysis;
         }
 
-        public void SetUseCache(bool value)
+        public void SetReportAfterAnalysis(bool value)
         {
             ReportAfterAnalysis = value;
         }
@@ -208,32 +208,32 @@ namespace Analysis
             Logging = value;
         }
 
-        public int GetThreads()
+        public int GetTemplateForAnalysisValueControl()
         {
             return TemplateForAnalysisValueControl;
         }
 
-        public void SetThreads(int value)
+        public void SetTemplateForAnalysisValueControl(int value)
         {
             TemplateForAnalysisValueControl = value;
         }
 
-        public int GetTimeoutSeconds()
+        public int GetTemplateForAnalysisValueCase()
         {
             return TemplateForAnalysisValueCase;
         }
 
-        public void SetTimeoutSeconds(int value)
+        public void SetTemplateForAnalysisValueCase(int value)
         {
             TemplateForAnalysisValueCase = value;
         }
 
-        public int GetRetryDelay()
+        public int GetTemplateForAnalysisValueEnrich()
         {
             return TemplateForAnalysisValueEnrich;
         }
 
-        public void SetRetryDelay(int value)
+        public void SetTemplateForAnalysisValueEnrich(int value)
         {
             TemplateForAnalysisValueEnrich = value;
         }
@@ -268,42 +268,42 @@ namespace Analysis
             IsAuthorize = value;
         }
 
-        public double GetMinDelay()
+        public double GetMinCpRate()
         {
             return MinCpRate;
         }
 
-        public void SetMinDelay(double value)
+        public void SetMinCpRate(double value)
         {
             MinCpRate = value;
         }
 
-        public double GetMaxDelay()
+        public double GetMaxCpRate()
         {
             return MaxCpRate;
         }
 
-        public void SetMaxDelay(double value)
+        public void SetMaxCpRate(double value)
         {
             MaxCpRate = value;
         }
 
-        public double GetMultiplier()
+        public double GetHeteroRate()
         {
             return HeteroRate;
         }
 
-        public void SetMultiplier(double value)
+        public void SetHeteroRate(double value)
         {
             HeteroRate = value;
         }
 
-        public double GetScale()
+        public double GetMitochondrialThHomoRate()
         {
             return MitochondrialThHomoRate;
         }
 
-        public void SetScale(double value)
+        public void SetMitochondrialThHomoRate(double value)
         {
             MitochondrialThHomoRate = value;
         }
@@ -346,30 +346,30 @@ namespace Analysis
     {
 
         private string FilePath;
-        private Dictionary<string, Record> Codises;
+        private Dictionary<string, Record> records;
 
 
-        public RecordIndex(string CodisFilePath)
+        public RecordIndex(string filePath)
         {
-            FilePath = CodisFilePath;
+            FilePath = filePath;
         }
 
         /// <summary>
-        /// Returns false without touching Codises when the file is missing, so an earlier load
+        /// Returns false without touching records when the file is missing, so an earlier load
         /// stays in place.
         /// </summary>
-        private bool LoadData(string CodisPath)
+        private bool LoadData(string path)
         {
 
-            if (!File.Exists(CodisPath))
+            if (!File.Exists(path))
             {
                 return false;
             }
 
             // Each load starts a fresh dictionary.
-            Codises = new Dictionary<string, Record>();
+            records = new Dictionary<string, Record>();
 
-            foreach (string Line in File.ReadLines(CodisPath))
+            foreach (string Line in File.ReadLines(path))
             {
 
                 // Splits on every tab and space, so two separators in a row give an empty field
@@ -379,23 +379,23 @@ namespace Analysis
                 // ignored.
                 if (values.Length >= 4)
                 {
-                    Record tempCodis = new Record();
-                    tempCodis.Rsid = values[0];
-                    tempCodis.Chromosome = values[1];
-                    tempCodis.Position = values[2];
-                    tempCodis.Genotype = values[3];
+                    Record record = new Record();
+                    record.Rsid = values[0];
+                    record.Chromosome = values[1];
+                    record.Position = values[2];
+                    record.Genotype = values[3];
                     // Blank or whitespace-only symbols are skipped because they cannot serve as
                     // keys.
-                    if (! string.IsNullOrWhiteSpace( tempCodis.Rsid ))
+                    if (! string.IsNullOrWhiteSpace( record.Rsid ))
                     { 
                         // Keys are upper-cased symbols, so a later line with the same symbol in
                         // any case replaces the earlier one.
-                        if (Codises.ContainsKey(tempCodis.Rsid.ToUpper()))
+                        if (records.ContainsKey(record.Rsid.ToUpper()))
                         {
-                            Codises[tempCodis.Rsid.ToUpper()] = tempCodis;
+                            records[record.Rsid.ToUpper()] = record;
                         } else 
                         {
-                            Codises.Add(tempCodis.Rsid.ToUpper(), tempCodis);
+                            records.Add(record.Rsid.ToUpper(), record);
                         }
                     }
 
@@ -414,19 +414,19 @@ namespace Analysis
         /// </summary>
         public Record Find(string LocusID)
         {
-            if(Codises == null || Codises.Count == 0 ) 
+            if(records == null || records.Count == 0 ) 
             { 
                 LoadData(FilePath); 
             }
 
-            if(Codises == null || !Codises.ContainsKey(LocusID.ToUpper() ) )
+            if(records == null || !records.ContainsKey(LocusID.ToUpper() ) )
             {
                 return null;
             }
 
 
             // Upper-casing here must match the way LoadData builds its keys.
-            return Codises[LocusID.ToUpper()];
+            return records[LocusID.ToUpper()];
         }
 
 
