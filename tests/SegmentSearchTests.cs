@@ -104,9 +104,9 @@ public class SegmentSearchTests
     [InlineData(0.1, 2, 1)]
     [InlineData(0.002762136, -1, 1)]
     [InlineData(0.995, 0, -1)]
-    public void DegreeFromSharedAndOverlap(double value, int decay, int level)
+    public void DegreeFromSharedAndOverlap(double value, int byShared, int byOverlap)
     {
-        Assert.Equal((decay, level), (Metrics.FindDecayIndex(value), Metrics.FindLevelIndex(value)));
+        Assert.Equal((byShared, byOverlap), (Metrics.FindDegreeByShared(value), Metrics.FindDegreeByOverlap(value)));
     }
 
     static Record Rec(string chromosome, int position, double cM) => new Record { Chromosome = chromosome, Position = position.ToString(), Centimorgans = cM };

@@ -25,11 +25,11 @@ public static class Metrics
 	/// <summary>
 	/// An input of 0.1 gives 2; inputs at or below 0.002762136 give -1.
 	/// </summary>
-	public static int FindDecayIndex(double value)
+	public static int FindDegreeByShared(double value)
 	{
-		for (int i = 0; i < Settings.DecayWeights.Length; i++)
+		for (int i = 0; i < Settings.DegreeThresholds.Length; i++)
 		{
-			if (value > Settings.DecayWeights[i])
+			if (value > Settings.DegreeThresholds[i])
 			{
 				return i;
 			}
@@ -40,11 +40,11 @@ public static class Metrics
 	/// <summary>
 	/// An input of 0.7 gives 3; inputs of 0.9944757 or more give -1.
 	/// </summary>
-	public static int FindLevelIndex(double value)
+	public static int FindDegreeByOverlap(double value)
 	{
-		for (int i = 1; i < Settings.LevelThresholds.Length; i++)
+		for (int i = 1; i < Settings.OverlapThresholds.Length; i++)
 		{
-			if (value < Settings.LevelThresholds[i])
+			if (value < Settings.OverlapThresholds[i])
 			{
 				return i;
 			}

@@ -7,17 +7,17 @@ namespace App.Utilities;
 public class Settings
 {
 	/// <summary>
-	/// Must stay descending, since Metrics.FindDecayIndex returns the first weight below its input.
-	/// After the first entry each weight is half the one before. The array reference is readonly
+	/// Must stay descending, since Metrics.FindDegreeByShared returns the first threshold below its input.
+	/// After the first entry each threshold is half the one before. The array reference is readonly
 	/// but its elements can still be written.
 	/// </summary>
-	public static readonly double[] DecayWeights = new double[8] { 0.475, 0.176776695, 0.088388348, 0.044194174, 0.022097087, 0.011048543, 0.005524272, 0.002762136 };
+	public static readonly double[] DegreeThresholds = new double[8] { 0.475, 0.176776695, 0.088388348, 0.044194174, 0.022097087, 0.011048543, 0.005524272, 0.002762136 };
 
 	/// <summary>
-	/// Ascending; from index 3 each entry adds the DecayWeights entry two places back, e.g.
-	/// 0.6464466 + 0.176776695 = 0.8232233. Metrics.FindLevelIndex never compares index 0.
+	/// Ascending; from index 3 each entry adds the DegreeThresholds entry two places back, e.g.
+	/// 0.6464466 + 0.176776695 = 0.8232233. Metrics.FindDegreeByOverlap never compares index 0.
 	/// </summary>
-	public static readonly double[] LevelThresholds = new double[9] { 0.0, 0.365, 0.6464466, 0.8232233, 0.9116117, 0.9558058, 0.9779029, 0.9889515, 0.9944757 };
+	public static readonly double[] OverlapThresholds = new double[9] { 0.0, 0.365, 0.6464466, 0.8232233, 0.9116117, 0.9558058, 0.9779029, 0.9889515, 0.9944757 };
 
 	private double riseThreshold = 0.004;
 
