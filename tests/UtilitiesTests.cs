@@ -74,6 +74,6 @@ public class UtilitiesTests
         Assert.Null(((ImportFormat)99).GetDescription());
         Assert.Null(FileAccess.Read.GetDescription());
         Assert.True(File.Exists(Path.Combine(AppPaths.GetAppDirectory(), "Analysis.exe")));
-        Assert.Equal(StringTable.GetCultureName(), Culture.Culture2.Name);
+        Assert.Equal(StringTable.GetCultureName(), Culture.Formatting.Name);
     }
 }

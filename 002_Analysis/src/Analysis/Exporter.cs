@@ -31,18 +31,18 @@ namespace Analysis
 
             ReportStatus(string.Empty);
             ReportStatus(StringTable.Qx());
-            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.pT(), Path.GetFileName(firstPath)));
-            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.pt(), Path.GetFileName(secondPath)));
+            ReportStatus(string.Format(global::App.Utilities.Culture.Formatting, StringTable.pT(), Path.GetFileName(firstPath)));
+            ReportStatus(string.Format(global::App.Utilities.Culture.Formatting, StringTable.pt(), Path.GetFileName(secondPath)));
             ReportStatus(StringTable.QY());
             // Progress is reported at fixed steps (0, 35, 70 and 100) rather than measured, so the
             // bar jumps between stages.
             ReportProgress(0, StringTable.Qy());
             EntryIndex firstIndex = LoadIndex(firstPath);
-            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.QZ(), firstIndex.EntryCount));
+            ReportStatus(string.Format(global::App.Utilities.Culture.Formatting, StringTable.QZ(), firstIndex.EntryCount));
             ReportStatus(StringTable.Qz());
             ReportProgress(35, StringTable.qA());
             EntryIndex secondIndex = LoadIndex(secondPath);
-            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.qa(), secondIndex.EntryCount));
+            ReportStatus(string.Format(global::App.Utilities.Culture.Formatting, StringTable.qa(), secondIndex.EntryCount));
             ReportStatus(StringTable.qB());
             ReportProgress(70, StringTable.qb());
             int matchedCount = WriteComparison(firstIndex, secondIndex, outputPath);
@@ -57,8 +57,8 @@ namespace Analysis
             // Distinct keys in the first file that were not written. For example, 10 distinct keys
             // with 7 written rows gives 3.
             tally.UnmatchedCount(firstIndex.OrderedKeys.Count - matchedCount);
-            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.qC(), tally.MatchedCount()));
-            ReportStatus(string.Format(global::App.Utilities.Culture.Culture2, StringTable.qc(), tally.UnmatchedCount()));
+            ReportStatus(string.Format(global::App.Utilities.Culture.Formatting, StringTable.qC(), tally.MatchedCount()));
+            ReportStatus(string.Format(global::App.Utilities.Culture.Formatting, StringTable.qc(), tally.UnmatchedCount()));
             ReportStatus(StringTable.qD());
             ReportProgress(100, StringTable.qd());
             return tally;

@@ -30,14 +30,14 @@ namespace Analysis
                     ReportStatus(StringTable.GetString1649());
                 }
 
-                ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1650(), Path.GetFileName(referencePath)));
-                ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1651(), Path.GetFileName(otherPath)));
-                ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1652(), NameRules.ToText(format)));
+                ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1650(), Path.GetFileName(referencePath)));
+                ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1651(), Path.GetFileName(otherPath)));
+                ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1652(), NameRules.ToText(format)));
                 CompareStreaming(referencePath, otherPath, outputPath, addMissing, format, matchByName);
             }
             else
             {
-                ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1653(), referencePath, otherPath));
+                ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1653(), referencePath, otherPath));
             }
         }
 
@@ -71,8 +71,8 @@ namespace Analysis
                     if (callCount++ % 10 == 0)
                     {
                         int progress = (int)(percent * 0.35);
-                        ReportProgress(progress, string.Format(Culture.Culture2, StringTable.GetString2110(), recordCount));
-                        ReportStatus(string.Format(Culture.Culture2, StringTable.GetString2111(), percent, recordCount));
+                        ReportProgress(progress, string.Format(Culture.Formatting, StringTable.GetString2110(), recordCount));
+                        ReportStatus(string.Format(Culture.Formatting, StringTable.GetString2111(), percent, recordCount));
                     }
                 };
 
@@ -95,8 +95,8 @@ namespace Analysis
                 }
             }
 
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1660(), recordCount));
-            ReportProgress(35, string.Format(Culture.Culture2, StringTable.GetString1661(), recordCount));
+            ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1660(), recordCount));
+            ReportProgress(35, string.Format(Culture.Formatting, StringTable.GetString1661(), recordCount));
             return records;
         }
 
@@ -116,8 +116,8 @@ namespace Analysis
                     if (callCount++ % 10 == 0)
                     {
                         int progress = 40 + (int)(percent * 0.3);
-                        ReportProgress(progress, string.Format(Culture.Culture2, StringTable.GetString2112(), readCount, newCount));
-                        ReportStatus(string.Format(Culture.Culture2, StringTable.GetString2113(), percent, readCount, newCount, updatedCount));
+                        ReportProgress(progress, string.Format(Culture.Formatting, StringTable.GetString2112(), readCount, newCount));
+                        ReportStatus(string.Format(Culture.Formatting, StringTable.GetString2113(), percent, readCount, newCount, updatedCount));
                     }
                 };
 
@@ -157,15 +157,15 @@ namespace Analysis
                 }
             }
 
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1664(), readCount));
+            ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1664(), readCount));
             if (updatedCount > 0)
             {
-                ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1665(), updatedCount));
+                ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1665(), updatedCount));
             }
 
             if (addMissing && newCount > 0)
             {
-                ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1666(), newCount));
+                ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1666(), newCount));
             }
 
             ReportStatus(StringTable.GetString1667());
@@ -232,13 +232,13 @@ namespace Analysis
                     if (writeCount++ % 50000 == 0)
                     {
                         int progress = 75 + (int)(writtenCount * 25.0 / totalCount);
-                        ReportProgress(progress, string.Format(Culture.Culture2, StringTable.GetString1674(), writtenCount));
-                        ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1675(), writtenCount));
+                        ReportProgress(progress, string.Format(Culture.Formatting, StringTable.GetString1674(), writtenCount));
+                        ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1675(), writtenCount));
                     }
                 }
             }
 
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1676(), writtenCount));
+            ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1676(), writtenCount));
             ReportProgress(100, StringTable.GetString1677());
         }
 
@@ -369,7 +369,7 @@ namespace Analysis
 
             if (addMissing)
             {
-                this.ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1678(), addedCount));
+                this.ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1678(), addedCount));
             }
 
             return combined;
@@ -389,7 +389,7 @@ namespace Analysis
                 long totalMegabytes = (referenceSize + otherSize) / 1048576L;
                 ReportStatus(string.Empty);
                 ReportStatus(StringTable.GetString1648());
-                ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1679(), totalMegabytes));
+                ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1679(), totalMegabytes));
                 if (totalMegabytes > thresholdMegabytes)
                 {
                     ReportStatus(StringTable.GetString1680());
@@ -403,7 +403,7 @@ namespace Analysis
             }
             else
             {
-                ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1653(), referencePath, otherPath));
+                ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1653(), referencePath, otherPath));
             }
         }
 
@@ -412,18 +412,18 @@ namespace Analysis
             Loader loader = new Loader();
             RecordSet reference = loader.Load(referencePath, RawDataFormat.Autodetect, matchByName, null);
             RecordSet other = loader.Load(otherPath, RawDataFormat.Autodetect, matchByName, null);
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1682(), NameRules.ToText(reference.Format)));
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1683(), NameRules.ToText(other.Format)));
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1660(), reference.Entries.Keys.Count));
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1664(), other.Entries.Keys.Count));
+            ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1682(), NameRules.ToText(reference.Format)));
+            ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1683(), NameRules.ToText(other.Format)));
+            ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1660(), reference.Entries.Keys.Count));
+            ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1664(), other.Entries.Keys.Count));
             RecordSet combined = this.CombineRecords(reference, other, addMissing);
             combined.Header = Schema.GetPrimaryLabel(format);
             combined.Format = ColumnMap.ForFormat(format);
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1684(), outputPath));
+            ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1684(), outputPath));
             // Always writes a header and collapses long genotypes here, whatever the caller
             // passed.
             ExportWriter.WriteRecords(combined, outputPath, true, true);
-            ReportStatus(string.Format(Culture.Culture2, StringTable.GetString1685(), combined.Entries.Keys.Count));
+            ReportStatus(string.Format(Culture.Formatting, StringTable.GetString1685(), combined.Entries.Keys.Count));
         }
 
         public FileComparer.StatusCallback StatusReporter;

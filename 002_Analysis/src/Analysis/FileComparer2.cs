@@ -76,9 +76,9 @@ namespace Analysis
 				}
 				Loader loader = new Loader();
 				RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, loadOption, keyFilter);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(records.Format)));
-				Notify(string.Format(Culture.Culture2, StringTable.GetRecordCountLine(), records.Entries.Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetFileFormatLine(), NameRules.ToText(records.Format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetRecordCountLine(), records.Entries.Keys.Count));
+				Notify(string.Format(Culture.Formatting, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				if (allColumns)
 				{
 					if (separateFiles)
@@ -158,11 +158,11 @@ namespace Analysis
 				Loader loader = new Loader();
 				RecordSet first = loader.Load(firstPath, RawDataFormat.Autodetect, true, null);
 				RecordSet second = loader.Load(secondPath, RawDataFormat.Autodetect, true, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(first.Format)));
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), first.Entries.Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileFormatLine(), NameRules.ToText(second.Format)));
-				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileCountLine(), second.Entries.Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetFirstFileFormatLine(), NameRules.ToText(first.Format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetFirstFileCountLine(), first.Entries.Keys.Count));
+				Notify(string.Format(Culture.Formatting, StringTable.GetSecondFileFormatLine(), NameRules.ToText(second.Format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetSecondFileCountLine(), second.Entries.Keys.Count));
+				Notify(string.Format(Culture.Formatting, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				// The header set here replaces the one copied from the first file. The file names
 				// and the compare text are then appended in this order.
 				RecordSet result = CompareRecords(first, second, matching, skipMarked, true);
@@ -231,7 +231,7 @@ namespace Analysis
 			}
 			// The count covers only the pairs that passed the match or difference test, not the
 			// marked pairs kept above.
-			Notify(string.Format(Culture.Culture2, StringTable.GetMatchCountLine(), count));
+			Notify(string.Format(Culture.Formatting, StringTable.GetMatchCountLine(), count));
 			return result;
 		}
 
@@ -243,11 +243,11 @@ namespace Analysis
 				Loader loader = new Loader();
 				RecordSet first = loader.Load(firstPath, RawDataFormat.Autodetect, true, null);
 				RecordSet second = loader.Load(secondPath, RawDataFormat.Autodetect, true, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(first.Format)));
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), first.Entries.Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileFormatLine(), NameRules.ToText(second.Format)));
-				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileCountLine(), second.Entries.Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetFirstFileFormatLine(), NameRules.ToText(first.Format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetFirstFileCountLine(), first.Entries.Keys.Count));
+				Notify(string.Format(Culture.Formatting, StringTable.GetSecondFileFormatLine(), NameRules.ToText(second.Format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetSecondFileCountLine(), second.Entries.Keys.Count));
+				Notify(string.Format(Culture.Formatting, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				RecordSet result = null;
 				// With shared, the result holds keys present in both files. Without it, the result
 				// holds keys present in only one file.
@@ -305,11 +305,11 @@ namespace Analysis
 				Loader loader = new Loader();
 				RecordSet first = loader.Load(firstPath, RawDataFormat.Autodetect, true, null);
 				RecordSet second = loader.Load(secondPath, RawDataFormat.Autodetect, true, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(first.Format)));
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), first.Entries.Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileFormatLine(), NameRules.ToText(second.Format)));
-				Notify(string.Format(Culture.Culture2, StringTable.GetSecondFileCountLine(), second.Entries.Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetFirstFileFormatLine(), NameRules.ToText(first.Format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetFirstFileCountLine(), first.Entries.Keys.Count));
+				Notify(string.Format(Culture.Formatting, StringTable.GetSecondFileFormatLine(), NameRules.ToText(second.Format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetSecondFileCountLine(), second.Entries.Keys.Count));
+				Notify(string.Format(Culture.Formatting, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				RecordSet result = MarkDifferences(first, second, keepMarked);
 				result.Header = Schema.GetPrimaryLabel(format);
 				result.Format = ColumnMap.ForFormat(format);
@@ -361,9 +361,9 @@ namespace Analysis
 				Notify(string.Empty);
 				Loader loader = new Loader();
 				RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, true, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(records.Format)));
-				Notify(string.Format(Culture.Culture2, StringTable.GetRecordCountLine(), records.Entries.Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetFileFormatLine(), NameRules.ToText(records.Format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetRecordCountLine(), records.Entries.Keys.Count));
+				Notify(string.Format(Culture.Formatting, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				RecordSet result = new RecordSet();
 				result.Entries = new Dictionary<string, Record>();
 				foreach (KeyValuePair<string, Record> item in records.Entries)
@@ -388,9 +388,9 @@ namespace Analysis
 				Notify(string.Empty);
 				Loader loader = new Loader();
 				RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, true, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(records.Format)));
-				Notify(string.Format(Culture.Culture2, StringTable.GetRecordCountLine(), records.Entries.Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetFileFormatLine(), NameRules.ToText(records.Format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetRecordCountLine(), records.Entries.Keys.Count));
+				Notify(string.Format(Culture.Formatting, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				RecordSet result = new RecordSet();
 				result.Entries = new Dictionary<string, Record>();
 				foreach (KeyValuePair<string, Record> item in records.Entries)
@@ -472,9 +472,9 @@ namespace Analysis
 			Notify(string.Empty);
 			Loader loader = new Loader();
 			RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, true, null);
-			Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(records.Format)));
-			Notify(string.Format(Culture.Culture2, StringTable.GetRecordCountLine(), records.Entries.Keys.Count));
-			Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
+			Notify(string.Format(Culture.Formatting, StringTable.GetFileFormatLine(), NameRules.ToText(records.Format)));
+			Notify(string.Format(Culture.Formatting, StringTable.GetRecordCountLine(), records.Entries.Keys.Count));
+			Notify(string.Format(Culture.Formatting, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 			// The whole output is built in memory and written once. File.WriteAllText replaces any
 			// existing file.
 			StringBuilder stringBuilder = new StringBuilder();
@@ -502,7 +502,7 @@ namespace Analysis
 			{
 				using (StreamWriter streamWriter = CompressionUtils.CreateTextWriter(outputPath, null, 65536))
 				{
-					Notify(string.Format(Culture.Culture2, StringTable.GetFileFormatLine(), NameRules.ToText(reader.Format)));
+					Notify(string.Format(Culture.Formatting, StringTable.GetFileFormatLine(), NameRules.ToText(reader.Format)));
 					foreach (Record record in reader.ReadEntries())
 					{
 						bool isCombined;
@@ -523,11 +523,11 @@ namespace Analysis
 			}
 			// The totals are reported after both using blocks have closed, so they describe what
 			// was written out.
-			Notify(string.Format(Culture.Culture2, StringTable.GetWrittenCountLine(), written));
-			Notify(string.Format(Culture.Culture2, StringTable.GetCombinedCountLine(), combined));
+			Notify(string.Format(Culture.Formatting, StringTable.GetWrittenCountLine(), written));
+			Notify(string.Format(Culture.Formatting, StringTable.GetCombinedCountLine(), combined));
 			if (skipped > 0)
 			{
-				Notify(string.Format(Culture.Culture2, StringTable.GetSkippedCountLine(), skipped));
+				Notify(string.Format(Culture.Formatting, StringTable.GetSkippedCountLine(), skipped));
 			}
 		}
 
@@ -566,9 +566,9 @@ namespace Analysis
 				Notify(StringTable.GetComparingMessage());
 				Loader loader = new Loader();
 				RecordSet records = loader.Load(inputPath, RawDataFormat.Autodetect, true, null);
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileFormatLine(), NameRules.ToText(records.Format)));
-				Notify(string.Format(Culture.Culture2, StringTable.GetFirstFileCountLine(), records.Entries.Keys.Count));
-				Notify(string.Format(Culture.Culture2, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetFirstFileFormatLine(), NameRules.ToText(records.Format)));
+				Notify(string.Format(Culture.Formatting, StringTable.GetFirstFileCountLine(), records.Entries.Keys.Count));
+				Notify(string.Format(Culture.Formatting, StringTable.GetOutputFormatLine(), NameRules.ToText(format)));
 				(RecordSet, RecordSet) halves = SplitRecords(records);
 				RecordSet firstHalf = halves.Item1;
 				RecordSet secondHalf = halves.Item2;

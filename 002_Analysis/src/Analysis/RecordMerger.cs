@@ -89,7 +89,7 @@ namespace Analysis
                     }
                 }
 
-                OnProgressUpdate?.Invoke(processedCount, totalCount, string.Format(Culture.Culture2, StringTable.MatchedCountFormat(), labeledCount));
+                OnProgressUpdate?.Invoke(processedCount, totalCount, string.Format(Culture.Formatting, StringTable.MatchedCountFormat(), labeledCount));
                 CompleteUnmatchedRecords(写入选项);
 
                 OnProgressUpdate?.Invoke(processedCount, totalCount, StringTable.UpdateCompleted());

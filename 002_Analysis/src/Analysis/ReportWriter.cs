@@ -300,6 +300,6 @@ namespace Analysis
         /// The argument order must match the placeholders {0} to {6} in the format string. Kind is
         /// cast so the enum is written as its number, and Label is not written.
         /// </summary>
-        public override string ToString() => string.Format(global::App.Utilities.Culture.Culture2, StringTable.GetResultRowFormat(), (int)this.Kind, this.Count, this.Ratio, this.Note, this.Score, this.Page, this.Weight);
+        public override string ToString() => string.Format(global::App.Utilities.Culture.Formatting, StringTable.GetResultRowFormat(), (int)this.Kind, this.Count, this.Ratio, this.Note, this.Score, this.Page, this.Weight);
     }
 }

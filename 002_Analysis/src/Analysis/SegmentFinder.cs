@@ -170,7 +170,7 @@ namespace Analysis
       public double Score;
       public int Mismatches;
 
-      public override string ToString() => string.Format((IFormatProvider) Culture.Culture2, StringTable.UR(), (object) this.Left.Chromosome, (object) this.Left.Position, (object) this.Right.Position, (object) ItemCount, (object) Score, (object) Mismatches);
+      public override string ToString() => string.Format((IFormatProvider) Culture.Formatting, StringTable.UR(), (object) this.Left.Chromosome, (object) this.Left.Position, (object) this.Right.Position, (object) ItemCount, (object) Score, (object) Mismatches);
     }
 
     public delegate void MessageHandler(string message);

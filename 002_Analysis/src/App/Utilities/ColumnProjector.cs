@@ -280,14 +280,14 @@ namespace App.Utilities
                         // bytesProcessed counts characters, not bytes, and a gzip input's size is
                         // compressed. So the percentage is only approximate and can go past 100.
                         int progress = (inputLength > 0) ? (int)((bytesProcessed * 100) / inputLength) : -1;
-                        handler(progress, 100, string.Format(Culture.Culture2, StringTable.qw(), lineCount));
+                        handler(progress, 100, string.Format(Culture.Formatting, StringTable.qw(), lineCount));
                     }
                 }
             }
 
             // 最终进度
             var finalHandler = progressHandler;
-            finalHandler?.Invoke(100, 100, string.Format(Culture.Culture2, StringTable.qX(), lineCount));
+            finalHandler?.Invoke(100, 100, string.Format(Culture.Formatting, StringTable.qX(), lineCount));
         }
 
         /// <summary>

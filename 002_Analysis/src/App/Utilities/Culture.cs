@@ -5,5 +5,5 @@ namespace App.Utilities;
 
 internal static class Culture
 {
-    public static readonly CultureInfo Culture2 = CultureInfo.GetCultureInfo(StringTable.GetCultureName());
+    public static readonly CultureInfo Formatting = CultureInfo.GetCultureInfo(StringTable.GetCultureName());
 }
