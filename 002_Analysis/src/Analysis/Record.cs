@@ -82,7 +82,7 @@ namespace Analysis
       get => this.GenotypeValue;
       set
       {
-        // Special text clears the combined, shifted and control flags. Otherwise each flag is
+        // A blank or no-call genotype clears the homozygous and indel flags. Otherwise each flag is
         // recomputed from the new value.
         this.GenotypeValue = value;
         this.IsNoCall = NameRules.IsBlankOrNoCall(value);
@@ -98,9 +98,9 @@ namespace Analysis
           this.IsIndel = false;
           this.IsHomozygousIndel = false;
         }
-        // Code rules: null or whitespace gives int.MinValue. Two equal characters give their sum,
+        // GenotypeCode rules: null or whitespace gives int.MinValue. Two equal characters give their sum,
         // for example "AA" gives 65 + 65 = 130. One character gives its own code, and longer text
-        // sums the first two. Two different characters leave Code unchanged.
+        // sums the first two. Two different characters leave GenotypeCode unchanged.
         if (string.IsNullOrWhiteSpace(value))
         {
           this.GenotypeCode = int.MinValue;
